@@ -1,0 +1,1 @@
+// Plugins stand-in; see README.

@@ -1,0 +1,1 @@
+// Sfs2X stand-in; see README.

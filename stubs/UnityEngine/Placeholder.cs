@@ -1,0 +1,1 @@
+// Stand-in for the Unity engine (see README); the members the game's scripts call.
