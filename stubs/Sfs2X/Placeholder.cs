@@ -1,1 +1,0 @@
-// Sfs2X stand-in; see README.
