@@ -1,1 +1,0 @@
-// Plugins stand-in; see README.
