@@ -2,6 +2,7 @@
 // Usage: GameServer --replies FILE [--port 9933] [--data DIR]; a line "push CMD {json}" sends a push.
 using System;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Threading;
 using Sfs2X.Entities.Data;
 
@@ -27,6 +28,8 @@ namespace GameServer
 			Server server = new Server();
 			server.Start(port, File.ReadAllText(replies), data);
 			Console.WriteLine("GameServer listening on 127.0.0.1:" + server.Port);
+			// Started with '&' from a terminal, reading the console would stop the process: wait for the foreground.
+			while (!OperatingSystem.IsWindows() && isatty(0) == 1 && tcgetpgrp(0) != getpgrp()) Thread.Sleep(500);
 			string line;
 			while ((line = Console.ReadLine()) != null)
 			{
@@ -42,5 +45,9 @@ namespace GameServer
 			Thread.Sleep(Timeout.Infinite);
 			return 0;
 		}
+
+		[DllImport("libc")] static extern int isatty(int fd);
+		[DllImport("libc")] static extern int tcgetpgrp(int fd);
+		[DllImport("libc")] static extern int getpgrp();
 	}
 }
