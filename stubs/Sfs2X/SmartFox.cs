@@ -67,11 +67,13 @@ namespace Sfs2X
 			}
 			catch (Exception e)
 			{
+				if (l.Closed) return;
 				l.Closed = true;
 				log.Debug("connection to " + host + ":" + port + " failed: " + e.Message);
 				Raise(SFSEvent.CONNECTION, "success", false, "errorMessage", e.Message);
 				return;
 			}
+			if (l.Closed) { l.Tcp.Close(); return; }
 			connected = true;
 			Raise(SFSEvent.CONNECTION, "success", true);
 			string reason = "unknown";
@@ -158,10 +160,11 @@ namespace Sfs2X
 		{
 			Link l = link;
 			if (l == null || l.Closed) return;
+			bool was = connected;
 			l.Closed = true;
 			connected = false;
 			l.Tcp.Close();
-			Raise(SFSEvent.CONNECTION_LOST, "reason", "manual");
+			if (was) Raise(SFSEvent.CONNECTION_LOST, "reason", "manual");
 		}
 
 		// Hands the events queued so far to their listeners; events raised meanwhile wait for the next call.

@@ -154,7 +154,7 @@ namespace Sfs2X.Util
 		{
 			StringBuilder sb = new StringBuilder();
 			DumpValue(sb, Wrap(sfs), 0);
-			return sb.ToString();
+			return sb.ToString(1, sb.Length - 1);
 		}
 
 		static void DumpValue(StringBuilder sb, SFSDataWrapper v, int depth)
