@@ -1,0 +1,7 @@
+/// <summary>
+/// Timed gift settings (prisalio_gift_timing), one row keyed "1".
+/// </summary>
+public class TimingGift : BaseEntity
+{
+	public int id;
+}
