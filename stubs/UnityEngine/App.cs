@@ -39,7 +39,6 @@ namespace UnityEngine
 		public static void OpenURL(string url) => openedUrls.Add(url);
 		public static void Quit() => quitRequested = true;
 		public static void RegisterLogCallback(LogCallback handler) => logCallback = handler;
-		public static void RegisterLogCallbackThreaded(LogCallback handler) => logCallback = handler;
 		public static void LoadLevel(string name) => SceneLoader.Request(name, null);
 		public static void LoadLevel(int index) => SceneLoader.Request(SceneLoader.NameAt(index), null);
 		public static AsyncOperation LoadLevelAsync(string name) { var op = new AsyncOperation(); SceneLoader.Request(name, op); return op; }
@@ -63,7 +62,8 @@ namespace UnityEngine
 		public static void LogWarning(object message, Object context) => LogWarning(message);
 		public static void LogError(object message) => Write(LogType.Error, message?.ToString() ?? "Null", Environment.StackTrace);
 		public static void LogError(object message, Object context) => LogError(message);
-		public static void LogException(Exception e) => Write(LogType.Exception, e.GetType().Name + ": " + e.Message, e.StackTrace ?? "");
+		public static void LogException(Exception e) => Write(LogType.Exception, e.GetType().Name + ": " + e.Message,
+			string.Join("\n", (e.StackTrace ?? "").Split('\n').Where(l => !l.Contains("System.Reflection.") && !l.Contains("InvokeStub_"))));
 		public static void LogException(Exception e, Object context) => LogException(e);
 		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void Break() { }
@@ -74,8 +74,9 @@ namespace UnityEngine
 			bool error = type == LogType.Error || type == LogType.Exception;
 			if (error || !quiet)
 				lock (gate) Console.Error.WriteLine(type == LogType.Log ? message : type + ": " + message + (type == LogType.Exception ? "\n" + stack : ""));
+			// As in the engine, the callback hears the main thread (the one that runs the frames) only.
 			Application.LogCallback cb = Application.logCallback;
-			if (cb == null || inCallback) return;
+			if (cb == null || inCallback || (Player.mainThread != 0 && Environment.CurrentManagedThreadId != Player.mainThread)) return;
 			inCallback = true;
 			try { cb(message, stack, type); }
 			catch (Exception e) { lock (gate) Console.Error.WriteLine("Exception in the log callback: " + e); }

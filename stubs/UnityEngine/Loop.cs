@@ -35,15 +35,27 @@ namespace UnityEngine
 			return methods[(type, name, withArg)] = found;
 		}
 
+		static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
+		// A script type by name, from the loaded assemblies (the game's and the UI library's are loaded by name).
 		internal static Type FindType(string name)
 		{
+			if (name == null) return null;
+			if (types.TryGetValue(name, out Type found)) return found;
 			foreach (string a in new[] { "Game", "NGUI" }) try { Assembly.Load(a); } catch (Exception) { }
 			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				Type t = a.GetType(name, false) ?? a.GetType("UnityEngine." + name, false);
-				if (t != null) return t;
-			}
-			return null;
+				if ((found = a.GetType(name, false) ?? a.GetType("UnityEngine." + name, false)) != null) break;
+			return types[name] = found;
+		}
+
+		// GetComponent on an object from a scene or prefab: the missing component is added, its inspector fields filled first.
+		internal static Component AddFilled(GameObject g, Type type)
+		{
+			Component c;
+			suspend++;
+			try { if ((c = g.AddComponent(type)) != null) Fields.Fill(c, new List<Type>()); }
+			finally { suspend--; }
+			if (c != null && suspend == 0 && g.activeInHierarchy) Wake(g);
+			return c;
 		}
 
 		internal static object Invoke(object target, MethodInfo m, params object[] args)

@@ -102,11 +102,10 @@ namespace UnityEngine
 		public Component GetComponent(Type type)
 		{
 			foreach (Component c in comps) if (type.IsInstanceOfType(c)) return c;
-			if (fromData && !type.IsInterface) return AddComponent(type);
-			return null;
+			return fromData && !type.IsInterface ? Engine.AddFilled(this, type) : null;
 		}
 		public T GetComponent<T>() => GetComponent(typeof(T)) is T t ? t : default;
-		public Component GetComponent(string type) => comps.FirstOrDefault(c => c.GetType().Name == type) ?? (fromData ? AddComponent(type) : null);
+		public Component GetComponent(string type) => comps.FirstOrDefault(c => c.GetType().Name == type) ?? (fromData ? Engine.AddFilled(this, Engine.FindType(type)) : null);
 		public Component[] GetComponents(Type type) => comps.Where(type.IsInstanceOfType).ToArray();
 		public T[] GetComponents<T>() => comps.OfType<T>().ToArray();
 

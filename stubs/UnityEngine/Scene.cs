@@ -47,7 +47,8 @@ namespace UnityEngine
 		internal static void Progress() { if (pendingOp != null) pendingOp.progress = Math.Min(0.9f, pendingOp.progress + 0.3f); }
 		internal static void EndOfFrame()
 		{
-			if (pending == null) return;
+			// An asynchronous load shows its progress for a few frames first.
+			if (pending == null || pendingOp != null && pendingOp.progress < 0.9f) return;
 			string name = pending; AsyncOperation op = pendingOp;
 			pending = null; pendingOp = null;
 			Load(name);
@@ -349,12 +350,14 @@ namespace UnityEngine
 	{
 		public static float Step = 0.02f;
 		public static int RealSleepMs = 1;
+		internal static int mainThread;
 
 		public static void Init(string dataPath, string persistentDataPath)
 		{
 			Application.dataPath = Path.GetFullPath(dataPath).TrimEnd('/');
 			Application.persistentDataPath = Path.GetFullPath(persistentDataPath).TrimEnd('/');
 			Directory.CreateDirectory(Application.persistentDataPath);
+			mainThread = Environment.CurrentManagedThreadId;
 			Engine.Reset(); Time.Reset(); Application.Reset(); PlayerPrefs.Reset(); Screen.Reset(); Random.Reset();
 			Input.inputString = "";
 			SceneLoader.ResetCache();
