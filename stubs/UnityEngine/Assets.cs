@@ -100,14 +100,18 @@ namespace UnityEngine
 		readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 		public float speed { get; set; } = 1;
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-		// The state last asked for; there is no animation to play.
-		internal string state;
-		public void Play(string stateName) => state = stateName;
-		public void Play(string stateName, int layer) => state = stateName;
-		public void Play(string stateName, int layer, float normalizedTime) => state = stateName;
-		public void CrossFade(string stateName, float transitionDuration) => state = stateName;
-		public void CrossFade(string stateName, float transitionDuration, int layer) => state = stateName;
-		public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime) => state = stateName;
+		// There are no clips: the state last asked for plays for one second (at speed 1) from where it was started.
+		internal const float clipLength = 1;
+		string state;
+		float startTime;
+		void Enter(string stateName, float normalizedTime) { state = stateName; startTime = Time.time - normalizedTime * clipLength; }
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo { name = state, length = clipLength, normalizedTime = state == null ? 0 : (Time.time - startTime) * speed / clipLength };
+		public void Play(string stateName) => Enter(stateName, 0);
+		public void Play(string stateName, int layer) => Enter(stateName, 0);
+		public void Play(string stateName, int layer, float normalizedTime) => Enter(stateName, normalizedTime);
+		public void CrossFade(string stateName, float transitionDuration) => Enter(stateName, 0);
+		public void CrossFade(string stateName, float transitionDuration, int layer) => Enter(stateName, 0);
+		public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime) => Enter(stateName, normalizedTime);
 		public void SetInteger(string name, int value) => parameters[name] = value;
 		public int GetInteger(string name) => parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
 		public void SetBool(string name, bool value) => parameters[name] = value;
@@ -116,6 +120,14 @@ namespace UnityEngine
 		public float GetFloat(string name) => parameters.TryGetValue(name, out object v) && v is float f ? f : 0;
 		public void SetTrigger(string name) => parameters[name] = true;
 		public void ResetTrigger(string name) => parameters.Remove(name);
+	}
+
+	public struct AnimatorStateInfo
+	{
+		internal string name;
+		public float normalizedTime { get; internal set; }
+		public float length { get; internal set; }
+		public bool IsName(string n) => name == n;
 	}
 
 	public enum AudioRolloffMode { Logarithmic, Linear, Custom }
