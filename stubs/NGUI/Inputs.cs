@@ -7,8 +7,6 @@ public class UIInput : MonoBehaviour, IScreenText
 {
 	public enum InputType { Standard, AutoCorrect, Password }
 
-	public static UIInput current;
-
 	public UILabel label;
 	public InputType inputType = InputType.Standard;
 	public List<EventDelegate> onSubmit = new List<EventDelegate>();
@@ -96,12 +94,10 @@ public class UIInput : MonoBehaviour, IScreenText
 		value = v;
 	}
 
-	// Runs onSubmit with current set, then lets go of the selection, as the return key does.
+	// Runs onSubmit, then lets go of the selection, as the return key does.
 	void Submit()
 	{
-		current = this;
-		try { EventDelegate.Execute(onSubmit); }
-		finally { current = null; }
+		EventDelegate.Execute(onSubmit);
 		isSelected = false;
 	}
 }

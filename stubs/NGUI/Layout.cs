@@ -135,8 +135,8 @@ public class UIScrollView : MonoBehaviour
 			int px = (int)w.pivot % 3, py = (int)w.pivot / 3;
 			float left = p.x - w.width * px * 0.5f, top = p.y + w.height * py * 0.5f;
 			Vector2 lo = new Vector2(left, top - w.height), hi = new Vector2(left + w.width, top);
-			min = any ? Vector2.Min(min, lo) : lo;
-			max = any ? Vector2.Max(max, hi) : hi;
+			min = any ? new Vector2(Mathf.Min(min.x, lo.x), Mathf.Min(min.y, lo.y)) : lo;
+			max = any ? new Vector2(Mathf.Max(max.x, hi.x), Mathf.Max(max.y, hi.y)) : hi;
 			any = true;
 		}
 		if (!any) return;
@@ -198,7 +198,7 @@ public class UICenterOnChild : MonoBehaviour
 		foreach (Transform t in NGUITools.ActiveChildren(transform))
 		{
 			Vector3 p = NGUITools.PositionIn(t, sv.transform);
-			float d = (new Vector2(p.x, p.y) - centre).sqrMagnitude;
+			float d = (new Vector3(p.x, p.y, 0f) - (Vector3)centre).sqrMagnitude;
 			if (d < min)
 			{
 				min = d;
@@ -247,8 +247,6 @@ public class UIWrapContent : MonoBehaviour
 	public delegate void OnInitializeItem(GameObject go, int wrapIndex, int realIndex);
 
 	public int itemSize = 100;
-	public int minIndex;
-	public int maxIndex;
 	public OnInitializeItem onInitializeItem;
 
 	protected List<Transform> mChildren = new List<Transform>();
@@ -267,7 +265,7 @@ public class UIWrapContent : MonoBehaviour
 			mChildren[i].localPosition = Horizontal ? new Vector3(i * itemSize, 0f, 0f) : new Vector3(0f, -i * itemSize, 0f);
 			UpdateItem(mChildren[i], i);
 		}
-		if (mScroll != null) mLast = mScroll.transform.localPosition;
+		Wrap();
 	}
 
 	bool Horizontal { get { return mScroll == null || mScroll.movement != UIScrollView.Movement.Vertical; } }
@@ -275,7 +273,12 @@ public class UIWrapContent : MonoBehaviour
 	// As the scroll view moves, an item that leaves the view on one side moves to the other and is refilled.
 	void Update()
 	{
-		if (mScroll == null || mChildren.Count == 0 || mScroll.transform.localPosition == mLast) return;
+		if (mScroll != null && mScroll.transform.localPosition != mLast) Wrap();
+	}
+
+	void Wrap()
+	{
+		if (mScroll == null || mChildren.Count == 0) return;
 		mLast = mScroll.transform.localPosition;
 		float extents = itemSize * mChildren.Count * 0.5f;
 		Vector3 centre = (Vector3)mScroll.ViewCentre() - NGUITools.PositionIn(transform, mScroll.transform);
@@ -286,10 +289,7 @@ public class UIWrapContent : MonoBehaviour
 			float d = Horizontal ? p.x - centre.x : p.y - centre.y;
 			float shift = d < -extents ? extents * 2f : d > extents ? -extents * 2f : 0f;
 			if (shift == 0f) continue;
-			Vector3 to = Horizontal ? new Vector3(p.x + shift, p.y, p.z) : new Vector3(p.x, p.y + shift, p.z);
-			int real = Mathf.RoundToInt((Horizontal ? to.x : to.y) / itemSize);
-			if (minIndex != maxIndex && (real < minIndex || real > maxIndex)) continue;
-			t.localPosition = to;
+			t.localPosition = Horizontal ? new Vector3(p.x + shift, p.y, p.z) : new Vector3(p.x, p.y + shift, p.z);
 			UpdateItem(t, i);
 		}
 	}

@@ -111,8 +111,6 @@ public class TweenScale : UITweener
 
 public class UIPlayAnimation : MonoBehaviour
 {
-	public static UIPlayAnimation current;
-
 	public Animator animator;
 	public string clipName;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
@@ -134,14 +132,13 @@ public class UIPlayAnimation : MonoBehaviour
 		mPlaying = true;
 	}
 
-	// Runs onFinished once the clip has played to its end.
+	// Runs onFinished once the clip has played: the engine's Animator has no clip lengths, so on
+	// the frame after it starts.
 	void Update()
 	{
-		if (!mPlaying || animator == null || animator.GetCurrentAnimatorStateInfo(0).normalizedTime < 1f) return;
+		if (!mPlaying) return;
 		mPlaying = false;
-		current = this;
-		try { EventDelegate.Execute(onFinished); }
-		finally { current = null; }
+		EventDelegate.Execute(onFinished);
 	}
 }
 

@@ -42,7 +42,7 @@ public class UILabel : UIWidget, IScreenText
 	// What the player reads: the text without its colour and style markup.
 	public string ScreenText
 	{
-		get { return string.IsNullOrEmpty(text) ? null : "label " + Quote(NGUIText.StripSymbols(text)); }
+		get { return !enabled || string.IsNullOrEmpty(text) ? null : "label " + Quote(NGUIText.StripSymbols(text)); }
 	}
 
 	// The game's own addition: a new object carrying a label that sizes itself to its text.
@@ -79,7 +79,7 @@ public class UISprite : UIWidget, IScreenText
 	public UIAtlas atlas;
 	public string spriteName = "";
 
-	public string ScreenText { get { return string.IsNullOrEmpty(spriteName) ? null : "sprite " + Quote(spriteName); } }
+	public string ScreenText { get { return !enabled || string.IsNullOrEmpty(spriteName) ? null : "sprite " + Quote(spriteName); } }
 }
 
 public class UITexture : UIWidget, IScreenText
@@ -89,7 +89,7 @@ public class UITexture : UIWidget, IScreenText
 	// The game's own addition: whether the texture is unloaded with the widget (shared ones are kept).
 	public bool IsDestroy = true;
 
-	public string ScreenText { get { return mainTexture == null ? null : "texture " + Quote(mainTexture.name); } }
+	public string ScreenText { get { return !enabled || mainTexture == null ? null : "texture " + Quote(mainTexture.name); } }
 
 	// Takes the texture's own size.
 	public override void MakePixelPerfect()
