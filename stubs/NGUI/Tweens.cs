@@ -132,11 +132,10 @@ public class UIPlayAnimation : MonoBehaviour
 		mPlaying = true;
 	}
 
-	// Runs onFinished once the clip has played: the engine's Animator has no clip lengths, so on
-	// the frame after it starts.
+	// Runs onFinished once the clip has played to its end.
 	void Update()
 	{
-		if (!mPlaying) return;
+		if (!mPlaying || animator == null || animator.GetCurrentAnimatorStateInfo(0).normalizedTime < 1f) return;
 		mPlaying = false;
 		EventDelegate.Execute(onFinished);
 	}
