@@ -13,7 +13,6 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, WP8Player = 20 }
 	public enum LogType { Error, Assert, Warning, Log, Exception }
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
 	public static class Application
 	{
@@ -21,18 +20,11 @@ namespace UnityEngine
 		internal static LogCallback logCallback;
 		public static string dataPath { get; internal set; } = "";
 		public static string persistentDataPath { get; internal set; } = "";
-		public static string streamingAssetsPath => dataPath + "/StreamingAssets";
-		public static string temporaryCachePath => persistentDataPath + "/Cache";
 		// A desktop player: the scripts' Android and iOS branches stay off.
 		public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-		public static bool isEditor => false;
-		public static bool isMobilePlatform => false;
 		public static bool runInBackground { get; set; }
-		public static int targetFrameRate { get; set; } = -1;
 		public static string loadedLevelName { get; internal set; } = "";
-		public static int loadedLevel { get; internal set; } = -1;
-		public static bool isLoadingLevel => SceneLoader.pending != null;
-		public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
+		internal static int loadedLevel = -1;
 		// OpenURL and Quit only record what was asked.
 		public static List<string> openedUrls { get; } = new List<string>();
 		public static bool quitRequested { get; private set; }
@@ -40,13 +32,11 @@ namespace UnityEngine
 		public static void Quit() => quitRequested = true;
 		public static void RegisterLogCallback(LogCallback handler) => logCallback = handler;
 		public static void LoadLevel(string name) => SceneLoader.Request(name, null);
-		public static void LoadLevel(int index) => SceneLoader.Request(SceneLoader.NameAt(index), null);
 		public static AsyncOperation LoadLevelAsync(string name) { var op = new AsyncOperation(); SceneLoader.Request(name, op); return op; }
-		public static AsyncOperation LoadLevelAsync(int index) => LoadLevelAsync(SceneLoader.NameAt(index));
 		internal static void Reset()
 		{
 			logCallback = null; loadedLevelName = ""; loadedLevel = -1; openedUrls.Clear(); quitRequested = false;
-			runInBackground = false; targetFrameRate = -1;
+			runInBackground = false;
 		}
 	}
 
@@ -64,10 +54,6 @@ namespace UnityEngine
 		public static void LogError(object message, Object context) => LogError(message);
 		public static void LogException(Exception e) => Write(LogType.Exception, e.GetType().Name + ": " + e.Message,
 			string.Join("\n", (e.StackTrace ?? "").Split('\n').Where(l => !l.Contains("System.Reflection.") && !l.Contains("InvokeStub_"))));
-		public static void LogException(Exception e, Object context) => LogException(e);
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void Break() { }
-		public static bool isDebugBuild => true;
 
 		static void Write(LogType type, string message, string stack)
 		{
@@ -84,14 +70,6 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class WWWForm
-	{
-		readonly List<string> parts = new List<string>();
-		public void AddField(string field, string value) => parts.Add(WWW.EscapeURL(field) + "=" + WWW.EscapeURL(value));
-		public void AddField(string field, int value) => AddField(field, value.ToString());
-		public byte[] data => Encoding.UTF8.GetBytes(string.Join("&", parts));
-	}
-
 	// file:// and the player's own jar:file://X!/assets/Y are read at once; http(s):// is requested for real on a background thread.
 	public class WWW : IDisposable
 	{
@@ -101,7 +79,6 @@ namespace UnityEngine
 		string err;
 		public string url { get; }
 		public WWW(string url) : this(url, (byte[])null, null) { }
-		public WWW(string url, WWWForm form) : this(url, form.data, null) { }
 		public WWW(string url, byte[] postData) : this(url, postData, null) { }
 		public WWW(string url, byte[] postData, Hashtable headers)
 		{
@@ -143,7 +120,6 @@ namespace UnityEngine
 		}
 		public bool isDone => done;
 		public float progress => done ? 1 : 0;
-		public float uploadProgress => done ? 1 : 0;
 		public string error => done ? err : null;
 		public byte[] bytes => done ? data ?? Array.Empty<byte>() : Array.Empty<byte>();
 		public string text { get { string s = Encoding.UTF8.GetString(bytes); return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s; } }
@@ -182,7 +158,6 @@ namespace UnityEngine
 		public static string GetString(string key, string defaultValue) => Get(key, "string") ?? defaultValue;
 		public static bool HasKey(string key) => Prefs.ContainsKey(key);
 		public static void DeleteKey(string key) { if (Prefs.Remove(key)) Save(); }
-		public static void DeleteAll() { Prefs.Clear(); Save(); }
 		public static void Save()
 		{
 			if (prefs == null) return;
@@ -192,18 +167,15 @@ namespace UnityEngine
 	}
 
 	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
 	public static class Screen
 	{
 		public static int width { get; private set; } = 960;
 		public static int height { get; private set; } = 640;
-		public static bool fullScreen { get; set; }
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-		public static float dpi => 96;
-		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Landscape;
-		public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
-		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
-		internal static void Reset() { width = 960; height = 640; fullScreen = false; sleepTimeout = SleepTimeout.SystemSetting; }
+		// The desktop's resolution; SetResolution changes the player's width and height.
+		public static Resolution currentResolution => new Resolution { width = 960, height = 640 };
+		public static void SetResolution(int w, int h, bool full) { width = w; height = h; }
+		internal static void Reset() { width = 960; height = 640; sleepTimeout = SleepTimeout.SystemSetting; }
 	}
 
 	public static class SystemInfo
@@ -216,10 +188,6 @@ namespace UnityEngine
 				return string.Concat(h.Select(b => b.ToString("x2")));
 			}
 		}
-		public static string deviceModel => "PC";
-		public static string deviceName => Environment.MachineName;
-		public static string operatingSystem => Environment.OSVersion.ToString();
-		public static int systemMemorySize => 4096;
 	}
 
 	public static class Input
@@ -229,18 +197,9 @@ namespace UnityEngine
 	}
 
 	// The Java bridge of an Android device; this player is a desktop one, so the calls go nowhere.
-	public class AndroidJavaObject : IDisposable
+	public class AndroidJavaClass
 	{
-		public AndroidJavaObject(string className, params object[] args) { }
-		public void Call(string methodName, params object[] args) { }
-		public T Call<T>(string methodName, params object[] args) => default;
+		public AndroidJavaClass(string className) { }
 		public void CallStatic(string methodName, params object[] args) { }
-		public T CallStatic<T>(string methodName, params object[] args) => default;
-		public T GetStatic<T>(string fieldName) => default;
-		public void Dispose() { }
-	}
-	public class AndroidJavaClass : AndroidJavaObject
-	{
-		public AndroidJavaClass(string className) : base(className) { }
 	}
 }

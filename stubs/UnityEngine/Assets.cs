@@ -33,25 +33,14 @@ namespace UnityEngine
 	}
 	public class Texture2D : Texture
 	{
-		public Texture2D() { }
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
 	}
 	public class Sprite : Object
 	{
 		public Texture2D texture { get; internal set; }
 	}
-	public class Material : Object
-	{
-		public Material() { }
-		public Material(Material source) { name = source.name; mainTexture = source.mainTexture; color = source.color; }
-		public Texture mainTexture { get; set; }
-		public Color color { get; set; } = Color.white;
-	}
+	public class Material : Object { }
 	public class Font : Object { }
-	public class AudioClip : Object
-	{
-		public float length { get; internal set; }
-	}
+	public class AudioClip : Object { }
 	public class RuntimeAnimatorController : Object { }
 
 	public class AssetBundle : Object
@@ -60,13 +49,11 @@ namespace UnityEngine
 		public Object Load(string name) => Load(name, typeof(Object));
 		public Object Load(string name, Type type) => Resources.Blank(name, type);
 		public AssetBundleRequest LoadAsync(string name, Type type) => new AssetBundleRequest { asset = Load(name, type) };
-		public void Unload(bool unloadAllLoadedObjects) => destroyed = true;
 	}
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
 		public float progress { get; internal set; }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 	public class AssetBundleRequest : AsyncOperation
 	{
@@ -74,15 +61,10 @@ namespace UnityEngine
 		public Object asset { get; internal set; }
 	}
 
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 	public sealed class Camera : Behaviour
 	{
 		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0);
 		public float orthographicSize { get; set; } = 1;
-		public bool orthographic { get; set; } = true;
-		public float depth { get; set; }
-		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-		public int cullingMask { get; set; } = -1;
 		// The first enabled camera tagged MainCamera.
 		public static Camera main
 		{
@@ -105,7 +87,7 @@ namespace UnityEngine
 		string state;
 		float startTime;
 		void Enter(string stateName, float normalizedTime) { state = stateName; startTime = Time.time - normalizedTime * clipLength; }
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo { name = state, length = clipLength, normalizedTime = state == null ? 0 : (Time.time - startTime) * speed / clipLength };
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo { name = state, normalizedTime = state == null ? 0 : (Time.time - startTime) * speed / clipLength };
 		public void Play(string stateName) => Enter(stateName, 0);
 		public void Play(string stateName, int layer) => Enter(stateName, 0);
 		public void Play(string stateName, int layer, float normalizedTime) => Enter(stateName, normalizedTime);
@@ -113,21 +95,13 @@ namespace UnityEngine
 		public void CrossFade(string stateName, float transitionDuration, int layer) => Enter(stateName, 0);
 		public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime) => Enter(stateName, normalizedTime);
 		public void SetInteger(string name, int value) => parameters[name] = value;
-		public int GetInteger(string name) => parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
-		public void SetBool(string name, bool value) => parameters[name] = value;
-		public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
-		public void SetFloat(string name, float value) => parameters[name] = value;
-		public float GetFloat(string name) => parameters.TryGetValue(name, out object v) && v is float f ? f : 0;
 		public void SetTrigger(string name) => parameters[name] = true;
-		public void ResetTrigger(string name) => parameters.Remove(name);
 	}
 
 	public struct AnimatorStateInfo
 	{
 		internal string name;
 		public float normalizedTime { get; internal set; }
-		public float length { get; internal set; }
-		public bool IsName(string n) => name == n;
 	}
 
 	public enum AudioRolloffMode { Logarithmic, Linear, Custom }
@@ -136,24 +110,19 @@ namespace UnityEngine
 		public AudioClip clip { get; set; }
 		public bool loop { get; set; }
 		public bool playOnAwake { get; set; } = true;
-		public bool mute { get; set; }
-		public float volume { get; set; } = 1;
-		public float pitch { get; set; } = 1;
 		public float dopplerLevel { get; set; } = 1;
 		public float panLevel { get; set; } = 1;
 		public AudioRolloffMode rolloffMode { get; set; }
 		// No sound device: playing only records that the clip plays.
-		public bool isPlaying { get; private set; }
+		internal bool isPlaying;
 		public void Play() => isPlaying = clip != null;
 		public void Stop() => isPlaying = false;
-		public void Pause() => isPlaying = false;
 		public void PlayOneShot(AudioClip c) { }
 	}
 
 	public abstract class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
-		public bool isTrigger { get; set; }
 	}
 	public sealed class BoxCollider : Collider
 	{
@@ -163,13 +132,9 @@ namespace UnityEngine
 	public class Collision
 	{
 		public GameObject gameObject { get; internal set; }
-		public Transform transform => gameObject?.transform;
 	}
 	public sealed class ParticleEmitter : Component
 	{
-		public bool emit { get; set; } = true;
-		public int particleCount { get; private set; }
-		public void ClearParticles() => particleCount = 0;
-		public void Emit() { }
+		public void ClearParticles() { }
 	}
 }

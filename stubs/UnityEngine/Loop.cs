@@ -308,13 +308,10 @@ namespace UnityEngine
 		public static float time { get; internal set; }
 		public static float deltaTime { get; internal set; }
 		public static float fixedTime { get; internal set; }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float timeScale { get; set; } = 1;
+		public static float fixedDeltaTime { get; internal set; } = 0.02f;
 		public static int frameCount { get; internal set; }
 		static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
 		public static float realtimeSinceStartup => (float)clock.Elapsed.TotalSeconds;
-		public static float timeSinceLevelLoad => time - levelLoadTime;
-		internal static float levelLoadTime;
-		internal static void Reset() { time = deltaTime = fixedTime = levelLoadTime = 0; frameCount = 0; fixedDeltaTime = 0.02f; timeScale = 1; }
+		internal static void Reset() { time = deltaTime = fixedTime = 0; frameCount = 0; fixedDeltaTime = 0.02f; }
 	}
 }

@@ -7,15 +7,13 @@ using System.Linq;
 namespace UnityEngine
 {
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum HideFlags { None, HideInHierarchy, HideInInspector, DontSave, NotEditable, HideAndDontSave }
 
 	public class Object
 	{
 		internal bool destroyed;
 		string objName = "";
 		public virtual string name { get => objName; set => objName = value; }
-		public HideFlags hideFlags { get; set; }
-		public int GetInstanceID() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
+		internal int GetInstanceID() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
 		public override string ToString() => name + " (" + GetType().FullName + ")";
 
 		// The engine's null test: a destroyed object equals null and converts to false.
@@ -38,17 +36,8 @@ namespace UnityEngine
 			if (g != null) g.transform.root.gameObject.keep = true;
 		}
 		public static Object Instantiate(Object original) => Engine.Clone(original);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			Object o = Engine.Clone(original);
-			Transform t = (o as GameObject)?.transform ?? (o as Component)?.transform;
-			if (t != null) { t.position = position; t.rotation = rotation; }
-			return o;
-		}
 		public static Object FindObjectOfType(Type type) => Engine.FindObjects(type).FirstOrDefault();
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-		public static Object[] FindObjectsOfType(Type type) => Engine.FindObjects(type).ToArray();
-		public static T[] FindObjectsOfType<T>() where T : Object => Engine.FindObjects(typeof(T)).Cast<T>().ToArray();
 	}
 
 	public sealed class GameObject : Object
@@ -76,8 +65,6 @@ namespace UnityEngine
 		public bool activeSelf => self;
 		internal bool IsAsset => tr.root.gameObject.asset;
 		public bool activeInHierarchy => self && !destroyed && (tr.parent == null ? !asset : tr.parent.gameObject.activeInHierarchy);
-		public bool active { get => activeInHierarchy; set => SetActive(value); }
-		public bool CompareTag(string t) => tag == t;
 
 		public void SetActive(bool value)
 		{
@@ -106,8 +93,6 @@ namespace UnityEngine
 		}
 		public T GetComponent<T>() => GetComponent(typeof(T)) is T t ? t : default;
 		public Component GetComponent(string type) => comps.FirstOrDefault(c => c.GetType().Name == type) ?? (fromData ? Engine.AddFilled(this, Engine.FindType(type)) : null);
-		public Component[] GetComponents(Type type) => comps.Where(type.IsInstanceOfType).ToArray();
-		public T[] GetComponents<T>() => comps.OfType<T>().ToArray();
 
 		IEnumerable<GameObject> Tree(bool inactive)
 		{
@@ -115,21 +100,10 @@ namespace UnityEngine
 			yield return this;
 			foreach (Transform k in tr.kids.ToArray()) foreach (GameObject g in k.go.Tree(inactive)) yield return g;
 		}
-		public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
-		public Component GetComponentInChildren(Type type, bool includeInactive) => Tree(includeInactive).SelectMany(g => g.comps).FirstOrDefault(type.IsInstanceOfType);
-		public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
-		public T GetComponentInChildren<T>(bool includeInactive) => Tree(includeInactive).SelectMany(g => g.comps).OfType<T>().FirstOrDefault();
 		public Component[] GetComponentsInChildren(Type type) => GetComponentsInChildren(type, false);
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive) => Tree(includeInactive).SelectMany(g => g.comps).Where(type.IsInstanceOfType).ToArray();
 		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => Tree(includeInactive).SelectMany(g => g.comps).OfType<T>().ToArray();
-		public Component GetComponentInParent(Type type)
-		{
-			for (Transform t = tr; t != null; t = t.parent)
-				if (t.go.activeInHierarchy) foreach (Component c in t.go.comps) if (type.IsInstanceOfType(c)) return c;
-			return null;
-		}
-		public T GetComponentInParent<T>() => GetComponentInParent(typeof(T)) is T t ? t : default;
 
 		public void SendMessage(string methodName) => Engine.Send(this, methodName, null, false, SendMessageOptions.RequireReceiver);
 		public void SendMessage(string methodName, object value) => Engine.Send(this, methodName, value, true, SendMessageOptions.RequireReceiver);
@@ -143,12 +117,6 @@ namespace UnityEngine
 			bool any = false;
 			foreach (GameObject g in Tree(false)) any |= Engine.Send(g, methodName, value, true, SendMessageOptions.DontRequireReceiver);
 			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-		}
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool any = false;
-			for (Transform t = tr; t != null; t = t.parent) any |= Engine.Send(t.go, methodName, value, true, SendMessageOptions.DontRequireReceiver);
-			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
 		static IEnumerable<GameObject> Live => Engine.roots.ToArray().SelectMany(r => r.Tree(false));
@@ -169,8 +137,6 @@ namespace UnityEngine
 			return Live.FirstOrDefault(g => g.name == name);
 		}
 		public static GameObject FindGameObjectWithTag(string tag) => Live.FirstOrDefault(g => g.tag == tag);
-		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-		public static GameObject[] FindGameObjectsWithTag(string tag) => Live.Where(g => g.tag == tag).ToArray();
 	}
 
 	public class Component : Object
@@ -181,21 +147,13 @@ namespace UnityEngine
 		public override string name { get => go?.name; set { if (go != null) go.name = value; } }
 		public string tag { get => go.tag; set => go.tag = value; }
 		public Camera camera => go.GetComponent<Camera>();
-		public bool CompareTag(string t) => go.tag == t;
 		public Component GetComponent(Type type) => go.GetComponent(type);
 		public T GetComponent<T>() => go.GetComponent<T>();
 		public Component GetComponent(string type) => go.GetComponent(type);
-		public Component[] GetComponents(Type type) => go.GetComponents(type);
-		public T[] GetComponents<T>() => go.GetComponents<T>();
-		public Component GetComponentInChildren(Type type) => go.GetComponentInChildren(type);
-		public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
-		public T GetComponentInChildren<T>(bool includeInactive) => go.GetComponentInChildren<T>(includeInactive);
 		public Component[] GetComponentsInChildren(Type type) => go.GetComponentsInChildren(type);
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive) => go.GetComponentsInChildren(type, includeInactive);
 		public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
-		public Component GetComponentInParent(Type type) => go.GetComponentInParent(type);
-		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
 		public Component AddComponent(Type type) => go.AddComponent(type);
 		public T AddComponent<T>() where T : Component => go.AddComponent<T>();
 		public void SendMessage(string methodName) => go.SendMessage(methodName);
@@ -205,7 +163,6 @@ namespace UnityEngine
 		public void BroadcastMessage(string methodName) => go.BroadcastMessage(methodName);
 		public void BroadcastMessage(string methodName, object value) => go.BroadcastMessage(methodName, value);
 		public void BroadcastMessage(string methodName, object value, SendMessageOptions options) => go.BroadcastMessage(methodName, value, options);
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.SendMessageUpwards(methodName, value, options);
 	}
 
 	public class Behaviour : Component
@@ -224,17 +181,14 @@ namespace UnityEngine
 				}
 			}
 		}
-		public bool isActiveAndEnabled => on && go != null && go.activeInHierarchy;
 	}
 
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool awoken, isOn, started;
-		public bool useGUILayout { get; set; } = true;
 		public static void print(object message) => Debug.Log(message);
 
 		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartRoutine(this, routine, null);
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) => Engine.StartRoutine(this, routine, null);
 		public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
@@ -242,17 +196,12 @@ namespace UnityEngine
 			if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType)) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
 			return Engine.StartRoutine(this, (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null), methodName);
 		}
-		public void StopCoroutine(string methodName) => Engine.StopRoutines(this, r => r.method == methodName);
-		public void StopCoroutine(IEnumerator routine) => Engine.StopRoutines(this, r => r.stack.Count > 0 && r.stack.Last() == routine);
-		public void StopCoroutine(Coroutine routine) => Engine.StopRoutines(this, r => r == routine);
 		public void StopAllCoroutines() => Engine.StopRoutines(this, r => true);
 
 		public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.Call { mb = this, method = methodName, at = Time.time + time, repeat = -1 });
 		public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.invokes.Add(new Engine.Call { mb = this, method = methodName, at = Time.time + time, repeat = repeatRate });
 		public void CancelInvoke() => Engine.invokes.RemoveAll(c => c.mb == (object)this);
 		public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(c => c.mb == (object)this && c.method == methodName);
-		public bool IsInvoking() => Engine.invokes.Any(c => c.mb == (object)this);
-		public bool IsInvoking(string methodName) => Engine.invokes.Any(c => c.mb == (object)this && c.method == methodName);
 	}
 
 	public class Transform : Component, IEnumerable
@@ -266,18 +215,15 @@ namespace UnityEngine
 		public Vector3 localScale { get => scale; set => scale = value; }
 		public Quaternion localRotation { get => rot; set { rot = value; euler = value.eulerAngles; } }
 		public Vector3 localEulerAngles { get => euler; set { euler = value; rot = Quaternion.Euler(value); } }
-		public Vector3 lossyScale => par == null ? scale : Vector3.Scale(par.lossyScale, scale);
+		internal Vector3 lossyScale => par == null ? scale : Vector3.Scale(par.lossyScale, scale);
 		// World values ignore the parents' rotation (the UI does not rotate its containers).
 		public Vector3 position
 		{
 			get => par == null ? pos : par.position + Vector3.Scale(par.lossyScale, pos);
 			set { if (par == null) pos = value; else { Vector3 s = par.lossyScale, d = value - par.position; pos = new Vector3(s.x == 0 ? 0 : d.x / s.x, s.y == 0 ? 0 : d.y / s.y, s.z == 0 ? 0 : d.z / s.z); } }
 		}
-		public Quaternion rotation { get => par == null ? rot : par.rotation * rot; set => localRotation = value; }
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 
 		public Transform parent { get => par; set => SetParent(value, true); }
-		public void SetParent(Transform p) => SetParent(p, true);
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			if (p == par) return;
@@ -301,9 +247,6 @@ namespace UnityEngine
 			par.kids.Insert(Math.Max(0, Math.Min(index, par.kids.Count)), this);
 		}
 		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-		public void SetAsFirstSibling() => SetSiblingIndex(0);
-		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.par) if (t == p) return true; return false; }
-		public void DetachChildren() { foreach (Transform k in kids.ToArray()) k.parent = null; }
 		public IEnumerator GetEnumerator() => kids.ToList().GetEnumerator();
 
 		public Transform Find(string name)
@@ -322,9 +265,6 @@ namespace UnityEngine
 			return t;
 		}
 		public Transform FindChild(string name) => Find(name);
-		public void Translate(Vector3 v) => pos += v;
-		public void Rotate(Vector3 e) => localEulerAngles += e;
-		public void LookAt(Transform target) { }
 	}
 
 	public sealed class Coroutine : YieldInstruction

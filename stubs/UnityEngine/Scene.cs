@@ -67,7 +67,6 @@ namespace UnityEngine
 			List<GameObject> made = Build(objs.EnumerateArray(), false);
 			Application.loadedLevelName = name;
 			Application.loadedLevel = sceneNames.IndexOf(name);
-			Time.levelLoadTime = Time.time;
 			foreach (GameObject g in made) if (g.activeInHierarchy) Engine.Wake(g);
 			foreach (MonoBehaviour mb in Engine.all.ToArray())
 				if (mb.isOn && Engine.FindMethod(mb.GetType(), "OnLevelWasLoaded", true) is MethodInfo m) Engine.Invoke(mb, m, Application.loadedLevel);
