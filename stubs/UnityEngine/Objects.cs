@@ -265,6 +265,7 @@ namespace UnityEngine
 			return t;
 		}
 		public Transform FindChild(string name) => Find(name);
+		public void Rotate(float x, float y, float z) => localEulerAngles += new Vector3(x, y, z);
 	}
 
 	public sealed class Coroutine : YieldInstruction
