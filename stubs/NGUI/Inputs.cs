@@ -57,7 +57,7 @@ public class UIInput : MonoBehaviour, IScreenText
 	public void OnSelect(bool isSelected)
 	{
 		if (isSelected && !UIButton.Reachable(gameObject)) return;
-		if (mDefaultText == null) mDefaultText = defaultText;
+		mDefaultText = defaultText;
 		mSelected = isSelected;
 		mSelectAll = isSelected;
 		UpdateLabel();
@@ -65,7 +65,7 @@ public class UIInput : MonoBehaviour, IScreenText
 
 	public void UpdateLabel()
 	{
-		if (mDefaultText == null) mDefaultText = defaultText;
+		mDefaultText = defaultText;
 		if (label != null) label.text = mValue.Length == 0 && !mSelected ? mDefaultText : Shown(mValue);
 	}
 
