@@ -28,7 +28,8 @@ public class PveMainPage : BaseUI
     {
         get
         {
-            if (mPveList == null)
+            // Built once the tables are loaded; the rows stay the same objects after that.
+            if (mPveList == null || mPveList.Count == 0)
             {
                 mPveList = new List<PveData>();
                 List<PvePlot> plots = new List<PvePlot>(GlobalData.PvePlotTable);
@@ -82,7 +83,11 @@ public class PveMainPage : BaseUI
     {
         ControlFight.mControlFight.UpdateIcon(grid, head, index, plots);
         head.transform.Find("lock").gameObject.SetActive(!isOpen);
-        head.GetComponent<BoxCollider>().enabled = isOpen;
+        BoxCollider box = head.GetComponent<BoxCollider>();
+        if (box != null)
+        {
+            box.enabled = isOpen;
+        }
     }
 
     private static bool IsOpen(PvePlot plot)
