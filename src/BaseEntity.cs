@@ -54,7 +54,7 @@ public class BaseEntity
 	{
 	}
 
-	// A CSV cell that is empty or not a number leaves a number field at its default.
+	// A value that does not convert (an empty CSV cell, text in a number field) leaves the default.
 	void SetField(FieldInfo f, object value)
 	{
 		if (value == null || f.FieldType.IsInstanceOfType(value))
@@ -71,6 +71,9 @@ public class BaseEntity
 			f.SetValue(this, Convert.ChangeType(value, f.FieldType, CultureInfo.InvariantCulture));
 		}
 		catch (FormatException)
+		{
+		}
+		catch (InvalidCastException)
 		{
 		}
 	}
