@@ -1251,7 +1251,7 @@ public class BaseUI : BaseMono
         return page;
 	}
 
-	public static void CloseCurrentPage(bool isRemove, bool isDestroy = true)
+	public static void CloseCurrentPage(bool isRemove = false, bool isDestroy = true)
 	{
         string lastPageTag = GetLastPageTag();
 
@@ -1325,7 +1325,7 @@ public class BaseUI : BaseMono
         return page;
 	}
 
-	public static BaseUI OpenPage(string t, bool isAdd)
+	public static BaseUI OpenPage(string t, bool isAdd = true)
 	{
         if (t == string.Empty)
         {

@@ -27,6 +27,9 @@ public class CardConfig {
 	/// Move divides deltaTime by framerate, so Speed is in units per 0.02 s.
 	/// </summary>
 	public static float framerate = 0.02f;
+	// Five-element skill ids, 1 to 13 (RhythmConfig.wxSkillList is indexed by them).
+	public enum Wx_Skill { Black_Tiger1 = 1, Black_Tiger2, Black_Tiger3, Black_Tiger4, Black_Tiger5, Black_Tiger6, Black_Tiger7,
+		Black_Tiger8, Black_Tiger9, Black_Tiger10, Black_Tiger11, Black_Tiger12, Black_Tiger13 }
 }
 
 public class CardData : BaseEntity {

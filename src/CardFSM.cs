@@ -206,6 +206,7 @@ public class CardState {
 		Death,
 		Skill,
 		Kill_Skill,
+		Attack = GongJi, Def = ShouJi, KillSkill = Kill_Skill, // the names the card states use
 	}
 	
 	protected CardState(int type = 1 ,Control parent = null) {

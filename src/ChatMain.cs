@@ -11,7 +11,7 @@ public class ChatMain: ChatData
 	{
 		if(mChat == null )
 		{
-			MainPageUI page = (MainPageUI)cachedtagUITable[Tags.mainPage];
+			MainPageUI page = (MainPageUI)BaseUI.cachedtagUITable[Tags.mainPage];
 			mChat = page.buttons[17].transform.Find("Background/Child");
 			mAnimator = page.buttons[17].GetComponent<Animator>();
 		}

@@ -3,6 +3,7 @@ using System.Collections;
 
 public class Config 
 {
+    public enum Fight_Result { WIN = 1 } // BattleData.Result: 1 is a win
     /// <summary>
     /// Connection target; ip, port and zone together pick the server and zone the client logs into,
     /// so all three must agree with the server setup.

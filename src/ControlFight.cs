@@ -1231,7 +1231,7 @@ public class ControlFight : BaseUI
             }
             else
             {
-                BattleEndData mEndData = new BattleEndData((int)mType, mData, null);
+                BattleEndData mEndData = new BattleEndData((int)mType, mData, (PveInfo)null);
                 mMissionFailNew.UpdateInfo(mEndData);
             }
 
@@ -1263,7 +1263,7 @@ public class ControlFight : BaseUI
             else
             if (mType == BattleType.WgPve || mType == BattleType.WgPvp)
             {
-                mEndData = new BattleEndData((int)mType, mData, null);
+                mEndData = new BattleEndData((int)mType, mData, (PveInfo)null);
             }
             else if (mType == BattleType.Pvp)
             {
@@ -1275,22 +1275,22 @@ public class ControlFight : BaseUI
             else if (mType == BattleType.JfPvp)
             {
                 Pvp mPvp = (Pvp)GlobalData.PvpList[((int)mType).ToString()];
-                mEndData = new BattleEndData((int)mType, mData, null);
+                mEndData = new BattleEndData((int)mType, mData, (PveInfo)null);
             }
 
             else if (mType == BattleType.LdPvp)
             {
                 Pvp mPvp = (Pvp)GlobalData.PvpList[((int)mType).ToString()];
-                mEndData = new BattleEndData((int)mType, mData, null);
+                mEndData = new BattleEndData((int)mType, mData, (PveInfo)null);
             }
 
             else if (mType == BattleType.BzPvp)
             {
-                mEndData = new BattleEndData((int)mType, mData, null);
+                mEndData = new BattleEndData((int)mType, mData, (PveInfo)null);
             }
             else
             {
-                mEndData = new BattleEndData((int)mType, mData, null);
+                mEndData = new BattleEndData((int)mType, mData, (PveInfo)null);
             }
 
             EndRes();

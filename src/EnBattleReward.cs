@@ -59,7 +59,7 @@ public class EnBattleReward  : BaseEntity
     /// Level is 1 for display, or 0 to hide it. A missing CSV row gives an empty CsvData, so the
     /// hero is never null.
     /// </summary>
-    public static UserHero GetUserHero(int id, int object_id, int num,int wx_skill_id, bool is_show_level)
+    public static UserHero GetUserHero(int id, int object_id, int num,int wx_skill_id = 0, bool is_show_level = true)
     {
         var hr = new UserHero();
         hr.id = id;

@@ -11,6 +11,7 @@ public class ExchangeItem  : BaseEntity
     /// 对应类型
     /// </summary>
     public int type;
+    public enum Type { item, equip } // item_id reads item for 0, Equip otherwise
     public int exchange_type;
     public int num;
     public int level;

@@ -23,6 +23,7 @@ public class HeroBagEquipTabPage : BaseUI, IDisplayDataUI<UserEquipment>, IDispl
         AddLineUpHeroEquip,//武将页添加装备
         IntensifyEquip,//装备系统页 装备强化
         AddResolveHeroEquip,//熔炼武将页添加装备
+        Normal = EquipBag, AddIntensifyEquip = IntensifyEquip,
     }
 
     private const int maxInstanceCount = 3;//最大实例数
@@ -226,7 +227,7 @@ public class HeroBagEquipTabPage : BaseUI, IDisplayDataUI<UserEquipment>, IDispl
     /// overloads below. The smelting sub-page also stores the ids to exclude and the type here,
     /// since the next overload only stores them for the other sub-pages.
     /// </summary>
-    public void Initialize(bool isResetSelection, SubPage sp, bool isH, UserHero uh = null, int aType = 0, UserEquipment ue = null, int[] arrUeId = null)
+    public void Initialize(bool isResetSelection, SubPage sp, bool isH = false, UserHero uh = null, int aType = 0, UserEquipment ue = null, int[] arrUeId = null)
     {
         curSubPage = sp;
 

@@ -35,8 +35,16 @@ public class HeroBagUI : BaseUI
         /// <summary>
         /// 物品分解.
         /// </summary>
-        AddResolveHeroEquip
+        AddResolveHeroEquip,
+        // The names other pages open the bag with.
+        LookUpAndUseItem = DefaultBag, AddHeroFromAttributeFragment = AddAttributeChangeHero, baiJiang = AddAllAttributeCompoundHero,
+        AddEquipment = AddLineUpHeroEquip, Resolve = AddResolveHeroEquip
     }
+
+    /// <summary>
+    /// The add type (aType) of a pick page: 1 adds to an empty slot, 2 replaces the hero there.
+    /// </summary>
+    public static class WindowType { public const int Normal = 1, AddHero = 2; }
 
     /// <summary>
     /// Static, so the page type chosen by the last Initialize call survives closing and reopening
@@ -486,7 +494,7 @@ public class HeroBagUI : BaseUI
                 else if (pageType == PageType.AddResolveHeroEquip)
                 {
                     heroRegion.GetComponent<HeroBagHeroTabPage>().Initialize(true,HeroBagHeroTabPage.SubPage.AddResolveHeroEquip,
-                        targetHero,addType,targetItem,arrIds:arrUserHeroId);
+                        targetHero,addType,targetItem,arrUhId:arrUserHeroId);
                 }
                 else if (pageType == PageType.AddInheritHero)
                 {
@@ -519,7 +527,7 @@ public class HeroBagUI : BaseUI
                 }
                 else if (pageType == PageType.AddResolveHeroEquip)
                 {
-                    equipRegion.GetComponent<HeroBagEquipTabPage>().Initialize(true, HeroBagEquipTabPage.SubPage.AddResolveHeroEquip, isHorse, targetHero, addType, arrIds: arrUserEquipmentId);
+                    equipRegion.GetComponent<HeroBagEquipTabPage>().Initialize(true, HeroBagEquipTabPage.SubPage.AddResolveHeroEquip, isHorse, targetHero, addType, arrUeId: arrUserEquipmentId);
                 }
             }
             else if (curBagStoreType == BagStoreType.Skill)

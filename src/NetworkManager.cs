@@ -304,7 +304,7 @@ public class NetworkManager : MonoBehaviour
     }
 
 
-    public void SendRequest(ISFSObject data, string cmd, bool isShowActivity, OnLoadDataFinish onSuccess)
+    public void SendRequest(ISFSObject data, string cmd, bool isShowActivity = false, OnLoadDataFinish onSuccess = null)
     {
         SendRequest(data, cmd, isShowActivity, onSuccess, 0, false);
     }

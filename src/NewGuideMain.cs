@@ -23,6 +23,7 @@ public class NewGuideMain : MonoBehaviour
         InheriteGuide=7, // 继承
         DbattleGuide=8,// 对局
     }
+    public enum Tutorial { TupoGuide = Type.BuildingGuide } // BuildingGuide runs the plunder (rob fragments) steps
     public GameObject  mJiantou;
     
     public GameObject[] mObjList;

@@ -44,7 +44,7 @@ public class ReceiveItem : BaseUI
 	/// non-null for them. Types 3 and 4 cast be_1 and be_2 to UserHero, and 5, 6 and 8 cast them to
 	/// UserEquipment.
 	/// </summary>
-	public void Initialize(int id, int type, UIEventListener.VoidDelegate Del,
+	public void Initialize(int id, int type = 0, UIEventListener.VoidDelegate Del = null,
                            int Depth = -1, float x = 0, float y = 0, 
 	                       BaseEntity be_1 = null, BaseEntity be_2 = null, UserBag ub = null)
 	{

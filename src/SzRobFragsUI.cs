@@ -148,7 +148,7 @@ public class SzRobFragsUI : BaseUI
         }
     }
 
-    public void Initialize(ISFSObject dt, int frag_id, Building uc, ControlFight.VoidDelegate Del)
+    public void Initialize(ISFSObject dt, int frag_id, Building uc, ControlFight.VoidDelegate Del = null)
     {
         mNewGuide = new NewGuide.VoidDel(NewGuideMain.Instance.gameObject.GetComponent<BuildingGuide>().BuildSz);
         // Any earlier timer is destroyed before the page is rebuilt.

@@ -19,6 +19,9 @@ public class TileAnimation : CommAnimation
 	public RestrainUI mRestrainUI;
 	public SkillAnimation mSkillAni;
 	public UILabel[] mItemList = new UILabel[3];//跳字效果 HP 
+	public GameObject mCamera;//the battle view's camera, shown while a fight plays
+	public GameObject mDps;//parent of the HP numbers and hit effects, emptied by ControlFight.SetSkill
+	public AttackAnimation mAttackAnimation;
 
 	public Vector3 mInitAv3 = new Vector3(-160, -35, 0);
 	public Vector3 mInitDv3 = new Vector3(160, 75, 0);
@@ -407,6 +410,73 @@ public class TileAnimation : CommAnimation
 			{
 				yield return StartCoroutine(ControlFight.mTileAni.AddHpShow(obj, dps, -10f, Isbool));
 			}
+		}
+	}
+
+	/// <summary>
+	/// HP numbers over a card, as BattleMain shows them: damage from jshp, heal from addhp.
+	/// </summary>
+	public IEnumerator HpShow(BoundUI obj, int dps, float z, bool Isbool = true)
+	{
+		yield return StartCoroutine(FloatHp("Battle/Prefabs/Hp/jshp", 99, dps + "", obj, z, Isbool));
+	}
+
+	public IEnumerator AddHpShow(BoundUI obj, int dps, float z, bool Isbool = true)
+	{
+		yield return StartCoroutine(FloatHp("Battle/Prefabs/Hp/addhp", 35, "+" + dps, obj, z, Isbool));
+	}
+
+	/// <summary>
+	/// With Isbool the number first grows twice and shrinks once by 30%; then it floats 100 up and
+	/// is destroyed.
+	/// </summary>
+	private IEnumerator FloatHp(string path, int depth, string text, BoundUI obj, float z, bool Isbool)
+	{
+		UILabel _hp = (Instantiate(Resources.Load(path)) as GameObject).GetComponent<UILabel>();
+		_hp.depth = depth;
+		_hp.transform.parent = mDps.transform;
+		_hp.transform.localScale = Vector3.one;
+		_hp.text = text;
+		_hp.transform.localPosition = new Vector3(obj.transform.localPosition.x, obj.transform.localPosition.y, z);
+		for (int i = 0; Isbool && i < 3; i++)
+		{
+			_hp.transform.localScale += _hp.transform.localScale * (i < 2 ? 0.3f : -0.3f);
+			yield return WaitForSeconds(0.05f);
+		}
+		StartCoroutine(HpRise(_hp));
+		if (!Isbool)
+		{
+			yield return WaitForSeconds(0.02f);
+		}
+	}
+
+	private IEnumerator HpRise(UILabel _hp)
+	{
+		Vector3 v3 = _hp.transform.localPosition + new Vector3(0, 100, 0);
+		// ControlFight.SetSkill may destroy the number on the way.
+		while (_hp != null)
+		{
+			if (_hp.transform.localPosition == v3)
+			{
+				Destroy(_hp.gameObject);
+				break;
+			}
+			_hp.transform.localPosition = Vector3.MoveTowards(_hp.transform.localPosition, v3, ControlFight.PlaySpeed * 2 * (Time.deltaTime / CardConfig.framerate));
+			yield return WaitForFixedUpdate();
+		}
+	}
+
+	/// <summary>
+	/// Shakes the battle camera for a few fixed steps. The steps add up to zero, so shakes that
+	/// overlap still leave the camera where it was.
+	/// </summary>
+	public IEnumerator VibrationScreen()
+	{
+		float[] steps = { 6, -12, 10, -8, 4 };
+		foreach (float x in steps)
+		{
+			mCamera.transform.localPosition += new Vector3(x, x * 0.5f, 0);
+			yield return WaitForFixedUpdate();
 		}
 	}
 

@@ -107,7 +107,7 @@ public class TurnPlate : BaseUI
 		float nowTime = Time.time;
 		mRota = -30;
 		StartCoroutine(RotaAni(index));
-		yield return WaitForSeconds(0.5f);
+		yield return CommAnimation.WaitForSeconds(0.5f);
 		mRota = -20;
 	}
 	/// <summary>
@@ -146,7 +146,7 @@ public class TurnPlate : BaseUI
 			}
 			z = z + mRota;
 			mTP.transform.localRotation =Quaternion.Euler(new Vector3(0, 0, z));
-			yield return WaitForFixedUpdate();
+			yield return CommAnimation.WaitForFixedUpdate();
 		}
 		 RotaEnd();
 
@@ -169,7 +169,7 @@ public class TurnPlate : BaseUI
 			}
 			z = z + mRota* 1; 
 			mTP.transform.localRotation =Quaternion.Euler(new Vector3(0, 0, z));
-			yield return WaitForFixedUpdate();
+			yield return CommAnimation.WaitForFixedUpdate();
 		}
 
 	}

@@ -31,4 +31,16 @@ public class UserEquipment : BaseEntity
         base.InitData();
         this.equipment = (Equipment)GlobalData.equipmentList[this.equipment_id.ToString()];
 	}
+
+	public void CopyFrom(UserEquipment ue)
+	{
+		this.id = ue.id;
+		this.user_id = ue.user_id;
+		this.equipment_id = ue.equipment_id;
+		this.exp = ue.exp;
+		this.level = ue.level;
+		this.hero_id = ue.hero_id;
+		this.hero_id_1 = ue.hero_id_1;
+		this.equipment = ue.equipment;
+	}
 }

@@ -29,4 +29,14 @@ public class UserGift : BaseEntity
         base.InitData();
         this.gift = (Gift)GlobalData.giftList[this.gift_id.ToString()];
 	}
+
+	public void CopyFrom(UserGift ug)
+	{
+		this.id = ug.id;
+		this.user_id = ug.user_id;
+		this.gift_id = ug.gift_id;
+		this.is_get = ug.is_get;
+		this.type = ug.type;
+		this.gift = ug.gift;
+	}
 }
