@@ -47,7 +47,8 @@ namespace UnityEngine
 		internal static void Progress() { if (pendingOp != null) pendingOp.progress = Math.Min(0.9f, pendingOp.progress + 0.3f); }
 		internal static void EndOfFrame()
 		{
-			if (pending == null) return;
+			// An asynchronous load shows its progress for a few frames first.
+			if (pending == null || pendingOp != null && pendingOp.progress < 0.9f) return;
 			string name = pending; AsyncOperation op = pendingOp;
 			pending = null; pendingOp = null;
 			Load(name);
@@ -66,7 +67,6 @@ namespace UnityEngine
 			List<GameObject> made = Build(objs.EnumerateArray(), false);
 			Application.loadedLevelName = name;
 			Application.loadedLevel = sceneNames.IndexOf(name);
-			Time.levelLoadTime = Time.time;
 			foreach (GameObject g in made) if (g.activeInHierarchy) Engine.Wake(g);
 			foreach (MonoBehaviour mb in Engine.all.ToArray())
 				if (mb.isOn && Engine.FindMethod(mb.GetType(), "OnLevelWasLoaded", true) is MethodInfo m) Engine.Invoke(mb, m, Application.loadedLevel);
@@ -349,12 +349,14 @@ namespace UnityEngine
 	{
 		public static float Step = 0.02f;
 		public static int RealSleepMs = 1;
+		internal static int mainThread;
 
 		public static void Init(string dataPath, string persistentDataPath)
 		{
 			Application.dataPath = Path.GetFullPath(dataPath).TrimEnd('/');
 			Application.persistentDataPath = Path.GetFullPath(persistentDataPath).TrimEnd('/');
 			Directory.CreateDirectory(Application.persistentDataPath);
+			mainThread = Environment.CurrentManagedThreadId;
 			Engine.Reset(); Time.Reset(); Application.Reset(); PlayerPrefs.Reset(); Screen.Reset(); Random.Reset();
 			Input.inputString = "";
 			SceneLoader.ResetCache();
