@@ -16,7 +16,8 @@ public class PvePlot : BaseEntity
 	List<Pve> list;
 
 	/// <summary>
-	/// The stages of this section (rows of GlobalData.PveTable), in table order.
+	/// The stages of this section: unless set, the rows of GlobalData.PveTable with its ids, in
+	/// table order.
 	/// </summary>
 	public List<Pve> List
 	{
@@ -27,6 +28,10 @@ public class PvePlot : BaseEntity
 				list = GlobalData.PveTable.FindAll(p => p.pve_principal_id == pve_principal_id && p.pve_section_id == pve_section_id);
 			}
 			return list;
+		}
+		set
+		{
+			list = value;
 		}
 	}
 }

@@ -8,7 +8,7 @@ public class WarsPlayer : BaseEntity
 {
 	public int user_id;
 	public string user_name;
-	public int faction_position;
+	public string faction_position;
 	public int atk_count;
 	public int atk_times;
 	public int def_lose;
