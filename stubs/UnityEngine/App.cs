@@ -46,12 +46,9 @@ namespace UnityEngine
 		public static bool quiet;
 		[ThreadStatic] static bool inCallback;
 		static readonly object gate = new object();
-		public static void Log(object message) => Write(LogType.Log, message?.ToString() ?? "Null", Environment.StackTrace);
-		public static void Log(object message, Object context) => Log(message);
-		public static void LogWarning(object message) => Write(LogType.Warning, message?.ToString() ?? "Null", Environment.StackTrace);
-		public static void LogWarning(object message, Object context) => LogWarning(message);
-		public static void LogError(object message) => Write(LogType.Error, message?.ToString() ?? "Null", Environment.StackTrace);
-		public static void LogError(object message, Object context) => LogError(message);
+		public static void Log(object message) => Write(LogType.Log, message?.ToString() ?? "Null", null);
+		public static void LogWarning(object message) => Write(LogType.Warning, message?.ToString() ?? "Null", null);
+		public static void LogError(object message) => Write(LogType.Error, message?.ToString() ?? "Null", null);
 		public static void LogException(Exception e) => Write(LogType.Exception, e.GetType().Name + ": " + e.Message,
 			string.Join("\n", (e.StackTrace ?? "").Split('\n').Where(l => !l.Contains("System.Reflection.") && !l.Contains("InvokeStub_"))));
 
@@ -64,7 +61,7 @@ namespace UnityEngine
 			Application.LogCallback cb = Application.logCallback;
 			if (cb == null || inCallback || (Player.mainThread != 0 && Environment.CurrentManagedThreadId != Player.mainThread)) return;
 			inCallback = true;
-			try { cb(message, stack, type); }
+			try { cb(message, stack ?? Environment.StackTrace, type); }
 			catch (Exception e) { lock (gate) Console.Error.WriteLine("Exception in the log callback: " + e); }
 			finally { inCallback = false; }
 		}

@@ -142,7 +142,7 @@ namespace UnityEngine
 		{
 			for (Type t = type; t != null && !IsBase(t); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(Own))
-					if (!f.IsInitOnly && !f.IsLiteral && !f.IsNotSerialized && !typeof(Delegate).IsAssignableFrom(f.FieldType)
+					if (!f.IsInitOnly && !f.IsLiteral && !f.IsDefined(typeof(NonSerializedAttribute)) && !typeof(Delegate).IsAssignableFrom(f.FieldType)
 						&& (Outside(t) || f.IsPublic || f.IsDefined(typeof(SerializeField))))
 						yield return f;
 		}
@@ -154,7 +154,7 @@ namespace UnityEngine
 			foreach (FieldInfo f in Serialized(from.GetType()))
 			{
 				object v = f.GetValue(from);
-				if (v != null && !(v is Object) && !(v is string) && !f.FieldType.IsValueType && Elem(v.GetType()) == null && !Outside(f.DeclaringType) && !v.GetType().IsSerializable) continue;
+				if (v != null && !(v is Object) && !(v is string) && !f.FieldType.IsValueType && Elem(v.GetType()) == null && !Outside(f.DeclaringType) && !v.GetType().IsDefined(typeof(SerializableAttribute))) continue;
 				f.SetValue(to, CopyValue(v, map));
 			}
 		}
