@@ -17,8 +17,11 @@ namespace UnityEngine
 		internal static int suspend;
 		internal class Call { public MonoBehaviour mb; public string method; public float at, repeat; }
 
+		// A fresh start: what the last run made counts as destroyed (no script hears of it).
 		internal static void Reset()
 		{
+			void Gone(GameObject g) { g.destroyed = true; foreach (Component c in g.comps) c.destroyed = true; foreach (Transform k in g.tr.kids) Gone(k.go); }
+			foreach (GameObject r in roots) Gone(r);
 			roots = new List<GameObject>(); all = new List<MonoBehaviour>(); routines = new List<Coroutine>();
 			invokes = new List<Call>(); doomed = new List<(Object, float)>(); suspend = 0;
 		}
@@ -182,7 +185,7 @@ namespace UnityEngine
 		}
 		internal static void DestroyNow(Object o)
 		{
-			if (o == null) return;
+			if (ReferenceEquals(o, null) || o.destroyed) return;
 			if (o is GameObject g)
 			{
 				if (g.activeInHierarchy) { g.self = false; Propagate(g, false); }

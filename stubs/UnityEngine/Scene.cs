@@ -115,7 +115,7 @@ namespace UnityEngine
 		}
 
 		static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
-		internal static void ResetCache() => cache.Clear();
+		internal static void ResetCache() { foreach (Object o in cache.Values) if (o is GameObject g) Engine.DestroyNow(g); else if (!ReferenceEquals(o, null)) o.destroyed = true; cache.Clear(); }
 		internal static GameObject Prefab(string path)
 		{
 			if (!prefabs.TryGetValue(path, out JsonElement e)) return null;
@@ -192,7 +192,9 @@ namespace UnityEngine
 		}
 		static object Child(Transform parent, string name, Type t, List<Type> chain)
 		{
-			Transform k = parent.kids.FirstOrDefault(x => x.name == name) ?? Engine.Placeholder(name, parent);
+			Transform k = parent.kids.FirstOrDefault(x => x.name == name);
+			if (k == null && t != typeof(GameObject) && t.IsAbstract) return null;
+			k = k ?? Engine.Placeholder(name, parent);
 			if (t == typeof(GameObject)) return k.go;
 			Component c = k.go.comps.FirstOrDefault(t.IsInstanceOfType);
 			if (c == null && (c = k.go.AddComponent(t)) != null) Fill(c, chain);
