@@ -23,7 +23,7 @@ namespace UnityEngine
 			void Gone(GameObject g) { g.destroyed = true; foreach (Component c in g.comps) c.destroyed = true; foreach (Transform k in g.tr.kids) Gone(k.go); }
 			foreach (GameObject r in roots) Gone(r);
 			roots = new List<GameObject>(); all = new List<MonoBehaviour>(); routines = new List<Coroutine>();
-			invokes = new List<Call>(); doomed = new List<(Object, float)>(); suspend = 0;
+			invokes = new List<Call>(); doomed = new List<(Object, float)>(); suspend = 0; touching = new HashSet<(Collider, Collider)>();
 		}
 
 		const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -280,6 +280,7 @@ namespace UnityEngine
 				Time.fixedTime += Time.fixedDeltaTime;
 				Time.deltaTime = Time.fixedDeltaTime;
 				Each("FixedUpdate");
+				Contacts();
 				Resume(Phase.Fixed);
 			}
 			Time.deltaTime = step;
@@ -299,6 +300,27 @@ namespace UnityEngine
 			foreach (var d in doomed.Where(d => d.at <= Time.time + 1e-4f).ToList()) { doomed.Remove(d); DestroyNow(d.obj); }
 			SceneLoader.EndOfFrame();
 		}
+		// The physics stand-in: box colliders that start to overlap send OnCollisionEnter to the scripts that have it (no bodies move on their own).
+		static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+		static void Contacts()
+		{
+			var now = new HashSet<(Collider, Collider)>();
+			var hearing = all.Where(mb => mb.isOn && FindMethod(mb.GetType(), "OnCollisionEnter", true) != null).Select(mb => mb.gameObject).ToList();
+			var boxes = hearing.Count == 0 ? new List<BoxCollider>() : FindObjects(typeof(BoxCollider)).Cast<BoxCollider>().Where(b => b.enabled).ToList();
+			foreach (BoxCollider a in boxes.Where(b => hearing.Contains(b.gameObject)).ToList())
+				foreach (BoxCollider b in boxes)
+					if (a.gameObject != b.gameObject && Overlap(a, b) && now.Add((a, b)) && !touching.Contains((a, b)))
+						Send(a.gameObject, "OnCollisionEnter", new Collision { gameObject = b.gameObject }, true, SendMessageOptions.DontRequireReceiver);
+			touching = now;
+		}
+		static bool Overlap(BoxCollider a, BoxCollider b)
+		{
+			Vector3 sa = a.transform.lossyScale, sb = b.transform.lossyScale;
+			Vector3 ca = a.transform.position + Vector3.Scale(sa, a.center), cb = b.transform.position + Vector3.Scale(sb, b.center);
+			Vector3 ha = Vector3.Scale(sa, a.size) / 2, hb = Vector3.Scale(sb, b.size) / 2;
+			return Math.Abs(ca.x - cb.x) <= Math.Abs(ha.x) + Math.Abs(hb.x) && Math.Abs(ca.y - cb.y) <= Math.Abs(ha.y) + Math.Abs(hb.y) && Math.Abs(ca.z - cb.z) <= Math.Abs(ha.z) + Math.Abs(hb.z);
+		}
+
 		static void Each(string name)
 		{
 			foreach (MonoBehaviour mb in all.ToArray())
