@@ -146,6 +146,10 @@ namespace UnityEngine
 						&& (Outside(t) || f.IsPublic || f.IsDefined(typeof(SerializeField))))
 						yield return f;
 		}
+		// What the engine can store for a script: plain values, engine objects, [Serializable] classes of the game, arrays and lists of these.
+		static bool Storable(Type t) => t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t)
+			|| (Elem(t) is Type e && Elem(e) == null && Storable(e))
+			|| (t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && !(t.Namespace ?? "").StartsWith("System"));
 		static bool IsRef(Type t) => t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t);
 		static Type Elem(Type t) => t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
 
@@ -153,9 +157,7 @@ namespace UnityEngine
 		{
 			foreach (FieldInfo f in Serialized(from.GetType()))
 			{
-				object v = f.GetValue(from);
-				if (v != null && !(v is Object) && !(v is string) && !f.FieldType.IsValueType && Elem(v.GetType()) == null && !Outside(f.DeclaringType) && !v.GetType().IsDefined(typeof(SerializableAttribute))) continue;
-				f.SetValue(to, CopyValue(v, map));
+				if (Outside(f.DeclaringType) || Storable(f.FieldType)) f.SetValue(to, CopyValue(f.GetValue(from), map));
 			}
 		}
 		static object CopyValue(object v, Dictionary<object, object> map)
@@ -184,7 +186,7 @@ namespace UnityEngine
 			foreach (FieldInfo f in Serialized(c.GetType()))
 			{
 				Type t = f.FieldType;
-				if (f.GetValue(c) != null) continue;
+				if (f.GetValue(c) != null || !Storable(t)) continue;
 				if (t == typeof(string)) f.SetValue(c, "");
 				else if (Elem(t) != null) f.SetValue(c, t.IsArray ? Array.CreateInstance(Elem(t), 0) : Activator.CreateInstance(t));
 				else if (IsRef(t) && !chain.Contains(t)) f.SetValue(c, Child(c.transform, f.Name, t, chain));
