@@ -287,6 +287,7 @@ namespace UnityEngine
 			Each("Update");
 			foreach (Call c in invokes.Where(c => c.at <= Time.time + 1e-4f).ToList())
 			{
+				if (!invokes.Contains(c)) continue;
 				if (c.repeat >= 0) c.at += Math.Max(c.repeat, 1e-4f); else invokes.Remove(c);
 				if (!c.mb) { invokes.Remove(c); continue; }
 				MethodInfo m = FindMethod(c.mb.GetType(), c.method, false);
@@ -332,8 +333,8 @@ namespace UnityEngine
 	{
 		public static float time { get; internal set; }
 		public static float deltaTime { get; internal set; }
-		public static float fixedTime { get; internal set; }
-		public static float fixedDeltaTime { get; internal set; } = 0.02f;
+		internal static float fixedTime { get; set; }
+		internal static float fixedDeltaTime { get; set; } = 0.02f;
 		public static int frameCount { get; internal set; }
 		static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
 		public static float realtimeSinceStartup => (float)clock.Elapsed.TotalSeconds;

@@ -29,7 +29,6 @@ namespace UnityEngine
 		public static void DestroyObject(Object obj) => Engine.Destroy(obj, 0);
 		public static void DestroyObject(Object obj, float t) => Engine.Destroy(obj, t);
 		public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => Engine.DestroyNow(obj);
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject g = target as GameObject ?? (target as Component)?.gameObject;
@@ -56,7 +55,6 @@ namespace UnityEngine
 			comps.Add(tr);
 			Engine.roots.Add(this);
 		}
-		public GameObject(string name, params Type[] components) : this(name) { foreach (Type t in components) AddComponent(t); }
 
 		public Transform transform => tr;
 		public GameObject gameObject => this;
