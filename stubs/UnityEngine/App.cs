@@ -145,12 +145,9 @@ namespace UnityEngine
 		static void Set(string key, string type, string value) { Prefs[key] = new[] { type, value }; Save(); }
 		static string Get(string key, string type) => Prefs.TryGetValue(key, out string[] v) && v[0] == type ? v[1] : null;
 		public static void SetInt(string key, int value) => Set(key, "int", value.ToString());
-		public static void SetFloat(string key, float value) => Set(key, "float", value.ToString("R", System.Globalization.CultureInfo.InvariantCulture));
 		public static void SetString(string key, string value) => Set(key, "string", value ?? "");
 		public static int GetInt(string key) => GetInt(key, 0);
 		public static int GetInt(string key, int defaultValue) => Get(key, "int") is string s ? int.Parse(s) : defaultValue;
-		public static float GetFloat(string key) => GetFloat(key, 0);
-		public static float GetFloat(string key, float defaultValue) => Get(key, "float") is string s ? float.Parse(s, System.Globalization.CultureInfo.InvariantCulture) : defaultValue;
 		public static string GetString(string key) => GetString(key, "");
 		public static string GetString(string key, string defaultValue) => Get(key, "string") ?? defaultValue;
 		public static bool HasKey(string key) => Prefs.ContainsKey(key);

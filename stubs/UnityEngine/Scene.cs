@@ -299,7 +299,8 @@ namespace UnityEngine
 		public static Object[] LoadAll(string path, Type type)
 		{
 			string dir = path.TrimEnd('/');
-			var found = SceneLoader.prefabs.Keys.Where(k => k.StartsWith(dir + "/")).Select(k => Load(k, type)).ToList();
+			var found = SceneLoader.prefabs.Keys.Where(k => k.StartsWith(dir + "/")).Select(k => (Object)SceneLoader.Prefab(k))
+				.Select(p => typeof(Component).IsAssignableFrom(type) ? ((GameObject)p).GetComponent(type) as Object : p).ToList();
 			found.AddRange(Files(dir, null, true).Select(f => FromFile(f, type)));
 			return found.Where(o => o != null && type.IsInstanceOfType(o)).ToArray();
 		}
