@@ -46,12 +46,9 @@ namespace UnityEngine
 		public static bool quiet;
 		[ThreadStatic] static bool inCallback;
 		static readonly object gate = new object();
-		public static void Log(object message) => Write(LogType.Log, message?.ToString() ?? "Null", Environment.StackTrace);
-		public static void Log(object message, Object context) => Log(message);
-		public static void LogWarning(object message) => Write(LogType.Warning, message?.ToString() ?? "Null", Environment.StackTrace);
-		public static void LogWarning(object message, Object context) => LogWarning(message);
-		public static void LogError(object message) => Write(LogType.Error, message?.ToString() ?? "Null", Environment.StackTrace);
-		public static void LogError(object message, Object context) => LogError(message);
+		public static void Log(object message) => Write(LogType.Log, message?.ToString() ?? "Null", null);
+		public static void LogWarning(object message) => Write(LogType.Warning, message?.ToString() ?? "Null", null);
+		public static void LogError(object message) => Write(LogType.Error, message?.ToString() ?? "Null", null);
 		public static void LogException(Exception e) => Write(LogType.Exception, e.GetType().Name + ": " + e.Message,
 			string.Join("\n", (e.StackTrace ?? "").Split('\n').Where(l => !l.Contains("System.Reflection.") && !l.Contains("InvokeStub_"))));
 
@@ -64,7 +61,7 @@ namespace UnityEngine
 			Application.LogCallback cb = Application.logCallback;
 			if (cb == null || inCallback || (Player.mainThread != 0 && Environment.CurrentManagedThreadId != Player.mainThread)) return;
 			inCallback = true;
-			try { cb(message, stack, type); }
+			try { cb(message, stack ?? Environment.StackTrace, type); }
 			catch (Exception e) { lock (gate) Console.Error.WriteLine("Exception in the log callback: " + e); }
 			finally { inCallback = false; }
 		}
@@ -148,12 +145,9 @@ namespace UnityEngine
 		static void Set(string key, string type, string value) { Prefs[key] = new[] { type, value }; Save(); }
 		static string Get(string key, string type) => Prefs.TryGetValue(key, out string[] v) && v[0] == type ? v[1] : null;
 		public static void SetInt(string key, int value) => Set(key, "int", value.ToString());
-		public static void SetFloat(string key, float value) => Set(key, "float", value.ToString("R", System.Globalization.CultureInfo.InvariantCulture));
 		public static void SetString(string key, string value) => Set(key, "string", value ?? "");
 		public static int GetInt(string key) => GetInt(key, 0);
 		public static int GetInt(string key, int defaultValue) => Get(key, "int") is string s ? int.Parse(s) : defaultValue;
-		public static float GetFloat(string key) => GetFloat(key, 0);
-		public static float GetFloat(string key, float defaultValue) => Get(key, "float") is string s ? float.Parse(s, System.Globalization.CultureInfo.InvariantCulture) : defaultValue;
 		public static string GetString(string key) => GetString(key, "");
 		public static string GetString(string key, string defaultValue) => Get(key, "string") ?? defaultValue;
 		public static bool HasKey(string key) => Prefs.ContainsKey(key);
