@@ -188,7 +188,10 @@ namespace UnityEngine
 	{
 		// The text typed during this frame (Player.Type sets it for one frame).
 		public static string inputString { get; internal set; } = "";
+		// The player loop presses no keys.
+		public static bool GetKeyDown(KeyCode key) => false;
 	}
+	public enum KeyCode { Escape = 27 }
 
 	// The Java bridge of an Android device; this player is a desktop one, so the calls go nowhere.
 	public class AndroidJavaClass

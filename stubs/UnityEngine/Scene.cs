@@ -99,6 +99,8 @@ namespace UnityEngine
 			var g = new GameObject(Str("name", "GameObject")) { fromData = true, tag = Str("tag", "Untagged") };
 			if (e.TryGetProperty("layer", out JsonElement layer)) g.layer = layer.GetInt32();
 			if (e.TryGetProperty("active", out JsonElement active)) g.self = active.GetBoolean();
+			// "complete": its children are all listed, so Find and GetComponent make nothing on it.
+			if (e.TryGetProperty("complete", out JsonElement complete)) g.fromData = !complete.GetBoolean();
 			if (parent != null) g.tr.SetParent(parent, false);
 			made.Add((g, e));
 			if (e.TryGetProperty("scripts", out JsonElement scripts))
