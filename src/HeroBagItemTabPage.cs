@@ -491,7 +491,7 @@ public class HeroBagItemTabPage : BaseUI,IDisplayDataUI<UserBag> {
 	{
 		bool bottomActive = false;
 		if (isRefresh) {
-			bottomActive = itemParent.ReGenerateContents (item_row_prefab, bagList, maxInstanceCount, 
+			bottomActive = UIResetWrapContent.ReGenerateContents (itemParent, item_row_prefab, bagList, maxInstanceCount, 
 				RowCount,OnInitializeItem);
 		} else {//刷新数量和更新状态,,寎看好物品合成时
 			// Updates only the visible slots in place without regenerating rows, so scroll
