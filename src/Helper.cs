@@ -1111,6 +1111,17 @@ public static class Helper
 	}
 
 	/// <summary>
+	/// The back key asks whether to leave the game.
+	/// </summary>
+	public static void OnBack()
+	{
+		if (Input.GetKeyDown(KeyCode.Escape) && SmallUI.Instance != null)
+		{
+			SmallUI.Instance.PopUpTipBox("Tip_box_title_7", "Tip_box_exit", null, OnCloseGame);
+		}
+	}
+
+	/// <summary>
 	/// Logs out and disconnects sfs, then goes back to the login scene.
 	/// </summary>
 	public static void SendLoguotRequest(SmartFox sfs)
