@@ -1,4 +1,4 @@
-// Replaces NGUI's event parts: EventDelegate, UIEventListener, UIButton (with the game's Data and Create), UIButtonScale.
+// Replaces NGUI's event parts: EventDelegate, UIEventListener, UIButton (with the game's Data and Create), UIButtonScale, UIButtonMessage.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -176,5 +176,17 @@ public class UIButtonScale : MonoBehaviour
 			mScale = tweenTarget.localScale;
 		}
 		TweenScale.Begin(tweenTarget.gameObject, duration, isPressed ? new Vector3(mScale.x * pressed.x, mScale.y * pressed.y, mScale.z * pressed.z) : mScale);
+	}
+}
+
+// NGUI's button message: a click sends functionName to target (this object if none) with this object as the argument; scenes hook their buttons to the scripts' handlers with it.
+public class UIButtonMessage : MonoBehaviour
+{
+	public GameObject target;
+	public string functionName;
+
+	void OnClick()
+	{
+		if (enabled && UIButton.Reachable(gameObject)) (target != null ? target : gameObject).SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
 	}
 }

@@ -94,8 +94,32 @@ namespace UnityEngine
 		public void CrossFade(string stateName, float transitionDuration) => Enter(stateName, 0);
 		public void CrossFade(string stateName, float transitionDuration, int layer) => Enter(stateName, 0);
 		public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime) => Enter(stateName, normalizedTime);
-		public void SetInteger(string name, int value) => parameters[name] = value;
-		public void SetTrigger(string name) => parameters[name] = true;
+		public void SetInteger(string name, int value) { parameters[name] = value; Cue(name + "=" + value); }
+		public void SetTrigger(string name) { parameters[name] = true; Cue(name); }
+		// The clips' animation events, from the scene list: "Param=value>Method,..." (or "Trigger>..."): setting the parameter
+		// starts a clip that, clipLength of enabled play later, sends each method to the animator's object.
+		public string[] events = new string[0];
+		string[] cue;
+		float left;
+		internal static List<Animator> cued = new List<Animator>();
+		void Cue(string key)
+		{
+			string e = System.Array.Find(events, x => x.StartsWith(key + ">"));
+			if (e == null) return;
+			cue = e.Substring(key.Length + 1).Split(',');
+			left = clipLength / speed;
+			if (!cued.Contains(this)) cued.Add(this);
+		}
+		internal static void Tick(float step)
+		{
+			foreach (Animator a in cued.ToArray())
+			{
+				if (!a) { cued.Remove(a); continue; }
+				if (!a.enabled || !a.gameObject.activeInHierarchy || (a.left -= step) > 1e-4f) continue;
+				cued.Remove(a);
+				foreach (string m in a.cue) a.gameObject.SendMessage(m, SendMessageOptions.DontRequireReceiver);
+			}
+		}
 	}
 
 	public struct AnimatorStateInfo

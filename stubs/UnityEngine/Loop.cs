@@ -23,7 +23,7 @@ namespace UnityEngine
 			void Gone(GameObject g) { g.destroyed = true; foreach (Component c in g.comps) c.destroyed = true; foreach (Transform k in g.tr.kids) Gone(k.go); }
 			foreach (GameObject r in roots) Gone(r);
 			roots = new List<GameObject>(); all = new List<MonoBehaviour>(); routines = new List<Coroutine>();
-			invokes = new List<Call>(); doomed = new List<(Object, float)>(); suspend = 0; touching = new HashSet<(Collider, Collider)>();
+			invokes = new List<Call>(); doomed = new List<(Object, float)>(); suspend = 0; touching = new HashSet<(Collider, Collider)>(); Animator.cued.Clear();
 		}
 
 		const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -295,6 +295,7 @@ namespace UnityEngine
 				else Invoke(c.mb, m, new object[] { null });
 			}
 			Resume(Phase.Update);
+			Animator.Tick(step);
 			SceneLoader.Progress();
 			Each("LateUpdate");
 			Resume(Phase.End);
