@@ -2,10 +2,10 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Plays the skills of the battle view (TileAnimation.mSkillAni): the skill paths of SkillPath
+/// Plays the skills of the battle view (TileAnimation.mSkillAni): the skill paths of NewSkillPath
 /// plus the effects they call, which also show the skill's HP changes.
 /// </summary>
-public class SkillAnimation : SkillPath
+public class SkillAnimation : NewSkillPath
 {
     // Seconds an effect stays before it is removed.
     public float mEffectTime = 1f;

@@ -146,10 +146,10 @@ public class TileAnimation : CommAnimation
 			}
 			int id = mSkillAni.TestSkill[mIndex];
 			Debug.Log(mIndex);
-			SkillPath.Type type = mSkillAni.GetObjType(id);
+			NewSkillPath.Type type = mSkillAni.GetObjType(id);
 			Debug.Log("mIndex" + mIndex + "id" + id);
-			yield return StartCoroutine(mSkillAni.GetSkill(id, SkillPath.AttackHero.Defend, type, Dpstype.skill1, false));
-			yield return StartCoroutine(mSkillAni.GetSkill(id, SkillPath.AttackHero.Attack, type, Dpstype.skill1, true));
+			yield return StartCoroutine(mSkillAni.GetSkill(id, NewSkillPath.AttackHero.Defend, type, Dpstype.skill1, false));
+			yield return StartCoroutine(mSkillAni.GetSkill(id, NewSkillPath.AttackHero.Attack, type, Dpstype.skill1, true));
 			mIndex++;
 		}
 		else
@@ -158,14 +158,14 @@ public class TileAnimation : CommAnimation
 			yield return StartCoroutine(FiveRestrain(Battledata.type));
 			if (Battledata.attack_skillid1 != 0)
 			{
-				SkillPath.Type type = mSkillAni.GetObjType(Battledata.attack_skillid1);
-				yield return StartCoroutine(mSkillAni.GetSkill(Battledata.attack_skillid1, SkillPath.AttackHero.Attack, type, Dpstype.skill1, false));
+				NewSkillPath.Type type = mSkillAni.GetObjType(Battledata.attack_skillid1);
+				yield return StartCoroutine(mSkillAni.GetSkill(Battledata.attack_skillid1, NewSkillPath.AttackHero.Attack, type, Dpstype.skill1, false));
 			}
 
 			if (Battledata.defend_skillid1 != 0)
 			{
-				SkillPath.Type type = mSkillAni.GetObjType(Battledata.defend_skillid1);
-				yield return StartCoroutine(mSkillAni.GetSkill(Battledata.defend_skillid1, SkillPath.AttackHero.Defend, type, Dpstype.skill1, false));
+				NewSkillPath.Type type = mSkillAni.GetObjType(Battledata.defend_skillid1);
+				yield return StartCoroutine(mSkillAni.GetSkill(Battledata.defend_skillid1, NewSkillPath.AttackHero.Defend, type, Dpstype.skill1, false));
 			}
 			// The normal clash is skipped when either hero already died from a first-slot skill.
 			if (!IsAttackDeath && !IsDefendDeath)
@@ -175,14 +175,14 @@ public class TileAnimation : CommAnimation
 			}
 			if (Battledata.attack_skillid2 != 0)
 			{
-				SkillPath.Type type = mSkillAni.GetObjType(Battledata.attack_skillid2);
-				yield return StartCoroutine(mSkillAni.GetSkill(Battledata.attack_skillid2, SkillPath.AttackHero.Attack, type, Dpstype.skill2, false));
+				NewSkillPath.Type type = mSkillAni.GetObjType(Battledata.attack_skillid2);
+				yield return StartCoroutine(mSkillAni.GetSkill(Battledata.attack_skillid2, NewSkillPath.AttackHero.Attack, type, Dpstype.skill2, false));
 			}
 
 			if (Battledata.defend_skillid2 != 0)
 			{
-				SkillPath.Type type = mSkillAni.GetObjType(Battledata.defend_skillid2);
-				yield return StartCoroutine(mSkillAni.GetSkill(Battledata.defend_skillid2, SkillPath.AttackHero.Defend, type, Dpstype.skill2, false));
+				NewSkillPath.Type type = mSkillAni.GetObjType(Battledata.defend_skillid2);
+				yield return StartCoroutine(mSkillAni.GetSkill(Battledata.defend_skillid2, NewSkillPath.AttackHero.Defend, type, Dpstype.skill2, false));
 			}
 		}
 		
