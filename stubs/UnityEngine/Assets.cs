@@ -104,7 +104,7 @@ namespace UnityEngine
 		internal static List<Animator> cued = new List<Animator>();
 		void Cue(string key)
 		{
-			string e = System.Array.Find(events, x => x.StartsWith(key + ">"));
+			string e = Array.Find(events, x => x.StartsWith(key + ">"));
 			if (e == null) return;
 			cue = e.Substring(key.Length + 1).Split(',');
 			left = clipLength / speed;
