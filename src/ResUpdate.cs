@@ -72,7 +72,7 @@ public class ResUpdate : BaseMono
             	value = 0.9f / NeedDownFiles.Count;
 				Debug.Log(value);
             	yield return StartCoroutine(DownLoadRes());
-				value = 0.1f / LocalResVersion.Count;
+				value = 0.1f / ServerResVersion.Count;
 			}
 
 			Debug.Log("value:"+value);
