@@ -39,4 +39,37 @@ public class BattleTests
 		Assert.True(run.UntilShown("GongJiCanZhanNum  label \"3/5\"", 3));
 		Assert.Equal(5050, GlobalData.userInfo.silver_count);
 	}
+
+	const string BossUser = "\"userinfo\": {\"id\": 1, \"user_name\": \"player1\", \"level\": 1, \"gold_count\": 100, \"silver_count\": 5000, \"complete_tutorial\": 8, \"cur_line_up\": 1}";
+	const string Boss = "\"costgold\": 20, \"hpvalue\": {\"$float\": 0.75}, \"herolist\": [{\"hero_name\": \"hero_name_5\", \"hero_id\": 5}], \"rank\": 2, \"be_dps\": {\"$long\": 1200},"
+		+ " \"division\": 0, \"UserList\": {\"user_name\": {\"$utf[]\": [\"Wolf\"]}, \"be_dps\": {\"$long[]\": [3000]}}, " + BossUser;
+
+	[Fact]
+	public void J35_world_boss_hp_ranking_fight_and_bought_attempts()
+	{
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"getworldboss\": {\"describe\": \"The boss is awake.\", \"times\": 1, " + Boss + "},"
+			+ "\"BattleBoss\": " + Battle(0, ", \"times\": 5, " + Boss.Replace("0.75", "0.7")) + ", \"buyworldbosstimes\": {\"costgold\": 40, \"times\": 3, " + BossUser.Replace("100", "80") + "}"));
+		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[8]"));
+		Assert.True(run.UntilShown("mInfo  label \"The boss is awake.\"", 3));
+		Assert.True(run.Click("Camera/MainUIPanel/WorldBossMain/mBtn"));
+		string page = run.Screen("Camera/MainUIPanel/WorldBossPage");
+		Assert.Contains("mUILabel  label \"75%\"", page);
+		Assert.Contains("mNickName  label \"Yun Xia\"", page);
+		Assert.Contains("uigrid/0/name  label \"Wolf\"", page);
+		Assert.Contains("uigrid/1/hurt  label \"??????\"", page);
+		Assert.Contains("mBattle_num  label \"4\"", page);
+
+		// The fight uses the last attempt (5 of 5): the page then offers to buy attempts for the reply's gold.
+		Assert.True(run.Click("Camera/MainUIPanel/WorldBossPage/mBattle"));
+		Assert.True(run.Until(() => Player.Find(Fight + "/fail")?.activeInHierarchy == true, 30));
+		Assert.True(run.Click(Fight + "/fail/3"));
+		Assert.True(run.UntilShown("mUILabel  label \"70%\"", 3));
+		Assert.False(Player.Find("Camera/MainUIPanel/WorldBossPage/mBattle").activeSelf);
+		Assert.Contains("mBattle_num  label \"0\"", run.Screen("Camera/MainUIPanel/WorldBossPage"));
+		Assert.True(run.Click("Camera/MainUIPanel/WorldBossPage/mBuyNum"));
+		Assert.Contains("num  label \"20\"", run.Screen("SmallUI/tipBox"));
+		Assert.True(run.Click("SmallUI/tipBox/sure"));
+		Assert.True(run.UntilShown("mBattle_num  label \"2\"", 3));
+		Assert.Equal(80, GlobalData.userInfo.gold_count);
+	}
 }
