@@ -72,4 +72,32 @@ public class BattleTests
 		Assert.True(run.UntilShown("mBattle_num  label \"2\"", 3));
 		Assert.Equal(80, GlobalData.userInfo.gold_count);
 	}
+
+	[Fact]
+	public void J33_sworn_hero_fight_raises_affinity_then_exchange()
+	{
+		const string Yjls = "Camera/MainUIPanel/EventPage/Centre/YjlsPage(Clone)";
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"getsworn\": {\"time\": 300, \"times\": 3, \"1st\": \"Wolf\","
+			+ " \"user_sworn\": [{\"hero_id\": 4, \"value\": 90, \"exchange_times\": 0}, {\"hero_id\": 6, \"value\": 120, \"exchange_times\": 1}]},"
+			+ "\"battlesworn\": " + Battle(1, ", \"times\": 2") + ", \"exchangesworn\": {\"heroobj\": {\"id\": 7, \"user_id\": 1, \"hero_id\": 4, \"level\": 1}}"));
+		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[15]"));
+		Assert.True(run.Click("Camera/MainUIPanel/EventPage/mBtnList[3]"));
+		Assert.True(run.UntilShown("mExpLable  label \"90/100\"", 3));
+		string page = run.Screen(Yjls);
+		Assert.Contains("mCGWrapContent/0/mName  label \"Shi Hu\"", page);
+		Assert.Contains("mCGWrapContent/1/mName  label \"Old Ma\"", page);
+		Assert.Contains("mUser_name  label \"Wolf\"", page);
+		Assert.Contains("mBattle_num  label \"2/5\"", page);
+		Assert.False(Player.Find(Yjls + "/mExchange").activeSelf);
+
+		Assert.True(run.Click(Yjls + "/mBattle"));
+		Assert.True(run.Until(() => Player.Find(Fight + "/victory")?.activeInHierarchy == true, 30));
+		Assert.Equal(4, run.Server.Requests.Last(r => r.Cmd == "battlesworn").Params.GetInt("hero_id"));
+		Assert.True(run.Click(Fight + "/victory/3"));
+		Assert.True(run.UntilShown("mExpLable  label \"100/100\"", 3));
+		Assert.Contains("mBattle_num  label \"3/5\"", run.Screen(Yjls));
+		Assert.True(run.Click(Yjls + "/mExchange"));
+		Assert.True(run.UntilShown("mExpLable  label \"0/150\"", 3));
+		Assert.Contains(GlobalData.UserHeroList, h => h.id == 7);
+	}
 }
