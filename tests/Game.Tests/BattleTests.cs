@@ -100,4 +100,38 @@ public class BattleTests
 		Assert.True(run.UntilShown("mExpLable  label \"0/150\"", 3));
 		Assert.Contains(GlobalData.UserHeroList, h => h.id == 7);
 	}
+
+	[Fact]
+	public void J29_siege_menu_opponents_fight_and_leaderboard()
+	{
+		const string Page = "Camera/MainUIPanel/PvpAttackItemUI";
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"load_attack_top\": {\"time\": 0, \"exploits\": 120, \"attack_top\": 8, \"item_list\": ["
+			+ "{\"id\": 21, \"user_name\": \"Wolf\", \"level\": 6, \"attack_top\": 5, \"attack_count\": 0}, {\"id\": 22, \"user_name\": \"Hawk\", \"level\": 4, \"attack_top\": 7, \"attack_count\": 5}],"
+			+ " \"hero_list\": {\"id\": {\"$int[]\": [31]}, \"user_id\": {\"$int[]\": [21]}, \"hero_id\": {\"$int[]\": [4]}}},"
+			+ "\"load_top\": {\"attack_top\": 8, \"item_list\": [{\"user_name\": \"Wolf\", \"exploits\": 400}]},"
+			+ "\"Battle\": " + Battle(1, ", \"userinfo\": {\"wheat_count\": 50, \"shiqi_count\": 45, \"exp\": 40}")));
+		Assert.True(run.Click("Camera/Functions/Functions/ScrollView/UIGrid/button_3"));
+		string menu = run.Screen("Camera/MainUIPanel/PvpUI/Top/uigrid");
+		Assert.Contains("0/normal/use/label  label \"Siege\"", menu);
+		Assert.Contains("4/disable/function/label  label \"Opens at level 8\"", menu);
+		Assert.True(run.Click("Camera/MainUIPanel/PvpUI/Top/uigrid/0/normal"));
+		Assert.True(run.UntilShown("uigrid/0/title/name  label \"Wolf\"", 3));
+		string rows = run.Screen(Page);
+		Assert.Contains("user_attack_top  label \"120\"", rows);
+		Assert.Contains("uigrid/0/heros/0/portrait  sprite \"hero_4\"", rows);
+		Assert.Contains("uigrid/1/Button  disabled", rows);   // attacked as often as prisalio_pvp allows
+
+		Assert.True(run.Click(Page + "/uigrid/0/Button"));
+		Assert.True(run.Until(() => Player.Find(Fight + "/victory")?.activeInHierarchy == true, 30));
+		GameServer.Server.Request fight = run.Server.Requests.Last(r => r.Cmd == "Battle");
+		Assert.Equal(21, fight.Params.GetInt("enemy_uid"));
+		Assert.Equal(1, fight.Params.GetInt("attack_type"));
+		Assert.Equal(45, GlobalData.userInfo.shiqi_count);   // the siege costs 5 morale
+		Assert.True(run.Click(Fight + "/victory/3"));
+		Assert.True(run.Until(() => run.Server.Requests.Count(r => r.Cmd == "load_attack_top") == 2, 3));
+
+		Assert.True(run.Click(Page + "/2"));
+		Assert.True(run.UntilShown("mPvpRank/uigrid/0/name  label \"Wolf\"", 3));
+		Assert.Contains("mPvpRank/uigrid/0/count  label \"400\"", run.Screen(Page));
+	}
 }
