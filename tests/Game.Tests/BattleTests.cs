@@ -134,4 +134,34 @@ public class BattleTests
 		Assert.True(run.UntilShown("mPvpRank/uigrid/0/name  label \"Wolf\"", 3));
 		Assert.Contains("mPvpRank/uigrid/0/count  label \"400\"", run.Screen(Page));
 	}
+
+	[Fact]
+	public void J27_stage_fight_lost_revived_and_won()
+	{
+		const string Stages = "Camera/MainUIPanel/PveItemUI/uigrid";
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"load\": {\"userinfo\": {\"id\": 1, \"user_name\": \"player1\", \"level\": 5, \"gold_count\": 100,"
+			+ " \"silver_count\": 5000, \"wheat_count\": 50, \"shiqi_count\": 50, \"complete_tutorial\": 8, \"cur_line_up\": 1, \"max_pve_principal_id\": 1, \"max_pve_section_id\": 1},"
+			+ " \"userpve\": {\"id\": {\"$int[]\": [1]}, \"pve_principal_id\": {\"$int[]\": [1]}, \"pve_section_id\": {\"$int[]\": [1]}, \"pve_item_id\": {\"$int[]\": [1]},"
+			+ " \"state\": {\"$int[]\": [1]}, \"remain_attack_count\": {\"$int[]\": [3]}}, \"friendsCount\": 0, \"index\": 0,"
+			+ " \"userhero\": {\"id\": {\"$int[]\": [1]}, \"user_id\": {\"$int[]\": [1]}, \"hero_id\": {\"$int[]\": [1]}, \"level\": {\"$int[]\": [3]}, \"type\": {\"$int[]\": [1]}, \"battle_order_1\": {\"$int[]\": [1]}}},"
+			+ "\"Battle\": [" + Battle(0) + ", " + Battle(1, ", \"DefendIndex\": 0, \"defend_potency_end\": 300, \"remain_attack_count\": 2") + "]"));
+		Assert.True(run.Click("Camera/Functions/Functions/ScrollView/UIGrid/button_4"));
+		Assert.True(run.Click("Camera/MainUIPanel/PveUI/Heros/heros/scrollview/uigrid/1"));
+		string rows = run.Screen(Stages);
+		Assert.Contains("0/title/Label_2  label \"Stage 1-1-1\"", rows);
+		Assert.Contains("0/award/award_1/Label  label \"100\"", rows);
+		Assert.Contains("1/Button_fight  disabled", rows);   // the next stage stays locked
+
+		Assert.True(run.Click(Stages + "/0/Button_fight"));
+		Assert.True(run.Until(() => Player.Find(Fight + "/revive")?.activeInHierarchy == true, 30));
+		Assert.Equal("1_1_1", run.Server.Requests.Last(r => r.Cmd == "Battle").Params.GetUtfString("pve_uid"));
+		Assert.Contains("revive/m_Label  label \"150\"", run.Screen(Fight));   // stage silver 100 + 50 picked up
+
+		Assert.True(run.Click(Fight + "/revive/1"));
+		Assert.True(run.Until(() => Player.Find(Fight + "/victory")?.activeInHierarchy == true, 30), run.Screen("Camera/Battle") + run.Screen("SmallUI"));
+		Assert.Equal(1, run.Server.Requests.Last(r => r.Cmd == "Battle").Params.GetInt("resurrection_type"));
+		Assert.Equal(1, GlobalData.userInfo.free_revive_count);
+		Assert.True(run.Click(Fight + "/victory/3"));
+		Assert.True(run.UntilShown("uigrid/0/time/Label_1  label \"2\"", 3));
+	}
 }
