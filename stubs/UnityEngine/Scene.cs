@@ -180,7 +180,9 @@ namespace UnityEngine
 			return v;
 		}
 
-		// Each null GameObject or component field of a game script gets a child named after the field that carries it.
+		// Each null GameObject or component field of a game script gets a child named after the field that carries it
+		// (but one that the list sets to null stays None, as in the inspector).
+		static readonly HashSet<(Component, string)> none = new HashSet<(Component, string)>();
 		internal static void Fill(Component c, List<Type> chain)
 		{
 			if (!(c is MonoBehaviour) || Outside(c.GetType()) || chain.Contains(c.GetType())) return;
@@ -188,7 +190,7 @@ namespace UnityEngine
 			foreach (FieldInfo f in Serialized(c.GetType()))
 			{
 				Type t = f.FieldType;
-				if (f.GetValue(c) != null || !Storable(t)) continue;
+				if (f.GetValue(c) != null || !Storable(t) || none.Contains((c, f.Name))) continue;
 				if (t == typeof(string)) f.SetValue(c, "");
 				else if (Elem(t) != null) f.SetValue(c, t.IsArray ? Array.CreateInstance(Elem(t), 0) : Activator.CreateInstance(t));
 				else if (IsRef(t) && !chain.Contains(t)) f.SetValue(c, Child(c.transform, f.Name, t, chain));
@@ -218,6 +220,7 @@ namespace UnityEngine
 			Type type = m is FieldInfo fi ? fi.FieldType : (m as PropertyInfo)?.PropertyType;
 			if (type == null) { Debug.LogWarning("No field " + key + " on " + g.name); return; }
 			object value = length ? Sized(type, v.GetInt32(), c, field) : Convert(v, type, roots);
+			if (!length && v.ValueKind == JsonValueKind.Null) none.Add((c, m.Name));
 			if (m is FieldInfo f) f.SetValue(c, value); else ((PropertyInfo)m).SetValue(c, value);
 		}
 		static object Sized(Type type, int n, Component c, string field)
