@@ -1,0 +1,77 @@
+// J11-J15, J30, J36, J37: missions, gifts, VIP, recharge, shop, exchange, sign-in wheel and timed gifts, from the main page.
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class RewardTests
+{
+	const string Main = "Camera/MainUIPanel/MainPage/", Mission = "Camera/MainUIPanel/MissionPage/";
+
+	// The load reply again (the later "load" entry is the one served), with the gifts of the gift table and more userinfo keys or lists.
+	static string Load(string userinfo = "", string lists = "") =>
+		",\"load\": {\"userinfo\": {\"id\": 1, \"user_name\": \"player1\", \"level\": 5, \"gold_count\": 100, \"silver_count\": 5000, \"wheat_count\": 50,"
+		+ " \"shiqi_count\": 50, \"complete_tutorial\": 8, \"cur_line_up\": 1" + userinfo + "}, \"friendsCount\": 0, \"index\": 0,"
+		+ " \"userhero\": {\"id\": {\"$int[]\": [1]}, \"hero_id\": {\"$int[]\": [1]}, \"level\": {\"$int[]\": [5]}, \"type\": {\"$int[]\": [1]}, \"battle_order_1\": {\"$int[]\": [1]}},"
+		+ " \"usergift\": {\"id\": {\"$int[]\": [1, 2, 3, 4, 5, 6, 7, 8, 9]}, \"gift_id\": {\"$int[]\": [1, 2, 3, 4, 5, 6, 7, 8, 9]},"
+		+ " \"is_get\": {\"$int[]\": [0, 0, 0, 0, -1, 0, 0, 0, 0]}, \"type\": {\"$int[]\": [0, 0, 0, 1, 3, 2, 2, 2, 1]}}" + lists + "}";
+
+	const string Missions = ",\"missionlist\": {\"usermission\": {\"id\": {\"$int[]\": [11, 12, 13]}, \"mission_id\": {\"$int[]\": [1, 2, 3]},"
+		+ " \"finish_count\": {\"$int[]\": [5, 0, 1]}, \"total_count\": {\"$int[]\": [5, 1, 1]}, \"is_get\": {\"$int[]\": [0, 0, 0]}}}";
+
+	[Fact]
+	public void J11_mission_reward_and_liveness_chest_claimed()
+	{
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Load(", \"liveness_count\": 30") + Missions
+			+ ",\"getmissionaward\": {\"items\": [], \"nums\": {\"$int[]\": [100, 6000, 50, 50, 30]}}"
+			+ ",\"getgiftaward\": {\"gift_id\": 1, \"items\": [], \"heros\": [], \"equips\": [], \"nums\": {\"$int[]\": [100, 7000, 50, 50]}}"));
+		Assert.True(run.Click(Main + "buttons[22]"));
+		string row = Mission + "mainMissionPage/boxs/adjust1scrollview/uigrid/";
+		Assert.True(run.UntilShown("uigrid/11/Progress Bar/Label  label \"完成度：5/5\"", 2));
+		Assert.Contains("12/Button/disable/Label", run.Screen(row + "12"));
+		Assert.False(run.Click(row + "12/Button"));
+		Assert.True(run.Click(row + "11/Button"));
+		Assert.True(run.UntilShown("msgLabel  label \"Got 1000 silver.\"", 2));
+		GameServer.Server.Request claim = run.Server.Requests.Single(r => r.Cmd == "getmissionaward");
+		Assert.Equal(11, claim.Params.GetInt("id"));
+		Assert.Equal(1, claim.Params.GetInt("m_id"));
+		Assert.Equal(6000, GlobalData.userInfo.silver_count);
+
+		Assert.True(run.Click(Mission + "tab_daily"));
+		Assert.True(run.UntilShown("uigrid/13/Progress Bar/Label  label \"完成度：1/1\"", 2));
+		string chests = run.Screen(Mission + "dailyMissionPage/huoyuedu");
+		Assert.Contains("box_1/open/icon  sprite \"chest1_2\"", chests);
+		Assert.Contains("box_2/close", chests);
+		Assert.True(run.Click(Mission + "dailyMissionPage/huoyuedu/items/box_1"));
+		Assert.True(run.Click(Mission + "liBaoPage/scrollview/uigrid/1/Button"));
+		Assert.True(run.UntilShown("uigrid/1/Button/disable/Label  label \"Claimed\"", 2));
+		Assert.Equal(1, run.Server.Requests.Single(r => r.Cmd == "getgiftaward").Params.GetInt("id"));
+		Assert.Equal(1, Helper.GetUserGiftByGiftId(1).is_get);
+		Assert.Equal(7000, GlobalData.userInfo.silver_count);
+		Assert.Contains("gift_1/Background  sprite \"chest1_3\"", run.Screen(Mission + "liBaoPage"));
+	}
+
+	[Fact]
+	public void J11_refused_claims_change_nothing()
+	{
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Load(", \"liveness_count\": 30") + Missions
+			+ ",\"getmissionaward\": [{\"sync_error\": 3}, {\"sync_error\": 2}], \"getgiftaward\": {\"sync_error\": 2}"));
+		Assert.True(run.Click(Main + "buttons[22]"));
+		string row = Mission + "mainMissionPage/boxs/adjust1scrollview/uigrid/11/Button";
+		Assert.True(run.UntilShown("uigrid/11/Button/normal", 2));
+		Assert.True(run.Click(row));
+		Assert.True(run.UntilShown("msgLabel  label \"The hero bag is full.\"", 2));
+		Assert.Equal(5000, GlobalData.userInfo.silver_count);
+		Assert.True(run.Click(row));
+		Assert.True(run.Until(() => run.Server.Requests.Count(r => r.Cmd == "missionlist") == 2, 2));
+
+		Assert.True(run.Click(Mission + "tab_daily"));
+		Assert.True(run.Click(Mission + "dailyMissionPage/huoyuedu/items/box_2"));
+		Assert.True(run.Click(Mission + "liBaoPage/gift_2"));
+		Assert.Contains("uigrid/2/Button/disable", run.Screen(Mission + "liBaoPage"));
+		Assert.False(run.Click(Mission + "liBaoPage/scrollview/uigrid/2/Button"));
+		Assert.True(run.Click(Mission + "liBaoPage/gift_1"));
+		Assert.True(run.Click(Mission + "liBaoPage/scrollview/uigrid/1/Button"));
+		Assert.True(run.UntilShown("msgLabel  label \"Not enough liveness.\"", 2));
+		Assert.Equal(0, Helper.GetUserGiftByGiftId(1).is_get);
+	}
+}
