@@ -5,7 +5,7 @@ using Xunit;
 
 public class RewardTests
 {
-	const string Main = "Camera/MainUIPanel/MainPage/", Mission = "Camera/MainUIPanel/MissionPage/";
+	const string Main = "Camera/MainUIPanel/MainPage/", Mission = "Camera/MainUIPanel/MissionPage/", Gift = "Camera/MainUIPanel/GiftPage/";
 
 	// The load reply again (the later "load" entry is the one served), with the gifts of the gift table and more userinfo keys or lists.
 	static string Load(string userinfo = "", string lists = "") =>
@@ -73,5 +73,74 @@ public class RewardTests
 		Assert.True(run.Click(Mission + "liBaoPage/scrollview/uigrid/1/Button"));
 		Assert.True(run.UntilShown("msgLabel  label \"Not enough liveness.\"", 2));
 		Assert.Equal(0, Helper.GetUserGiftByGiftId(1).is_get);
+	}
+
+	[Fact]
+	public void J12_gift_centre_level_and_sign_in_gifts_and_a_gift_code()
+	{
+		int today = Helper.GetNowadayZeroDate();
+		string award = ", \"items\": [], \"heros\": [], \"equips\": [], \"nums\": {\"$int[]\": [100, 5500, 50, 50]}";
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Load()
+			+ ",\"getgiftaward\": [{\"gift_id\": 4" + award + "}, {\"gift_id\": 6, \"lastsignintime\": " + (today + 1) + ", \"lastsigninid\": 6" + award + "}]"
+			+ ",\"cdkey\": {\"userinfo\": {\"id\": 1, \"user_name\": \"player1\", \"level\": 5, \"gold_count\": 150, \"silver_count\": 5500, \"wheat_count\": 1},"
+			+ " \"additems\": [{\"id\": 3, \"item_id\": 7, \"num\": 2}]}"));
+		Assert.True(run.Click(Main + "buttons[14]"));
+		string first = run.Screen(Gift + "first");
+		Assert.Contains("first/5/awards/1/normal/Label  label \"Lan Wei\"", first);
+		Assert.Contains("first/5/awards/4/normal/Label  label \"War Horse\"", first);
+		Assert.Contains("first/recharge", first);
+		Assert.DoesNotContain("btns/get", first);
+		Assert.Contains("tabs/1/Ani/Label  label \"1\"", run.Screen(Gift + "tabs"));
+
+		Assert.True(run.Click(Gift + "tabs/1"));
+		string level = Gift + "level/scrollview/grid/";
+		Assert.Contains("9/others/disable/LvDisplay/Lv  label \"12\"", run.Screen(level + "9"));
+		Assert.False(run.Click(level + "9/others/disable/Button_lingqu"));
+		Assert.True(run.Click(level + "4/others/normal/Button_lingqu"));
+		Assert.True(run.UntilShown("message  label \"You got a free draw.\"", 2));
+		Assert.Equal(4, run.Server.Requests.Single(r => r.Cmd == "getgiftaward").Params.GetInt("id"));
+		Assert.Contains("4/others/disable/Button_lingqu/Label  label \"Claimed\"", run.Screen(level + "4"));
+		Assert.Equal(5500, GlobalData.userInfo.silver_count);
+		Assert.True(run.Click("SmallUI/tipBox/close"));
+
+		Assert.True(run.Click(Gift + "tabs/4"));
+		string signIn = Gift + "signin/scrollview/grid/";
+		Assert.Contains("7/others/disable", run.Screen(signIn + "7"));
+		Assert.True(run.Click(signIn + "6/others/normal/Button_lingqu"));
+		Assert.True(run.UntilShown("6/others/disable/Button_lingqu/Label  label \"Claimed\"", 2));
+		Assert.Equal(6, GlobalData.userInfo.last_get_sigin_in_gift_id);
+		Assert.Contains("7/others/disable/Button_lingqu/Label  label \"Claim\"", run.Screen(signIn + "7"));
+
+		Assert.True(run.Click(Gift + "tabs/2"));
+		Assert.True(run.Type(Gift + "code/input", "GIFT2024"));
+		Assert.True(run.Click(Gift + "code/sure"));
+		Assert.True(run.UntilShown("msgLabel  label \"Code redeemed.\"", 2));
+		Assert.Equal("GIFT2024", run.Server.Requests.Single(r => r.Cmd == "cdkey").Params.GetUtfString("cdkey"));
+		Assert.Equal(150, GlobalData.userInfo.gold_count);
+		Assert.Equal(50, GlobalData.userInfo.wheat_count);
+		Assert.Equal(2, Helper.GetUserBagById(3).num);
+		Assert.Contains("code/input  input \"\"", run.Screen(Gift + "code"));
+	}
+
+	[Fact]
+	public void J12_refused_gift_and_codes_keep_the_state()
+	{
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Load()
+			+ ",\"getgiftaward\": {\"sync_error\": 3}, \"cdkey\": [{\"sync_error\": 4}, {\"sync_error\": 9}]"));
+		Assert.True(run.Click(Main + "buttons[14]"));
+		Assert.True(run.Click(Gift + "tabs/1"));
+		Assert.True(run.Click(Gift + "level/scrollview/grid/4/others/normal/Button_lingqu"));
+		Assert.True(run.UntilShown("msgLabel  label \"Claimed\"", 2));
+		Assert.Equal(0, Helper.GetUserGiftByGiftId(4).is_get);
+		Assert.Contains("4/others/normal/Button_lingqu", run.Screen(Gift + "level"));
+
+		Assert.True(run.Click(Gift + "tabs/2"));
+		Assert.True(run.Type(Gift + "code/input", "NOPE"));
+		Assert.True(run.Click(Gift + "code/sure"));
+		Assert.True(run.UntilShown("msgLabel  label \"This code does not exist.\"", 2));
+		Assert.Contains("code/input  input \"NOPE\"", run.Screen(Gift + "code"));
+		Assert.True(run.Click(Gift + "code/sure"));
+		Assert.True(run.UntilShown("message  label \"The server is busy. Please try again.\"", 2));
+		Assert.Equal(100, GlobalData.userInfo.gold_count);
 	}
 }
