@@ -164,4 +164,38 @@ public class BattleTests
 		Assert.True(run.Click(Fight + "/victory/3"));
 		Assert.True(run.UntilShown("uigrid/0/time/Label_1  label \"2\"", 3));
 	}
+
+	[Fact]
+	public void J28_rounds_skip_replay_level_up_and_a_refused_fight()
+	{
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"getmelee\": {\"time\": 3600, \"atk_top\": 0, \"def_top\": 0},"
+			+ "\"battlemelee\": [" + Battle(1, ", \"item_name\": \"Wolf\", \"newUserLv\": 2, \"userinfo\": {\"exp\": 130, \"wheat_count\": 50, \"shiqi_count\": 50}") + ", {\"sync_error\": 25}]"));
+		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[23]"));
+		Assert.True(run.Click("Camera/MainUIPanel/MeleePage/buttom_attack"));
+		Assert.True(run.UntilShown("mAttackUI/PlayerName  label \"player1\"", 5));
+		Assert.True(Player.Find(Fight + "/skip").GetComponent<UIButton>().isEnabled);
+		string view = run.Screen("Camera/Battle");
+		Assert.Contains("mDefendUI/PlayerName  label \"Wolf\"", view);
+		Assert.Contains("mDefendUI/HeroUIList/mSprite  sprite \"hero_2\"", view);
+
+		Assert.True(run.Click(Fight + "/skip"));   // straight to the result
+		Assert.True(Player.Find(Fight + "/victory").activeInHierarchy);
+		Assert.True(run.Click(Fight + "/victory/0"));   // replay: the rounds play again, the rewards stay applied once
+		Assert.False(Player.Find(Fight + "/victory").activeSelf);
+		Assert.True(run.Until(() => Player.Find(Fight + "/victory").activeInHierarchy, 30));
+
+		Assert.True(run.Click(Fight + "/victory/3"));
+		Assert.True(Player.Find("UIManager/levelUpPage").activeSelf);
+		Assert.Contains("box/lv/Label_1  label \"Lv2\"", run.Screen("UIManager/levelUpPage"));
+		Assert.Equal(2, GlobalData.userInfo.level);
+		Assert.Equal(120, GlobalData.userInfo.wheat_count);   // refilled to level 2's cap
+		Assert.True(run.Click("UIManager/levelUpPage/mBackground_black"));
+		Assert.True(run.Until(() => Player.Find("Camera/MainUIPanel/MeleePage")?.activeInHierarchy == true, 3));
+		Assert.Equal(130, GlobalData.userInfo.exp);
+		Assert.False(Player.Find(Fight).activeSelf);
+
+		Assert.True(run.Click("Camera/MainUIPanel/MeleePage/buttom_attack"));
+		Assert.True(run.UntilShown("label \"No melee fights left today.\"", 3));
+		Assert.False(Player.Find(Fight).activeSelf);
+	}
 }
