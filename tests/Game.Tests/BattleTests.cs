@@ -198,4 +198,29 @@ public class BattleTests
 		Assert.True(run.UntilShown("label \"No melee fights left today.\"", 3));
 		Assert.False(Player.Find(Fight).activeSelf);
 	}
+
+	[Fact]
+	public void J32_ladder_stars_rank_and_leaderboard()
+	{
+		const string Ycls = "Camera/MainUIPanel/EventPage/Centre/ycls(Clone)";
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"Ycls\": {\"rank\": 12, \"time\": 600, \"userinfo\": {\"id\": 1, \"user_name\": \"player1\", \"level\": 1,"
+			+ " \"complete_tutorial\": 8, \"cur_line_up\": 1, \"ycls_attack_count\": 1}, \"ycls\": {\"ycls_type\": 2, \"ycls_star\": 7}},"
+			+ "\"YclsRank\": {\"division\": 0, \"UserList\": {\"user_name\": {\"$utf[]\": [\"Wolf\", \"player1\"]}, \"ycls_rank\": {\"$int[]\": [1, 2]},"
+			+ " \"ycls_sum_star\": {\"$int[]\": [30, 7]}, \"ycls_rank_id_0\": {\"$int[]\": [3, 2]}}}"));
+		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[15]"));
+		Assert.True(run.Click("Camera/MainUIPanel/EventPage/mBtnList[2]"));
+		Assert.True(run.UntilShown("mStar  label \"7/99\"", 3));
+		string page = run.Screen(Ycls);
+		Assert.Contains("mRank  label \"12\"", page);
+		Assert.Contains("mNum  label \"1/5\"", page);
+		Assert.Contains("mTime  label \"00:10:00\"", page);
+
+		Assert.True(run.Click(Ycls + "/mUITabBtnControl/TabBtnList[1]"));
+		Assert.True(run.UntilShown("mYclsRank/uigrid/0/name  label \"Wolf\"", 3));
+		string rank = run.Screen(Ycls + "/mYclsRank");
+		Assert.Contains("uigrid/1/item_num  label \"2\"", rank);
+		Assert.Contains("uigrid/6/name  label \"??????\"", rank);   // padded to the 7 rewarded places
+		Assert.Contains("mRank  label \"2\"", rank);
+		Assert.Equal(0, run.Server.Requests.Last(r => r.Cmd == "YclsRank").Params.GetInt("division"));
+	}
 }
