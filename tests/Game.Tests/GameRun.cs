@@ -56,6 +56,8 @@ public sealed class GameRun : IDisposable
 		var run = new GameRun();
 		run.Server.Start(0, replies, Data);
 		Config.port = run.Server.Port;
+		// A fresh install: no table cache, so ResUpdate downloads the tables as they are now.
+		if (Directory.Exists(Path.Combine(Data, "Config"))) Directory.Delete(Path.Combine(Data, "Config"), true);
 		Player.RealSleepMs = 1;
 		Player.Init(Data, run.work);
 		Player.LoadScene(Player.FirstScene);

@@ -47,7 +47,6 @@ public class StartTests
 	[Fact]
 	public void J3_tables_download_to_the_cache_and_load()
 	{
-		if (Directory.Exists(Path.Combine(GameRun.Data, "Config"))) Directory.Delete(Path.Combine(GameRun.Data, "Config"), true);
 		using GameRun run = GameRun.Start(GameRun.Replies());
 		Assert.True(run.Until(() => ResUpdate.IsInit));
 		string cached = File.ReadAllText(ResUpdate.GetLocal_Res_Url("prisalio_level"));
@@ -63,7 +62,6 @@ public class StartTests
 	[Fact]
 	public void J3_unreachable_resource_url_offers_a_retry()
 	{
-		if (Directory.Exists(Path.Combine(GameRun.Data, "Config"))) Directory.Delete(Path.Combine(GameRun.Data, "Config"), true);
 		using GameRun run = GameRun.Start(GameRun.Replies(resUrl: "http://127.0.0.1:1/"));
 		Assert.True(run.UntilShown("message  label \"The update could not be downloaded. Try again?\""));
 		Assert.True(Player.Find("Login/Loading").activeSelf);
