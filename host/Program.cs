@@ -1,5 +1,5 @@
 // The start: what the engine does for the game's scripts (paths, the first scene, the player loop),
-// and between frames the typed commands: click PATH, type PATH TEXT, wait SECONDS, show [PATH], quit.
+// and between frames the typed commands: click PATH, type PATH TEXT, wait SECONDS, show [PATH], scene NAME (a scene of the list), quit.
 using System;
 using System.Collections.Concurrent;
 using System.IO;
@@ -30,9 +30,10 @@ namespace Host
 					case "type": Console.WriteLine(w.Length > 1 && Player.Type(w[1], w.Length > 2 ? w[2] : "") ? "ok" : "no such active object"); break;
 					case "wait": Player.Wait(w.Length > 1 && float.TryParse(w[1], out float s) ? s : 1f); Console.WriteLine("ok"); break;
 					case "show": Console.Write(Player.Print(w.Length > 1 ? w[1] : null)); break;
+					case "scene": Player.LoadScene(w.Length > 1 ? w[1] : Player.FirstScene); Console.WriteLine(Application.loadedLevelName); break;
 					case "quit": return 0;
 					case "": break;
-					default: Console.WriteLine("commands: click PATH, type PATH TEXT, wait SECONDS, show [PATH], quit"); break;
+					default: Console.WriteLine("commands: click PATH, type PATH TEXT, wait SECONDS, show [PATH], scene NAME, quit"); break;
 				}
 			}
 			return 0;
