@@ -38,8 +38,7 @@ public class BattleCache{
 			data.hero = d[i].hero;
 			data.level = d[i].level;
 			data.skill_id = d[i].skill_id;
-			// group is not copied, so every copy keeps the default value and lands in row 0 in
-			// InitHero unless it is set elsewhere.
+			data.group = d[i].group;
 			list.Add(data);
 		}
 		return list;

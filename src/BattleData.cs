@@ -52,9 +52,9 @@ public class CardData : BaseEntity {
 	
 	public CsvData hero;
 
-	public CodeData equipHp;
-	public CodeData hp;
-	public CodeData hpmax;
+	public CodeData equipHp = new CodeData();
+	public CodeData hp = new CodeData();
+	public CodeData hpmax = new CodeData();
 
 	public int y;
 	

@@ -76,6 +76,10 @@ public class BattleMain : MonoBehaviour {
 			mBattleTestData = new BattleTestData();
 			mBattleTestData.Init();
 			mBattleCache = mBattleTestData.mBattleCache;
+			// The whole test battle is worked out first; its rounds then play from the cache.
+			while(mBattleCache.Result == 0){
+				mBattleTestData.BattleProcess();
+			}
 		}else{
 			for (int i = 0; i < mBattleCache.BattleList.Count; i++) {
 				mBattleCache.BattleList[i].Is_Kill = false;	
@@ -222,7 +226,7 @@ public class BattleMain : MonoBehaviour {
 		}
 	}
 	public BattleRond GetRoundData(){
-		return mBattleTestData.BattleProcess();
+		return mBattleCache.BattleList[S_Round];
 	}
 	public CardAction currentObj;
 	public List<CardAction> targetObj;
@@ -245,6 +249,7 @@ public class BattleMain : MonoBehaviour {
 		}else{
 			// With no targets the attacker does nothing and the next round starts at once, without
 			// waiting for Update.
+			S_Round++;
 			roundlock = false;
 			currentObj.IsAction = false;
 			SetPostion(null);

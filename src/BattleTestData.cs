@@ -206,9 +206,9 @@ public class BattleTestData {
 	List<CardData> GetHeroList ( CardData atk_data ) {
 		List<CardData> mList = null;
 		if ( atk_data.is_Def ) {
-			mList = Def_List;
-		} else {
 			mList = Atk_List;
+		} else {
+			mList = Def_List;
 		}
 
 		List<CardData> mHero_List = mList.FindAll(
