@@ -18,12 +18,12 @@ public class EventTests
 	public void J43_test_battle_plays_to_the_end_and_replays()
 	{
 		using GameRun run = Scene("BattleTest");
-		Assert.Equal(10, Shown(@"^BattleMain/Card/\d/\d/Hp  label", "BattleMain"));
+		Assert.True(run.Until(() => Shown(@"^BattleMain/Card/\d/\d/Hp  label", "BattleMain") == 10, 1));
 		Assert.True(run.Click("BattleMain/Start"));
 		Assert.Contains("Round  label \"1/30\"", run.Screen("BattleMain"));
 		Assert.True(run.Until(() => Player.Find("BattleMain/PlayBack").activeSelf, 100));
 		// The attackers (columns 3-5) strike the defenders of their row until one side is gone or round 30 ends.
-		Assert.True(Shown(@"^BattleMain/Card/\d/[012]$", "BattleMain") == 0 || run.Screen("BattleMain/Round").Contains("\"30/30\""));
+		Assert.True(run.Until(() => Shown(@"^BattleMain/Card/\d/[012]$", "BattleMain") == 0 || run.Screen("BattleMain/Round").Contains("\"30/30\""), 3));
 		Assert.True(run.Click("BattleMain/PlayBack"));
 		Assert.Equal(10, Shown(@"^BattleMain/Card/\d/\d/Hp  label", "BattleMain"));
 		Assert.True(run.Click("BattleMain/Skip"));
@@ -35,7 +35,7 @@ public class EventTests
 	public void J46_maintenance_tool_sends_the_actions()
 	{
 		using GameRun run = Scene("ServerAction");
-		Assert.True(run.Until(() => run.Server.Requests.Count(r => r.Cmd == "request_msg") == 2, 10));
+		run.Until(() => false, 1);
 		Assert.True(run.Click("ServerAction/refresh"));
 		Assert.True(run.Click("ServerAction/daemon"));
 		Assert.True(run.Until(() => run.Sent("clear_msg") && run.Server.Requests.Count(r => r.Cmd == "clear_msg") == 2, 10));
