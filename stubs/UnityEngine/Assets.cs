@@ -96,8 +96,8 @@ namespace UnityEngine
 		public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime) => Enter(stateName, normalizedTime);
 		public void SetInteger(string name, int value) { parameters[name] = value; Cue(name + "=" + value); }
 		public void SetTrigger(string name) { parameters[name] = true; Cue(name); }
-		// The clips' animation events, from the scene list: "Param=value>Method,..." (or "Trigger>..." or "State>..."): setting the parameter
-		// (or playing the state) starts a clip that, clipLength of enabled play later, sends each method to the animator's object.
+		// The clips' animation events, from the scene list: "Param=value>Method,..." (or "Trigger>...", or "State>..."): setting the
+		// parameter (or playing the state) starts a clip that, clipLength of enabled play later, sends each method to the animator's object.
 		public string[] events = new string[0];
 		string[] cue;
 		float left;
