@@ -80,6 +80,78 @@ public class EventTests
 		Assert.Single(run.Server.Requests, r => r.Cmd == "slotmachine");
 	}
 
+	const string Birth = Page + "Centre/birthbox(Clone)/";
+
+	[Fact]
+	public void J34_birth_wheel_spins_to_the_prize_and_resets()
+	{
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"get_birth\": [{\"birthobj\": {\"birth_id\": 1, \"times\": 0, \"free_times\": 1}},"
+			+ " {\"birthobj\": {\"birth_id\": 1, \"times\": 1, \"free_times\": 0, \"item_1\": 3}}],"
+			+ "\"birth\": {\"item\": 3, \"itemid\": 10, \"type\": 1, \"userinfo\": " + UserInfo + ", \"itemobj\": {\"id\": 12, \"user_id\": 1, \"item_id\": 10, \"num\": 2}},"
+			+ "\"reset_birth\": {\"sync_error\": 3}"));
+		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[15]"));
+		Assert.True(run.Click(Page + "Centre/boxs/birth"));
+		Assert.True(run.UntilShown("buttons/1/label_2  label \"0\"", 5));
+		Assert.Contains("box_4/item/portrait  sprite \"item_key\"", run.Screen(Birth + "turnplate"));
+		Assert.Contains("buttons/2/label_2  label \"500\"", run.Screen(Birth + "buttons"));
+		Assert.True(run.Click(Birth + "buttons/1/button"));
+		// The lights flash, run round and stop on box 4; then the wheel is asked again and shows it taken.
+		Assert.True(run.UntilShown("box_4/frame", 15));
+		Assert.DoesNotContain("box_4/item", run.Screen(Birth + "turnplate"));
+		Assert.Contains("buttons/1/label_2  label \"10\"", run.Screen(Birth + "buttons"));
+		Assert.Contains("buttons/2/label_2  label \"400\"", run.Screen(Birth + "buttons"));
+		Assert.Equal(2, GlobalData.userBagList.Single(b => b.id == 12).num);
+		Assert.Equal(100, GlobalData.userInfo.gold_count);
+
+		Assert.True(run.Click(Birth + "buttons/2/2"));
+		Assert.True(run.UntilShown("label \"Not enough gold. Recharge now?\"", 5));
+		Assert.Contains("buttons/2/label_2  label \"400\"", run.Screen(Birth + "buttons"));
+	}
+
+	const string Worship = Page + "Centre/worship(Clone)/";
+
+	[Fact]
+	public void J34_worship_envoy_rivals_and_final_ranking()
+	{
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"getworship\": {\"end\": 0, \"envoy_type\": 1, \"envoy_lv\": 1, \"silver_count\": 1000,"
+			+ " \"surSilver\": 800, \"mSilver\": 50, \"envoytime\": 0, \"last_moment\": 0, \"mAtkTimes\": 0, \"playertop\": [{\"level\": 5, \"silver_count\": 120, \"user_name\": \"Rival\", \"begintime\": 0}]},"
+			+ "\"getworshiptop\": [{\"end\": 0, \"mSilver\": 50, \"mTop\": 3, \"playerList\": []},"
+			+ " {\"end\": 1, \"mTop\": 0, \"next\": \"tomorrow\", \"playertop\": [{\"envoy_lv\": 1, \"level\": 5, \"user_name\": \"Rival\", \"silver_count\": 900}]}]"));
+		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[24]"));
+		Assert.True(run.UntilShown("worship/richlabel/label1  label \"Northern Envoy携\"", 5));
+		string page = run.Screen(Worship + "1");
+		Assert.Contains("worship/envoy/envoy_sliver1/numb  label \"800\"", page);
+		Assert.Contains("rank/your_sliver/numb  label \"50\"", page);
+		Assert.Contains("rank/rank/player/1_player/name  label \"Rival\"", page);
+
+		Assert.True(run.Click(Worship + "1/worship/Button_envoy"));
+		Assert.True(run.UntilShown("your/rank/numb  label \"第3名\"", 5), err.ToString() + string.Join(",", run.Server.Requests.Select(r => r.Cmd)));
+		Assert.Contains("2/rank/troops  label \"（8—9人阵）\"", run.Screen(Worship + "2/rank/troops"));
+		Assert.False(Player.Find(Worship + "1").activeSelf);
+		// Once the event is over, the rivals' list gives the final ranking with its gold rewards.
+		Assert.True(run.Click(Worship + "2/rank/Button_refresh"));
+		Assert.True(run.UntilShown("your_rank/numb  label \"No rank\"", 5));
+		string top = run.Screen(Worship + "rank_list");
+		Assert.Contains("uigrid/1_player/name  label \"Rival\"", top);
+		Assert.Contains("uigrid/1_player/RankAward/numb  label \"50\"", top);
+	}
+
+	[Fact]
+	public void J34_drinking_contest_opens_at_noon_and_evening()
+	{
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"doujiu\": {\"wheat\": 80, \"shiqi\": 90, \"dtime\": 1900000000}"));
+		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[15]"));
+		Assert.True(run.Click(Page + "mBtnList[4]"));
+		run.Until(() => false, 0.1f);
+		int hour = System.DateTime.Now.Hour, minute = System.DateTime.Now.Minute;
+		bool open = hour == 12 || hour == 13 || hour == 18 || hour == 19 || (hour == 14 || hour == 20) && minute == 0;
+		string duel = Page + "Centre/duel_wine(Clone)/";
+		Assert.Equal(open, Player.Find(duel + "Start").activeSelf);
+		Assert.Equal(open, run.Click(duel + "start"));
+		Assert.Equal(open, run.Until(() => GlobalData.userInfo.wheat_count == 80, 3));
+		Assert.Equal(open, run.Sent("doujiu"));
+	}
+
 	static void log(string s) => System.IO.File.AppendAllText("/tmp/evlog.txt", s + "\n----\n");
 
 	[Fact]
