@@ -221,7 +221,7 @@ public class HeroBagHeroTabPage : BaseUI, IDisplayDataUI<UserHero>, IDisplaySell
         UpdateFragItem(go.transform, uhf);
     }
 
-    public void Initialize(bool isResetSelection, SubPage sp, UserHero uh = null, int type = 0,
+    public void Initialize(bool isResetSelection = true, SubPage sp = SubPage.HeroBag, UserHero uh = null, int type = 0,
         Item item = null, UserHero[] heroList = null, int index = 0, UserFaction uf = null,
         List<UserHero> flHeroList = null, int[] arrUhId = null)
     {

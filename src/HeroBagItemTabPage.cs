@@ -100,7 +100,7 @@ public class HeroBagItemTabPage : BaseUI,IDisplayDataUI<UserBag> {
 		}
 	}
 
-	public void Initialize(bool isResetSelection){
+	public void Initialize(bool isResetSelection = true){
 		UISprite sLabel = buttons [1].transform.Find ("Label").GetComponent<UISprite> ();
 		
 		sLabel.spriteName = "bag_word_shiyong";

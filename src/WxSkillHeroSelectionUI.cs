@@ -181,7 +181,7 @@ public class WxSkillHeroSelectionUI : BaseUI
     /// <summary>
     /// uh_1 and uh_2 are only stored in AddInheritHero mode; Normal mode keeps the previous values.
     /// </summary>
-    public void Initialize(SubPage sp,UserHero uh_1 = null, UserHero uh_2 = null, int type = 0 )
+    public void Initialize(SubPage sp = SubPage.Normal,UserHero uh_1 = null, UserHero uh_2 = null, int type = 0 )
     {
         curSubPage = sp; 
 

@@ -68,4 +68,39 @@ public class HeroTests
 		Assert.Contains("message  label \"Not enough silver.\"", Tip(run));
 		Assert.Equal(2, run.Server.Requests.Count(r => r.Cmd == "hire2"));
 	}
+
+	const string Bag = "Camera/MainUIPanel/HeroBagPage";
+	const string HeroTab = Bag + "/heroRegion";
+
+	static void OpenHeroTab(GameRun run)
+	{
+		Assert.True(run.Click("Camera/Functions/Functions/ScrollView/UIGrid/button_2"));
+		Assert.True(run.Click(Bag + "/tabs/hero"));
+	}
+
+	[Fact]
+	public void J19_hero_bag_sells_a_chosen_bag_hero_but_not_one_in_the_lineup()
+	{
+		using GameRun run = GameRun.ToMainScene(Replies(",\"sell\": {\"sell_ids\": {\"$int[]\": [3]}, \"silver\": 320, \"cursilver\": 5320}"));
+		OpenHeroTab(run);
+		string bag = run.Screen(HeroTab);
+		Assert.Contains("bagPage/star3/select", bag);
+		Assert.Contains("bagPage/own/count  label \"Owned: 3\"", bag);
+		Assert.Contains("list/0/3/Label  label \"Mei Ling\"", bag);
+
+		Assert.True(run.Click(HeroTab + "/bagPage/list/0/1"));
+		Assert.Contains("bottomRegion/sell/disable", run.Screen(HeroTab));
+		Assert.True(run.Click(HeroTab + "/bottomRegion/sell"));
+		Assert.False(run.Sent("sell"));
+
+		Assert.True(run.Click(HeroTab + "/bagPage/list/0/1"));
+		Assert.True(run.Click(HeroTab + "/bagPage/list/0/3"));
+		Assert.Contains("bottomRegion/sellInfo/silver  label \"320\"", run.Screen(HeroTab));
+		Assert.True(run.Click(HeroTab + "/bottomRegion/sell"));
+		Assert.True(run.UntilShown("msgLabel  label \"Got 320 silver.\"", 2));
+		Assert.Equal(new[] { 3 }, run.Server.Requests.Single(r => r.Cmd == "sell").Params.GetIntArray("sell_ids"));
+		Assert.Equal(5320, GlobalData.userInfo.silver_count);
+		Assert.DoesNotContain("Mei Ling", run.Screen(HeroTab));
+		Assert.Contains("bagPage/own/count  label \"Owned: 2\"", run.Screen(HeroTab));
+	}
 }
