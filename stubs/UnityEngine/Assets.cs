@@ -86,7 +86,7 @@ namespace UnityEngine
 		internal const float clipLength = 1;
 		string state;
 		float startTime;
-		void Enter(string stateName, float normalizedTime) { state = stateName; startTime = Time.time - normalizedTime * clipLength; }
+		void Enter(string stateName, float normalizedTime) { state = stateName; startTime = Time.time - normalizedTime * clipLength; Cue(stateName); }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo { name = state, normalizedTime = state == null ? 0 : (Time.time - startTime) * speed / clipLength };
 		public void Play(string stateName) => Enter(stateName, 0);
 		public void Play(string stateName, int layer) => Enter(stateName, 0);
@@ -96,8 +96,8 @@ namespace UnityEngine
 		public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime) => Enter(stateName, normalizedTime);
 		public void SetInteger(string name, int value) { parameters[name] = value; Cue(name + "=" + value); }
 		public void SetTrigger(string name) { parameters[name] = true; Cue(name); }
-		// The clips' animation events, from the scene list: "Param=value>Method,..." (or "Trigger>..."): setting the parameter
-		// starts a clip that, clipLength of enabled play later, sends each method to the animator's object.
+		// The clips' animation events, from the scene list: "Param=value>Method,..." (or "Trigger>...", or "State>..."): setting the
+		// parameter (or playing the state) starts a clip that, clipLength of enabled play later, sends each method to the animator's object.
 		public string[] events = new string[0];
 		string[] cue;
 		float left;
