@@ -12,11 +12,20 @@ public class HeroTests
 			+ " \"silver_count\": 5000, \"wheat_count\": 50, \"shiqi_count\": 50, \"complete_tutorial\": 8, \"cur_line_up\": 1}, \"friendsCount\": 0, \"index\": 0,"
 			+ " \"userhero\": {\"id\": {\"$int[]\": [1, 2, 3]}, \"user_id\": {\"$int[]\": [1, 1, 1]}, \"hero_id\": {\"$int[]\": [1, 2, 3]}, \"level\": {\"$int[]\": [3, 1, 1]},"
 			+ " \"type\": {\"$int[]\": [1, 1, 0]}, \"battle_order_1\": {\"$int[]\": [1, 2, 0]}},"
-			+ " \"userhire\": {\"id\": {\"$int[]\": [1, 2, 3, 4]}, \"grade\": {\"$int[]\": [1, 2, 3, 4]}, \"is_active\": {\"$int[]\": [1, 0, 0, 0]}, \"is_first\": {\"$int[]\": [0, 0, 0, 1]}}"
+			+ " \"userhire\": {\"id\": {\"$int[]\": [1, 2, 3, 4]}, \"grade\": {\"$int[]\": [1, 2, 3, 4]}, \"is_active\": {\"$int[]\": [1, 0, 0, 0]}, \"is_first\": {\"$int[]\": [0, 0, 0, 1]}},"
+			+ " \"userbag\": {\"id\": {\"$int[]\": [1, 2, 3, 4]}, \"item_id\": {\"$int[]\": [3, 4, 9, 26]}, \"num\": {\"$int[]\": [2, 10, 1, 1]}}"
 			+ load + "}" + commands);
 	}
 
 	static string Tip(GameRun run) => run.Screen("SmallUI/tipBox");
+
+	// The main page with the announcement closed, as a player leaves it.
+	static GameRun Start(string replies)
+	{
+		GameRun run = GameRun.ToMainScene(replies);
+		Assert.True(run.Click("Camera/MainUIPanel/Announcement/button_activity"));
+		return run;
+	}
 
 	const string Hire = "Camera/MainUIPanel/HireBuild/hirePage";
 
@@ -102,5 +111,133 @@ public class HeroTests
 		Assert.Equal(5320, GlobalData.userInfo.silver_count);
 		Assert.DoesNotContain("Mei Ling", run.Screen(HeroTab));
 		Assert.Contains("bagPage/own/count  label \"Owned: 2\"", run.Screen(HeroTab));
+	}
+
+	[Fact]
+	public void J19_a_bag_hero_joins_the_lineup_once_there_is_room()
+	{
+		using GameRun run = Start(Replies(",\"uhs\": [{\"sync_error\": 3}, {\"heros\": [{\"id\": 3, \"hero_id\": 3, \"level\": 1, \"type\": 1, \"battle_order_1\": 3}]}]"));
+		Assert.True(run.Click("Camera/MainUIPanel/MainPage/heroSpaces[2]/plus_button"));
+		Assert.Contains("list/0/1/Label  label \"Mei Ling\"", run.Screen(HeroTab));
+		Assert.True(run.Click(HeroTab + "/bagPage/list/0/1"));
+		Assert.True(run.Click(HeroTab + "/addHeroBottomRegion/add"));
+		Assert.True(run.UntilShown("msgLabel  label \"No free place in the line-up.\"", 2));
+		Assert.True(run.Click(HeroTab + "/bagPage/list/0/1"));
+		Assert.True(run.Click(HeroTab + "/addHeroBottomRegion/add"));
+		Assert.True(run.UntilShown("MainPage/heroSpaces[2]/info_button/portrait  sprite \"hero_3\"", 2));
+		GameServer.Server.Request uhs = run.Server.Requests.Last(r => r.Cmd == "uhs");
+		Assert.Equal(3, uhs.Params.GetInt("id_2"));
+		Assert.Equal(1, uhs.Params.GetInt("type"));
+		Assert.Equal(1, GlobalData.UserHeroList.Find(h => h.id == 3).type);
+	}
+
+	[Fact]
+	public void J19_a_lineup_hero_takes_in_a_bag_hero_and_souls_make_a_hero()
+	{
+		using GameRun run = Start(Replies(",\"intensifyhero\": {}, \"hefc\": [{\"sync_error\": 4}, {\"newf\": {\"id\": 2, \"item_id\": 4, \"num\": 0}, \"newt\": {\"id\": 8, \"hero_id\": 4, \"level\": 1}}]"));
+		// Zhao Feng (Lv.1) takes in Mei Ling: her 300 exp (3_1) for 150 silver, short of the 600 of Lv.2.
+		Assert.True(run.Click("Camera/MainUIPanel/MainPage/heroSpaces[1]/info_button"));
+		Assert.True(run.Click("Camera/MainUIPanel/HeroLineUpUI/intensify"));
+		Assert.True(run.Click("Camera/MainUIPanel/IntensifyByItem/box/Button_2"));
+		Assert.True(run.Click(HeroTab + "/bagPage/list/0/1"));
+		Assert.Contains("intensifyBottomRegion/silver  label \"150\"", run.Screen(HeroTab));
+		Assert.True(run.Click(HeroTab + "/intensifyBottomRegion/intensify"));
+		Assert.True(run.UntilShown("HeroUpgradeResult/box/CardInfo/name/name_2  label \"Zhao Feng\"", 2));
+		GameServer.Server.Request up = run.Server.Requests.Single(r => r.Cmd == "intensifyhero");
+		Assert.Equal(new[] { 3 }, up.Params.GetIntArray("ids"));
+		Assert.Equal(2, up.Params.GetInt("uh_id"));
+		Assert.Equal(4850, GlobalData.userInfo.silver_count);
+		Assert.Null(GlobalData.UserHeroList.Find(h => h.id == 3));
+		Assert.Equal(300, GlobalData.UserHeroList.Find(h => h.id == 2).exp);
+
+		// Back from the result to the bag: ten Shi Hu souls make Shi Hu; the first answer is a full hero bag.
+		Assert.True(run.Click("Camera/MainUIPanel/HeroUpgradeResult/Background"));
+		Assert.True(run.Click(HeroTab + "/addHeroHead/back"));
+		Assert.True(run.Click(HeroTab + "/soulTab"));
+		Assert.Contains("collect/count/Label  label \"10/10\"", run.Screen(HeroTab + "/soulPage"));
+		Assert.True(run.Click(HeroTab + "/soulPage/list/0/Button"));
+		Assert.True(run.UntilShown("msgLabel  label \"The hero bag is full.\"", 2));
+		Assert.True(run.Click(HeroTab + "/soulPage/list/0/Button"));
+		Assert.True(run.UntilShown("ReceiveItemUI/item/card_item/Hero/Label  label \"Shi Hu\"", 2));
+		Assert.Equal(4, run.Server.Requests.Last(r => r.Cmd == "hefc").Params.GetInt("id"));
+		Assert.Equal(0, GlobalData.userBagList.Find(b => b.id == 2).num);
+		Assert.NotNull(GlobalData.UserHeroList.Find(h => h.id == 8));
+	}
+
+	const string Items = Bag + "/itemRegion";
+
+	[Fact]
+	public void J21_items_used_from_the_bag_give_gold_and_a_hero_shown_in_the_rewards_popup()
+	{
+		using GameRun run = Start(Replies(",\"use_item\": [{\"item_id\": 3, \"gold_count\": 120},"
+			+ " {\"item_id\": 26, \"newhero\": {\"id\": 7, \"hero_id\": 5, \"level\": 1}}]"));
+		Assert.True(run.Click("Camera/Functions/Functions/ScrollView/UIGrid/button_2"));
+		string bag = run.Screen(Items);
+		Assert.Contains("list/0/1/Label  label \"Gold Pouch\"", bag);
+		Assert.Contains("list/0/3/Label  label \"Lucky Charm\"", bag);
+		Assert.DoesNotContain("Shi Hu Soul", bag);
+		Assert.DoesNotContain("bottomPage/use", bag);
+
+		Assert.True(run.Click(Items + "/scroll/list/0/1"));
+		Assert.Contains("bottomPage/info  label \"Gives gold.\"", run.Screen(Items));
+		Assert.True(run.Click(Items + "/bottomPage/use"));
+		Assert.True(run.UntilShown("msgLabel  label \"Got 20 gold.\"", 2));
+		Assert.Equal(3, run.Server.Requests.First(r => r.Cmd == "use_item").Params.GetInt("item_id"));
+		Assert.Equal(120, GlobalData.userInfo.gold_count);
+		Assert.Equal(1, GlobalData.userBagList.Find(b => b.id == 1).num);
+
+		Assert.True(run.Click(Items + "/scroll/list/0/3"));
+		Assert.True(run.Click(Items + "/bottomPage/use"));
+		Assert.True(run.UntilShown("ReceiveItemUI/item/card_item/Hero/Label  label \"Yun Xia\"", 2));
+		Assert.NotNull(GlobalData.UserHeroList.Find(h => h.id == 7));
+		Assert.True(run.Click("Camera/MainUIPanel/ReceiveItemUI/close"));
+		Assert.Contains("item/effect/Hero/Label  label \"Yun Xia\"", run.Screen("Camera/MainUIPanel/ReceiveItemUI"));
+		Assert.True(run.Until(() => !Player.Find("Camera/MainUIPanel/ReceiveItemUI").activeSelf, 2));
+		Assert.False(Player.Find("SmallUI/cannotClick").activeSelf);
+		Assert.DoesNotContain("Lucky Charm", run.Screen(Items));
+	}
+
+	[Fact]
+	public void J21_the_battle_token_is_not_used_from_the_bag_and_an_item_the_server_lacks_is_emptied()
+	{
+		using GameRun run = Start(Replies(",\"use_item\": {\"sync_error\": 2}"));
+		Assert.True(run.Click("Camera/Functions/Functions/ScrollView/UIGrid/button_2"));
+		Assert.True(run.Click(Items + "/scroll/list/0/2"));
+		Assert.Contains("bottomPage/info  label \"Kept for battles.\"", run.Screen(Items));
+		Assert.DoesNotContain("bottomPage/use", run.Screen(Items));
+		Assert.True(run.Click(Items + "/scroll/list/0/1"));
+		Assert.True(run.Click(Items + "/bottomPage/use"));
+		Assert.True(run.UntilShown("msgLabel  label \"You have no such item.\"", 2));
+		Assert.Equal(0, GlobalData.userBagList.Find(b => b.id == 1).num);
+		Assert.Equal(100, GlobalData.userInfo.gold_count);
+	}
+
+	[Fact]
+	public void J22_lineup_page_shows_the_hero_and_swaps_two_places()
+	{
+		using GameRun run = Start(Replies(",\"transposition\": {}"));
+		Assert.True(run.Click("Camera/MainUIPanel/MainPage/heroSpaces/info_button"));
+		string page = run.Screen("Camera/MainUIPanel/HeroLineUpUI");
+		Assert.Contains("labels[1]  label \"Lan Wei\"", page);
+		Assert.Contains("LineUp/LineUp/TotalAp/Label  label \"230\"", page);
+		Assert.Contains("HeroLineUpUI/1/halo", page);
+		Assert.Equal(6, page.Split("/plus_button\n").Length - 1); // 8 places open at Lv.10, 2 taken
+		Assert.DoesNotContain("lock_button", page);
+		Assert.True(run.Click("Camera/MainUIPanel/HeroLineUpUI/2/info_button"));
+		Assert.Contains("labels[1]  label \"Zhao Feng\"", run.Screen("Camera/MainUIPanel/HeroLineUpUI"));
+
+		Assert.True(run.Click("Camera/MainUIPanel/HeroLineUpUI/LineUp/LineUp/SwitchLineUpButton"));
+		const string Adjust = "Camera/MainUIPanel/AdjustLineUpUI";
+		Assert.DoesNotContain("1/Button", run.Screen(Adjust));
+		Assert.True(run.Click(Adjust + "/1"));
+		Assert.Contains("1/halo", run.Screen(Adjust));
+		Assert.True(run.Click(Adjust + "/2/Button"));
+		GameServer.Server.Request swap = run.Server.Requests.Single(r => r.Cmd == "transposition");
+		Assert.Equal((1, 2, 1), (swap.Params.GetInt("id_1"), swap.Params.GetInt("id_2"), swap.Params.GetInt("lineup")));
+		Assert.Equal((2, 1), (GlobalData.UserHeroList.Find(h => h.id == 1).battle_order_1, GlobalData.UserHeroList.Find(h => h.id == 2).battle_order_1));
+		Assert.StartsWith(Adjust + "/2\n", run.Screen(Adjust).Substring(run.Screen(Adjust).IndexOf(Adjust + "/2")));
+
+		Assert.True(run.Click(Adjust + "/back"));
+		Assert.Contains("HeroLineUpUI/2/halo", run.Screen("Camera/MainUIPanel/HeroLineUpUI"));
 	}
 }
