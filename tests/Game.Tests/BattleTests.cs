@@ -1,0 +1,137 @@
+// J17, J18, J27-J29, J31-J33, J35: estate, raids, stages, battle playback, PvP, melee, ladder, sworn heroes, world boss.
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class BattleTests
+{
+	const string Fight = "Camera/Battle/mCamera";
+
+	// A fight reply: player1's hero 1 against hero 2 over two rounds, 20 + 30 silver dropped; extra: more ",\"key\": value" entries.
+	static string Battle(int result, string extra = "") => "{\"Result\": " + result + ", \"a_potency\": {\"$int[]\": [500]}, \"d_potency\": {\"$int[]\": [300]},"
+		+ " \"Attack_List\": {\"id\": {\"$int[]\": [1]}, \"hero_id\": {\"$int[]\": [1]}, \"level\": {\"$int[]\": [5]}},"
+		+ " \"Defend_List\": {\"id\": {\"$int[]\": [9]}, \"hero_id\": {\"$int[]\": [2]}, \"level\": {\"$int[]\": [3]}},"
+		+ " \"BattleList\": {\"type\": {\"$int[]\": [0, 0]}, \"attack_potency\": {\"$int[]\": [450, 400]}, \"defend_potency\": {\"$int[]\": [150, 0]},"
+		+ " \"silver_count\": {\"$int[]\": [20, 30]}}" + extra + "}";
+
+	[Fact]
+	public void J31_melee_stats_ranking_and_an_attack()
+	{
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands:
+			",\"getmelee\": [{\"time\": 3600, \"atk_top\": 3, \"def_top\": 0, \"mAtk\": {\"apply_times\": 2, \"value\": 40, \"atk_times\": 5}},"
+			+ " {\"time\": 3500, \"atk_top\": 2, \"def_top\": 0, \"mAtk\": {\"apply_times\": 3, \"value\": 55, \"atk_times\": 6}}],"
+			+ "\"getmeleerank\": {\"atk_top\": 3, \"def_top\": 0, \"mAtk\": {\"value\": 40}, \"next\": \"21:00\", \"TopAtk\": [{\"user_name\": \"Wolf\", \"atk_times\": 9, \"value\": 90}]},"
+			+ "\"battlemelee\": " + Battle(1, ",\"userinfo\": {\"silver_count\": 5050, \"wheat_count\": 50, \"shiqi_count\": 50}")));
+		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[23]"));
+		Assert.True(run.UntilShown("GongJiJiFen  label \"40\"", 3), run.Screen("Camera/MainUIPanel"));
+		Assert.Contains("GongJiCanZhanNum  label \"2/5\"", run.Screen("Camera/MainUIPanel/MeleePage"));
+		Assert.Contains("FangYuPaiMing  label \"0\"", run.Screen("Camera/MainUIPanel/MeleePage"));
+
+		Assert.True(run.Click("Camera/MainUIPanel/MeleePage/mLookRank"));
+		Assert.True(run.UntilShown("uigrid_atk/0/mNiChen  label \"Wolf\"", 3));
+		Assert.Contains("mRankContent/WoDePaiMing  label \"3\"", run.Screen());
+
+		Assert.True(run.Click("Camera/MainUIPanel/MeleePage/mRankContent/mRankBack"));
+		Assert.True(run.Click("Camera/MainUIPanel/MeleePage/buttom_attack"));
+		Assert.True(run.Until(() => Player.Find(Fight + "/victory")?.activeInHierarchy == true, 30));
+		Assert.Equal(0, run.Server.Requests.Last(r => r.Cmd == "battlemelee").Params.GetInt("type"));
+		Assert.True(run.Click(Fight + "/victory/3"));
+		Assert.True(run.UntilShown("GongJiCanZhanNum  label \"3/5\"", 3));
+		Assert.Equal(5050, GlobalData.userInfo.silver_count);
+	}
+
+	const string BossUser = "\"userinfo\": {\"id\": 1, \"user_name\": \"player1\", \"level\": 1, \"gold_count\": 100, \"silver_count\": 5000, \"complete_tutorial\": 8, \"cur_line_up\": 1}";
+	const string Boss = "\"costgold\": 20, \"hpvalue\": {\"$float\": 0.75}, \"herolist\": [{\"hero_name\": \"hero_name_5\", \"hero_id\": 5}], \"rank\": 2, \"be_dps\": {\"$long\": 1200},"
+		+ " \"division\": 0, \"UserList\": {\"user_name\": {\"$utf[]\": [\"Wolf\"]}, \"be_dps\": {\"$long[]\": [3000]}}, " + BossUser;
+
+	[Fact]
+	public void J35_world_boss_hp_ranking_fight_and_bought_attempts()
+	{
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"getworldboss\": {\"describe\": \"The boss is awake.\", \"times\": 1, " + Boss + "},"
+			+ "\"BattleBoss\": " + Battle(0, ", \"times\": 5, " + Boss.Replace("0.75", "0.7")) + ", \"buyworldbosstimes\": {\"costgold\": 40, \"times\": 3, " + BossUser.Replace("100", "80") + "}"));
+		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[8]"));
+		Assert.True(run.UntilShown("mInfo  label \"The boss is awake.\"", 3));
+		Assert.True(run.Click("Camera/MainUIPanel/WorldBossMain/mBtn"));
+		string page = run.Screen("Camera/MainUIPanel/WorldBossPage");
+		Assert.Contains("mUILabel  label \"75%\"", page);
+		Assert.Contains("mNickName  label \"Yun Xia\"", page);
+		Assert.Contains("uigrid/0/name  label \"Wolf\"", page);
+		Assert.Contains("uigrid/1/hurt  label \"??????\"", page);
+		Assert.Contains("mBattle_num  label \"4\"", page);
+
+		// The fight uses the last attempt (5 of 5): the page then offers to buy attempts for the reply's gold.
+		Assert.True(run.Click("Camera/MainUIPanel/WorldBossPage/mBattle"));
+		Assert.True(run.Until(() => Player.Find(Fight + "/fail")?.activeInHierarchy == true, 30));
+		Assert.True(run.Click(Fight + "/fail/3"));
+		Assert.True(run.UntilShown("mUILabel  label \"70%\"", 3));
+		Assert.False(Player.Find("Camera/MainUIPanel/WorldBossPage/mBattle").activeSelf);
+		Assert.Contains("mBattle_num  label \"0\"", run.Screen("Camera/MainUIPanel/WorldBossPage"));
+		Assert.True(run.Click("Camera/MainUIPanel/WorldBossPage/mBuyNum"));
+		Assert.Contains("num  label \"20\"", run.Screen("SmallUI/tipBox"));
+		Assert.True(run.Click("SmallUI/tipBox/sure"));
+		Assert.True(run.UntilShown("mBattle_num  label \"2\"", 3));
+		Assert.Equal(80, GlobalData.userInfo.gold_count);
+	}
+
+	[Fact]
+	public void J33_sworn_hero_fight_raises_affinity_then_exchange()
+	{
+		const string Yjls = "Camera/MainUIPanel/EventPage/Centre/YjlsPage(Clone)";
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"getsworn\": {\"time\": 300, \"times\": 3, \"1st\": \"Wolf\","
+			+ " \"user_sworn\": [{\"hero_id\": 4, \"value\": 90, \"exchange_times\": 0}, {\"hero_id\": 6, \"value\": 120, \"exchange_times\": 1}]},"
+			+ "\"battlesworn\": " + Battle(1, ", \"times\": 2") + ", \"exchangesworn\": {\"heroobj\": {\"id\": 7, \"user_id\": 1, \"hero_id\": 4, \"level\": 1}}"));
+		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[15]"));
+		Assert.True(run.Click("Camera/MainUIPanel/EventPage/mBtnList[3]"));
+		Assert.True(run.UntilShown("mExpLable  label \"90/100\"", 3));
+		string page = run.Screen(Yjls);
+		Assert.Contains("mCGWrapContent/0/mName  label \"Shi Hu\"", page);
+		Assert.Contains("mCGWrapContent/1/mName  label \"Old Ma\"", page);
+		Assert.Contains("mUser_name  label \"Wolf\"", page);
+		Assert.Contains("mBattle_num  label \"2/5\"", page);
+		Assert.False(Player.Find(Yjls + "/mExchange").activeSelf);
+
+		Assert.True(run.Click(Yjls + "/mBattle"));
+		Assert.True(run.Until(() => Player.Find(Fight + "/victory")?.activeInHierarchy == true, 30));
+		Assert.Equal(4, run.Server.Requests.Last(r => r.Cmd == "battlesworn").Params.GetInt("hero_id"));
+		Assert.True(run.Click(Fight + "/victory/3"));
+		Assert.True(run.UntilShown("mExpLable  label \"100/100\"", 3));
+		Assert.Contains("mBattle_num  label \"3/5\"", run.Screen(Yjls));
+		Assert.True(run.Click(Yjls + "/mExchange"));
+		Assert.True(run.UntilShown("mExpLable  label \"0/150\"", 3));
+		Assert.Contains(GlobalData.UserHeroList, h => h.id == 7);
+	}
+
+	[Fact]
+	public void J29_siege_menu_opponents_fight_and_leaderboard()
+	{
+		const string Page = "Camera/MainUIPanel/PvpAttackItemUI";
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"load_attack_top\": {\"time\": 0, \"exploits\": 120, \"attack_top\": 8, \"item_list\": ["
+			+ "{\"id\": 21, \"user_name\": \"Wolf\", \"level\": 6, \"attack_top\": 5, \"attack_count\": 0}, {\"id\": 22, \"user_name\": \"Hawk\", \"level\": 4, \"attack_top\": 7, \"attack_count\": 5}],"
+			+ " \"hero_list\": {\"id\": {\"$int[]\": [31]}, \"user_id\": {\"$int[]\": [21]}, \"hero_id\": {\"$int[]\": [4]}}},"
+			+ "\"load_top\": {\"attack_top\": 8, \"item_list\": [{\"user_name\": \"Wolf\", \"exploits\": 400}]},"
+			+ "\"Battle\": " + Battle(1, ", \"userinfo\": {\"wheat_count\": 50, \"shiqi_count\": 45, \"exp\": 40}")));
+		Assert.True(run.Click("Camera/Functions/Functions/ScrollView/UIGrid/button_3"));
+		string menu = run.Screen("Camera/MainUIPanel/PvpUI/Top/uigrid");
+		Assert.Contains("0/normal/use/label  label \"Siege\"", menu);
+		Assert.Contains("4/disable/function/label  label \"Opens at level 8\"", menu);
+		Assert.True(run.Click("Camera/MainUIPanel/PvpUI/Top/uigrid/0/normal"));
+		Assert.True(run.UntilShown("uigrid/0/title/name  label \"Wolf\"", 3));
+		string rows = run.Screen(Page);
+		Assert.Contains("user_attack_top  label \"120\"", rows);
+		Assert.Contains("uigrid/0/heros/0/portrait  sprite \"hero_4\"", rows);
+		Assert.Contains("uigrid/1/Button  disabled", rows);   // attacked as often as prisalio_pvp allows
+
+		Assert.True(run.Click(Page + "/uigrid/0/Button"));
+		Assert.True(run.Until(() => Player.Find(Fight + "/victory")?.activeInHierarchy == true, 30));
+		GameServer.Server.Request fight = run.Server.Requests.Last(r => r.Cmd == "Battle");
+		Assert.Equal(21, fight.Params.GetInt("enemy_uid"));
+		Assert.Equal(1, fight.Params.GetInt("attack_type"));
+		Assert.Equal(45, GlobalData.userInfo.shiqi_count);   // the siege costs 5 morale
+		Assert.True(run.Click(Fight + "/victory/3"));
+		Assert.True(run.Until(() => run.Server.Requests.Count(r => r.Cmd == "load_attack_top") == 2, 3));
+
+		Assert.True(run.Click(Page + "/2"));
+		Assert.True(run.UntilShown("mPvpRank/uigrid/0/name  label \"Wolf\"", 3));
+		Assert.Contains("mPvpRank/uigrid/0/count  label \"400\"", run.Screen(Page));
+	}
+}
