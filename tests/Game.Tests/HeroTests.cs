@@ -5,15 +5,17 @@ using Xunit;
 
 public class HeroTests
 {
-	// player1's load reply with the hero jobs' lists (heroes 1-2 in lineup 1, hero 3 in the bag), then more command entries.
+	// player1's load reply with the hero jobs' lists (heroes 1-2 in lineup 1, hero 2 in armour 13, hero 3 in the bag; weapons 11-12
+	// in the bag; items 3, 9, 26, and souls and shards of 10), then more command entries.
 	static string Replies(string commands = "", string load = "")
 	{
 		return GameRun.Replies(commands: ",\"load\": {\"userinfo\": {\"id\": 1, \"user_name\": \"player1\", \"level\": 10, \"exp\": 0, \"gold_count\": 100,"
 			+ " \"silver_count\": 5000, \"wheat_count\": 50, \"shiqi_count\": 50, \"complete_tutorial\": 8, \"cur_line_up\": 1}, \"friendsCount\": 0, \"index\": 0,"
 			+ " \"userhero\": {\"id\": {\"$int[]\": [1, 2, 3]}, \"user_id\": {\"$int[]\": [1, 1, 1]}, \"hero_id\": {\"$int[]\": [1, 2, 3]}, \"level\": {\"$int[]\": [3, 1, 1]},"
-			+ " \"type\": {\"$int[]\": [1, 1, 0]}, \"battle_order_1\": {\"$int[]\": [1, 2, 0]}},"
+			+ " \"type\": {\"$int[]\": [1, 1, 0]}, \"battle_order_1\": {\"$int[]\": [1, 2, 0]}, \"equitment_2\": {\"$int[]\": [0, 13, 0]}},"
 			+ " \"userhire\": {\"id\": {\"$int[]\": [1, 2, 3, 4]}, \"grade\": {\"$int[]\": [1, 2, 3, 4]}, \"is_active\": {\"$int[]\": [1, 0, 0, 0]}, \"is_first\": {\"$int[]\": [0, 0, 0, 1]}},"
-			+ " \"userbag\": {\"id\": {\"$int[]\": [1, 2, 3, 4]}, \"item_id\": {\"$int[]\": [3, 4, 9, 26]}, \"num\": {\"$int[]\": [2, 10, 1, 1]}}"
+			+ " \"userbag\": {\"id\": {\"$int[]\": [1, 2, 3, 4, 5]}, \"item_id\": {\"$int[]\": [3, 4, 9, 26, 5]}, \"num\": {\"$int[]\": [2, 10, 1, 1, 10]}},"
+			+ " \"userequipment\": {\"id\": {\"$int[]\": [11, 12, 13]}, \"equipment_id\": {\"$int[]\": [1, 3, 2]}, \"level\": {\"$int[]\": [1, 1, 1]}, \"hero_id\": {\"$int[]\": [0, 0, 2]}}"
 			+ load + "}" + commands);
 	}
 
@@ -239,5 +241,91 @@ public class HeroTests
 
 		Assert.True(run.Click(Adjust + "/back"));
 		Assert.Contains("HeroLineUpUI/2/halo", run.Screen("Camera/MainUIPanel/HeroLineUpUI"));
+	}
+
+	const string Equips = Bag + "/equipRegion";
+
+	[Fact]
+	public void J20_equipment_bag_sells_a_four_star_weapon_after_asking()
+	{
+		using GameRun run = Start(Replies(",\"sell\": {\"sell_ids\": {\"$int[]\": [12]}, \"silver\": 330, \"cursilver\": 5330}"));
+		Assert.True(run.Click("Camera/Functions/Functions/ScrollView/UIGrid/button_2"));
+		Assert.True(run.Click(Bag + "/tabs/equip"));
+		Assert.Contains("bagPage/star4/select", run.Screen(Equips));
+		Assert.True(run.Click(Equips + "/bagPage/list/0/1"));
+		Assert.True(run.Click(Equips + "/bottomRegion/sell"));
+		Assert.Contains("message  label \"Sell the chosen equipment?\"", Tip(run));
+		Assert.False(run.Sent("sell"));
+		Assert.True(run.Click("SmallUI/tipBox/sure"));
+		Assert.True(run.UntilShown("msgLabel  label \"Got 330 silver.\"", 2));
+		GameServer.Server.Request sell = run.Server.Requests.Single(r => r.Cmd == "sell");
+		Assert.Equal(1, sell.Params.GetInt("type"));
+		Assert.Equal(new[] { 12 }, sell.Params.GetIntArray("sell_ids"));
+		Assert.Equal(5330, GlobalData.userInfo.silver_count);
+		Assert.Contains("bagPage/star4/disable", run.Screen(Equips));
+		Assert.True(run.Click(Equips + "/switch"));
+		Assert.Contains("list/0/1/Label  label \"Leather Armour\"", run.Screen(Equips));
+	}
+
+	[Fact]
+	public void J20_a_lineup_hero_wears_a_weapon_and_another_takes_off_armour()
+	{
+		using GameRun run = Start(Replies(",\"updateequip\": [{\"hero\": {\"id\": 1, \"hero_id\": 1, \"level\": 3, \"type\": 1, \"battle_order_1\": 1, \"equitment_1\": 12},"
+			+ " \"equips\": [{\"id\": 12, \"equipment_id\": 3, \"level\": 1, \"hero_id\": 1}]},"
+			+ " {\"hero\": {\"id\": 2, \"hero_id\": 2, \"level\": 1, \"type\": 1, \"battle_order_1\": 2}, \"equips\": [{\"id\": 13, \"equipment_id\": 2, \"level\": 1}]}]"));
+		const string LineUp = "Camera/MainUIPanel/HeroLineUpUI";
+		Assert.True(run.Click("Camera/MainUIPanel/MainPage/heroSpaces/info_button"));
+		Assert.True(run.Click(LineUp + "/weapon/empty"));
+		Assert.Contains("list/0/1/Label  label \"Steel Blade\"", run.Screen(Equips));
+		Assert.True(run.Click(Equips + "/bagPage/list/0/1"));
+		Assert.True(run.Click(Equips + "/addEquipBottomRegion/add"));
+		Assert.True(run.UntilShown("HeroLineUpUI/12/not_empty/skill_nam  label \"Steel Blade\"", 2));
+		GameServer.Server.Request wear = run.Server.Requests.Single(r => r.Cmd == "updateequip");
+		Assert.Equal((1, 1, 0, 12, 0), (wear.Params.GetInt("uh_id"), wear.Params.GetInt("curlu"), wear.Params.GetInt("equip_type"), wear.Params.GetInt("id_1"), wear.Params.GetInt("id_2")));
+		Assert.Equal(12, GlobalData.UserHeroList.Find(h => h.id == 1).equitment_1);
+
+		Assert.True(run.Click(LineUp + "/2/info_button"));
+		Assert.True(run.Click(LineUp + "/13/not_empty"));
+		Assert.Contains("labels[3]  label \"Lv 1\"", run.Screen("Camera/MainUIPanel/EquipUI"));
+		Assert.True(run.Click("Camera/MainUIPanel/EquipUI/buttons[2]"));
+		Assert.True(run.UntilShown("HeroLineUpUI/13/empty", 2));
+		GameServer.Server.Request off = run.Server.Requests.Last(r => r.Cmd == "updateequip");
+		Assert.Equal((2, 1, 0, 13), (off.Params.GetInt("uh_id"), off.Params.GetInt("equip_type"), off.Params.GetInt("id_1"), off.Params.GetInt("id_2")));
+		Assert.Equal(0, GlobalData.userEquipmentList.Find(e => e.id == 13).hero_id);
+	}
+
+	[Fact]
+	public void J20_a_weapon_is_upgraded_with_another_and_shards_make_a_sword()
+	{
+		using GameRun run = Start(Replies(",\"intensifyequip\": {\"silver\": 4880, \"ids\": {\"$int[]\": [11]}, \"islvup\": true, \"plusexp\": 240, \"id\": 12, \"finallv\": 2, \"finalexp\": 0}"
+			+ ",\"hefc\": {\"newf\": {\"id\": 5, \"item_id\": 5, \"num\": 0}, \"newt\": {\"id\": 15, \"equipment_id\": 1, \"level\": 1}}"));
+		Assert.True(run.Click("Camera/Functions/Functions/ScrollView/UIGrid/button_2"));
+		Assert.True(run.Click(Bag + "/tabs/equip"));
+		Assert.True(run.Click(Equips + "/bagPage/list/0/1"));
+		Assert.True(run.Click(Equips + "/bottomRegion/detail"));
+		Assert.Contains("labels  label \"Steel Blade\"", run.Screen("Camera/MainUIPanel/EquipUI2"));
+		Assert.True(run.Click("Camera/MainUIPanel/EquipUI2/buttons[1]"));
+		Assert.True(run.Click("Camera/MainUIPanel/IntensifyByItem/box/Button_2"));
+		Assert.Contains("list/0/1/Label  label \"Iron Sword\"", run.Screen(Equips));
+		Assert.DoesNotContain("Steel Blade", run.Screen(Equips));
+		Assert.True(run.Click(Equips + "/bagPage/list/0/1"));
+		Assert.True(run.Click(Equips + "/intensifyBottomRegion/intensify"));
+		Assert.True(run.UntilShown("EquipmentUpgradeResult/box/EquipInfo/name/name_2  label \"Steel Blade\"", 2));
+		GameServer.Server.Request up = run.Server.Requests.Single(r => r.Cmd == "intensifyequip");
+		Assert.Equal(new[] { 11 }, up.Params.GetIntArray("ids"));
+		Assert.Equal(12, up.Params.GetInt("ue_id"));
+		Assert.Equal(2, GlobalData.userEquipmentList.Find(e => e.id == 12).level);
+		Assert.Null(GlobalData.userEquipmentList.Find(e => e.id == 11));
+		Assert.Equal(4880, GlobalData.userInfo.silver_count);
+
+		Assert.True(run.Click("Camera/MainUIPanel/EquipmentUpgradeResult/Background"));
+		Assert.True(run.Click(Equips + "/addEquipHead/back"));
+		Assert.True(run.Click("Camera/Functions/Functions/ScrollView/UIGrid/button_2"));
+		Assert.True(run.Click(Equips + "/soulTab"));
+		Assert.Contains("collect/count/Label  label \"10/10\"", run.Screen(Equips + "/soulPage"));
+		Assert.True(run.Click(Equips + "/soulPage/list/0/Button"));
+		Assert.True(run.UntilShown("ReceiveItemUI/item/card_item/Equip/Label  label \"Iron Sword\"", 2));
+		Assert.Equal(5, run.Server.Requests.Single(r => r.Cmd == "hefc").Params.GetInt("id"));
+		Assert.NotNull(GlobalData.userEquipmentList.Find(e => e.id == 15));
 	}
 }
