@@ -5,14 +5,15 @@ using Xunit;
 
 public class HeroTests
 {
-	// player1's load reply with the hero jobs' lists (heroes 1-2 in lineup 1, hero 2 in armour 13, hero 3 in the bag; weapons 11-12
+	// player1's load reply with the hero jobs' lists (heroes 1-2 in lineup 1, hero 2 in armour 13 with fire Lv.1, hero 3 in the bag with
+	// fire Lv.2; weapons 11-12
 	// in the bag; items 3, 9, 26, and souls and shards of 10), then more command entries.
 	static string Replies(string commands = "", string load = "")
 	{
 		return GameRun.Replies(commands: ",\"load\": {\"userinfo\": {\"id\": 1, \"user_name\": \"player1\", \"level\": 10, \"exp\": 0, \"gold_count\": 100,"
 			+ " \"silver_count\": 5000, \"wheat_count\": 50, \"shiqi_count\": 50, \"complete_tutorial\": 8, \"cur_line_up\": 1}, \"friendsCount\": 0, \"index\": 0,"
 			+ " \"userhero\": {\"id\": {\"$int[]\": [1, 2, 3]}, \"user_id\": {\"$int[]\": [1, 1, 1]}, \"hero_id\": {\"$int[]\": [1, 2, 3]}, \"level\": {\"$int[]\": [3, 1, 1]},"
-			+ " \"type\": {\"$int[]\": [1, 1, 0]}, \"battle_order_1\": {\"$int[]\": [1, 2, 0]}, \"equitment_2\": {\"$int[]\": [0, 13, 0]}},"
+			+ " \"type\": {\"$int[]\": [1, 1, 0]}, \"battle_order_1\": {\"$int[]\": [1, 2, 0]}, \"equitment_2\": {\"$int[]\": [0, 13, 0]}, \"wx_skill_id\": {\"$int[]\": [0, 1, 2]}},"
 			+ " \"userhire\": {\"id\": {\"$int[]\": [1, 2, 3, 4]}, \"grade\": {\"$int[]\": [1, 2, 3, 4]}, \"is_active\": {\"$int[]\": [1, 0, 0, 0]}, \"is_first\": {\"$int[]\": [0, 0, 0, 1]}},"
 			+ " \"userbag\": {\"id\": {\"$int[]\": [1, 2, 3, 4, 5]}, \"item_id\": {\"$int[]\": [3, 4, 9, 26, 5]}, \"num\": {\"$int[]\": [2, 10, 1, 1, 10]}},"
 			+ " \"userequipment\": {\"id\": {\"$int[]\": [11, 12, 13]}, \"equipment_id\": {\"$int[]\": [1, 3, 2]}, \"level\": {\"$int[]\": [1, 1, 1]}, \"hero_id\": {\"$int[]\": [0, 0, 2]}}"
@@ -327,5 +328,45 @@ public class HeroTests
 		Assert.True(run.UntilShown("ReceiveItemUI/item/card_item/Equip/Label  label \"Iron Sword\"", 2));
 		Assert.Equal(5, run.Server.Requests.Single(r => r.Cmd == "hefc").Params.GetInt("id"));
 		Assert.NotNull(GlobalData.userEquipmentList.Find(e => e.id == 15));
+	}
+
+	// The path of the skill name in the skill tab's list that shows the icon.
+	static string SkillName(string icon)
+	{
+		const string Names = Bag + "/skillRegion/scroll/names";
+		for (int i = 0; i < Player.Find(Names).transform.childCount; i++)
+			if (Player.Print(Names + "/name(Clone)" + (i > 0 ? "[" + i + "]" : "")).Contains("sprite \"" + icon + "\""))
+				return Names + "/name(Clone)" + (i > 0 ? "[" + i + "]" : "");
+		return null;
+	}
+
+	[Fact]
+	public void J23_fire_Lv2_passes_from_a_bag_hero_to_a_lineup_hero_for_silver()
+	{
+		using GameRun run = Start(Replies(",\"inherit\": {\"del_id\": 3, \"hero_2\": {\"id\": 2, \"hero_id\": 2, \"level\": 1, \"type\": 1, \"battle_order_1\": 2, \"wx_skill_id\": 2}}"));
+		const string Skills = Bag + "/skillRegion", Page = "Camera/MainUIPanel/InheritPage";
+		Assert.True(run.Click("Camera/Functions/Functions/ScrollView/UIGrid/button_2"));
+		Assert.True(run.Click(Bag + "/tabs/skill"));
+		Assert.True(run.Click(SkillName("wx_skill_1")));
+		Assert.Contains("heroes/0/2/Label  label \"Mei Ling\"", run.Screen(Skills));
+		Assert.True(run.Click(Skills + "/heroes/0/1"));
+		Assert.True(run.Click(Skills + "/inherit"));
+		Assert.Contains("Card_1/Card/nature/skill_label/Label_3  label \"Lv.1\"", run.Screen(Page));
+		Assert.True(run.Click(Page + "/start"));
+		Assert.True(run.UntilShown("msgLabel  label \"These heroes can not pass on a skill.\"", 1));
+
+		Assert.True(run.Click(Page + "/Card_2"));
+		Assert.Contains("heroes/0/1/Label  label \"Mei Ling\"", run.Screen(Skills));
+		Assert.DoesNotContain("Zhao Feng", run.Screen(Skills + "/heroes"));
+		Assert.True(run.Click(Skills + "/heroes/0/1"));
+		Assert.True(run.Click(Skills + "/addInheritHeroPlugins/add"));
+		Assert.Contains("labels  label \"1500\"", run.Screen(Page));
+		Assert.True(run.Click(Page + "/start"));
+		Assert.Equal(3500, GlobalData.userInfo.silver_count);
+		GameServer.Server.Request inherit = run.Server.Requests.Single(r => r.Cmd == "inherit");
+		Assert.Equal((3, 2), (inherit.Params.GetInt("id_1"), inherit.Params.GetInt("id_2")));
+		Assert.True(run.UntilShown("Card_1/Card/nature/skill_label/Label_3  label \"Lv2\"", 2));
+		Assert.Null(GlobalData.UserHeroList.Find(h => h.id == 3));
+		Assert.Equal(2, GlobalData.UserHeroList.Find(h => h.id == 2).wx_skill_id);
 	}
 }
