@@ -125,7 +125,7 @@ public class EventTests
 		Assert.Contains("rank/rank/player/1_player/name  label \"Rival\"", page);
 
 		Assert.True(run.Click(Worship + "1/worship/Button_envoy"));
-		Assert.True(run.UntilShown("your/rank/numb  label \"第3名\"", 5), err.ToString() + string.Join(",", run.Server.Requests.Select(r => r.Cmd)));
+		Assert.True(run.UntilShown("your/rank/numb  label \"第3名\"", 5));
 		Assert.Contains("2/rank/troops  label \"（8—9人阵）\"", run.Screen(Worship + "2/rank/troops"));
 		Assert.False(Player.Find(Worship + "1").activeSelf);
 		// Once the event is over, the rivals' list gives the final ranking with its gold rewards.
