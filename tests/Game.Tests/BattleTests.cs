@@ -1,4 +1,5 @@
 // J17, J18, J27-J29, J31-J33, J35: estate, raids, stages, battle playback, PvP, melee, ladder, sworn heroes, world boss.
+using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -222,5 +223,183 @@ public class BattleTests
 		Assert.Contains("uigrid/6/name  label \"??????\"", rank);   // padded to the 7 rewarded places
 		Assert.Contains("mRank  label \"2\"", rank);
 		Assert.Equal(0, run.Server.Requests.Last(r => r.Cmd == "YclsRank").Params.GetInt("division"));
+	}
+
+	const string Build = "Camera/MainUIPanel/HireBuild/buildPage";
+	const string Skills = "Camera/MainUIPanel/SzSkillUI";
+	static readonly long Now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+	static string Ints(string key, params long[] v) => "\"" + key + "\": {\"$int[]\": [" + string.Join(", ", v) + "]}";
+	// player1 with the estate's buildings (usercottage columns) and a bag of the given items (bag id 100 + item id) and counts.
+	static string Estate(string cottages, long[] items, long[] nums, int level = 5, int morale = 50) => ",\"load\": {\"userinfo\": {\"id\": 1, \"user_name\": \"player1\", \"level\": " + level
+		+ ", \"gold_count\": 100, \"silver_count\": 5000, \"wheat_count\": 50, \"shiqi_count\": " + morale + ", \"complete_tutorial\": 8, \"cur_line_up\": 1}, \"friendsCount\": 0, \"index\": 0,"
+		+ " \"userhire\": {" + Ints("id", 1, 2, 3, 4) + ", " + Ints("grade", 1, 2, 3, 4) + ", " + Ints("is_active", 1, 0, 0, 0) + "},"
+		+ " \"userhero\": {" + Ints("id", 1) + ", " + Ints("user_id", 1) + ", " + Ints("hero_id", 1) + ", " + Ints("level", 3) + ", " + Ints("type", 1) + ", " + Ints("battle_order_1", 1) + "},"
+		+ " \"usercottage\": {" + cottages + "}, \"userbag\": {" + Ints("id", items.Select(i => 100 + i).ToArray()) + ", " + Ints("item_id", items) + ", " + Ints("num", nums) + "}}";
+	// The Azure Hall (type 1, place 1) at the given level with skill 1 (and 2), silver started two hours ago.
+	static string Hall(int level, bool twoSkills = false) => Ints("id", 11) + ", " + Ints("type", 1) + ", " + Ints("level", level) + ", " + Ints("exp", 100) + ", "
+		+ Ints("cottage_skill_1", 1) + ", " + Ints("cottage_skill_2", twoSkills ? 2 : 0) + ", " + Ints("res_1_start_time", Now - 7300) + ", " + Ints("res_1_num", 50);
+	static readonly long[] Shards = { 27, 28, 29, 30 };
+	static string Locks(int locked) => "{\"id\": 11, " + string.Join(", ", Enumerable.Range(1, 5).Select(i => "\"is_skill_" + i + "_lock\": " + (i == locked ? 1 : 0))) + "}";
+
+	static void OpenEstate(GameRun run)
+	{
+		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[26]"));
+		Assert.True(run.Click("Camera/MainUIPanel/HireBuild/headButtons[1]"));
+	}
+
+	[Fact]
+	public void J17_estate_production_upgrade_and_collect()
+	{
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Estate(Hall(1), Shards, new long[] { 2, 1, 1, 3 })
+			+ ",\"produceres2\": {\"result\": [{\"szid\": 11, \"starttime\": " + (Now - 100) + ", \"resnum\": 250}]}"
+			+ ",\"upgrade_building\": {\"sz\": {\"id\": 11, \"type\": 1, \"level\": 2, \"exp\": 0, \"cottage_skill_1\": 1, \"res_1_start_time\": " + (Now - 100) + ", \"res_1_num\": 250}}"
+			+ ",\"collect_building_res\": {\"cc\": 1, \"resnum\": 250, \"szid\": 11, \"totalnum\": 250}"));
+		OpenEstate(run);
+		// Two hours at 110 an hour (skill 1 adds 10%) would make 270: the server's count replaces the estimate.
+		Assert.True(run.UntilShown("Bulid/1/nature/yield/numb  label \"250\"", 3));
+		Assert.Equal(11, run.Server.Requests.Single(r => r.Cmd == "produceres2").Params.GetSFSArray("szid").GetInt(0));
+		string page = run.Screen(Build);
+		Assert.Contains("Bulid/1/nature/rate/numb2  label \"10\"", page);
+		Assert.Contains("Bulid/0/nature/yield/numb  label \"?\"", page);   // the granary is not built
+		Assert.Contains("totalSaving  label \"2000\"", page);
+		Assert.True(Player.Find(Build + "/Bulid/collect/1").activeSelf);
+		Assert.False(Player.Find(Build + "/Bulid/collect/0").activeSelf);
+
+		Assert.True(run.Click(Build + "/Bulid/1"));
+		Assert.Contains("lv_bar/Label  label \"25%\"", run.Screen(Build + "/detail"));   // 100 of the 400 exp to level 2
+		Assert.True(run.Click(Build + "/detail/upgrade"));
+		Assert.True(run.UntilShown("head/Lv/label  label \"2\"", 3));
+		Assert.Equal(1, run.Server.Requests.Single(r => r.Cmd == "upgrade_building").Params.GetInt("id"));
+		string detail = run.Screen(Build + "/detail");
+		Assert.Contains("head/nature/savings/numb1  label \"4000\"", detail);
+		Assert.Contains("uigrid/d1/normal/numb  label \"1\"", detail);
+		Assert.Contains("uigrid/d2/disable/numb  label \"0\"", detail);   // one of each of the four shards spent
+
+		Assert.True(run.Click(Build + "/detail/head"));
+		Assert.True(run.Click(Build + "/Bulid/collect/1"));
+		Assert.True(run.Until(() => GlobalData.userInfo.silver_count == 5250, 3));
+		Assert.Equal(11, run.Server.Requests.Single(r => r.Cmd == "collect_building_res").Params.GetInt("id"));
+		Assert.False(Player.Find(Build + "/Bulid/collect/1").activeSelf);
+	}
+
+	[Fact]
+	public void J17_upgrades_refused_at_the_top_level_without_shards_and_by_the_server()
+	{
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Estate(Hall(5), new long[] { 27, 28, 29 }, new long[] { 1, 1, 1 })
+			+ ",\"collect_building_res\": {\"sync_error\": 2}"));
+		OpenEstate(run);
+		Assert.True(run.Click(Build + "/Bulid/1"));
+		Assert.True(run.Click(Build + "/detail/upgrade"));
+		Assert.Contains("message  label \"This building is at its highest level.\"", run.Screen("SmallUI/tipBox"));
+		Assert.True(run.Click("SmallUI/tipBox/sure"));
+		// The white hall is not built: the button activates it, which takes one of each shard.
+		Assert.True(run.Click(Build + "/detail/head"));
+		Assert.True(run.Click(Build + "/Bulid/2"));
+		Assert.Contains("upgrade/button/Label  label \"建筑激活\"", run.Screen(Build + "/detail"));
+		Assert.True(run.Click(Build + "/detail/upgrade"));
+		Assert.Contains("message  label \"Not enough exp items to upgrade this building.\"", run.Screen("SmallUI/tipBox"));
+		Assert.False(run.Sent("upgrade_building"));
+
+		Assert.True(run.Click("SmallUI/tipBox/sure"));
+		Assert.True(run.Click(Build + "/detail/head"));
+		Assert.True(run.Click(Build + "/Bulid/collect/1"));
+		Assert.True(run.UntilShown("msgLabel  label \"This building does not exist.\"", 3));
+		Assert.Equal(5000, GlobalData.userInfo.silver_count);
+	}
+
+	[Fact]
+	public void J17_building_skills_locked_switched_and_refused()
+	{
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Estate(Hall(1, true), new long[] { 8 }, new long[] { 1 })
+			+ ",\"lock_unlock_sz_skill\": [{\"cottage\": " + Locks(0) + "}, {\"bag\": {\"id\": 108, \"num\": 1, \"temp_num\": 0}, \"cottage\": " + Locks(1) + "}]"
+			+ ",\"switch_building_skill\": {\"index\": 2, \"skill_id\": 3, \"userbag\": {" + Ints("id", 108) + ", " + Ints("num", 0) + "}}"));
+		OpenEstate(run);
+		Assert.True(run.Click(Build + "/Bulid/1"));
+		Assert.True(run.Click(Build + "/detail/skill"));
+		// Opening the page resets the building's locks (slot 0) with the player's skill seal.
+		Assert.True(run.Until(() => run.Sent("lock_unlock_sz_skill"), 1));
+		GameServer.Server.Request reset = run.Server.Requests.Single(r => r.Cmd == "lock_unlock_sz_skill");
+		Assert.True(reset.Params.GetBool("isreset"));
+		Assert.Equal(108, reset.Params.GetInt("bag_id"));
+		Assert.Contains("skill_2/skill_name/Label  label \"Guard\"", run.Screen(Skills));
+		Assert.Contains("skill_3/Label_2  label \"Skill 3\"", run.Screen(Skills));
+
+		Assert.True(run.Click(Skills + "/skills/skill_1"));
+		Assert.True(run.UntilShown("skill_1/lock_small", 3));
+		Assert.Equal(1, run.Server.Requests.Last(r => r.Cmd == "lock_unlock_sz_skill").Params.GetInt("skill_index"));
+		Assert.True(run.Click(Skills + "/skills/skill_2"));   // the last unlocked skill
+		Assert.True(run.UntilShown("msgLabel  label \"At least one skill must stay unlocked.\"", 1));
+		Assert.Equal(2, run.Server.Requests.Count(r => r.Cmd == "lock_unlock_sz_skill"));
+
+		Assert.True(run.Click(Skills + "/change"));
+		Assert.Equal(4000, GlobalData.userInfo.silver_count);
+		Assert.True(run.UntilShown("szSkillChange/new  sprite \"sz_skill_3\"", 3));
+		Assert.Contains("szSkillChange/old  sprite \"sz_skill_2\"", run.Screen(Skills));
+		Assert.True(run.Until(() => !Player.Find(Skills + "/szSkillChange").activeSelf, 2));
+		Assert.Contains("skill_2/skill_name/Label  label \"Element\"", run.Screen(Skills));
+		Assert.DoesNotContain("lock_small", run.Screen(Skills));
+		Assert.True(run.Click(Skills + "/change"));   // the seal is spent
+		Assert.True(run.UntilShown("msgLabel  label \"Not enough items to switch skills.\"", 1));
+		Assert.Equal(4000, GlobalData.userInfo.silver_count);
+
+		Assert.True(run.Click(Skills + "/back"));
+		Assert.Contains("buildSkillLabel[1]/skillInfo/name  label \"Element\"", run.Screen(Build));
+	}
+
+	const string RobFrags = "Camera/MainUIPanel/RobFragsPage";
+	const string Raid = ",\"load_rob_frag\": {\"time\": 0, \"item_list\": [{\"id\": 21, \"user_name\": \"Wolf\", \"level\": 6, \"attack_top\": 5}], \"hero_list\": {\"id\": {\"$int[]\": [31]}, \"user_id\": {\"$int[]\": [21]}, \"hero_id\": {\"$int[]\": [4]}}}";
+
+	[Fact]
+	public void J18_fragment_raid_from_a_shard_slot_wins_the_shard()
+	{
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Estate(Hall(1), new long[] { 27, 28 }, new long[] { 2, 1 }) + Raid
+			+ ",\"Battle\": " + Battle(1, ", \"frag_id\": 28, \"fragobject\": {\"id\": 128, \"item_id\": 28, \"num\": 2}, \"userinfo\": {\"shiqi_count\": 47, \"wheat_count\": 50}")));
+		OpenEstate(run);
+		Assert.True(run.Click(Build + "/Bulid/1"));
+		Assert.True(run.Click(Build + "/detail/basicInfo/chipInfo/uigrid/d2"));
+		Assert.True(run.UntilShown("RobFragsPage/uigrid/0/title/name  label \"Wolf\"", 3));
+		GameServer.Server.Request load = run.Server.Requests.Single(r => r.Cmd == "load_rob_frag");
+		Assert.Equal(2, load.Params.GetInt("frag_id"));   // the second of the building's four shards
+		Assert.Equal(1, load.Params.GetInt("type"));
+		string rows = run.Screen(RobFrags);
+		Assert.Contains("title_Location  sprite \"word_gen_chinese\"", rows);
+		Assert.Contains("uigrid/0/heros/0/portrait  sprite \"hero_4\"", rows);
+		Assert.False(Player.Find(RobFrags + "/uigrid/1").activeSelf);
+
+		Assert.True(run.Click(RobFrags + "/uigrid/0/Button"));
+		Assert.True(run.Until(() => GlobalData.userBagList.Find(b => b.id == 128).num == 2, 30));
+		GameServer.Server.Request fight = run.Server.Requests.Single(r => r.Cmd == "Battle");
+		Assert.Equal(28, fight.Params.GetInt("frag_id"));
+		Assert.Equal(21, fight.Params.GetInt("enemy_uid"));
+		Assert.Contains("ContentList/0/0/Label_1  label \"Fragments\"", run.Screen(Fight + "/victory"));
+		Assert.True(run.Click(Fight + "/victory/3"));
+		Assert.True(run.Click(RobFrags + "/mRefresh"));
+		Assert.True(run.Until(() => run.Server.Requests.Count(r => r.Cmd == "load_rob_frag") == 2, 1));
+		Assert.Equal(7, run.Server.Requests.Last(r => r.Cmd == "load_rob_frag").Params.GetInt("index"));   // Pvp_Max_Num
+		Assert.True(run.Click(RobFrags + "/mbtnBack"));
+		Assert.Contains("uigrid/d2/normal/numb  label \"2\"", run.Screen(Build + "/detail"));
+	}
+
+	[Fact]
+	public void J18_raids_refused_below_level_5_and_without_morale()
+	{
+		using (GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Estate(Hall(1), Shards, new long[] { 1, 1, 1, 1 }, level: 4) + Raid)))
+		{
+			OpenEstate(run);
+			Assert.True(run.Click(Build + "/Bulid/1"));
+			Assert.True(run.Click(Build + "/detail/basicInfo/chipInfo/uigrid/d1"));
+			Assert.Contains("message  label \"Your level is too low for this upgrade.\"", run.Screen("SmallUI/tipBox"));
+			Assert.False(run.Sent("load_rob_frag"));
+		}
+		using (GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Estate(Hall(1), Shards, new long[] { 1, 1, 1, 1 }, morale: 2) + Raid)))
+		{
+			OpenEstate(run);
+			Assert.True(run.Click(Build + "/Bulid/1"));
+			Assert.True(run.Click(Build + "/detail/basicInfo/chipInfo/uigrid/d1"));
+			Assert.True(run.UntilShown("uigrid/0/title/name  label \"Wolf\"", 3));
+			Assert.True(run.Click(RobFrags + "/uigrid/0/Button"));   // a raid takes 3 morale
+			Assert.True(Player.Find("Camera/MainUIPanel/LackOfFoodUI").activeSelf);
+			Assert.False(run.Sent("Battle"));
+		}
 	}
 }
