@@ -369,4 +369,44 @@ public class HeroTests
 		Assert.Null(GlobalData.UserHeroList.Find(h => h.id == 3));
 		Assert.Equal(2, GlobalData.UserHeroList.Find(h => h.id == 2).wx_skill_id);
 	}
+
+	const string Smelt = "Camera/MainUIPanel/SmeltHero/smeltPage";
+	// Heroes 1-2 in lineup 1 and Shi Hu, Lv.10, four stars, in the bag in all five elements (4 fire, 7 gold, 8 wood, 9 water, 10 earth);
+	// the gold and water stones (11, 12) and one of each attribute material (7, 8, 10, 24).
+	const string ShiHus = ", \"userhero\": {\"id\": {\"$int[]\": [1, 2, 4, 7, 8, 9, 10]}, \"hero_id\": {\"$int[]\": [1, 2, 4, 7, 8, 9, 10]},"
+		+ " \"level\": {\"$int[]\": [3, 1, 10, 10, 10, 10, 10]}, \"type\": {\"$int[]\": [1, 1, 0, 0, 0, 0, 0]}, \"battle_order_1\": {\"$int[]\": [1, 2, 0, 0, 0, 0, 0]}},"
+		+ " \"userbag\": {\"id\": {\"$int[]\": [1, 2, 3, 4, 5, 6]}, \"item_id\": {\"$int[]\": [11, 12, 7, 8, 10, 24]}, \"num\": {\"$int[]\": [1, 1, 1, 1, 1, 1]}}";
+
+	[Fact]
+	public void J24_the_four_star_weapon_and_a_four_star_hero_smelt_into_souls_shards_and_silver()
+	{
+		using GameRun run = Start(Replies(",\"stars_resolve\": {\"item_id\": {\"$int[]\": [5, 0, 4, 0]}, \"item_num\": {\"$int[]\": [3, 0, 2, 0]},"
+			+ " \"silver\": {\"$int[]\": [330, 520]}, \"update_item\": [], \"insert_item\": [{\"id\": 9, \"item_id\": 5, \"num\": 3}, {\"id\": 10, \"item_id\": 4, \"num\": 2}]}", ShiHus));
+		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[25]"));
+		Assert.False(run.Click(Smelt + "/begin"));
+		Assert.True(run.Click(Smelt + "/allWeapons"));
+		Assert.Contains("slots/1/item/name  label \"Steel Blade\"", run.Screen(Smelt));
+		Assert.DoesNotContain("slots/2/item", run.Screen(Smelt));
+
+		Assert.True(run.Click(Smelt + "/slots/2"));
+		Assert.Contains("bagPage/star3/disable", run.Screen(HeroTab));
+		Assert.True(run.Click(HeroTab + "/bagPage/list/0/1"));
+		Assert.True(run.Click(HeroTab + "/addHeroBottomRegion/add"));
+		Assert.Contains("slots/2/item/name  label \"Shi Hu\"", run.Screen(Smelt));
+
+		Assert.True(run.Click(Smelt + "/begin"));
+		Assert.True(run.UntilShown("resultPage/1/resolve/money/numb  label \"520\"", 2));
+		GameServer.Server.Request smelt = run.Server.Requests.Single(r => r.Cmd == "stars_resolve");
+		int[] ids = smelt.Params.GetIntArray("item_id");
+		Assert.Equal(new[] { 2, 1, 0, 0, 0 }, smelt.Params.GetIntArray("item_type"));
+		Assert.Equal(12, ids[0]);
+		string result = run.Screen(Smelt + "/resultPage");
+		Assert.Contains("0/goods/name  label \"Steel Blade\"", result);
+		Assert.Contains("1/goods/name  label \"Shi Hu\"", result);
+		Assert.Contains("1/resolve/1/labelName  label \"Shi Hu Soul\"", result);
+		Assert.Equal(5850, GlobalData.userInfo.silver_count);
+		Assert.Equal(3, GlobalData.userBagList.Find(b => b.id == 9).num);
+		Assert.Null(GlobalData.userEquipmentList.Find(e => e.id == 12));
+		Assert.Null(GlobalData.UserHeroList.Find(h => h.id == ids[1]));
+	}
 }

@@ -55,7 +55,7 @@ public class StartTests
 		Assert.NotEqual(table, cached);
 		Assert.Equal(table, ResUpdate.DecryptDES(cached, "KEY_HERE"));
 		Assert.Equal(10, GlobalData.LevelList.Count);
-		Assert.Equal(6, GlobalData.csvTable.Count);
+		Assert.Equal(10, GlobalData.csvTable.Count);
 		Assert.True(Player.Find("Login/SelectServer").activeSelf);
 		Assert.False(Player.Find("Login/Loading").activeSelf);
 	}
