@@ -409,4 +409,73 @@ public class HeroTests
 		Assert.Null(GlobalData.userEquipmentList.Find(e => e.id == 12));
 		Assert.Null(GlobalData.UserHeroList.Find(h => h.id == ids[1]));
 	}
+
+	[Fact]
+	public void J25_fire_Shi_Hu_turns_gold_with_a_gold_stone_and_a_material_leads_to_its_raid()
+	{
+		using GameRun run = Start(Replies(",\"attrichange\": {\"nh\": {\"id\": 4, \"hero_id\": 7, \"level\": 10}, \"silver\": 0,"
+			+ " \"userbag\": {\"id\": {\"$int[]\": [1, 3, 4, 5, 6]}, \"item_id\": {\"$int[]\": [11, 7, 8, 10, 24]}, \"num\": {\"$int[]\": [0, 0, 0, 0, 0]}}}"
+			+ ",\"load_rob_frag\": {\"sync_error\": 2}", ShiHus));
+		const string Page = "Camera/MainUIPanel/SmeltHero/attributeChagePage";
+		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[25]"));
+		Assert.True(run.Click("Camera/MainUIPanel/SmeltHero/headButtons[2]"));
+		Assert.True(run.Click(Page + "/change"));
+		Assert.True(run.UntilShown("msgLabel  label \"Choose a hero first.\"", 1));
+
+		Assert.True(run.Click(Page + "/hero"));
+		Assert.True(run.Click(HeroTab + "/bagPage/list/0/1"));
+		Assert.True(run.Click(HeroTab + "/addHeroBottomRegion/add"));
+		Assert.True(run.UntilShown(Page + "/f1/normal/numb_1  label \"1\"", 2));
+		Assert.Contains("hero/icon/goods/name  label \"Shi Hu\"", run.Screen(Page));
+		Assert.True(run.Click(Page + "/f1"));
+		GameServer.Server.Request raid = run.Server.Requests.Single(r => r.Cmd == "load_rob_frag");
+		Assert.Equal(1, raid.Params.GetInt("frag_id")); // material 7 is a building's first upgrade item
+
+		Assert.True(run.Click(Page + "/gem"));
+		Assert.Contains("list/0/1/Label  label \"Gold Stone\"", run.Screen(Items));
+		Assert.True(run.Click(Items + "/scroll/list/0/1"));
+		Assert.True(run.Click(Items + "/bottomPage/use"));
+		Assert.True(run.UntilShown(Page + "/gem/name  label \"Gold Stone\"", 2));
+		Assert.True(run.Click(Page + "/change"));
+		GameServer.Server.Request change = run.Server.Requests.Single(r => r.Cmd == "attrichange");
+		Assert.Equal((4, 11), (change.Params.GetInt("h_id"), change.Params.GetInt("i_id")));
+		Assert.True(run.UntilShown(Page + "/resultPage/Card/Sprite", 4));
+		Assert.Equal(1, GlobalData.UserHeroList.Find(h => h.id == 4).hero.five_element);
+		Assert.Equal(0, GlobalData.userInfo.silver_count);
+		Assert.Equal(0, GlobalData.userBagList.Find(b => b.id == 1).num);
+	}
+
+	[Fact]
+	public void J26_five_Shi_Hu_of_five_elements_compound_into_the_main_one()
+	{
+		using GameRun run = Start(Replies(",\"baijiang\": {\"mh\": {\"id\": 4, \"hero_id\": 4, \"level\": 1, \"exp\": 0}, \"heros\": {\"$int[]\": [4, 7, 8, 9, 10]}, \"silver\": 5000,"
+			+ " \"items\": [{\"id\": 1, \"item_id\": 11, \"num\": 0}, {\"id\": 2, \"item_id\": 12, \"num\": 0}]}", ShiHus));
+		const string Page = "Camera/MainUIPanel/SmeltHero/baijiangPage";
+		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[25]"));
+		Assert.True(run.Click("Camera/MainUIPanel/SmeltHero/headButtons[1]"));
+		Assert.True(run.Click(Page + "/s1"));
+		Assert.True(run.UntilShown("msgLabel  label \"Choose the main hero first.\"", 1));
+		Assert.Contains("item1/name  label \"Gold Stone\"", run.Screen(Page));
+
+		foreach (string slot in new[] { "main", "s1", "s2", "s3", "s4" })
+		{
+			Assert.True(run.Click(Page + "/" + slot));
+			Assert.True(run.Click(HeroTab + "/bagPage/list/0/1"));
+			Assert.True(run.Click(HeroTab + "/addHeroBottomRegion/add"));
+			Assert.Contains(slot + "/icon/icon  sprite \"hero_4\"", run.Screen(Page));
+			if (slot == "main")
+			{
+				Assert.True(run.Click(Page + "/compound"));
+				Assert.Contains("message  label \"Choose five heroes, one of each element.\"", Tip(run));
+				Assert.True(run.Click("SmallUI/tipBox/sure"));
+			}
+		}
+		Assert.True(run.Click(Page + "/compound"));
+		int[] ids = run.Server.Requests.Single(r => r.Cmd == "baijiang").Params.GetIntArray("ids");
+		Assert.Equal(new[] { 1, 2, 3, 4, 5 }, ids.Select(id => ((CsvData)GlobalData.csvTable[id.ToString()]).five_element).OrderBy(e => e)); // ids are the heroes' table ids
+		Assert.True(run.UntilShown(Page + "/resultPage/Card/name  label \"Shi Hu\"", 5));
+		Assert.Equal(new[] { 1, 2, ids[0] }, GlobalData.UserHeroList.Select(h => h.id));
+		Assert.Equal(1, GlobalData.UserHeroList.Find(h => h.id == ids[0]).level);
+		Assert.Equal(0, GlobalData.userBagList.Find(b => b.id == 1).num);
+	}
 }
