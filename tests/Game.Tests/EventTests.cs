@@ -1,0 +1,194 @@
+// J34, J38, J42-J48: the event page, guild battle and totems, tutorials, the test scenes and tools.
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class EventTests
+{
+	// A scene of the list opened after the start, as the host's "scene NAME" does.
+	static GameRun Scene(string name, string replies = null)
+	{
+		GameRun run = GameRun.Start(replies ?? GameRun.Replies());
+		Player.LoadScene(name);
+		return run;
+	}
+	static int Shown(string path, string under) => Player.Print(under).Split('\n').Count(l => System.Text.RegularExpressions.Regex.IsMatch(l, path));
+
+	const string Page = "Camera/MainUIPanel/EventPage/";
+	const string Sale = Page + "Centre/sale(Clone)/";
+
+	[Fact]
+	public void J34_auction_bid_and_hope_hero_vote()
+	{
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands:
+			",\"get_auction\": {\"top10\": 0, \"hero_id\": 2, \"maxgold\": 300, \"mygold\": 0, \"user_name\": \"Rival\", \"endtime\": 2000000000, \"server_t\": 1900000000},"
+			+ "\"auction\": {\"top10\": 1, \"maxgold\": 400, \"mygold\": 100, \"user_name\": \"player1\"},"
+			+ "\"gethopehero\": {\"heros\": [{\"hero_name\": \"hero_name_1\", \"hope_value\": 5}, {\"hero_name\": \"hero_name_2\", \"hope_value\": 3}]},"
+			+ "\"sethopehero\": {\"heros\": [{\"hero_name\": \"hero_name_2\", \"hope_value\": 4}, {\"hero_name\": \"hero_name_1\", \"hope_value\": 5}], \"last_setauction_time\": 2000000000}"));
+		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[15]"));
+		Assert.True(run.UntilShown("Child/0/name  label \"Rival\"", 5), run.Screen(Page));
+		string sale = run.Screen(Sale + "hero/Card");
+		Assert.Contains("Child/1/numb  label \"300\"", sale);
+		Assert.Contains("card_top/name_2  label \"Zhao Feng\"", sale);
+
+		Assert.True(run.Click(Sale + "sale/gold_500"));
+		Assert.False(run.Sent("auction"));
+		Assert.True(run.Click(Sale + "sale/gold_100"));
+		Assert.True(run.UntilShown("Child/0/name  label \"player1\"", 5));
+		Assert.Equal(100, run.Server.Requests.Single(r => r.Cmd == "auction").Params.GetInt("increment"));
+		Assert.Equal(0, GlobalData.userInfo.gold_count);
+
+		// The vote button counts the day from the server's time (now in sync_time): back to the auction tab, one vote a day.
+		Assert.True(run.Click(Sale + "hero/VoteButton/Button"));
+		Assert.True(run.UntilShown("Vote/name_2  label \"Lan Wei\"", 5));
+		Assert.Contains("VoteButton/disable", run.Screen(Sale + "votePage"));
+		Assert.True(run.Click(Page + "mBtnList"));
+		Assert.True(run.Click(Page + "mBtnList[1]"));
+		Assert.True(run.Until(() => run.Server.Requests.Count(r => r.Cmd == "get_auction") == 2, 5));
+		Assert.True(run.Click(Sale + "hero/VoteButton/Button"));
+		Assert.True(run.Click(Sale + "votePage/centre/Vote/head/uigrid/2"));
+		Assert.Contains("Vote/name_2  label \"Zhao Feng\"", run.Screen(Sale + "votePage"));
+		Assert.True(run.Click(Sale + "votePage/centre/Vote/buttons/VoteButton/normal"));
+		Assert.True(run.UntilShown("VoteButton/disable", 5));
+		Assert.Equal("hero_name_2", run.Server.Requests.Single(r => r.Cmd == "sethopehero").Params.GetUtfString("hero_name"));
+		Assert.Equal(2000000000, GlobalData.userInfo.last_setauction_time);
+	}
+	const string Slot = Page + "Centre/itemturntable(Clone)/";
+	const string UserInfo = "{\"id\": 1, \"user_name\": \"player1\", \"level\": 1, \"gold_count\": 100, \"silver_count\": 5000, \"complete_tutorial\": 8}";
+
+	[Fact]
+	public void J34_slot_machine_spends_a_key_and_shows_the_prize()
+	{
+		string replies = GameRun.Replies(commands: ",\"slotmachine\": {\"resultindex\": 1, \"userinfo\": " + UserInfo
+			+ ", \"newitem\": {\"id\": 9, \"user_id\": 1, \"item_id\": 2, \"num\": 1, \"name\": \"Drum\"}}")
+			.Replace("\"friendsCount\": 0,", "\"friendsCount\": 0, \"userbag\": {\"id\": {\"$int[]\": [5]}, \"user_id\": {\"$int[]\": [1]}, \"item_id\": {\"$int[]\": [10]}, \"num\": {\"$int[]\": [1]}},");
+		using GameRun run = GameRun.ToMainScene(replies);
+		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[15]"));
+		Assert.True(run.Click(Page + "mBtnList"));
+		Assert.Contains("content_1/Button/bronze_key/Label_1  label \"1\"", run.Screen(Slot + "center"));
+		Assert.Contains("scrollview/uigrid/2  sprite \"item_drum\"", run.Screen(Slot + "center/content_1"));
+		Assert.True(run.Click(Slot + "center/content_1/Button"));
+		Assert.True(run.UntilShown("labels/1  label \"恭喜!获得奖励:Drum*1\"", 15));
+		Assert.Contains("Item/word/label  label \"x1\"", run.Screen(Slot + "Item"));
+		Assert.Contains("content_1/Button/bronze_key/Label_1  label \"0\"", run.Screen(Slot + "center"));
+		Assert.Equal(1, run.Server.Requests.Single(r => r.Cmd == "slotmachine").Params.GetInt("id"));
+		Assert.Equal(new[] { 2 }, GlobalData.userBagList.Select(b => b.item_id));
+
+		// No key left: a tip, and nothing sent.
+		Assert.True(run.Click(Slot + "center/content_1/Button"));
+		Assert.True(Player.Find("SmallUI/tipBox").activeSelf);
+		Assert.Single(run.Server.Requests, r => r.Cmd == "slotmachine");
+	}
+
+	const string Birth = Page + "Centre/birthbox(Clone)/";
+
+	[Fact]
+	public void J34_birth_wheel_spins_to_the_prize_and_resets()
+	{
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"get_birth\": [{\"birthobj\": {\"birth_id\": 1, \"times\": 0, \"free_times\": 1}},"
+			+ " {\"birthobj\": {\"birth_id\": 1, \"times\": 1, \"free_times\": 0, \"item_1\": 3}}],"
+			+ "\"birth\": {\"item\": 3, \"itemid\": 10, \"type\": 1, \"userinfo\": " + UserInfo + ", \"itemobj\": {\"id\": 12, \"user_id\": 1, \"item_id\": 10, \"num\": 2}},"
+			+ "\"reset_birth\": {\"sync_error\": 3}"));
+		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[15]"));
+		Assert.True(run.Click(Page + "Centre/boxs/birth"));
+		Assert.True(run.UntilShown("buttons/1/label_2  label \"0\"", 5));
+		Assert.Contains("box_4/item/portrait  sprite \"item_key\"", run.Screen(Birth + "turnplate"));
+		Assert.Contains("buttons/2/label_2  label \"500\"", run.Screen(Birth + "buttons"));
+		Assert.True(run.Click(Birth + "buttons/1/button"));
+		// The lights flash, run round and stop on box 4; then the wheel is asked again and shows it taken.
+		Assert.True(run.UntilShown("box_4/frame", 15));
+		Assert.DoesNotContain("box_4/item", run.Screen(Birth + "turnplate"));
+		Assert.Contains("buttons/1/label_2  label \"10\"", run.Screen(Birth + "buttons"));
+		Assert.Contains("buttons/2/label_2  label \"400\"", run.Screen(Birth + "buttons"));
+		Assert.Equal(2, GlobalData.userBagList.Single(b => b.id == 12).num);
+		Assert.Equal(100, GlobalData.userInfo.gold_count);
+
+		Assert.True(run.Click(Birth + "buttons/2/2"));
+		Assert.True(run.UntilShown("label \"Not enough gold. Recharge now?\"", 5));
+		Assert.Contains("buttons/2/label_2  label \"400\"", run.Screen(Birth + "buttons"));
+	}
+
+	const string Worship = Page + "Centre/worship(Clone)/";
+
+	[Fact]
+	public void J34_worship_envoy_rivals_and_final_ranking()
+	{
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"getworship\": {\"end\": 0, \"envoy_type\": 1, \"envoy_lv\": 1, \"silver_count\": 1000,"
+			+ " \"surSilver\": 800, \"mSilver\": 50, \"envoytime\": 0, \"last_moment\": 0, \"mAtkTimes\": 0, \"playertop\": [{\"level\": 5, \"silver_count\": 120, \"user_name\": \"Rival\", \"begintime\": 0}]},"
+			+ "\"getworshiptop\": [{\"end\": 0, \"mSilver\": 50, \"mTop\": 3, \"playerList\": []},"
+			+ " {\"end\": 1, \"mTop\": 0, \"next\": \"tomorrow\", \"playertop\": [{\"envoy_lv\": 1, \"level\": 5, \"user_name\": \"Rival\", \"silver_count\": 900}]}]"));
+		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[24]"));
+		Assert.True(run.UntilShown("worship/richlabel/label1  label \"Northern Envoy携\"", 5));
+		string page = run.Screen(Worship + "1");
+		Assert.Contains("worship/envoy/envoy_sliver1/numb  label \"800\"", page);
+		Assert.Contains("rank/your_sliver/numb  label \"50\"", page);
+		Assert.Contains("rank/rank/player/1_player/name  label \"Rival\"", page);
+
+		Assert.True(run.Click(Worship + "1/worship/Button_envoy"));
+		Assert.True(run.UntilShown("your/rank/numb  label \"第3名\"", 5));
+		Assert.Contains("2/rank/troops  label \"（8—9人阵）\"", run.Screen(Worship + "2/rank/troops"));
+		Assert.False(Player.Find(Worship + "1").activeSelf);
+		// Once the event is over, the rivals' list gives the final ranking with its gold rewards.
+		Assert.True(run.Click(Worship + "2/rank/Button_refresh"));
+		Assert.True(run.UntilShown("your_rank/numb  label \"No rank\"", 5));
+		string top = run.Screen(Worship + "rank_list");
+		Assert.Contains("uigrid/1_player/name  label \"Rival\"", top);
+		Assert.Contains("uigrid/1_player/RankAward/numb  label \"50\"", top);
+	}
+
+	[Fact]
+	public void J34_drinking_contest_opens_at_noon_and_evening()
+	{
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"doujiu\": {\"wheat\": 80, \"shiqi\": 90, \"dtime\": 1900000000}"));
+		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[15]"));
+		Assert.True(run.Click(Page + "mBtnList[4]"));
+		run.Until(() => false, 0.1f);
+		int hour = System.DateTime.Now.Hour, minute = System.DateTime.Now.Minute;
+		bool open = hour == 12 || hour == 13 || hour == 18 || hour == 19 || (hour == 14 || hour == 20) && minute == 0;
+		string duel = Page + "Centre/duel_wine(Clone)/";
+		Assert.Equal(open, Player.Find(duel + "Start").activeSelf);
+		Assert.Equal(open, run.Click(duel + "start"));
+		Assert.Equal(open, run.Until(() => GlobalData.userInfo.wheat_count == 80, 3));
+		Assert.Equal(open, run.Sent("doujiu"));
+	}
+
+	static void log(string s) => System.IO.File.AppendAllText("/tmp/evlog.txt", s + "\n----\n");
+
+	[Fact]
+	public void J43_test_battle_plays_to_the_end_and_replays()
+	{
+		using GameRun run = Scene("BattleTest");
+		Assert.True(run.Until(() => Shown(@"^BattleMain/Card/\d/\d/Hp  label", "BattleMain") == 10, 1));
+		Assert.True(run.Click("BattleMain/Start"));
+		Assert.Contains("Round  label \"1/30\"", run.Screen("BattleMain"));
+		Assert.True(run.Until(() => Player.Find("BattleMain/PlayBack").activeSelf, 100));
+		// The attackers (columns 3-5) strike the defenders of their row until one side is gone or round 30 ends.
+		Assert.True(run.Until(() => Shown(@"^BattleMain/Card/\d/[012]$", "BattleMain") == 0 || run.Screen("BattleMain/Round").Contains("\"30/30\""), 3));
+		Assert.True(run.Click("BattleMain/PlayBack"));
+		Assert.Equal(10, Shown(@"^BattleMain/Card/\d/\d/Hp  label", "BattleMain"));
+		Assert.True(run.Click("BattleMain/Skip"));
+		Assert.True(run.Until(() => Player.Find("BattleMain/PlayBack").activeSelf, 10));
+		Assert.Contains("Round  label \"1/30\"", run.Screen("BattleMain"));
+	}
+
+	[Fact]
+	public void J46_maintenance_tool_sends_the_actions()
+	{
+		using GameRun run = Scene("ServerAction");
+		run.Until(() => false, 1);
+		Assert.True(run.Click("ServerAction/refresh"));
+		Assert.True(run.Click("ServerAction/daemon"));
+		Assert.True(run.Until(() => run.Sent("clear_msg") && run.Server.Requests.Count(r => r.Cmd == "clear_msg") == 2, 10));
+		var sent = run.Server.Requests.Where(r => r.Cmd == "clear_msg").Select(r => r.Zone + ":" + r.Params.GetInt("action"));
+		Assert.Equal(new[] { "Meishuihu:0", "Meishuihu1:1" }, sent);
+	}
+
+	[Fact]
+	public void J48_web_view_cube_calls_the_web_view_on_hitting_the_target()
+	{
+		using GameRun run = Scene("UniWebViewCube");
+		UniWebDemo web = Player.Find("WebView").GetComponent<UniWebDemo>();
+		run.Until(() => false, 0.2f);
+		Assert.Equal(new[] { true }, web.alerts.Select(a => a.Value));
+	}
+}
