@@ -275,14 +275,15 @@ public static class Helper
 	}
 
 	/// <summary>
-	/// Heroes whose five-element skill has this name, at level lv ("全部": any level).
+	/// Heroes whose five-element skill has this name, at level lv: the level's label (grade_N) as
+	/// the skill page passes it, or "全部" for any level.
 	/// </summary>
 	public static List<UserHero> GetUserHeroListBySkillNameAndLevel(string name, string lv)
 	{
 		return GlobalData.UserHeroList.FindAll(p =>
 		{
 			WxSkill s = GlobalData.WxSkilList[p.wx_skill_id.ToString()] as WxSkill;
-			return s != null && s.name == name && (lv == "全部" || s.level.ToString() == lv);
+			return s != null && s.name == name && (lv == "全部" || GetLocalizationValue("grade_" + s.level) == lv);
 		});
 	}
 
