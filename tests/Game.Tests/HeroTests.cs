@@ -349,6 +349,11 @@ public class HeroTests
 		Assert.True(run.Click(Bag + "/tabs/skill"));
 		Assert.True(run.Click(SkillName("wx_skill_1")));
 		Assert.Contains("heroes/0/2/Label  label \"Mei Ling\"", run.Screen(Skills));
+		Assert.True(run.Click(Skills + "/level"));
+		Assert.Contains("GradeButtom/3/disable", run.Screen(Skills + "/selectLevel"));
+		Assert.True(run.Click(Skills + "/selectLevel/GradeButtom/1"));
+		Assert.Contains("heroes/0/1/Label  label \"Zhao Feng\"", run.Screen(Skills));
+		Assert.DoesNotContain("Mei Ling", run.Screen(Skills + "/heroes"));
 		Assert.True(run.Click(Skills + "/heroes/0/1"));
 		Assert.True(run.Click(Skills + "/inherit"));
 		Assert.Contains("Card_1/Card/nature/skill_label/Label_3  label \"Lv.1\"", run.Screen(Page));
