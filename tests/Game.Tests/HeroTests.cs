@@ -244,6 +244,19 @@ public class HeroTests
 		Assert.Contains("HeroLineUpUI/2/halo", run.Screen("Camera/MainUIPanel/HeroLineUpUI"));
 	}
 
+	[Fact]
+	public void J22_lineup_switch_and_replace_wait_for_the_tutorial()
+	{
+		using GameRun run = GameRun.ToMainScene(Replies(load: ", \"userinfo\": {\"id\": 1, \"user_name\": \"player1\", \"level\": 10, \"silver_count\": 5000, \"complete_tutorial\": 7, \"cur_line_up\": 1}"));
+		Assert.True(run.Click("Camera/MainUIPanel/MainPage/heroSpaces/info_button"));
+		Assert.Contains("SwitchLineUpButton/Gray", run.Screen("Camera/MainUIPanel/HeroLineUpUI"));
+		Assert.True(run.Click("Camera/MainUIPanel/HeroLineUpUI/LineUp/LineUp/SwitchLineUpButton"));
+		Assert.True(run.UntilShown("msgLabel  label \"This opens later in the tutorial.\"", 1));
+		Assert.True(run.Click("Camera/MainUIPanel/HeroLineUpUI/replace"));
+		Assert.Null(Player.Find("Camera/MainUIPanel/AdjustLineUpUI"));
+		Assert.False(Player.Find("Camera/MainUIPanel/HeroBagPage")?.activeSelf == true);
+	}
+
 	const string Equips = Bag + "/equipRegion";
 
 	[Fact]
