@@ -46,7 +46,7 @@ public sealed class GameRun : IDisposable
 			+ " \"wheat_count\": 50, \"shiqi_count\": 50, \"complete_tutorial\": 8, \"cur_line_up\": 1}, \"friendsCount\": 0, \"index\": 0,"
 			+ " \"userhero\": {\"id\": {\"$int[]\": [1, 2]}, \"user_id\": {\"$int[]\": [1, 1]}, \"hero_id\": {\"$int[]\": [1, 2]}, \"level\": {\"$int[]\": [3, 1]},"
 			+ " \"type\": {\"$int[]\": [1, 0]}, \"battle_order_1\": {\"$int[]\": [1, 0]}}},"
-			+ "\"hasnewmsg\": {\"silvercount\": 5000, \"goldcount\": 100}, \"resetvalue\": {}" + commands + "}}";
+			+ "\"hasnewmsg\": {\"has_new_msg\": 0, \"has_new_msg_2\": 0, \"has_new_msg_3\": 0, \"silvercount\": 5000, \"goldcount\": 100}, \"resetvalue\": {\"isu\": 0, \"isb\": 0}" + commands + "}}";
 	}
 
 	public static GameRun Start(string replies)
