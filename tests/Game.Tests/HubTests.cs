@@ -8,8 +8,6 @@ using Xunit;
 public class HubTests
 {
 	const string Main = "Camera/MainUIPanel/MainPage/", Chat = "Camera/MainUIPanel/ChatWindow/", Friends = "Camera/MainUIPanel/SocialPage/FriendsPage/", Msg = "Camera/MainUIPanel/UIMsgPage/";
-	// The replies every test here needs beside GameRun's: full hasnewmsg and resetvalue answers.
-	const string Base = ",\"hasnewmsg\": {\"has_new_msg\": 0, \"has_new_msg_2\": 0, \"has_new_msg_3\": 0, \"silvercount\": 5000, \"goldcount\": 100}, \"resetvalue\": {\"isu\": 0, \"isb\": 0}";
 
 	// player1's load reply with these userinfo values (and more load keys).
 	static string Load(string user, string more = "") => ",\"load\": {\"userinfo\": {\"id\": 1, \"user_name\": \"player1\", \"gold_count\": 100, \"wheat_count\": 50,"
@@ -18,7 +16,7 @@ public class HubTests
 		+ " \"type\": {\"$int[]\": [1, 0]}, \"battle_order_1\": {\"$int[]\": [1, 0]}}}";
 	static string Ints(params int[] v) => "{\"$int[]\": [" + string.Join(", ", v) + "]}";
 	static string Utfs(params string[] v) => "{\"$utf[]\": [" + string.Join(", ", v.Select(s => "\"" + s + "\"")) + "]}";
-	static GameRun Run(string commands) => GameRun.ToMainScene(GameRun.Replies(commands: Base + commands));
+	static GameRun Run(string commands) => GameRun.ToMainScene(GameRun.Replies(commands: commands));
 	static bool Shown(GameRun run, string text) => run.UntilShown("label \"" + text + "\"", 3);
 	static readonly string CrashFile = Path.Combine(GameRun.Data, "Config", CrashlLog.strLogFileName + ".txt");
 	static int Count(GameRun run, string cmd) => run.Server.Requests.Count(r => r.Cmd == cmd);
@@ -359,7 +357,7 @@ public class HubTests
 		int port = run.Server.Port;
 		run.Server.Stop();
 		Player.Wait(0.5f);
-		run.Server.Start(port, GameRun.Replies(commands: Base), GameRun.Data);
+		run.Server.Start(port, GameRun.Replies(), GameRun.Data);
 		Assert.True(run.Until(() => run.Server.Requests.Count(r => r.Type == "login" && r.Cmd == "player1" && r.Zone == "Game") == 2, 5));
 		Assert.Equal(Tags.uiMsgPage, BaseUI.GetLastPageTag());
 	}
