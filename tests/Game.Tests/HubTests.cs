@@ -266,7 +266,8 @@ public class HubTests
 	[Fact]
 	public void J10_unclaimed_filter_and_a_refused_answer()
 	{
-		using GameRun run = Run(UserMsgs("1, 0, 0, 0") + ",\"feedbackfriend\": {\"sync_error\": 3}");
+		using GameRun run = Run(UserMsgs("1, 0, 0, 0") + ",\"feedbackfriend\": {\"sync_error\": 3}"
+			+ ",\"processing\": {\"type\": 0, \"putintobags\": [4], \"gold_count\": 100, \"silver_count\": 5200, \"exploits\": 0}");
 		Assert.True(run.Click(Main + "buttons[13]"));
 		Assert.True(run.Until(() => GlobalData.userMsgList.Count == 4, 2));
 		Assert.True(run.Click(Msg + "buttons"));
@@ -274,6 +275,11 @@ public class HubTests
 		Assert.Contains("0/succeed/Button/disable", run.Screen(Msg + "battleLogItemParent"));
 		Assert.True(run.Click(Msg + "BattleLogCb"));
 		Assert.Null(Player.Find(Msg + "battleLogItemParent/0"));
+		Assert.True(run.Click(Msg + "buttons[6]"));
+		Assert.True(Shown(run, "Gift claimed."));
+		Assert.Equal(0, run.Server.Requests.Last(r => r.Cmd == "processing").Params.GetInt("type"));
+		Assert.Equal(1, GlobalData.userMsgList.First(m => m.id == 4).is_put_bag);
+		Assert.Equal(5200, GlobalData.userInfo.silver_count);
 
 		Assert.True(run.Click(Msg + "buttons[1]"));
 		Assert.True(run.Click(Msg + "friendLogItemParent/0/buttons/Button_jujue"));
