@@ -50,10 +50,10 @@ public class HubTests
 	[Fact]
 	public void J6_amounts_over_the_cap_and_the_max_level_bar()
 	{
-		using GameRun run = Run(Load("\"level\": 10, \"exp\": 700, \"silver_count\": 2000000, \"wheat_count\": 200")
-			+ ",\"hasnewmsg\": {\"has_new_msg\": 0, \"has_new_msg_2\": 0, \"has_new_msg_3\": 0, \"silvercount\": 2000000, \"goldcount\": 100}");
+		using GameRun run = Run(Load("\"level\": 20, \"exp\": 700, \"silver_count\": 3000000, \"wheat_count\": 300")
+			+ ",\"hasnewmsg\": {\"has_new_msg\": 0, \"has_new_msg_2\": 0, \"has_new_msg_3\": 0, \"silvercount\": 3000000, \"goldcount\": 100}");
 		Assert.True(run.UntilShown("silver/Label  label \"999999...\"", 3));
-		Assert.Contains("lv_bar/Label  label \"0/1000\"", run.Screen("Camera/UserInfo"));
+		Assert.Contains("lv_bar/Label  label \"0/2000\"", run.Screen("Camera/UserInfo"));
 		Assert.True(run.Click("Camera/UserInfo/Background"));
 		string page = run.Screen("Camera/MainUIPanel/PlayerInfoPage");
 		Assert.Contains("labels[4]  label \"999999...\"", page);
@@ -104,7 +104,7 @@ public class HubTests
 	[Fact]
 	public void J8_chat_polled_sent_starred_and_the_profile_and_lineup_pages()
 	{
-		using GameRun run = Run(Load("\"level\": 5, \"silver_count\": 5000", ", \"intervaltime\": 1") + ChatMsgs
+		using GameRun run = Run(Load("\"level\": 16, \"silver_count\": 5000", ", \"intervaltime\": 1") + ChatMsgs
 			+ ",\"lookplayerinfo\": {\"player_userinfo\": {\"id\": 2, \"user_name\": \"Guanyu\", \"level\": 12, \"vip_lv\": 3, \"attack_top\": 7, \"ap\": 900, \"dp\": 800}}, \"addfriend\": {}"
 			+ ",\"zrlook\": {\"name\": \"Guanyu\", \"hero_list\": {\"id\": {\"$int[]\": [1, 2]}, \"hero_id\": {\"$int[]\": [1, 2]}, \"level\": {\"$int[]\": [4, 2]}}}");
 		Assert.True(run.Until(() => ChatMain.Instance.ListObj.Count == 2, 3));
@@ -116,8 +116,6 @@ public class HubTests
 		Assert.Contains("world/grid/1/linklabel[1]  label \"[Attack line-up]\"", window);
 		Assert.Contains("system/grid/0/label[1]  label \"Server restarts at noon\"", window);
 
-		// Chat opens above level 15, which the level table (levels 1-10) does not reach: the player stands at 16 while sending.
-		GlobalData.userInfo.level = 16;
 		Assert.True(run.Type(Chat + "input/text", "you cheat"));
 		Assert.True(run.Click(Chat + "input/button"));
 		Assert.True(run.Until(() => run.Server.Requests.Any(r => r.Cmd == "chatmsg" && r.Params.ContainsKey("msg")), 2));
@@ -126,7 +124,6 @@ public class HubTests
 		Assert.True(run.Type(Chat + "input/text", "again"));
 		Assert.True(run.Click(Chat + "input/button"));
 		Assert.True(Shown(run, "You speak too often. Please wait."));
-		GlobalData.userInfo.level = 5;
 
 		Assert.True(run.Click(Chat + "world/grid/0/linklabel"));
 		Assert.True(run.UntilShown("LookPlayerInfo/lv  label \"Lv12\"", 2));
@@ -138,7 +135,6 @@ public class HubTests
 		Assert.True(run.Click(Chat + "world/grid/1/linklabel[1]"));
 		Assert.True(run.UntilShown("zhenRongPage/Hero[1]/lv  label \"Lv.2\"", 2));
 		Assert.Equal(1, run.Server.Requests.Last(r => r.Cmd == "zrlook").Params.GetInt("player_msg_type"));
-		File.Delete(CrashFile); // the regeneration's faults at level 16, kept for the next run
 	}
 
 	[Fact]

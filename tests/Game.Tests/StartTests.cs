@@ -53,7 +53,7 @@ public class StartTests
 		string table = File.ReadAllText(Path.Combine(GameRun.Data, "server", "Config", "prisalio_level.txt")).TrimEnd('\n');
 		Assert.NotEqual(table, cached);
 		Assert.Equal(table, ResUpdate.DecryptDES(cached, "KEY_HERE"));
-		Assert.Equal(10, GlobalData.LevelList.Count);
+		Assert.Equal(20, GlobalData.LevelList.Count);
 		Assert.Equal(6, GlobalData.csvTable.Count);
 		Assert.True(Player.Find("Login/SelectServer").activeSelf);
 		Assert.False(Player.Find("Login/Loading").activeSelf);
