@@ -5,7 +5,8 @@ using Xunit;
 
 public class RewardTests
 {
-	const string Main = "Camera/MainUIPanel/MainPage/", Mission = "Camera/MainUIPanel/MissionPage/", Gift = "Camera/MainUIPanel/GiftPage/";
+	const string Main = "Camera/MainUIPanel/MainPage/", Mission = "Camera/MainUIPanel/MissionPage/", Gift = "Camera/MainUIPanel/GiftPage/",
+		Shop = "Camera/MainUIPanel/Shop/", Buy = "Camera/MainUIPanel/BuyInput/";
 
 	// The load reply again (the later "load" entry is the one served), with the gifts of the gift table and more userinfo keys or lists.
 	static string Load(string userinfo = "", string lists = "") =>
@@ -142,5 +143,67 @@ public class RewardTests
 		Assert.True(run.Click(Gift + "code/sure"));
 		Assert.True(run.UntilShown("message  label \"The server is busy. Please try again.\"", 2));
 		Assert.Equal(100, GlobalData.userInfo.gold_count);
+	}
+
+	// Discounted War Drums (item 2, gold 5): 15 bought by everyone, discounts from 10, 30 and 60.
+	const string Offers = ",\"preferential_item\": {\"gold_count\": 100, \"silver_count\": 5000, \"new_time\": 0, \"preferitem\": {\"id\": {\"$int[]\": [1]},"
+		+ " \"item_id\": {\"$int[]\": [2]}, \"num\": {\"$int[]\": [15]}, \"discount_9\": {\"$int[]\": [10]}, \"discount_8\": {\"$int[]\": [30]},"
+		+ " \"discount_7\": {\"$int[]\": [60]}, \"end_time\": {\"$utf[]\": [\"2030/12/31\"]}}}";
+
+	[Fact]
+	public void J15_shop_discounted_and_normal_items_bought()
+	{
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Offers + ",\"buy_item\": [{\"gold_count\": 90,"
+			+ " \"userbag\": {\"id\": {\"$int[]\": [7]}, \"item_id\": {\"$int[]\": [2]}, \"num\": {\"$int[]\": [2]}}}, {\"gold_count\": 75}]"));
+		Assert.True(run.Click(Main + "buttons[12]"));
+		Assert.True(run.Until(() => run.Sent("preferential_item"), 2));
+		Assert.True(run.Click(Shop + "tabs/0"));
+		Assert.True(run.UntilShown("Shop/tab_0/scrollview/uigrid/0/item_1/name  label \"War Drum\"", 2));
+		string row = run.Screen(Shop + "tab_0/scrollview/uigrid/0");
+		Assert.Contains("discount/ProgressBar  slider 0.24", row);
+		Assert.Contains("discount/discount_1  sprite \"discount_9\"", row);
+		Assert.Contains("time  label \"2030-12-31\"", row);
+		Assert.True(run.Click(Shop + "tab_0/scrollview/uigrid/0/Button"));
+		Assert.Contains("mItemName  label \"War Drum\"", run.Screen(Buy + "mItemName"));
+		Assert.True(run.Click(Buy + "mBtnChangeNum[1]"));
+		Assert.Contains("mPrice  label \"10\"", run.Screen(Buy + "mPrice"));
+		Assert.True(run.Click(Buy + "mBtnOK"));
+		Assert.True(run.UntilShown("msgLabel  label \"Bought.\"", 2));
+		GameServer.Server.Request buy = run.Server.Requests.Single(r => r.Cmd == "buy_item");
+		Assert.Equal(new[] { 2, 2, 1 }, new[] { buy.Params.GetInt("item_id"), buy.Params.GetInt("num"), buy.Params.GetInt("type") });
+		Assert.Equal(2, Helper.GetUserBagById(7).num);
+		Assert.Contains("Shop/gold  label \"90\"", run.Screen(Shop + "gold"));
+
+		Assert.True(run.Click(Shop + "tabs/1"));
+		Assert.Contains("buy_time  label \"Bought today: 0/3\"", run.Screen(Shop + "tab_1"));
+		Assert.True(run.Click(Shop + "tab_1/scrollview/uigrid/0/Button"));
+		Assert.True(run.Type(Buy + "mInput", "9"));
+		Assert.True(run.Click(Buy + "mBtnOK"));
+		Assert.True(run.UntilShown("buy_time  label \"Bought today: 3/3\"", 2));
+		Assert.Equal(3, run.Server.Requests.Last(r => r.Cmd == "buy_item").Params.GetInt("num"));
+		Assert.Equal(75, GlobalData.userInfo.gold_count);
+		Assert.True(run.Click(Shop + "tabs/2"));
+		Assert.Contains("item_1/name  label \"Novice Pack\"", run.Screen(Shop + "tab_2"));
+	}
+
+	[Fact]
+	public void J15_shop_refuses_bad_quantities_and_sends_the_poor_to_recharge()
+	{
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Offers + ",\"buy_item\": {\"sync_error\": 2}"));
+		Assert.True(run.Click(Main + "buttons[12]"));
+		Assert.True(run.Click(Shop + "tabs/0"));
+		Assert.True(run.UntilShown("Shop/tab_0/scrollview/uigrid/0", 2));
+		Assert.True(run.Click(Shop + "tab_0/scrollview/uigrid/0/Button"));
+		Assert.True(run.Type(Buy + "mInput", "x"));
+		Assert.True(run.Click(Buy + "mBtnOK"));
+		Assert.Contains("message  label \"Please enter a number.\"", run.Screen("SmallUI"));
+		Assert.False(run.Sent("buy_item"));
+		Assert.True(run.Click("SmallUI/tipBox/sure"));
+		Assert.True(run.Type(Buy + "mInput", "2"));
+		Assert.True(run.Click(Buy + "mBtnOK"));
+		Assert.True(run.UntilShown("message  label \"Not enough gold. Recharge now?\"", 2));
+		Assert.Equal(100, GlobalData.userInfo.gold_count);
+		Assert.True(run.Click("SmallUI/tipBox/sure"));
+		Assert.True(run.UntilShown("Camera/MainUIPanel/Pay/Centre/boxs/content/uigrid/0/price/Label  label \"6\"", 2));
 	}
 }
