@@ -206,4 +206,37 @@ public class RewardTests
 		Assert.True(run.Click("SmallUI/tipBox/sure"));
 		Assert.True(run.UntilShown("Camera/MainUIPanel/Pay/Centre/boxs/content/uigrid/0/price/Label  label \"6\"", 2));
 	}
+
+	[Fact]
+	public void J14_recharge_prices_first_recharge_panel_unpaid_web_pay_and_the_resource_push()
+	{
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Load(", \"is_first_recharge\": 1") + Offers));
+		Assert.True(run.Click("Camera/UserInfo/Button_plus"));
+		string pay = "Camera/MainUIPanel/Pay/Centre/shouchongjiangli";
+		Assert.True(run.UntilShown(pay + "/content/uigrid/0/price/Label  label \"6\"", 2));
+		string panel = run.Screen(pay);
+		Assert.Contains("uigrid/0/0_Gold/Label  label \"60\"", panel);
+		Assert.Contains("uigrid/0/1_Gold/Label  label \"120\"", panel);
+		Assert.Contains("uigrid/2/0_Gold/Label  label \"980\"", panel);
+		Assert.Contains("reward/0/card_item/Item/icon  sprite \"item_wheat\"", panel);
+		Assert.DoesNotContain("Centre/boxs", run.Screen("Camera/MainUIPanel/Pay"));
+
+		Assert.True(run.Click(pay + "/content/uigrid/1/Button_top-up"));
+		Assert.Contains("code=gold_300", EtceteraAndroid.shownUrls.Last());
+		Assert.Contains("user_name=player1", EtceteraAndroid.shownUrls.Last());
+		Assert.False(run.Sent("payorder"));
+		Assert.Equal(100, GlobalData.userInfo.gold_count);
+
+		var paid = new Sfs2X.Entities.Data.SFSObject();
+		paid.PutInt("goldcount", 400);
+		paid.PutInt("isfirstrecharge", 0);
+		paid.PutInt("rechargenum", 1);
+		paid.PutInt("rechargegoldnum", 300);
+		paid.PutInt("is_get", 0);
+		run.Server.Push("resource", paid);
+		Assert.True(run.UntilShown("msgLabel  label \"Recharge received.\"", 2));
+		Assert.Equal(400, GlobalData.userInfo.gold_count);
+		Assert.Equal(0, Helper.GetUserGiftListByType(3)[0].is_get);
+		Assert.Contains("gold/Label  label \"400\"", run.Screen("Camera/UserInfo"));
+	}
 }
