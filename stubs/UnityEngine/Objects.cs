@@ -250,7 +250,8 @@ namespace UnityEngine
 		public Transform Find(string name)
 		{
 			Transform t = this;
-			foreach (string part in name.Split('/'))
+			// A path ending in '/' names the same child as without it ("a/b/" is "a/b").
+			foreach (string part in name.TrimEnd('/').Split('/'))
 			{
 				Transform k = t.kids.FirstOrDefault(c => c.name == part);
 				if (k == null)
