@@ -1,5 +1,6 @@
 // J11-J15, J30, J36, J37: missions, gifts, VIP, recharge, shop, exchange, sign-in wheel and timed gifts, from the main page.
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -238,5 +239,78 @@ public class RewardTests
 		Assert.Equal(400, GlobalData.userInfo.gold_count);
 		Assert.Equal(0, Helper.GetUserGiftListByType(3)[0].is_get);
 		Assert.Contains("gold/Label  label \"400\"", run.Screen("Camera/UserInfo"));
+	}
+
+	// The sign-in wheel's four prizes and the spins taken today (slot of each).
+	static string Wheel(int times, int first, int second) => "\"itemidList\": {\"$int[]\": [1, 2, 8, 26]}, \"obj\": {\"times\": " + times
+		+ ", \"item_1\": " + first + ", \"item_2\": " + second + ", \"item_3\": 0, \"item_4\": 0}";
+
+	[Fact]
+	public void J36_sign_in_wheel_stops_on_the_prize()
+	{
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"check\": {\"item\": 2, \"itemid\": 8, \"type\": 1, \"lastsignintime\": 1700000000,"
+			+ " \"itemobj\": {\"id\": 5, \"item_id\": 8, \"num\": 1}, " + Wheel(1, 0, 0) + "}"));
+		Assert.True(run.Click(Main + "checkin"));
+		string wheel = Main + "TdTurntable/centre/";
+		Assert.True(run.UntilShown("label/name  label \"【Skill Seal】\"", 5));
+		Assert.Equal(270f, Player.Find(wheel + "Turntable/pointer").transform.localEulerAngles.z, 1);
+		string screen = run.Screen(Main + "TdTurntable");
+		Assert.Contains("itemg_1/itemg  sprite \"item_wheat\"", screen);
+		Assert.Contains("itemg_3/item  sprite \"item_seal\"", screen);
+		Assert.Contains("award_1/award_1/item/disable/item  sprite \"item_wheat\"", screen);
+		Assert.Contains("award_2/award_1/item/normal  sprite \"item_seal\"", screen);
+		Assert.Equal(1, Helper.GetUserBagById(5).num);
+		Assert.Equal(1700000000, GlobalData.userInfo.last_sign_in_time);
+		Assert.True(run.Click(Main + "TdTurntable"));
+		Assert.False(Player.Find(Main + "TdTurntable").activeSelf);
+	}
+
+	[Fact]
+	public void J36_sign_in_already_taken_shows_the_wheel_without_a_spin()
+	{
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"check\": {\"sync_error\": 2, " + Wheel(2, 3, 1) + "}"));
+		int bag = GlobalData.userBagList.Count;
+		Assert.True(run.Click(Main + "checkin"));
+		Assert.True(run.UntilShown("award_2/award_1/item/disable/item  sprite \"item_drum\"", 2));
+		string screen = run.Screen(Main + "TdTurntable");
+		Assert.Contains("itemg_4/itemg  sprite \"item_charm\"", screen);
+		Assert.Contains("award_3/award_1/item/nothing", screen);
+		Assert.DoesNotContain("label/name", screen);
+		Assert.Equal(bag, GlobalData.userBagList.Count);
+		Assert.True(run.Click(Main + "TdTurntable"));
+		Assert.False(Player.Find(Main + "TdTurntable").activeSelf);
+	}
+
+	[Fact]
+	public void J37_timed_gifts_count_down_and_are_claimed()
+	{
+		int now = Helper.GetCurrentTime();
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Load(", \"timinggift_is_get\": 1")
+			+ ",\"opentiminggift\": {\"giftobj\": {\"open_time\": " + (now - 400) + ", \"is_get_1\": 1}}"
+			+ ",\"gettiminggift\": {\"itemobj\": {\"id\": 4, \"item_id\": 2, \"num\": 1}}"));
+		Assert.True(run.Click(Main + "buttons[18]"));
+		string grid = Main + "mKeepTimeGiftPage/uigrid/";
+		Assert.True(run.UntilShown("uigrid/2/buttons/button_nor", 2));
+		Assert.Contains("1/buttons/button_gray", run.Screen(grid + "1"));
+		Assert.Contains("9/icon/Nor/Hero/name  label \"Mei Ling\"", run.Screen(grid + "9"));
+		Assert.True(run.Until(() => Regex.IsMatch(run.Screen(grid + "3"), "3/buttons/time/time  label \"03:[0-2][0-9]\""), 2));
+		Assert.False(run.Click(grid + "3/buttons/button_nor"));
+		Assert.True(run.Click(grid + "2/buttons/button_nor"));
+		Assert.True(run.UntilShown("msgLabel  label \"Gift claimed.\"", 2));
+		Assert.Equal(2, run.Server.Requests.Single(r => r.Cmd == "gettiminggift").Params.GetInt("id"));
+		Assert.Contains("2/buttons/button_gray", run.Screen(grid + "2"));
+		Assert.Equal(1, Helper.GetUserBagById(4).num);
+		Assert.True(run.Click(Main + "mKeepTimeGiftPage/button_back"));
+		Assert.False(Player.Find(Main + "mKeepTimeGiftPage").activeSelf);
+	}
+
+	[Fact]
+	public void J37_timed_gifts_all_taken_hide_the_button()
+	{
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Load(", \"timinggift_is_get\": 1") + ",\"opentiminggift\": {\"sync_error\": 2}"));
+		Assert.True(run.Click(Main + "buttons[18]"));
+		Assert.True(run.Until(() => !Player.Find(Main + "buttons[18]").activeSelf, 2));
+		Assert.Equal(2, GlobalData.userInfo.timinggift_is_get);
+		Assert.False(Player.Find(Main + "mKeepTimeGiftPage").activeSelf);
 	}
 }
