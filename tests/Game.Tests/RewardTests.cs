@@ -7,7 +7,7 @@ using Xunit;
 public class RewardTests
 {
 	const string Main = "Camera/MainUIPanel/MainPage/", Mission = "Camera/MainUIPanel/MissionPage/", Gift = "Camera/MainUIPanel/GiftPage/",
-		Shop = "Camera/MainUIPanel/Shop/", Buy = "Camera/MainUIPanel/BuyInput/";
+		Shop = "Camera/MainUIPanel/Shop/", Buy = "Camera/MainUIPanel/BuyInput/", Vip = "Camera/MainUIPanel/VipPage/";
 
 	// The load reply again (the later "load" entry is the one served), with the gifts of the gift table and more userinfo keys or lists.
 	static string Load(string userinfo = "", string lists = "") =>
@@ -312,5 +312,75 @@ public class RewardTests
 		Assert.True(run.Until(() => !Player.Find(Main + "buttons[18]").activeSelf, 2));
 		Assert.Equal(2, GlobalData.userInfo.timinggift_is_get);
 		Assert.False(Player.Find(Main + "mKeepTimeGiftPage").activeSelf);
+	}
+
+	// From the header's VIP label through the player page to the VIP page.
+	static void OpenVipPage(GameRun run)
+	{
+		Assert.True(run.Click("Camera/UserInfo/vip"));
+		Assert.True(run.Click("Camera/MainUIPanel/PlayerInfoPage/vip"));
+		Assert.True(run.UntilShown("VipPage/Centre/boxs/vip/vip", 2));
+	}
+
+	[Fact]
+	public void J13_vip_page_bag_bought_level_up_and_free_bag()
+	{
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Load(", \"vip_lv\": 1, \"expendamount\": 40, \"gold_count\": 500")
+			+ ",\"buy_vip_bag\": {\"baglevel\": 1, \"userinfo\": {\"id\": 1, \"user_name\": \"player1\", \"level\": 5, \"vip_lv\": 2, \"expendamount\": 120,"
+			+ " \"gold_count\": 450, \"vipbag_1_is_get\": 1, \"complete_tutorial\": 8, \"cur_line_up\": 1}, \"items\": [{\"id\": 9, \"item_id\": 2, \"num\": 1}], \"heros\": [], \"equips\": []}"
+			+ ",\"get_free_item\": {\"items\": [{\"id\": 10, \"item_id\": 1, \"num\": 3}]}"));
+		OpenVipPage(run);
+		string page = run.Screen(Vip + "Centre");
+		Assert.Contains("boxs/vip/Progress Bar/Label  label \"40/100\"", page);
+		Assert.Contains("boxs/vip/explain  label \"60，你将成为VIP2\"", page);
+		Assert.Contains("Table/2/Content/2/1  label \"Friends: 30\"", page);
+		Assert.Contains("Table/2/draw/Background  sprite \"other_26\"", page);
+		Assert.Contains("Table/1/reward/uigrid/0/Label  label \"War Drum\"", page);
+
+		Assert.True(run.Click(Vip + "Centre/tequan/scrollview/Table/1/draw"));
+		Assert.True(run.UntilShown("VipLevelUpPage/vip_later  label \"VIP2\"", 2));
+		Assert.Equal(1, run.Server.Requests.Single(r => r.Cmd == "buy_vip_bag").Params.GetInt("baglevel"));
+		Assert.Contains("vip_ago  label \"VIP1\"", run.Screen("Camera/MainUIPanel/VipLevelUpPage/vip_ago"));
+		Assert.Contains("VipTipBox/tequan/item/0/Label  label \"War Drum\"", run.Screen(Vip + "VipTipBox"));
+		Assert.Equal(450, GlobalData.userInfo.gold_count);
+		Assert.Equal(50, GlobalData.userInfo.wheat_count);
+		Assert.Equal(1, Helper.GetUserBagById(9).num);
+		Assert.Contains("Table/1/alreadydraw", run.Screen(Vip + "Centre/tequan/scrollview/Table/1"));
+		Assert.Contains("boxs/vip/vip  label \"VIP2\"", run.Screen(Vip + "Centre/boxs"));
+		Assert.True(run.Click("Camera/MainUIPanel/VipLevelUpPage/Button"));
+		Assert.True(run.Click(Vip + "VipTipBox/lijilingqu"));
+
+		Assert.True(run.Click(Vip + "Centre/button_vip"));
+		Assert.True(run.UntilShown("VipTipBox1/tequan/item/0/number  label \"3\"", 2));
+		Assert.Equal(1, GlobalData.userInfo.free_special_bag_is_get);
+		Assert.Equal(3, Helper.GetUserBagById(10).num);
+		Assert.False(Player.Find(Vip + "Centre/button_vip").activeSelf);
+		Assert.True(Player.Find(Vip + "Centre/button_vip_dis").activeSelf);
+	}
+
+	[Fact]
+	public void J13_vip_refusals_free_vip_bag_and_fragment()
+	{
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Load()
+			+ ",\"get_free_frag\": {\"sync_error\": 3}, \"get_free_vipbag\": [{\"sync_error\": 2}, {\"baglevel\": 1}]"));
+		Assert.True(run.Click(Main + "buttons[14]"));
+		Assert.True(run.Click(Gift + "tabs/3"));
+		string vip = Gift + "vip/";
+		Assert.True(run.UntilShown("vip/Centre/boxs/vip/vip  label \"VIP0\"", 2));
+		Assert.False(Player.Find(vip + "Centre/button_vip").activeSelf);
+		Assert.Contains("Table/1/draw  disabled", run.Screen(vip + "Centre/tequan/scrollview/Table/1/draw"));
+		Assert.True(run.Click(vip + "Centre/tequan/scrollview/Table/1/draw"));
+		Assert.False(run.Sent("buy_vip_bag"));
+
+		OpenVipPage(run);
+		Assert.True(run.Click(Vip + "Centre/button_frag"));
+		Assert.True(run.UntilShown("msgLabel  label \"Not enough gold.\"", 2));
+		Assert.True(run.Click(Vip + "Centre/tequan/scrollview/Table/1/free"));
+		Assert.True(run.UntilShown("msgLabel  label \"Your VIP level is too low.\"", 2));
+		Assert.Equal(0, GlobalData.userInfo.free_vipbag_1_is_get);
+		Assert.True(run.Click(Vip + "Centre/tequan/scrollview/Table/1/free"));
+		Assert.True(run.UntilShown("VipPage/VipTipBox/lijilingqu", 2));
+		Assert.Equal(1, GlobalData.userInfo.free_vipbag_1_is_get);
+		Assert.Contains("Table/1/alreadydraw", run.Screen(Vip + "Centre/tequan/scrollview/Table/1"));
 	}
 }
