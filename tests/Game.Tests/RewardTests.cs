@@ -383,4 +383,55 @@ public class RewardTests
 		Assert.Equal(1, GlobalData.userInfo.free_vipbag_1_is_get);
 		Assert.Contains("Table/1/alreadydraw", run.Screen(Vip + "Centre/tequan/scrollview/Table/1"));
 	}
+
+	// The siege page's exchange tab: bottom menu, PvP menu, siege, tab 1.
+	static string OpenExchange(GameRun run)
+	{
+		Assert.True(run.Click("Camera/Functions/Functions/ScrollView/UIGrid/button_3"));
+		Assert.True(run.Click("Camera/MainUIPanel/PvpUI/Top/uigrid/0/normal"));
+		Assert.True(run.Click("Camera/MainUIPanel/PvpAttackItemUI/1"));
+		return "Camera/MainUIPanel/PvpAttackItemUI/exchange/";
+	}
+
+	const string Siege = ",\"load_attack_top\": {\"time\": 0, \"exploits\": 120, \"attack_top\": 8, \"item_list\": []}";
+
+	[Fact]
+	public void J30_feats_exchange_rows_and_an_exchange()
+	{
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Siege + ",\"exchange_item_list\": [{\"feats_num\": 35, \"item_list\": ["
+			+ "{\"item_id\": 2, \"type\": 0, \"num\": 1}, {\"item_id\": 5, \"type\": 0, \"num\": 5}]}, {\"feats_num\": 5, \"type\": 0,"
+			+ " \"item_data\": {\"id\": 12, \"item_id\": 2, \"num\": 2}, \"item_list\": [{\"item_id\": 2, \"type\": 0, \"num\": 2}, {\"item_id\": 5, \"type\": 0, \"num\": 5}]}]"));
+		string page = OpenExchange(run);
+		Assert.True(run.UntilShown("exchange/MyFeats  label \"35\"", 2));
+		Assert.Equal(1, run.Server.Requests.Single(r => r.Cmd == "exchange_item_list").Params.GetInt("type"));
+		string rows = run.Screen(page + "uigrid");
+		string drum = Regex.Match(rows, "uigrid/(\\d+)/item/icon  sprite \"item_drum\"").Groups[1].Value;
+		string capped = Regex.Match(rows, "uigrid/(\\d+)/item/icon  sprite \"equip_1\"").Groups[1].Value;
+		Assert.Contains("uigrid/" + drum + "/Num  label \"1/5\"", rows);
+		Assert.Contains("uigrid/" + drum + "/Condition_2  label \"30Feats\"", rows);
+		Assert.Contains("uigrid/" + capped + "/Button/Gray", rows);
+		Assert.Contains("uigrid/0/Condition_2  label \"10Feats\"", rows);
+
+		Assert.True(run.Click(page + "uigrid/" + drum + "/Button"));
+		Assert.True(run.UntilShown("msgLabel  label \"Done.\"", 2));
+		GameServer.Server.Request swap = run.Server.Requests.Last(r => r.Cmd == "exchange_item_list");
+		Assert.Equal(new[] { 2, 0, 1 }, new[] { swap.Params.GetInt("id"), swap.Params.GetInt("item_type"), swap.Params.GetInt("type") });
+		Assert.Equal(5, GlobalData.userInfo.feats_num);
+		Assert.Equal(2, Helper.GetUserBagById(12).num);
+		rows = run.Screen(page + "uigrid");
+		Assert.Contains("uigrid/" + drum + "/Num  label \"2/5\"", rows);
+		Assert.Contains("uigrid/" + drum + "/Button/Gray", rows);
+		Assert.True(run.Click(page + "uigrid/" + drum + "/Button"));
+		Assert.True(run.UntilShown("msgLabel  label \"This can not be exchanged now.\"", 2));
+		Assert.Equal(2, run.Server.Requests.Count(r => r.Cmd == "exchange_item_list"));
+	}
+
+	[Fact]
+	public void J30_exchange_list_refused()
+	{
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Siege + ",\"exchange_item_list\": {\"sync_error\": 2}"));
+		string page = OpenExchange(run);
+		Assert.True(run.UntilShown("message  label \"Not enough points.\"", 2));
+		Assert.False(Player.Find(page + "uigrid").activeSelf);
+	}
 }
