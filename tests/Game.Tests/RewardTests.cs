@@ -10,12 +10,12 @@ public class RewardTests
 		Shop = "Camera/MainUIPanel/Shop/", Buy = "Camera/MainUIPanel/BuyInput/", Vip = "Camera/MainUIPanel/VipPage/";
 
 	// The load reply again (the later "load" entry is the one served), with the gifts of the gift table and more userinfo keys or lists.
-	static string Load(string userinfo = "", string lists = "") =>
+	static string Load(string userinfo = "", string lists = "", int firstGift = -1) =>
 		",\"load\": {\"userinfo\": {\"id\": 1, \"user_name\": \"player1\", \"level\": 5, \"gold_count\": 100, \"silver_count\": 5000, \"wheat_count\": 50,"
 		+ " \"shiqi_count\": 50, \"complete_tutorial\": 8, \"cur_line_up\": 1" + userinfo + "}, \"friendsCount\": 0, \"index\": 0,"
 		+ " \"userhero\": {\"id\": {\"$int[]\": [1]}, \"hero_id\": {\"$int[]\": [1]}, \"level\": {\"$int[]\": [5]}, \"type\": {\"$int[]\": [1]}, \"battle_order_1\": {\"$int[]\": [1]}},"
 		+ " \"usergift\": {\"id\": {\"$int[]\": [1, 2, 3, 4, 5, 6, 7, 8, 9]}, \"gift_id\": {\"$int[]\": [1, 2, 3, 4, 5, 6, 7, 8, 9]},"
-		+ " \"is_get\": {\"$int[]\": [0, 0, 0, 0, -1, 0, 0, 0, 0]}, \"type\": {\"$int[]\": [0, 0, 0, 1, 3, 2, 2, 2, 1]}}" + lists + "}";
+		+ " \"is_get\": {\"$int[]\": [0, 0, 0, 0, " + firstGift + ", 0, 0, 0, 0]}, \"type\": {\"$int[]\": [0, 0, 0, 1, 3, 2, 2, 2, 1]}}" + lists + "}";
 
 	const string Missions = ",\"missionlist\": {\"usermission\": {\"id\": {\"$int[]\": [11, 12, 13]}, \"mission_id\": {\"$int[]\": [1, 2, 3]},"
 		+ " \"finish_count\": {\"$int[]\": [5, 0, 1]}, \"total_count\": {\"$int[]\": [5, 1, 1]}, \"is_get\": {\"$int[]\": [0, 0, 0]}}}";
@@ -82,17 +82,20 @@ public class RewardTests
 	{
 		int today = Helper.GetNowadayZeroDate();
 		string award = ", \"items\": [], \"heros\": [], \"equips\": [], \"nums\": {\"$int[]\": [100, 5500, 50, 50]}";
-		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Load()
-			+ ",\"getgiftaward\": [{\"gift_id\": 4" + award + "}, {\"gift_id\": 6, \"lastsignintime\": " + (today + 1) + ", \"lastsigninid\": 6" + award + "}]"
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Load(firstGift: 0)
+			+ ",\"getgiftaward\": [{\"gift_id\": 5" + award + "}, {\"gift_id\": 4" + award + "}, {\"gift_id\": 6, \"lastsignintime\": " + (today + 1) + ", \"lastsigninid\": 6" + award + "}]"
 			+ ",\"cdkey\": {\"userinfo\": {\"id\": 1, \"user_name\": \"player1\", \"level\": 5, \"gold_count\": 150, \"silver_count\": 5500, \"wheat_count\": 1},"
 			+ " \"additems\": [{\"id\": 3, \"item_id\": 7, \"num\": 2}]}"));
 		Assert.True(run.Click(Main + "buttons[14]"));
 		string first = run.Screen(Gift + "first");
 		Assert.Contains("first/5/awards/1/normal/Label  label \"Lan Wei\"", first);
 		Assert.Contains("first/5/awards/4/normal/Label  label \"War Horse\"", first);
-		Assert.Contains("first/recharge", first);
-		Assert.DoesNotContain("btns/get", first);
+		Assert.DoesNotContain("first/recharge", first);
 		Assert.Contains("tabs/1/Ani/Label  label \"1\"", run.Screen(Gift + "tabs"));
+		Assert.True(run.Click(Gift + "first/5/btns/get"));
+		Assert.True(run.UntilShown("first/5/btns/get/disable", 2));
+		Assert.Equal(5, run.Server.Requests.Single(r => r.Cmd == "getgiftaward").Params.GetInt("id"));
+		Assert.False(run.Click(Gift + "first/5/btns/get"));
 
 		Assert.True(run.Click(Gift + "tabs/1"));
 		string level = Gift + "level/scrollview/grid/";
@@ -100,7 +103,7 @@ public class RewardTests
 		Assert.False(run.Click(level + "9/others/disable/Button_lingqu"));
 		Assert.True(run.Click(level + "4/others/normal/Button_lingqu"));
 		Assert.True(run.UntilShown("message  label \"You got a free draw.\"", 2));
-		Assert.Equal(4, run.Server.Requests.Single(r => r.Cmd == "getgiftaward").Params.GetInt("id"));
+		Assert.Equal(4, run.Server.Requests.Last(r => r.Cmd == "getgiftaward").Params.GetInt("id"));
 		Assert.Contains("4/others/disable/Button_lingqu/Label  label \"Claimed\"", run.Screen(level + "4"));
 		Assert.Equal(5500, GlobalData.userInfo.silver_count);
 		Assert.True(run.Click("SmallUI/tipBox/close"));
@@ -130,6 +133,7 @@ public class RewardTests
 		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Load()
 			+ ",\"getgiftaward\": {\"sync_error\": 3}, \"cdkey\": [{\"sync_error\": 4}, {\"sync_error\": 9}]"));
 		Assert.True(run.Click(Main + "buttons[14]"));
+		Assert.DoesNotContain("btns/get", run.Screen(Gift + "first"));
 		Assert.True(run.Click(Gift + "tabs/1"));
 		Assert.True(run.Click(Gift + "level/scrollview/grid/4/others/normal/Button_lingqu"));
 		Assert.True(run.UntilShown("msgLabel  label \"Claimed\"", 2));
@@ -144,6 +148,11 @@ public class RewardTests
 		Assert.True(run.Click(Gift + "code/sure"));
 		Assert.True(run.UntilShown("message  label \"The server is busy. Please try again.\"", 2));
 		Assert.Equal(100, GlobalData.userInfo.gold_count);
+		Assert.True(run.Click("SmallUI/tipBox/sure"));
+		Assert.True(run.Click(Gift + "tabs/0"));
+		Assert.True(run.Click(Gift + "first/recharge"));
+		Assert.True(run.UntilShown("Camera/MainUIPanel/Pay/Centre/boxs/content/uigrid/0/price/Label  label \"6\"", 2));
+		Assert.False(Player.Find("Camera/MainUIPanel/GiftPage").activeSelf);
 	}
 
 	// Discounted War Drums (item 2, gold 5): 15 bought by everyone, discounts from 10, 30 and 60.
