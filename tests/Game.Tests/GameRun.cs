@@ -34,11 +34,10 @@ public sealed class GameRun : IDisposable
 	}
 
 	// The login server's replies: the server list (one server, or the given "id:..,name:.." entries), every table of
-	// data/server/bags.txt from {data}server/ (or resUrl), player1 with its load reply; logins and commands: more ",\"key\": {...}" entries.
+	// data/server/bags.txt ({bags}) from {data}server/ (or resUrl), player1 with its load reply; logins and commands: more ",\"key\": {...}" entries.
 	public static string Replies(string logins = "", string commands = "", string servers = null, string resUrl = "{data}server/")
 	{
-		string list = "3^" + (servers ?? "id:1,name:Local,ip:127.0.0.1,state:1,sort_id:1,server_zone:Game") + ";assets;"
-			+ File.ReadAllText(Path.Combine(Data, "server", "bags.txt")).TrimEnd() + ";" + resUrl + ";SimpleChinese";
+		string list = "3^" + (servers ?? "id:1,name:Local,ip:127.0.0.1,state:1,sort_id:1,server_zone:Game") + ";assets;{bags};" + resUrl + ";SimpleChinese";
 		return "{\"logins\": {\"request_msg\": {\"error\": " + JsonSerializer.Serialize(list) + "},"
 			+ "\"player1@Meishuihu\": {\"error\": \"4^0^0^player1^" + Md5Pass123 + "\"},"
 			+ "\"player1\": {\"params\": {\"user_name\": \"player1\", \"user_pwd\": \"" + Md5Pass123 + "\", \"user_id\": 1, \"language\": \"SimpleChinese\"}}" + logins + "},"
