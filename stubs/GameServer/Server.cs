@@ -17,7 +17,8 @@
 //   the request's eventindex echoed; a command with no entry gets sync_error 1. A login or command
 //   reply (and a push) without sync_error gets sync_error 0. Every "{data}" in the file becomes the
 //   file:// URL of the data/ folder (ending in '/'): the one given, else data/ beside Game.sln found
-//   upwards from the current folder or the program's folder.
+//   upwards from the current folder or the program's folder; "{bags}" becomes the version list that the
+//   resource server hands out, data/server/bags.txt.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -61,8 +62,10 @@ namespace GameServer
 		// Listens on 127.0.0.1:port (0 picks a free port, see Port).
 		public void Start(int port, string repliesJson, string dataDir = null)
 		{
-			string url = new Uri(Path.GetFullPath(dataDir ?? FindData()) + Path.DirectorySeparatorChar).AbsoluteUri;
-			replies = JsonDocument.Parse(repliesJson.Replace("{data}", url));
+			string dir = Path.GetFullPath(dataDir ?? FindData()), bags = Path.Combine(dir, "server", "bags.txt");
+			string url = new Uri(dir + Path.DirectorySeparatorChar).AbsoluteUri;
+			string list = File.Exists(bags) ? JsonSerializer.Serialize(File.ReadAllText(bags).TrimEnd())[1..^1] : "";
+			replies = JsonDocument.Parse(repliesJson.Replace("{data}", url).Replace("{bags}", list));
 			listener = new TcpListener(IPAddress.Loopback, port);
 			listener.Start();
 			Port = ((IPEndPoint)listener.LocalEndpoint).Port;

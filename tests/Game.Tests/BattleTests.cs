@@ -238,8 +238,11 @@ public class BattleTests
 	// The Azure Hall (type 1, place 1) at the given level with skill 1 (and 2), silver started two hours ago.
 	static string Hall(int level, bool twoSkills = false) => Ints("id", 11) + ", " + Ints("type", 1) + ", " + Ints("level", level) + ", " + Ints("exp", 100) + ", "
 		+ Ints("cottage_skill_1", 1) + ", " + Ints("cottage_skill_2", twoSkills ? 2 : 0) + ", " + Ints("res_1_start_time", Now - 7300) + ", " + Ints("res_1_num", 50);
-	static readonly long[] Shards = { 27, 28, 29, 30 };
+	static readonly long[] Shards = { 7, 28, 29, 30 };
 	static string Locks(int locked) => "{\"id\": 11, " + string.Join(", ", Enumerable.Range(1, 5).Select(i => "\"is_skill_" + i + "_lock\": " + (i == locked ? 1 : 0))) + "}";
+
+	// Waits for the replies, as a player waits for the activity sign to go.
+	static bool Idle(GameRun run) => run.Until(() => !Player.Find("SmallUI/activity").activeSelf, 3);
 
 	static void OpenEstate(GameRun run)
 	{
@@ -285,7 +288,7 @@ public class BattleTests
 	[Fact]
 	public void J17_upgrades_refused_at_the_top_level_without_shards_and_by_the_server()
 	{
-		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Estate(Hall(5), new long[] { 27, 28, 29 }, new long[] { 1, 1, 1 })
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Estate(Hall(5), new long[] { 7, 28, 29 }, new long[] { 1, 1, 1 })
 			+ ",\"collect_building_res\": {\"sync_error\": 2}"));
 		OpenEstate(run);
 		Assert.True(run.Click(Build + "/Bulid/1"));
@@ -317,7 +320,7 @@ public class BattleTests
 		Assert.True(run.Click(Build + "/Bulid/1"));
 		Assert.True(run.Click(Build + "/detail/skill"));
 		// Opening the page resets the building's locks (slot 0) with the player's skill seal.
-		Assert.True(run.Until(() => run.Sent("lock_unlock_sz_skill"), 1));
+		Assert.True(Idle(run));
 		GameServer.Server.Request reset = run.Server.Requests.Single(r => r.Cmd == "lock_unlock_sz_skill");
 		Assert.True(reset.Params.GetBool("isreset"));
 		Assert.Equal(108, reset.Params.GetInt("bag_id"));
@@ -352,7 +355,7 @@ public class BattleTests
 	[Fact]
 	public void J18_fragment_raid_from_a_shard_slot_wins_the_shard()
 	{
-		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Estate(Hall(1), new long[] { 27, 28 }, new long[] { 2, 1 }) + Raid
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Estate(Hall(1), new long[] { 7, 28 }, new long[] { 2, 1 }) + Raid
 			+ ",\"Battle\": " + Battle(1, ", \"frag_id\": 28, \"fragobject\": {\"id\": 128, \"item_id\": 28, \"num\": 2}, \"userinfo\": {\"shiqi_count\": 47, \"wheat_count\": 50}")));
 		OpenEstate(run);
 		Assert.True(run.Click(Build + "/Bulid/1"));
