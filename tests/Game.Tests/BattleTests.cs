@@ -163,7 +163,10 @@ public class BattleTests
 		Assert.Equal(1, run.Server.Requests.Last(r => r.Cmd == "Battle").Params.GetInt("resurrection_type"));
 		Assert.Equal(1, GlobalData.userInfo.free_revive_count);
 		Assert.True(run.Click(Fight + "/victory/3"));
-		Assert.True(run.UntilShown("uigrid/0/time/Label_1  label \"2\"", 3));
+		// The win opens the next section of the chapter and the view moves on to it.
+		Assert.True(run.UntilShown("uigrid[1]/0/Button_fight/Nor/Label  label \"Fight\"", 3));
+		Assert.Equal("2", Player.Find(Stages + "/0/time/Label_1").GetComponent<UILabel>().text);
+		Assert.Equal(2, GlobalData.userInfo.max_pve_section_id);
 	}
 
 	[Fact]
@@ -404,5 +407,80 @@ public class BattleTests
 			Assert.True(Player.Find("Camera/MainUIPanel/LackOfFoodUI").activeSelf);
 			Assert.False(run.Sent("Battle"));
 		}
+	}
+
+	const string PveRows = "Camera/MainUIPanel/PveItemUI/uigrid";
+	// player1 at level 5 in chapter 1: stages 1-1-1 (no attempts left) and 1-1-2 won, the wheel of 1-1-3 open; extra: more userinfo.
+	static string Chapter(string extra = "") => ",\"load\": {\"userinfo\": {\"id\": 1, \"user_name\": \"player1\", \"level\": 5, \"exp\": 40, \"gold_count\": 100, \"silver_count\": 5000,"
+		+ " \"wheat_count\": 50, \"shiqi_count\": 50, \"complete_tutorial\": 8, \"cur_line_up\": 1, \"max_pve_principal_id\": 1, \"max_pve_section_id\": 1" + extra + "},"
+		+ " \"userpve\": {" + Ints("id", 1, 2, 3) + ", " + Ints("pve_principal_id", 1, 1, 1) + ", " + Ints("pve_section_id", 1, 1, 1) + ", " + Ints("pve_item_id", 1, 2, 3) + ", "
+		+ Ints("state", 2, 2, 1) + ", " + Ints("remain_attack_count", 0, 1, 0) + "}, \"friendsCount\": 0, \"index\": 0,"
+		+ " \"userhero\": {" + Ints("id", 1) + ", " + Ints("user_id", 1) + ", " + Ints("hero_id", 1) + ", " + Ints("level", 3) + ", " + Ints("type", 1) + ", " + Ints("battle_order_1", 1) + "}}";
+
+	static void OpenChapter(GameRun run)
+	{
+		Assert.True(run.Click("Camera/Functions/Functions/ScrollView/UIGrid/button_4"));
+		Assert.True(run.Click("Camera/MainUIPanel/PveUI/Heros/heros/scrollview/uigrid/1"));
+	}
+
+	[Fact]
+	public void J27_reward_wheel_meets_a_player_drops_an_item_and_completes_the_stage()
+	{
+		const string Wheel = "Camera/MainUIPanel/TurnPlateUI";
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Chapter() + ",\"Turnplate\": [{\"result\": 0, \"resultValue\": 0, \"newUserLv\": 5},"
+			+ " {\"result\": 3, \"resultValue\": 2, \"newUserLv\": 5, \"bonus_drop\": {\"object_type\": 1, \"object_id\": 2, \"id\": 2, \"num\": 11}}, {\"sync_error\": 5, \"newUserLv\": 5}]"));
+		OpenChapter(run);
+		Assert.Contains("2/time/Label_1  label \"Cleared:0/3\"", run.Screen(PveRows));
+		Assert.True(run.Click(PveRows + "/2/Button_fight"));
+		Assert.True(run.Until(() => Player.Find("Camera/MainUIPanel/MeetOtherPlayers")?.activeInHierarchy == true, 5), run.Screen("Camera/MainUIPanel/TurnPlateUI") + run.Screen("SmallUI"));
+		Assert.Equal("1_1_3", run.Server.Requests.Single(r => r.Cmd == "Turnplate").Params.GetUtfString("pve_uid"));
+		Assert.Equal(90, Mathf.RoundToInt(Player.Find(Wheel + "/mTP").transform.localEulerAngles.z));   // the plain reward's slot
+		Assert.Contains("labels[1]  label \"300\"", run.Screen(Wheel));
+		Assert.Equal(5300, GlobalData.userInfo.silver_count);
+		Assert.Equal(100, GlobalData.userInfo.exp);
+		Assert.Equal(45, GlobalData.userInfo.wheat_count);
+		Assert.True(run.Click("Camera/MainUIPanel/MeetOtherPlayers/buttons"));
+		Assert.False(Player.Find(Wheel).activeSelf);
+		Assert.Contains("2/time/Label_1  label \"Cleared:1/3\"", run.Screen(PveRows));
+
+		Assert.True(Idle(run));
+		Assert.True(run.Click(PveRows + "/2/Button_fight"));
+		Assert.True(run.Until(() => Player.Find("Camera/MainUIPanel/ReceiveItemUI")?.activeInHierarchy == true, 5));
+		Assert.Equal(180, Mathf.RoundToInt(Player.Find(Wheel + "/mTP").transform.localEulerAngles.z));
+		Assert.Equal(11, GlobalData.userBagList.Single(b => b.id == 2).num);
+		Assert.True(run.Click("Camera/MainUIPanel/ReceiveItemUI/close"));
+		Assert.False(Player.Find(Wheel).activeSelf);
+		Assert.Contains("2/time/Label_1  label \"Cleared:2/3\"", run.Screen(PveRows));
+
+		// The server counts the wheel as done: the stage greys out and the next one opens with one attempt.
+		Assert.True(Idle(run));
+		Assert.True(run.Click(PveRows + "/2/Button_fight"));
+		Assert.True(run.UntilShown("2/Button_fight/Gray/Label  label \"Done\"", 3));
+		Assert.Contains("3/Button_fight/Nor/Label  label \"Fight\"", run.Screen(PveRows));
+		Assert.Equal(5600, GlobalData.userInfo.silver_count);
+	}
+
+	[Fact]
+	public void J27_attempts_bought_with_gold_after_a_refusal()
+	{
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Chapter() + ",\"buy_pve_num\": [{\"sync_error\": 2}, {\"remain_attack_count\": 5, \"userinfo\": {\"id\": 1,"
+			+ " \"user_name\": \"player1\", \"level\": 5, \"exp\": 40, \"gold_count\": 80, \"silver_count\": 5000, \"wheat_count\": 0, \"complete_tutorial\": 8, \"cur_line_up\": 1}}]"));
+		OpenChapter(run);
+		Assert.True(run.Click(PveRows + "/0/Button_fight"));
+		string tip = run.Screen("SmallUI/tipBox");
+		Assert.Contains("message  label \"Buy more attempts with gold?\"", tip);
+		Assert.Contains("num  label \"20\"", tip);
+		Assert.Contains("icon  sprite \"money_hire_gold\"", tip);
+		Assert.True(run.Click("SmallUI/tipBox/sure"));
+		Assert.True(run.UntilShown("message  label \"No attempts left for this stage today.\"", 3));
+		Assert.Equal("1_1_1", run.Server.Requests.Single(r => r.Cmd == "buy_pve_num").Params.GetUtfString("pve_uid"));
+		Assert.True(run.Click("SmallUI/tipBox/sure"));
+
+		Assert.True(run.Click(PveRows + "/0/Button_fight"));
+		Assert.True(run.Click("SmallUI/tipBox/sure"));
+		Assert.True(run.UntilShown("0/time/Label_1  label \"5\"", 3));
+		Assert.Equal(80, GlobalData.userInfo.gold_count);
+		Assert.Equal(50, GlobalData.userInfo.wheat_count);   // the local wheat stays
+		Assert.False(run.Sent("Battle"));
 	}
 }
