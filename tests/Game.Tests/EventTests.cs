@@ -109,12 +109,19 @@ public class EventTests
 	}
 
 	const string Worship = Page + "Centre/worship(Clone)/";
+	// A won battle of one round (the playback's keys), and the extra keys of the command's own reply.
+	static string Battle(string extra) => "{\"Result\": 1, \"a_potency\": {\"$int[]\": [500]}, \"d_potency\": {\"$int[]\": [300]},"
+		+ " \"Attack_List\": {\"id\": {\"$int[]\": [1]}, \"hero_id\": {\"$int[]\": [1]}, \"level\": {\"$int[]\": [5]}},"
+		+ " \"Defend_List\": {\"id\": {\"$int[]\": [9]}, \"hero_id\": {\"$int[]\": [2]}, \"level\": {\"$int[]\": [3]}},"
+		+ " \"BattleList\": {\"type\": {\"$int[]\": [0, 0]}, \"attack_potency\": {\"$int[]\": [450, 400]}, \"defend_potency\": {\"$int[]\": [150, 0]}}" + extra;
 
 	[Fact]
 	public void J34_worship_envoy_rivals_and_final_ranking()
 	{
 		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"getworship\": {\"end\": 0, \"envoy_type\": 1, \"envoy_lv\": 1, \"silver_count\": 1000,"
 			+ " \"surSilver\": 800, \"mSilver\": 50, \"envoytime\": 0, \"last_moment\": 0, \"mAtkTimes\": 0, \"playertop\": [{\"level\": 5, \"silver_count\": 120, \"user_name\": \"Rival\", \"begintime\": 0}]},"
+			+ "\"worshipbattle\": " + Battle(", \"end\": 0, \"mTop\": 2, \"envoy_type\": 1, \"envoy_lv\": 1, \"silver_count\": 1000, \"surSilver\": 760, \"mSilver\": 90, \"envoytime\": 0, \"last_moment\": 0,"
+			+ " \"mAtkTimes\": 1, \"playertop\": [], \"userinfo\": " + UserInfo) + "},"
 			+ "\"getworshiptop\": [{\"end\": 0, \"mSilver\": 50, \"mTop\": 3, \"playerList\": []},"
 			+ " {\"end\": 1, \"mTop\": 0, \"next\": \"tomorrow\", \"playertop\": [{\"envoy_lv\": 1, \"level\": 5, \"user_name\": \"Rival\", \"silver_count\": 900}]}]"));
 		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[24]"));
@@ -124,8 +131,16 @@ public class EventTests
 		Assert.Contains("rank/your_sliver/numb  label \"50\"", page);
 		Assert.Contains("rank/rank/player/1_player/name  label \"Rival\"", page);
 
+		// Attacking the envoy: a battle, then the page with the silver carried off.
+		Assert.True(run.Click(Worship + "1/worship/Button_player"));
+		Assert.True(run.Until(() => Player.Find("Camera/Battle/mCamera/victory")?.activeInHierarchy == true, 30));
+		Assert.True(run.Sent("worshipbattle"));
+		Assert.True(run.Click("Camera/Battle/mCamera/victory/3"));
+		Assert.True(run.UntilShown("rank/your_sliver/numb  label \"90\"", 5));
+		Assert.Contains("envoy_sliver1/numb  label \"760\"", run.Screen(Worship + "1"));
+
 		Assert.True(run.Click(Worship + "1/worship/Button_envoy"));
-		Assert.True(run.UntilShown("your/rank/numb  label \"第3名\"", 5), err.ToString() + string.Join(",", run.Server.Requests.Select(r => r.Cmd)));
+		Assert.True(run.UntilShown("your/rank/numb  label \"第3名\"", 5));
 		Assert.Contains("2/rank/troops  label \"（8—9人阵）\"", run.Screen(Worship + "2/rank/troops"));
 		Assert.False(Player.Find(Worship + "1").activeSelf);
 		// Once the event is over, the rivals' list gives the final ranking with its gold rewards.
