@@ -169,6 +169,51 @@ public class EventTests
 
 	static void log(string s) => System.IO.File.AppendAllText("/tmp/evlog.txt", s + "\n----\n");
 
+	// player1 in the guild Wolves (the load's faction), at war with the Bears.
+	const string Wolves = "{\"id\": 7, \"faction_name\": \"Wolves\", \"faction_level\": 2, \"faction_member_num\": 5, \"faction_max_num\": 20, \"target_faction_name\": \"Bears\","
+		+ " \"faction_battle_win_rate\": 0.5, \"faction_store_silver\": 700, \"target_faction_attack_times\": 1}";
+	static string InGuild(string commands) => GameRun.Replies(commands: commands)
+		.Replace("\"cur_line_up\": 1}", "\"cur_line_up\": 1, \"faction_id\": 7, \"faction_contribution\": 20}, \"faction\": " + Wolves + ", \"tlist\": []");
+	static string Fighter(string name, int times, int lost) => "{\"user_id\": " + (name == "player1" ? 1 : 21) + ", \"user_name\": \"" + name + "\", \"faction_position\": \"Chief\","
+		+ " \"atk_count\": 2, \"atk_times\": " + times + ", \"def_lose\": " + lost + ", \"msg\": \"\"}";
+	const string Social = "Camera/MainUIPanel/SocialPage/";
+	const string War = Social + "FactionPage/fight/";
+
+	[Fact]
+	public void J38_guild_battle_rivals_war_and_a_fight()
+	{
+		using GameRun run = GameRun.ToMainScene(InGuild(",\"getfactionbattlelist\": {\"mFaction\": " + Wolves + ", \"factionarray\": [{\"id\": 8, \"faction_name\": \"Bears\","
+			+ " \"faction_level\": 3, \"faction_member_num\": 10, \"faction_battle_win_rate\": 0.25, \"faction_store_silver\": 900}]},"
+			+ "\"refreshfactionbattlelist\": {\"sync_error\": 2}, \"targetfaction\": {\"player\": [" + Fighter("Bear1", 0, 0) + "], \"mplayer\": [" + Fighter("player1", 0, 0) + "], \"userinfo\": " + UserInfo + "},"
+			+ "\"battlefaction\": " + Battle(", \"player\": [" + Fighter("Bear1", 0, 1) + "], \"mplayer\": [" + Fighter("player1", 1, 0) + "]}")));
+		Assert.True(run.Click("Camera/Functions/Functions/ScrollView/UIGrid/button_5"));
+		Assert.True(run.Click(Social + "buttons[1]"));
+		Assert.Contains("FactionPage/labels  label \"Wolves\"", run.Screen(Social + "FactionPage"));
+		Assert.True(run.Click(Social + "FactionPage/buttons"));
+		string h = "Camera/MainUIPanel/Faction_fight_h/";
+		Assert.True(run.UntilShown("uigrid/1/content/name  label \"Bears\"", 5), run.Screen("Camera/MainUIPanel"));
+		Assert.Contains("free_num  label \"2\"", run.Screen(h.TrimEnd('/')));
+		Assert.False(Player.Find(h + "uigrid/2").activeSelf);
+		// A refresh the server refuses (too little gold) keeps the list.
+		Assert.True(run.Click(h + "refresh"));
+		Assert.True(run.UntilShown("label \"Not enough gold. Recharge now?\"", 5));
+		Assert.Contains("uigrid/1/content/name  label \"Bears\"", run.Screen(h.TrimEnd('/')));
+		Assert.True(run.Click(h + "uigrid/1"));
+		Assert.Contains("enemyFactionName  label \"Bears\"", run.Screen(h.TrimEnd('/')));
+		Assert.True(run.Click(h + "TipBox/SureButton"));
+		Assert.True(run.UntilShown("enemy_faction/info/name  label \"Bears\"", 5), run.Screen("Camera/MainUIPanel"));
+		Assert.Equal(8, run.Server.Requests.Single(r => r.Cmd == "targetfaction").Params.GetInt("targetfaction_id"));
+		Assert.Contains("own_faction/info/fighters/numb  label \"1/1\"", run.Screen(War + "content"));
+		Assert.Contains("mUIGrid2/1/name  label \"Bear1\"", run.Screen(War.TrimEnd('/')));
+
+		Assert.True(run.Click(War + "mUIGrid2/1/attackButton"));
+		Assert.True(run.Until(() => Player.Find("Camera/Battle/mCamera/victory")?.activeInHierarchy == true, 30));
+		Assert.True(run.Click("Camera/Battle/mCamera/victory/3"));
+		Assert.True(run.UntilShown("enemy_faction/info/fighters/numb  label \"1/1\"", 5), run.Screen("Camera/MainUIPanel"));
+		Assert.False(Player.Find(War + "mUIGrid2/1/attackButton").activeSelf);
+		Assert.Equal(21, run.Server.Requests.Single(r => r.Cmd == "battlefaction").Params.GetInt("enemy_uid"));
+	}
+
 	[Fact]
 	public void J43_test_battle_plays_to_the_end_and_replays()
 	{
