@@ -215,6 +215,39 @@ public class EventTests
 	}
 
 	[Fact]
+	public void J38_totems_levels_and_an_offering()
+	{
+		string totem = "{\"id\": 1, \"faction_id\": 7, \"totem_type\": 1, \"totem_id\": 2, \"totem_level\": 2, \"totem_exp\": 50, \"totem_name_key\": \"totem_name_1\", \"f_start_time\": 2000000000}";
+		// Hero 2 of the bag is Shi Hu (4 stars): only 4- and 5-star heroes can be offered.
+		using GameRun run = GameRun.ToMainScene(InGuild(",\"totemlist\": {\"totems\": [" + totem + "], \"faction\": " + Wolves + "},"
+			+ "\"fl\": {\"t_id\": 1, \"totem_id\": 3, \"lv\": 3, \"exp\": 10, \"t_factor\": {\"$float\": 0.03}, \"pluscontri\": 5, \"ids\": {\"$int[]\": [2]}, \"plusexp\": 160, \"ft\": 2000000000}")
+			.Replace("\"hero_id\": {\"$int[]\": [1, 2]}", "\"hero_id\": {\"$int[]\": [1, 4]}"));
+		Assert.True(run.Click("Camera/Functions/Functions/ScrollView/UIGrid/button_5"));
+		Assert.True(run.Click(Social + "buttons[1]"));
+		Assert.True(run.Click(Social + "FactionPage/buttons[1]"));
+		string page = "Camera/MainUIPanel/FactionTotemPage/";
+		Assert.True(run.UntilShown("totems/1/build/exp/Label  label \"2\"", 5), run.Screen("Camera/MainUIPanel"));
+		Assert.Contains("totems/1/build/exp  slider 0.17", run.Screen(page + "totems/1"));
+		Assert.Contains("totems/1/function/label  label \"2%\"", run.Screen(page + "totems/1"));
+		Assert.Contains("labels[1]  label \"20\"", run.Screen(page.TrimEnd('/')));
+		// No hero to offer: refused.
+		Assert.True(run.Click(page + "buttons[2]"));
+		Assert.True(run.UntilShown("label \"Not enough contribution.\"", 3));
+		Assert.False(run.Sent("fl"));
+
+		Assert.True(run.Click(page + "heroTransArr/plus_button"));
+		Assert.True(run.Click(Bag + "/heroRegion/bagPage/list/0/1"), run.Screen(Bag));
+		Assert.True(run.Click(Bag + "/heroRegion/addHeroBottomRegion/add"), run.Screen(Bag));
+		Assert.True(run.UntilShown("heroTransArr/info_button", 3), run.Screen("Camera/MainUIPanel"));
+		Assert.True(run.Click(page + "buttons[2]"));
+		Assert.True(run.Until(() => GlobalData.userInfo.faction_contribution == 25, 3));
+		Assert.Equal(new[] { 2 }, run.Server.Requests.Single(r => r.Cmd == "fl").Params.GetIntArray("ids"));
+		Assert.DoesNotContain(GlobalData.UserHeroList, h => h.id == 2);
+		Assert.Equal(3, GlobalData.userFactionTotemList[0].totem_level);
+	}
+	const string Bag = "Camera/MainUIPanel/HeroBagPage";
+
+	[Fact]
 	public void J43_test_battle_plays_to_the_end_and_replays()
 	{
 		using GameRun run = Scene("BattleTest");
