@@ -265,6 +265,28 @@ public class EventTests
 	}
 
 	[Fact]
+	public void J45_load_test_registers_clients_and_logs_the_count()
+	{
+		// Registration answers "-1^0^1^ip^port": the account has no character; the client logs in at ip:port and makes one.
+		using GameRun run = Scene("TestNet", GameRun.Replies(",\"user_reg@Quaderio\": {\"error\": \"-1^0^1^127.0.0.1^9933\"}, \"127.0.0.1@Meishuihu\": {\"params\": {\"sync_error\": 2}}",
+			",\"choose\": {}"));
+		Assert.True(run.Type("TestNet/count", "2"));
+		Assert.True(run.Click("TestNet/count/ok"));
+		Assert.True(run.Click("TestNet/register"));
+		Assert.True(run.UntilShown("TestNet/log  label \"Log:执行结束人数:2,Register\"", 20), run.Screen("TestNet"));
+		var regs = run.Server.Requests.Where(r => r.Cmd == "user_reg").ToList();
+		Assert.Equal(2, regs.Count);
+		Assert.All(regs, r => Assert.Equal("Quaderio", r.Zone));
+		Assert.Equal(regs.Select(r => r.Params.GetUtfString("user_name")).OrderBy(n => n), run.Server.Requests.Where(r => r.Cmd == "choose").Select(r => r.Params.GetUtfString("name")).OrderBy(n => n));
+		// Random requests: each client sends one game request of its own choosing.
+		int sent = run.Server.Requests.Count(r => r.Type == "ext");
+		Assert.True(run.Click("TestNet/1"));
+		Assert.True(Player.Find("TestNet/1/click").activeSelf);
+		Assert.True(run.Click("TestNet/load"));
+		Assert.True(run.Until(() => run.Server.Requests.Count(r => r.Type == "ext") >= sent + 2, 5));
+	}
+
+	[Fact]
 	public void J46_maintenance_tool_sends_the_actions()
 	{
 		using GameRun run = Scene("ServerAction");
