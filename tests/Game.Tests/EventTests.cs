@@ -299,6 +299,42 @@ public class EventTests
 	}
 
 	[Fact]
+	public void J47_test_pages_hire_test_counts_and_system_test()
+	{
+		string hero(int id) => "{\"id\": " + (10 + id) + ", \"user_id\": 1, \"hero_id\": " + id + ", \"level\": 1}";
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"hire_test\": {\"silver_count\": 400, \"gold_count\": 7, \"all_result\": ["
+			+ hero(1) + ", " + hero(2) + ", " + hero(4) + ", " + hero(6) + "]}, \"systemtest\": {}"));
+		Player.LoadScene("TestPages");
+		const string P = "Camera/MainUIPanel/HireTestPage/", S = "Camera/MainUIPanel/SystemTest";
+		Assert.True(run.Type(P + "silver", "lots"));
+		Assert.True(run.Click(P + "play"));
+		Assert.Contains("labels[5]  label \"请输入数字！\"", run.Screen(P.TrimEnd('/')));
+		Assert.True(run.Type(P + "silver", "1000"));
+		Assert.True(run.Type(P + "gold", "50"));
+		Assert.True(run.Click(P + "play"));
+		Assert.True(run.UntilShown("labels[5]  label \"返回结果成功！\"", 5));
+		string page = run.Screen(P.TrimEnd('/'));
+		Assert.Contains("silver  input \"400\"", page);
+		Assert.Contains("labels[1]  label \"1\"", page);
+		Assert.Contains("labels[2]  label \"2\"", page);
+		Assert.Contains("labels[3]  label \"1\"", page);
+		GameServer.Server.Request hire = run.Server.Requests.Single(r => r.Cmd == "hire_test");
+		Assert.Equal(1000, hire.Params.GetInt("silver_count"));
+		Assert.Equal(0, hire.Params.GetInt("condition"));
+
+		// The system test sends its text with the faction id, which must be a number.
+		Assert.True(run.Type(S + "/content", "hello"));
+		Assert.True(run.Click(S));
+		Assert.False(run.Sent("systemtest"));
+		Assert.True(run.Type(S + "/faction", "3"));
+		Assert.True(run.Click(S));
+		Assert.True(run.Until(() => run.Sent("systemtest"), 3));
+		GameServer.Server.Request test = run.Server.Requests.Single(r => r.Cmd == "systemtest");
+		Assert.Equal("hello", test.Params.GetUtfString("content"));
+		Assert.Equal(3, test.Params.GetInt("faction_id"));
+	}
+
+	[Fact]
 	public void J48_web_view_cube_calls_the_web_view_on_hitting_the_target()
 	{
 		using GameRun run = Scene("UniWebViewCube");
