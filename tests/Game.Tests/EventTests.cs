@@ -265,6 +265,28 @@ public class EventTests
 	}
 
 	[Fact]
+	public void J44_three_lanes_fight_and_an_active_skill_costs_rage()
+	{
+		using GameRun run = Scene("MBattleTest");
+		Player.RealSleepMs = 0;
+		MBattleMain main = MBattleMain._instance;
+		int DefendersHp() => main.defendHeroList.Sum(lane => lane.Sum(c => c.Data.Hp));
+		Assert.True(run.Click("MBattleMain/skills/1"));
+		Assert.False(main.isActiveSkill);
+		Assert.True(run.Until(() => main.OwnVigour >= 10, 30));
+		int rage = main.OwnVigour, hp = DefendersHp();
+		Assert.True(run.Click("MBattleMain/skills/1"));
+		Assert.True(main.isActiveSkill);
+		Assert.Contains("vigour/Label  label \"" + (rage - 10) + "%\"", run.Screen("MBattleMain/vigour"));
+		// The Qinglong skill takes 30% of every defender's HP once the effect has played.
+		Assert.True(run.Until(() => !main.isActiveSkill, 10));
+		Assert.True(DefendersHp() <= hp * 0.7 + 9);
+		Assert.True(run.Until(() => run.Screen("Camera").Contains("msgLabel  label"), 600));
+		string winner = main.attackHeroList.Sum(l => l.Sum(c => c.Data.Hp)) > DefendersHp() ? "攻击方胜利" : "防御方胜利";
+		Assert.Contains("msgLabel  label \"" + winner + "\"", run.Screen("Camera"));
+	}
+
+	[Fact]
 	public void J45_load_test_registers_clients_and_logs_the_count()
 	{
 		// Registration answers "-1^0^1^ip^port": the account has no character; the client logs in at ip:port and makes one.
