@@ -167,7 +167,6 @@ public class EventTests
 		Assert.Equal(open, run.Sent("doujiu"));
 	}
 
-	static void log(string s) => System.IO.File.AppendAllText("/tmp/evlog.txt", s + "\n----\n");
 
 	// player1 in the guild Wolves (the load's faction), at war with the Bears.
 	const string Wolves = "{\"id\": 7, \"faction_name\": \"Wolves\", \"faction_level\": 2, \"faction_member_num\": 5, \"faction_max_num\": 20, \"target_faction_name\": \"Bears\","
@@ -248,9 +247,33 @@ public class EventTests
 	const string Bag = "Camera/MainUIPanel/HeroBagPage";
 
 	[Fact]
+	public void J42_first_tutorial_plays_the_opening_and_its_dialogues()
+	{
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies().Replace("\"complete_tutorial\": 8", "\"complete_tutorial\": 0"));
+		Assert.True(Player.Find("NewGuide/Start_Game").activeSelf);
+		Assert.True(Player.Find("NewGuide/back").activeSelf);
+		Assert.DoesNotContain("Announcement", run.Screen("Camera/MainUIPanel"));
+		// The opening clip ends, then the guide speaks; "Button" moves on one step.
+		Assert.True(run.UntilShown("NewGuide/right/content  label \"Welcome lord. Let us start the campaign.\"", 3));
+		Assert.True(run.Click("NewGuide/right/Button"));
+		Assert.Contains("NewGuide/left/content  label \"Tap the campaign button.\"", run.Screen("NewGuide"));
+		Assert.True(Player.Find("NewGuide/left/boy").activeSelf);
+		Assert.True(run.Click("NewGuide/left/Button"));
+		// Step 2 plays the second clip first.
+		Assert.False(Player.Find("NewGuide/right").activeSelf);
+		Assert.True(run.UntilShown("NewGuide/right/content  label \"Choose the first chapter.\"", 3));
+		Assert.Null(Player.Find("NewGuide/Start_Game"));
+		Assert.True(run.Click("NewGuide/right/Button"));
+		Assert.Contains("NewGuide/left/content  label \"Tap Fight to start the stage.\"", run.Screen("NewGuide"));
+		Assert.Equal(3, GlobalData.userInfo.complete_step);
+		Assert.Equal(0, GlobalData.userInfo.complete_tutorial);
+	}
+
+	[Fact]
 	public void J43_test_battle_plays_to_the_end_and_replays()
 	{
 		using GameRun run = Scene("BattleTest");
+		Player.RealSleepMs = 0;
 		Assert.True(run.Until(() => Shown(@"^BattleMain/Card/\d/\d/Hp  label", "BattleMain") == 10, 1));
 		Assert.True(run.Click("BattleMain/Start"));
 		Assert.Contains("Round  label \"1/30\"", run.Screen("BattleMain"));
