@@ -134,4 +134,93 @@ public class BattleTests
 		Assert.True(run.UntilShown("mPvpRank/uigrid/0/name  label \"Wolf\"", 3));
 		Assert.Contains("mPvpRank/uigrid/0/count  label \"400\"", run.Screen(Page));
 	}
+
+	[Fact]
+	public void J27_stage_fight_lost_revived_and_won()
+	{
+		const string Stages = "Camera/MainUIPanel/PveItemUI/uigrid";
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"load\": {\"userinfo\": {\"id\": 1, \"user_name\": \"player1\", \"level\": 5, \"gold_count\": 100,"
+			+ " \"silver_count\": 5000, \"wheat_count\": 50, \"shiqi_count\": 50, \"complete_tutorial\": 8, \"cur_line_up\": 1, \"max_pve_principal_id\": 1, \"max_pve_section_id\": 1},"
+			+ " \"userpve\": {\"id\": {\"$int[]\": [1]}, \"pve_principal_id\": {\"$int[]\": [1]}, \"pve_section_id\": {\"$int[]\": [1]}, \"pve_item_id\": {\"$int[]\": [1]},"
+			+ " \"state\": {\"$int[]\": [1]}, \"remain_attack_count\": {\"$int[]\": [3]}}, \"friendsCount\": 0, \"index\": 0,"
+			+ " \"userhero\": {\"id\": {\"$int[]\": [1]}, \"user_id\": {\"$int[]\": [1]}, \"hero_id\": {\"$int[]\": [1]}, \"level\": {\"$int[]\": [3]}, \"type\": {\"$int[]\": [1]}, \"battle_order_1\": {\"$int[]\": [1]}}},"
+			+ "\"Battle\": [" + Battle(0) + ", " + Battle(1, ", \"DefendIndex\": 0, \"defend_potency_end\": 300, \"remain_attack_count\": 2") + "]"));
+		Assert.True(run.Click("Camera/Functions/Functions/ScrollView/UIGrid/button_4"));
+		Assert.True(run.Click("Camera/MainUIPanel/PveUI/Heros/heros/scrollview/uigrid/1"));
+		string rows = run.Screen(Stages);
+		Assert.Contains("0/title/Label_2  label \"Stage 1-1-1\"", rows);
+		Assert.Contains("0/award/award_1/Label  label \"100\"", rows);
+		Assert.Contains("1/Button_fight  disabled", rows);   // the next stage stays locked
+
+		Assert.True(run.Click(Stages + "/0/Button_fight"));
+		Assert.True(run.Until(() => Player.Find(Fight + "/revive")?.activeInHierarchy == true, 30));
+		Assert.Equal("1_1_1", run.Server.Requests.Last(r => r.Cmd == "Battle").Params.GetUtfString("pve_uid"));
+		Assert.Contains("revive/m_Label  label \"150\"", run.Screen(Fight));   // stage silver 100 + 50 picked up
+
+		Assert.True(run.Click(Fight + "/revive/1"));
+		Assert.True(run.Until(() => Player.Find(Fight + "/victory")?.activeInHierarchy == true, 30), run.Screen("Camera/Battle") + run.Screen("SmallUI"));
+		Assert.Equal(1, run.Server.Requests.Last(r => r.Cmd == "Battle").Params.GetInt("resurrection_type"));
+		Assert.Equal(1, GlobalData.userInfo.free_revive_count);
+		Assert.True(run.Click(Fight + "/victory/3"));
+		Assert.True(run.UntilShown("uigrid/0/time/Label_1  label \"2\"", 3));
+	}
+
+	[Fact]
+	public void J28_rounds_skip_replay_level_up_and_a_refused_fight()
+	{
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"getmelee\": {\"time\": 3600, \"atk_top\": 0, \"def_top\": 0},"
+			+ "\"battlemelee\": [" + Battle(1, ", \"item_name\": \"Wolf\", \"newUserLv\": 2, \"userinfo\": {\"exp\": 130, \"wheat_count\": 50, \"shiqi_count\": 50}") + ", {\"sync_error\": 25}]"));
+		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[23]"));
+		Assert.True(run.Click("Camera/MainUIPanel/MeleePage/buttom_attack"));
+		Assert.True(run.UntilShown("mAttackUI/PlayerName  label \"player1\"", 5));
+		Assert.True(Player.Find(Fight + "/skip").GetComponent<UIButton>().isEnabled);
+		string view = run.Screen("Camera/Battle");
+		Assert.Contains("mDefendUI/PlayerName  label \"Wolf\"", view);
+		Assert.Contains("mDefendUI/HeroUIList/mSprite  sprite \"hero_2\"", view);
+
+		Assert.True(run.Click(Fight + "/skip"));   // straight to the result
+		Assert.True(Player.Find(Fight + "/victory").activeInHierarchy);
+		Assert.True(run.Click(Fight + "/victory/0"));   // replay: the rounds play again, the rewards stay applied once
+		Assert.False(Player.Find(Fight + "/victory").activeSelf);
+		Assert.True(run.Until(() => Player.Find(Fight + "/victory").activeInHierarchy, 30));
+
+		Assert.True(run.Click(Fight + "/victory/3"));
+		Assert.True(Player.Find("UIManager/levelUpPage").activeSelf);
+		Assert.Contains("box/lv/Label_1  label \"Lv2\"", run.Screen("UIManager/levelUpPage"));
+		Assert.Equal(2, GlobalData.userInfo.level);
+		Assert.Equal(120, GlobalData.userInfo.wheat_count);   // refilled to level 2's cap
+		Assert.True(run.Click("UIManager/levelUpPage/mBackground_black"));
+		Assert.True(run.Until(() => Player.Find("Camera/MainUIPanel/MeleePage")?.activeInHierarchy == true, 3));
+		Assert.Equal(130, GlobalData.userInfo.exp);
+		Assert.False(Player.Find(Fight).activeSelf);
+
+		Assert.True(run.Click("Camera/MainUIPanel/MeleePage/buttom_attack"));
+		Assert.True(run.UntilShown("label \"No melee fights left today.\"", 3));
+		Assert.False(Player.Find(Fight).activeSelf);
+	}
+
+	[Fact]
+	public void J32_ladder_stars_rank_and_leaderboard()
+	{
+		const string Ycls = "Camera/MainUIPanel/EventPage/Centre/ycls(Clone)";
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"Ycls\": {\"rank\": 12, \"time\": 600, \"userinfo\": {\"id\": 1, \"user_name\": \"player1\", \"level\": 1,"
+			+ " \"complete_tutorial\": 8, \"cur_line_up\": 1, \"ycls_attack_count\": 1}, \"ycls\": {\"ycls_type\": 2, \"ycls_star\": 7}},"
+			+ "\"YclsRank\": {\"division\": 0, \"UserList\": {\"user_name\": {\"$utf[]\": [\"Wolf\", \"player1\"]}, \"ycls_rank\": {\"$int[]\": [1, 2]},"
+			+ " \"ycls_sum_star\": {\"$int[]\": [30, 7]}, \"ycls_rank_id_0\": {\"$int[]\": [3, 2]}}}"));
+		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[15]"));
+		Assert.True(run.Click("Camera/MainUIPanel/EventPage/mBtnList[2]"));
+		Assert.True(run.UntilShown("mStar  label \"7/99\"", 3));
+		string page = run.Screen(Ycls);
+		Assert.Contains("mRank  label \"12\"", page);
+		Assert.Contains("mNum  label \"1/5\"", page);
+		Assert.Contains("mTime  label \"00:10:00\"", page);
+
+		Assert.True(run.Click(Ycls + "/mUITabBtnControl/TabBtnList[1]"));
+		Assert.True(run.UntilShown("mYclsRank/uigrid/0/name  label \"Wolf\"", 3));
+		string rank = run.Screen(Ycls + "/mYclsRank");
+		Assert.Contains("uigrid/1/item_num  label \"2\"", rank);
+		Assert.Contains("uigrid/6/name  label \"??????\"", rank);   // padded to the 7 rewarded places
+		Assert.Contains("mRank  label \"2\"", rank);
+		Assert.Equal(0, run.Server.Requests.Last(r => r.Cmd == "YclsRank").Params.GetInt("division"));
+	}
 }

@@ -34,11 +34,10 @@ public sealed class GameRun : IDisposable
 	}
 
 	// The login server's replies: the server list (one server, or the given "id:..,name:.." entries), every table of
-	// data/server/bags.txt from {data}server/ (or resUrl), player1 with its load reply; logins and commands: more ",\"key\": {...}" entries.
+	// data/server/bags.txt ({bags}) from {data}server/ (or resUrl), player1 with its load reply; logins and commands: more ",\"key\": {...}" entries.
 	public static string Replies(string logins = "", string commands = "", string servers = null, string resUrl = "{data}server/")
 	{
-		string list = "3^" + (servers ?? "id:1,name:Local,ip:127.0.0.1,state:1,sort_id:1,server_zone:Game") + ";assets;"
-			+ File.ReadAllText(Path.Combine(Data, "server", "bags.txt")).TrimEnd() + ";" + resUrl + ";SimpleChinese";
+		string list = "3^" + (servers ?? "id:1,name:Local,ip:127.0.0.1,state:1,sort_id:1,server_zone:Game") + ";assets;{bags};" + resUrl + ";SimpleChinese";
 		return "{\"logins\": {\"request_msg\": {\"error\": " + JsonSerializer.Serialize(list) + "},"
 			+ "\"player1@Meishuihu\": {\"error\": \"4^0^0^player1^" + Md5Pass123 + "\"},"
 			+ "\"player1\": {\"params\": {\"user_name\": \"player1\", \"user_pwd\": \"" + Md5Pass123 + "\", \"user_id\": 1, \"language\": \"SimpleChinese\"}}" + logins + "},"
@@ -46,7 +45,7 @@ public sealed class GameRun : IDisposable
 			+ " \"wheat_count\": 50, \"shiqi_count\": 50, \"complete_tutorial\": 8, \"cur_line_up\": 1}, \"friendsCount\": 0, \"index\": 0,"
 			+ " \"userhero\": {\"id\": {\"$int[]\": [1, 2]}, \"user_id\": {\"$int[]\": [1, 1]}, \"hero_id\": {\"$int[]\": [1, 2]}, \"level\": {\"$int[]\": [3, 1]},"
 			+ " \"type\": {\"$int[]\": [1, 0]}, \"battle_order_1\": {\"$int[]\": [1, 0]}}},"
-			+ "\"hasnewmsg\": {\"silvercount\": 5000, \"goldcount\": 100}, \"resetvalue\": {}" + commands + "}}";
+			+ "\"hasnewmsg\": {\"has_new_msg\": 0, \"has_new_msg_2\": 0, \"has_new_msg_3\": 0, \"silvercount\": 5000, \"goldcount\": 100}, \"resetvalue\": {\"isu\": 0, \"isb\": 0}" + commands + "}}";
 	}
 
 	public static GameRun Start(string replies)
