@@ -98,6 +98,8 @@ namespace UnityEngine
 		public void SetTrigger(string name) { parameters[name] = true; Cue(name); }
 		// The clips' animation events, from the scene list: "Param=value>Method,..." (or "Trigger>...", or "State>..."): setting the
 		// parameter (or playing the state) starts a clip that, clipLength of enabled play later, sends each method to the animator's object.
+		// ">Method,..." is the entry state's clip, started whenever the animator comes on (its object activated or it enabled).
+		internal void Entry() => Cue("");
 		public string[] events = new string[0];
 		string[] cue;
 		float left;

@@ -95,6 +95,7 @@ namespace UnityEngine
 			if (suspend > 0 || g.IsAsset) return;
 			foreach (Component c in g.comps.ToArray())
 				if (c is MonoBehaviour mb) { if (on) { if (g.activeInHierarchy) Activate(mb); } else Deactivate(mb, true); }
+				else if (c is Animator a && on && a.enabled && g.activeInHierarchy) a.Entry();
 			foreach (Transform k in g.tr.kids.ToArray()) if (k.go.self) Propagate(k.go, on);
 		}
 		internal static void Wake(GameObject g) => Propagate(g, true);

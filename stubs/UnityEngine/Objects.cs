@@ -177,6 +177,7 @@ namespace UnityEngine
 				{
 					if (value) Engine.Activate(mb); else Engine.Deactivate(mb, false);
 				}
+				else if (this is Animator a && value && go != null && go.activeInHierarchy) a.Entry();
 			}
 		}
 	}
