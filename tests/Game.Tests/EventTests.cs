@@ -234,15 +234,21 @@ public class EventTests
 		Assert.True(run.UntilShown("label \"Not enough contribution.\"", 3));
 		Assert.False(run.Sent("fl"));
 
-		Assert.True(run.Click(page + "heroTransArr/plus_button"));
+		Assert.True(run.Click(page + "heros/0/plus_button"));
 		Assert.True(run.Click(Bag + "/heroRegion/bagPage/list/0/1"), run.Screen(Bag));
 		Assert.True(run.Click(Bag + "/heroRegion/addHeroBottomRegion/add"), run.Screen(Bag));
-		Assert.True(run.UntilShown("heroTransArr/info_button", 3), run.Screen("Camera/MainUIPanel"));
+		Assert.True(run.UntilShown("heros/0/info_button", 3));
 		Assert.True(run.Click(page + "buttons[2]"));
 		Assert.True(run.Until(() => GlobalData.userInfo.faction_contribution == 25, 3));
 		Assert.Equal(new[] { 2 }, run.Server.Requests.Single(r => r.Cmd == "fl").Params.GetIntArray("ids"));
 		Assert.DoesNotContain(GlobalData.UserHeroList, h => h.id == 2);
 		Assert.Equal(3, GlobalData.userFactionTotemList[0].totem_level);
+		// The hero's glow, its trail to the totem and the totem's shake play; then the page is new and says what the offering gave.
+		Assert.True(SmallUI.Instance.cannotClick.activeSelf);
+		Assert.True(run.UntilShown("msgLabel  label \"Dragon Totem spirit +160Contribution +5\"", 5));
+		Assert.False(SmallUI.Instance.cannotClick.activeSelf);
+		Assert.Contains("totems/1/build/exp/Label  label \"3\"", run.Screen(page + "totems/1"));
+		Assert.Contains("labels[1]  label \"25\"", run.Screen(page.TrimEnd('/')));
 	}
 	const string Bag = "Camera/MainUIPanel/HeroBagPage";
 
