@@ -244,6 +244,19 @@ public class HeroTests
 		Assert.Contains("HeroLineUpUI/2/halo", run.Screen("Camera/MainUIPanel/HeroLineUpUI"));
 	}
 
+	[Fact]
+	public void J22_lineup_switch_and_replace_wait_for_the_tutorial()
+	{
+		using GameRun run = GameRun.ToMainScene(Replies(load: ", \"userinfo\": {\"id\": 1, \"user_name\": \"player1\", \"level\": 10, \"silver_count\": 5000, \"complete_tutorial\": 7, \"cur_line_up\": 1}"));
+		Assert.True(run.Click("Camera/MainUIPanel/MainPage/heroSpaces/info_button"));
+		Assert.Contains("SwitchLineUpButton/Gray", run.Screen("Camera/MainUIPanel/HeroLineUpUI"));
+		Assert.True(run.Click("Camera/MainUIPanel/HeroLineUpUI/LineUp/LineUp/SwitchLineUpButton"));
+		Assert.True(run.UntilShown("msgLabel  label \"This opens later in the tutorial.\"", 1));
+		Assert.True(run.Click("Camera/MainUIPanel/HeroLineUpUI/replace"));
+		Assert.Null(Player.Find("Camera/MainUIPanel/AdjustLineUpUI"));
+		Assert.False(Player.Find("Camera/MainUIPanel/HeroBagPage")?.activeSelf == true);
+	}
+
 	const string Equips = Bag + "/equipRegion";
 
 	[Fact]
@@ -349,6 +362,11 @@ public class HeroTests
 		Assert.True(run.Click(Bag + "/tabs/skill"));
 		Assert.True(run.Click(SkillName("wx_skill_1")));
 		Assert.Contains("heroes/0/2/Label  label \"Mei Ling\"", run.Screen(Skills));
+		Assert.True(run.Click(Skills + "/level"));
+		Assert.Contains("GradeButtom/3/disable", run.Screen(Skills + "/selectLevel"));
+		Assert.True(run.Click(Skills + "/selectLevel/GradeButtom/1"));
+		Assert.Contains("heroes/0/1/Label  label \"Zhao Feng\"", run.Screen(Skills));
+		Assert.DoesNotContain("Mei Ling", run.Screen(Skills + "/heroes"));
 		Assert.True(run.Click(Skills + "/heroes/0/1"));
 		Assert.True(run.Click(Skills + "/inherit"));
 		Assert.Contains("Card_1/Card/nature/skill_label/Label_3  label \"Lv.1\"", run.Screen(Page));
@@ -368,5 +386,114 @@ public class HeroTests
 		Assert.True(run.UntilShown("Card_1/Card/nature/skill_label/Label_3  label \"Lv2\"", 2));
 		Assert.Null(GlobalData.UserHeroList.Find(h => h.id == 3));
 		Assert.Equal(2, GlobalData.UserHeroList.Find(h => h.id == 2).wx_skill_id);
+	}
+
+	const string Smelt = "Camera/MainUIPanel/SmeltHero/smeltPage";
+	// Heroes 1-2 in lineup 1 and Shi Hu, Lv.10, four stars, in the bag in all five elements (4 fire, 7 gold, 8 wood, 9 water, 10 earth);
+	// the gold and water stones (11, 12) and one of each attribute material (7, 8, 10, 24).
+	const string ShiHus = ", \"userhero\": {\"id\": {\"$int[]\": [1, 2, 4, 7, 8, 9, 10]}, \"hero_id\": {\"$int[]\": [1, 2, 4, 7, 8, 9, 10]},"
+		+ " \"level\": {\"$int[]\": [3, 1, 10, 10, 10, 10, 10]}, \"type\": {\"$int[]\": [1, 1, 0, 0, 0, 0, 0]}, \"battle_order_1\": {\"$int[]\": [1, 2, 0, 0, 0, 0, 0]}},"
+		+ " \"userbag\": {\"id\": {\"$int[]\": [1, 2, 3, 4, 5, 6]}, \"item_id\": {\"$int[]\": [11, 12, 7, 8, 10, 24]}, \"num\": {\"$int[]\": [1, 1, 1, 1, 1, 1]}}";
+
+	[Fact]
+	public void J24_the_four_star_weapon_and_a_four_star_hero_smelt_into_souls_shards_and_silver()
+	{
+		using GameRun run = Start(Replies(",\"stars_resolve\": {\"item_id\": {\"$int[]\": [5, 0, 4, 0]}, \"item_num\": {\"$int[]\": [3, 0, 2, 0]},"
+			+ " \"silver\": {\"$int[]\": [330, 520]}, \"update_item\": [], \"insert_item\": [{\"id\": 9, \"item_id\": 5, \"num\": 3}, {\"id\": 10, \"item_id\": 4, \"num\": 2}]}", ShiHus));
+		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[25]"));
+		Assert.False(run.Click(Smelt + "/begin"));
+		Assert.True(run.Click(Smelt + "/allWeapons"));
+		Assert.Contains("slots/1/item/name  label \"Steel Blade\"", run.Screen(Smelt));
+		Assert.DoesNotContain("slots/2/item", run.Screen(Smelt));
+
+		Assert.True(run.Click(Smelt + "/slots/2"));
+		Assert.Contains("bagPage/star3/disable", run.Screen(HeroTab));
+		Assert.True(run.Click(HeroTab + "/bagPage/list/0/1"));
+		Assert.True(run.Click(HeroTab + "/addHeroBottomRegion/add"));
+		Assert.Contains("slots/2/item/name  label \"Shi Hu\"", run.Screen(Smelt));
+
+		Assert.True(run.Click(Smelt + "/begin"));
+		Assert.True(run.UntilShown("resultPage/1/resolve/money/numb  label \"520\"", 2));
+		GameServer.Server.Request smelt = run.Server.Requests.Single(r => r.Cmd == "stars_resolve");
+		int[] ids = smelt.Params.GetIntArray("item_id");
+		Assert.Equal(new[] { 2, 1, 0, 0, 0 }, smelt.Params.GetIntArray("item_type"));
+		Assert.Equal(12, ids[0]);
+		string result = run.Screen(Smelt + "/resultPage");
+		Assert.Contains("0/goods/name  label \"Steel Blade\"", result);
+		Assert.Contains("1/goods/name  label \"Shi Hu\"", result);
+		Assert.Contains("1/resolve/1/labelName  label \"Shi Hu Soul\"", result);
+		Assert.Equal(5850, GlobalData.userInfo.silver_count);
+		Assert.Equal(3, GlobalData.userBagList.Find(b => b.id == 9).num);
+		Assert.Null(GlobalData.userEquipmentList.Find(e => e.id == 12));
+		Assert.Null(GlobalData.UserHeroList.Find(h => h.id == ids[1]));
+	}
+
+	[Fact]
+	public void J25_fire_Shi_Hu_turns_gold_with_a_gold_stone_and_a_material_leads_to_its_raid()
+	{
+		using GameRun run = Start(Replies(",\"attrichange\": {\"nh\": {\"id\": 4, \"hero_id\": 7, \"level\": 10}, \"silver\": 0,"
+			+ " \"userbag\": {\"id\": {\"$int[]\": [1, 3, 4, 5, 6]}, \"item_id\": {\"$int[]\": [11, 7, 8, 10, 24]}, \"num\": {\"$int[]\": [0, 0, 0, 0, 0]}}}"
+			+ ",\"load_rob_frag\": {\"sync_error\": 2}", ShiHus));
+		const string Page = "Camera/MainUIPanel/SmeltHero/attributeChagePage";
+		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[25]"));
+		Assert.True(run.Click("Camera/MainUIPanel/SmeltHero/headButtons[2]"));
+		Assert.True(run.Click(Page + "/change"));
+		Assert.True(run.UntilShown("msgLabel  label \"Choose a hero first.\"", 1));
+
+		Assert.True(run.Click(Page + "/hero"));
+		Assert.True(run.Click(HeroTab + "/bagPage/list/0/1"));
+		Assert.True(run.Click(HeroTab + "/addHeroBottomRegion/add"));
+		Assert.True(run.UntilShown(Page + "/f1/normal/numb_1  label \"1\"", 2));
+		Assert.Contains("hero/icon/goods/name  label \"Shi Hu\"", run.Screen(Page));
+		Assert.True(run.Click(Page + "/f1"));
+		GameServer.Server.Request raid = run.Server.Requests.Single(r => r.Cmd == "load_rob_frag");
+		Assert.Equal(1, raid.Params.GetInt("frag_id")); // material 7 is a building's first upgrade item
+
+		Assert.True(run.Click(Page + "/gem"));
+		Assert.Contains("list/0/1/Label  label \"Gold Stone\"", run.Screen(Items));
+		Assert.True(run.Click(Items + "/scroll/list/0/1"));
+		Assert.True(run.Click(Items + "/bottomPage/use"));
+		Assert.True(run.UntilShown(Page + "/gem/name  label \"Gold Stone\"", 2));
+		Assert.True(run.Click(Page + "/change"));
+		GameServer.Server.Request change = run.Server.Requests.Single(r => r.Cmd == "attrichange");
+		Assert.Equal((4, 11), (change.Params.GetInt("h_id"), change.Params.GetInt("i_id")));
+		Assert.True(run.UntilShown(Page + "/resultPage/Card/Sprite", 4));
+		Assert.Equal(1, GlobalData.UserHeroList.Find(h => h.id == 4).hero.five_element);
+		Assert.Equal(0, GlobalData.userInfo.silver_count);
+		Assert.Equal(0, GlobalData.userBagList.Find(b => b.id == 1).num);
+	}
+
+	[Fact]
+	public void J26_five_Shi_Hu_of_five_elements_compound_into_the_main_one()
+	{
+		using GameRun run = Start(Replies(",\"baijiang\": {\"mh\": {\"id\": 4, \"hero_id\": 4, \"level\": 1, \"exp\": 0}, \"heros\": {\"$int[]\": [4, 7, 8, 9, 10]}, \"silver\": 5000,"
+			+ " \"items\": [{\"id\": 1, \"item_id\": 11, \"num\": 0}, {\"id\": 2, \"item_id\": 12, \"num\": 0}]}", ShiHus));
+		const string Page = "Camera/MainUIPanel/SmeltHero/baijiangPage";
+		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[25]"));
+		Assert.True(run.Click("Camera/MainUIPanel/SmeltHero/headButtons[1]"));
+		Assert.True(run.Click(Page + "/s1"));
+		Assert.True(run.UntilShown("msgLabel  label \"Choose the main hero first.\"", 1));
+		Assert.Contains("item1/name  label \"Gold Stone\"", run.Screen(Page));
+
+		foreach (string slot in new[] { "main", "s1", "s2", "s3", "s4" })
+		{
+			Assert.True(run.Click(Page + "/" + slot));
+			Assert.True(run.Click(HeroTab + "/bagPage/list/0/1"));
+			Assert.True(run.Click(HeroTab + "/addHeroBottomRegion/add"));
+			Assert.Contains(slot + "/icon/icon  sprite \"hero_4\"", run.Screen(Page));
+			if (slot == "main")
+			{
+				Assert.True(run.Click(Page + "/compound"));
+				Assert.Contains("message  label \"Choose five heroes, one of each element.\"", Tip(run));
+				Assert.True(run.Click("SmallUI/tipBox/sure"));
+			}
+		}
+		Assert.True(run.Click(Page + "/compound"));
+		int[] ids = run.Server.Requests.Single(r => r.Cmd == "baijiang").Params.GetIntArray("ids");
+		Assert.Equal(new[] { 1, 2, 3, 4, 5 }, ids.Select(id => ((CsvData)GlobalData.csvTable[id.ToString()]).five_element).OrderBy(e => e)); // ids are the heroes' table ids
+		Assert.True(run.UntilShown(Page + "/resultPage/Card/name  label \"Shi Hu\"", 5));
+		Assert.Equal(new[] { 1, 2, ids[0] }, GlobalData.UserHeroList.Select(h => h.id));
+		Assert.Equal(1, GlobalData.UserHeroList.Find(h => h.id == ids[0]).level);
+		Assert.Equal(0, GlobalData.userBagList.Find(b => b.id == 1).num);
 	}
 }
