@@ -158,8 +158,8 @@ public class EventTests
 		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[15]"));
 		Assert.True(run.Click(Page + "mBtnList[4]"));
 		run.Until(() => false, 0.1f);
-		int hour = System.DateTime.Now.Hour, minute = System.DateTime.Now.Minute;
-		bool open = hour == 12 || hour == 13 || hour == 18 || hour == 19 || (hour == 14 || hour == 20) && minute == 0;
+		double hours = System.DateTime.Now.TimeOfDay.TotalHours;
+		bool open = hours >= 12 && hours <= 14 || hours >= 18 && hours <= 20;
 		string duel = Page + "Centre/duel_wine(Clone)/";
 		Assert.Equal(open, Player.Find(duel + "Start").activeSelf);
 		Assert.Equal(open, run.Click(duel + "start"));
