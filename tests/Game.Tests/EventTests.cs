@@ -190,7 +190,7 @@ public class EventTests
 		Assert.Contains("FactionPage/labels  label \"Wolves\"", run.Screen(Social + "FactionPage"));
 		Assert.True(run.Click(Social + "FactionPage/buttons"));
 		string h = "Camera/MainUIPanel/Faction_fight_h/";
-		Assert.True(run.UntilShown("uigrid/1/content/name  label \"Bears\"", 5), run.Screen("Camera/MainUIPanel"));
+		Assert.True(run.UntilShown("uigrid/1/content/name  label \"Bears\"", 5));
 		Assert.Contains("free_num  label \"2\"", run.Screen(h.TrimEnd('/')));
 		Assert.False(Player.Find(h + "uigrid/2").activeSelf);
 		// A refresh the server refuses (too little gold) keeps the list.
@@ -200,7 +200,7 @@ public class EventTests
 		Assert.True(run.Click(h + "uigrid/1"));
 		Assert.Contains("enemyFactionName  label \"Bears\"", run.Screen(h.TrimEnd('/')));
 		Assert.True(run.Click(h + "TipBox/SureButton"));
-		Assert.True(run.UntilShown("enemy_faction/info/name  label \"Bears\"", 5), run.Screen("Camera/MainUIPanel"));
+		Assert.True(run.UntilShown("enemy_faction/info/name  label \"Bears\"", 5));
 		Assert.Equal(8, run.Server.Requests.Single(r => r.Cmd == "targetfaction").Params.GetInt("targetfaction_id"));
 		Assert.Contains("own_faction/info/fighters/numb  label \"1/1\"", run.Screen(War + "content"));
 		Assert.Contains("mUIGrid2/1/name  label \"Bear1\"", run.Screen(War.TrimEnd('/')));
@@ -208,7 +208,7 @@ public class EventTests
 		Assert.True(run.Click(War + "mUIGrid2/1/attackButton"));
 		Assert.True(run.Until(() => Player.Find("Camera/Battle/mCamera/victory")?.activeInHierarchy == true, 30));
 		Assert.True(run.Click("Camera/Battle/mCamera/victory/3"));
-		Assert.True(run.UntilShown("enemy_faction/info/fighters/numb  label \"1/1\"", 5), run.Screen("Camera/MainUIPanel"));
+		Assert.True(run.UntilShown("enemy_faction/info/fighters/numb  label \"1/1\"", 5));
 		Assert.False(Player.Find(War + "mUIGrid2/1/attackButton").activeSelf);
 		Assert.Equal(21, run.Server.Requests.Single(r => r.Cmd == "battlefaction").Params.GetInt("enemy_uid"));
 	}
@@ -225,7 +225,7 @@ public class EventTests
 		Assert.True(run.Click(Social + "buttons[1]"));
 		Assert.True(run.Click(Social + "FactionPage/buttons[1]"));
 		string page = "Camera/MainUIPanel/FactionTotemPage/";
-		Assert.True(run.UntilShown("totems/1/build/exp/Label  label \"2\"", 5), run.Screen("Camera/MainUIPanel"));
+		Assert.True(run.UntilShown("totems/1/build/exp/Label  label \"2\"", 5));
 		Assert.Contains("totems/1/build/exp  slider 0.17", run.Screen(page + "totems/1"));
 		Assert.Contains("totems/1/function/label  label \"2%\"", run.Screen(page + "totems/1"));
 		Assert.Contains("labels[1]  label \"20\"", run.Screen(page.TrimEnd('/')));
@@ -235,8 +235,8 @@ public class EventTests
 		Assert.False(run.Sent("fl"));
 
 		Assert.True(run.Click(page + "heros/0/plus_button"));
-		Assert.True(run.Click(Bag + "/heroRegion/bagPage/list/0/1"), run.Screen(Bag));
-		Assert.True(run.Click(Bag + "/heroRegion/addHeroBottomRegion/add"), run.Screen(Bag));
+		Assert.True(run.Click(Bag + "/heroRegion/bagPage/list/0/1"));
+		Assert.True(run.Click(Bag + "/heroRegion/addHeroBottomRegion/add"));
 		Assert.True(run.UntilShown("heros/0/info_button", 3));
 		Assert.True(run.Click(page + "buttons[2]"));
 		Assert.True(run.Until(() => GlobalData.userInfo.faction_contribution == 25, 3));
