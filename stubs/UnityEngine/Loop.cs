@@ -44,7 +44,7 @@ namespace UnityEngine
 		{
 			if (name == null) return null;
 			if (types.TryGetValue(name, out Type found)) return found;
-			foreach (string a in new[] { "Game", "NGUI" }) try { Assembly.Load(a); } catch (Exception) { }
+			foreach (string a in new[] { "Game", "NGUI", "Plugins" }) try { Assembly.Load(a); } catch (Exception) { }
 			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
 				if ((found = a.GetType(name, false) ?? a.GetType("UnityEngine." + name, false)) != null) break;
 			return types[name] = found;
