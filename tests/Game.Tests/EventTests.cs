@@ -42,10 +42,12 @@ public class EventTests
 		Assert.True(run.Click(Sale + "hero/VoteButton/Button"));
 		Assert.True(run.UntilShown("Vote/name_2  label \"Lan Wei\"", 5));
 		Assert.Contains("VoteButton/disable", run.Screen(Sale + "votePage"));
+		Assert.True(run.Click(Sale + "votePage/centre/Vote/buttons/ReturnButton"));
 		Assert.True(run.Click(Page + "mBtnList"));
 		Assert.True(run.Click(Page + "mBtnList[1]"));
 		Assert.True(run.Until(() => run.Server.Requests.Count(r => r.Cmd == "get_auction") == 2, 5));
 		Assert.True(run.Click(Sale + "hero/VoteButton/Button"));
+		Assert.True(run.Until(() => Player.Find(Sale + "votePage").activeSelf, 5));
 		Assert.True(run.Click(Sale + "votePage/centre/Vote/head/uigrid/2"));
 		Assert.Contains("Vote/name_2  label \"Zhao Feng\"", run.Screen(Sale + "votePage"));
 		Assert.True(run.Click(Sale + "votePage/centre/Vote/buttons/VoteButton/normal"));
