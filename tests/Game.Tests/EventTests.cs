@@ -42,10 +42,12 @@ public class EventTests
 		Assert.True(run.Click(Sale + "hero/VoteButton/Button"));
 		Assert.True(run.UntilShown("Vote/name_2  label \"Lan Wei\"", 5));
 		Assert.Contains("VoteButton/disable", run.Screen(Sale + "votePage"));
+		Assert.True(run.Click(Sale + "votePage/centre/Vote/buttons/ReturnButton"));
 		Assert.True(run.Click(Page + "mBtnList"));
 		Assert.True(run.Click(Page + "mBtnList[1]"));
 		Assert.True(run.Until(() => run.Server.Requests.Count(r => r.Cmd == "get_auction") == 2, 5));
 		Assert.True(run.Click(Sale + "hero/VoteButton/Button"));
+		Assert.True(run.Until(() => Player.Find(Sale + "votePage").activeSelf, 5));
 		Assert.True(run.Click(Sale + "votePage/centre/Vote/head/uigrid/2"));
 		Assert.Contains("Vote/name_2  label \"Zhao Feng\"", run.Screen(Sale + "votePage"));
 		Assert.True(run.Click(Sale + "votePage/centre/Vote/buttons/VoteButton/normal"));
@@ -109,12 +111,19 @@ public class EventTests
 	}
 
 	const string Worship = Page + "Centre/worship(Clone)/";
+	// A won battle of one round (the playback's keys), and the extra keys of the command's own reply.
+	static string Battle(string extra) => "{\"Result\": 1, \"a_potency\": {\"$int[]\": [500]}, \"d_potency\": {\"$int[]\": [300]},"
+		+ " \"Attack_List\": {\"id\": {\"$int[]\": [1]}, \"hero_id\": {\"$int[]\": [1]}, \"level\": {\"$int[]\": [5]}},"
+		+ " \"Defend_List\": {\"id\": {\"$int[]\": [9]}, \"hero_id\": {\"$int[]\": [2]}, \"level\": {\"$int[]\": [3]}},"
+		+ " \"BattleList\": {\"type\": {\"$int[]\": [0, 0]}, \"attack_potency\": {\"$int[]\": [450, 400]}, \"defend_potency\": {\"$int[]\": [150, 0]}}" + extra;
 
 	[Fact]
 	public void J34_worship_envoy_rivals_and_final_ranking()
 	{
 		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"getworship\": {\"end\": 0, \"envoy_type\": 1, \"envoy_lv\": 1, \"silver_count\": 1000,"
 			+ " \"surSilver\": 800, \"mSilver\": 50, \"envoytime\": 0, \"last_moment\": 0, \"mAtkTimes\": 0, \"playertop\": [{\"level\": 5, \"silver_count\": 120, \"user_name\": \"Rival\", \"begintime\": 0}]},"
+			+ "\"worshipbattle\": " + Battle(", \"end\": 0, \"mTop\": 2, \"envoy_type\": 1, \"envoy_lv\": 1, \"silver_count\": 1000, \"surSilver\": 760, \"mSilver\": 90, \"envoytime\": 0, \"last_moment\": 0,"
+			+ " \"mAtkTimes\": 1, \"playertop\": [], \"userinfo\": " + UserInfo) + "},"
 			+ "\"getworshiptop\": [{\"end\": 0, \"mSilver\": 50, \"mTop\": 3, \"playerList\": []},"
 			+ " {\"end\": 1, \"mTop\": 0, \"next\": \"tomorrow\", \"playertop\": [{\"envoy_lv\": 1, \"level\": 5, \"user_name\": \"Rival\", \"silver_count\": 900}]}]"));
 		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[24]"));
@@ -123,6 +132,14 @@ public class EventTests
 		Assert.Contains("worship/envoy/envoy_sliver1/numb  label \"800\"", page);
 		Assert.Contains("rank/your_sliver/numb  label \"50\"", page);
 		Assert.Contains("rank/rank/player/1_player/name  label \"Rival\"", page);
+
+		// Attacking the envoy: a battle, then the page with the silver carried off.
+		Assert.True(run.Click(Worship + "1/worship/Button_player"));
+		Assert.True(run.Until(() => Player.Find("Camera/Battle/mCamera/victory")?.activeInHierarchy == true, 30));
+		Assert.True(run.Sent("worshipbattle"));
+		Assert.True(run.Click("Camera/Battle/mCamera/victory/3"));
+		Assert.True(run.UntilShown("rank/your_sliver/numb  label \"90\"", 5));
+		Assert.Contains("envoy_sliver1/numb  label \"760\"", run.Screen(Worship + "1"));
 
 		Assert.True(run.Click(Worship + "1/worship/Button_envoy"));
 		Assert.True(run.UntilShown("your/rank/numb  label \"第3名\"", 5));
@@ -143,8 +160,8 @@ public class EventTests
 		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[15]"));
 		Assert.True(run.Click(Page + "mBtnList[4]"));
 		run.Until(() => false, 0.1f);
-		int hour = System.DateTime.Now.Hour, minute = System.DateTime.Now.Minute;
-		bool open = hour == 12 || hour == 13 || hour == 18 || hour == 19 || (hour == 14 || hour == 20) && minute == 0;
+		double hours = System.DateTime.Now.TimeOfDay.TotalHours;
+		bool open = hours >= 12 && hours <= 14 || hours >= 18 && hours <= 20;
 		string duel = Page + "Centre/duel_wine(Clone)/";
 		Assert.Equal(open, Player.Find(duel + "Start").activeSelf);
 		Assert.Equal(open, run.Click(duel + "start"));
@@ -152,12 +169,119 @@ public class EventTests
 		Assert.Equal(open, run.Sent("doujiu"));
 	}
 
-	static void log(string s) => System.IO.File.AppendAllText("/tmp/evlog.txt", s + "\n----\n");
+
+	// player1 in the guild Wolves (the load's faction), at war with the Bears.
+	const string Wolves = "{\"id\": 7, \"faction_name\": \"Wolves\", \"faction_level\": 2, \"faction_member_num\": 5, \"faction_max_num\": 20, \"target_faction_name\": \"Bears\","
+		+ " \"faction_battle_win_rate\": 0.5, \"faction_store_silver\": 700, \"target_faction_attack_times\": 1}";
+	static string InGuild(string commands) => GameRun.Replies(commands: commands)
+		.Replace("\"cur_line_up\": 1}", "\"cur_line_up\": 1, \"faction_id\": 7, \"faction_contribution\": 20}, \"faction\": " + Wolves + ", \"tlist\": []");
+	static string Fighter(string name, int times, int lost) => "{\"user_id\": " + (name == "player1" ? 1 : 21) + ", \"user_name\": \"" + name + "\", \"faction_position\": \"Chief\","
+		+ " \"atk_count\": 2, \"atk_times\": " + times + ", \"def_lose\": " + lost + ", \"msg\": \"\"}";
+	const string Social = "Camera/MainUIPanel/SocialPage/";
+	const string War = Social + "FactionPage/fight/";
+
+	[Fact]
+	public void J38_guild_battle_rivals_war_and_a_fight()
+	{
+		using GameRun run = GameRun.ToMainScene(InGuild(",\"getfactionbattlelist\": {\"mFaction\": " + Wolves + ", \"factionarray\": [{\"id\": 8, \"faction_name\": \"Bears\","
+			+ " \"faction_level\": 3, \"faction_member_num\": 10, \"faction_battle_win_rate\": 0.25, \"faction_store_silver\": 900}]},"
+			+ "\"refreshfactionbattlelist\": {\"sync_error\": 2}, \"targetfaction\": {\"player\": [" + Fighter("Bear1", 0, 0) + "], \"mplayer\": [" + Fighter("player1", 0, 0) + "], \"userinfo\": " + UserInfo + "},"
+			+ "\"battlefaction\": " + Battle(", \"player\": [" + Fighter("Bear1", 0, 1) + "], \"mplayer\": [" + Fighter("player1", 1, 0) + "]}")));
+		Assert.True(run.Click("Camera/Functions/Functions/ScrollView/UIGrid/button_5"));
+		Assert.True(run.Click(Social + "buttons[1]"));
+		Assert.Contains("FactionPage/labels  label \"Wolves\"", run.Screen(Social + "FactionPage"));
+		Assert.True(run.Click(Social + "FactionPage/buttons"));
+		string h = "Camera/MainUIPanel/Faction_fight_h/";
+		Assert.True(run.UntilShown("uigrid/1/content/name  label \"Bears\"", 5));
+		Assert.Contains("free_num  label \"2\"", run.Screen(h.TrimEnd('/')));
+		Assert.False(Player.Find(h + "uigrid/2").activeSelf);
+		// A refresh the server refuses (too little gold) keeps the list.
+		Assert.True(run.Click(h + "refresh"));
+		Assert.True(run.UntilShown("label \"Not enough gold. Recharge now?\"", 5));
+		Assert.Contains("uigrid/1/content/name  label \"Bears\"", run.Screen(h.TrimEnd('/')));
+		Assert.True(run.Click(h + "uigrid/1"));
+		Assert.Contains("enemyFactionName  label \"Bears\"", run.Screen(h.TrimEnd('/')));
+		Assert.True(run.Click(h + "TipBox/SureButton"));
+		Assert.True(run.UntilShown("enemy_faction/info/name  label \"Bears\"", 5));
+		Assert.Equal(8, run.Server.Requests.Single(r => r.Cmd == "targetfaction").Params.GetInt("targetfaction_id"));
+		Assert.Contains("own_faction/info/fighters/numb  label \"1/1\"", run.Screen(War + "content"));
+		Assert.Contains("mUIGrid2/1/name  label \"Bear1\"", run.Screen(War.TrimEnd('/')));
+
+		Assert.True(run.Click(War + "mUIGrid2/1/attackButton"));
+		Assert.True(run.Until(() => Player.Find("Camera/Battle/mCamera/victory")?.activeInHierarchy == true, 30));
+		Assert.True(run.Click("Camera/Battle/mCamera/victory/3"));
+		Assert.True(run.UntilShown("enemy_faction/info/fighters/numb  label \"1/1\"", 5));
+		Assert.False(Player.Find(War + "mUIGrid2/1/attackButton").activeSelf);
+		Assert.Equal(21, run.Server.Requests.Single(r => r.Cmd == "battlefaction").Params.GetInt("enemy_uid"));
+	}
+
+	[Fact]
+	public void J38_totems_levels_and_an_offering()
+	{
+		string totem = "{\"id\": 1, \"faction_id\": 7, \"totem_type\": 1, \"totem_id\": 2, \"totem_level\": 2, \"totem_exp\": 50, \"totem_name_key\": \"totem_name_1\", \"f_start_time\": 2000000000}";
+		// Hero 2 of the bag is Shi Hu (4 stars): only 4- and 5-star heroes can be offered.
+		using GameRun run = GameRun.ToMainScene(InGuild(",\"totemlist\": {\"totems\": [" + totem + "], \"faction\": " + Wolves + "},"
+			+ "\"fl\": {\"t_id\": 1, \"totem_id\": 3, \"lv\": 3, \"exp\": 10, \"t_factor\": {\"$float\": 0.03}, \"pluscontri\": 5, \"ids\": {\"$int[]\": [2]}, \"plusexp\": 160, \"ft\": 2000000000}")
+			.Replace("\"hero_id\": {\"$int[]\": [1, 2]}", "\"hero_id\": {\"$int[]\": [1, 4]}"));
+		Assert.True(run.Click("Camera/Functions/Functions/ScrollView/UIGrid/button_5"));
+		Assert.True(run.Click(Social + "buttons[1]"));
+		Assert.True(run.Click(Social + "FactionPage/buttons[1]"));
+		string page = "Camera/MainUIPanel/FactionTotemPage/";
+		Assert.True(run.UntilShown("totems/1/build/exp/Label  label \"2\"", 5));
+		Assert.Contains("totems/1/build/exp  slider 0.17", run.Screen(page + "totems/1"));
+		Assert.Contains("totems/1/function/label  label \"2%\"", run.Screen(page + "totems/1"));
+		Assert.Contains("labels[1]  label \"20\"", run.Screen(page.TrimEnd('/')));
+		// No hero to offer: refused.
+		Assert.True(run.Click(page + "buttons[2]"));
+		Assert.True(run.UntilShown("label \"Not enough contribution.\"", 3));
+		Assert.False(run.Sent("fl"));
+
+		Assert.True(run.Click(page + "heros/0/plus_button"));
+		Assert.True(run.Click(Bag + "/heroRegion/bagPage/list/0/1"));
+		Assert.True(run.Click(Bag + "/heroRegion/addHeroBottomRegion/add"));
+		Assert.True(run.UntilShown("heros/0/info_button", 3));
+		Assert.True(run.Click(page + "buttons[2]"));
+		Assert.True(run.Until(() => GlobalData.userInfo.faction_contribution == 25, 3));
+		Assert.Equal(new[] { 2 }, run.Server.Requests.Single(r => r.Cmd == "fl").Params.GetIntArray("ids"));
+		Assert.DoesNotContain(GlobalData.UserHeroList, h => h.id == 2);
+		Assert.Equal(3, GlobalData.userFactionTotemList[0].totem_level);
+		// The hero's glow, its trail to the totem and the totem's shake play; then the page is new and says what the offering gave.
+		Assert.True(SmallUI.Instance.cannotClick.activeSelf);
+		Assert.True(run.UntilShown("msgLabel  label \"Dragon Totem spirit +160Contribution +5\"", 5));
+		Assert.False(SmallUI.Instance.cannotClick.activeSelf);
+		Assert.Contains("totems/1/build/exp/Label  label \"3\"", run.Screen(page + "totems/1"));
+		Assert.Contains("labels[1]  label \"25\"", run.Screen(page.TrimEnd('/')));
+	}
+	const string Bag = "Camera/MainUIPanel/HeroBagPage";
+
+	[Fact]
+	public void J42_first_tutorial_plays_the_opening_and_its_dialogues()
+	{
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies().Replace("\"complete_tutorial\": 8", "\"complete_tutorial\": 0"));
+		Assert.True(Player.Find("NewGuide/Start_Game").activeSelf);
+		Assert.True(Player.Find("NewGuide/back").activeSelf);
+		Assert.DoesNotContain("Announcement", run.Screen("Camera/MainUIPanel"));
+		// The opening clip ends, then the guide speaks; "Button" moves on one step.
+		Assert.True(run.UntilShown("NewGuide/right/content  label \"Welcome lord. Let us start the campaign.\"", 3));
+		Assert.True(run.Click("NewGuide/right/Button"));
+		Assert.Contains("NewGuide/left/content  label \"Tap the campaign button.\"", run.Screen("NewGuide"));
+		Assert.True(Player.Find("NewGuide/left/boy").activeSelf);
+		Assert.True(run.Click("NewGuide/left/Button"));
+		// Step 2 plays the second clip first.
+		Assert.False(Player.Find("NewGuide/right").activeSelf);
+		Assert.True(run.UntilShown("NewGuide/right/content  label \"Choose the first chapter.\"", 3));
+		Assert.Null(Player.Find("NewGuide/Start_Game"));
+		Assert.True(run.Click("NewGuide/right/Button"));
+		Assert.Contains("NewGuide/left/content  label \"Tap Fight to start the stage.\"", run.Screen("NewGuide"));
+		Assert.Equal(3, GlobalData.userInfo.complete_step);
+		Assert.Equal(0, GlobalData.userInfo.complete_tutorial);
+	}
 
 	[Fact]
 	public void J43_test_battle_plays_to_the_end_and_replays()
 	{
 		using GameRun run = Scene("BattleTest");
+		Player.RealSleepMs = 0;
 		Assert.True(run.Until(() => Shown(@"^BattleMain/Card/\d/\d/Hp  label", "BattleMain") == 10, 1));
 		Assert.True(run.Click("BattleMain/Start"));
 		Assert.Contains("Round  label \"1/30\"", run.Screen("BattleMain"));
@@ -172,6 +296,50 @@ public class EventTests
 	}
 
 	[Fact]
+	public void J44_three_lanes_fight_and_an_active_skill_costs_rage()
+	{
+		using GameRun run = Scene("MBattleTest");
+		Player.RealSleepMs = 0;
+		MBattleMain main = MBattleMain._instance;
+		int DefendersHp() => main.defendHeroList.Sum(lane => lane.Sum(c => c.Data.Hp));
+		Assert.True(run.Click("MBattleMain/skills/1"));
+		Assert.False(main.isActiveSkill);
+		Assert.True(run.Until(() => main.OwnVigour >= 10, 30));
+		int rage = main.OwnVigour, hp = DefendersHp();
+		Assert.True(run.Click("MBattleMain/skills/1"));
+		Assert.True(main.isActiveSkill);
+		Assert.Contains("vigour/Label  label \"" + (rage - 10) + "%\"", run.Screen("MBattleMain/vigour"));
+		// The Qinglong skill takes 30% of every defender's HP once the effect has played.
+		Assert.True(run.Until(() => !main.isActiveSkill, 10));
+		Assert.True(DefendersHp() <= hp * 0.7 + 9);
+		Assert.True(run.Until(() => run.Screen("Camera").Contains("msgLabel  label"), 600));
+		string winner = main.attackHeroList.Sum(l => l.Sum(c => c.Data.Hp)) > DefendersHp() ? "攻击方胜利" : "防御方胜利";
+		Assert.Contains("msgLabel  label \"" + winner + "\"", run.Screen("Camera"));
+	}
+
+	[Fact]
+	public void J45_load_test_registers_clients_and_logs_the_count()
+	{
+		// Registration answers "-1^0^1^ip^port": the account has no character; the client logs in at ip:port and makes one.
+		using GameRun run = Scene("TestNet", GameRun.Replies(",\"user_reg@Quaderio\": {\"error\": \"-1^0^1^127.0.0.1^9933\"}, \"127.0.0.1@Meishuihu\": {\"params\": {\"sync_error\": 2}}",
+			",\"choose\": {}"));
+		Assert.True(run.Type("TestNet/count", "2"));
+		Assert.True(run.Click("TestNet/count/ok"));
+		Assert.True(run.Click("TestNet/register"));
+		Assert.True(run.UntilShown("TestNet/log  label \"Log:执行结束人数:2,Register\"", 20), run.Screen("TestNet"));
+		var regs = run.Server.Requests.Where(r => r.Cmd == "user_reg").ToList();
+		Assert.Equal(2, regs.Count);
+		Assert.All(regs, r => Assert.Equal("Quaderio", r.Zone));
+		Assert.Equal(regs.Select(r => r.Params.GetUtfString("user_name")).OrderBy(n => n), run.Server.Requests.Where(r => r.Cmd == "choose").Select(r => r.Params.GetUtfString("name")).OrderBy(n => n));
+		// Random requests: each client sends one game request of its own choosing.
+		int sent = run.Server.Requests.Count(r => r.Type == "ext");
+		Assert.True(run.Click("TestNet/1"));
+		Assert.True(Player.Find("TestNet/1/click").activeSelf);
+		Assert.True(run.Click("TestNet/load"));
+		Assert.True(run.Until(() => run.Server.Requests.Count(r => r.Type == "ext") >= sent + 2, 5));
+	}
+
+	[Fact]
 	public void J46_maintenance_tool_sends_the_actions()
 	{
 		using GameRun run = Scene("ServerAction");
@@ -181,6 +349,42 @@ public class EventTests
 		Assert.True(run.Until(() => run.Sent("clear_msg") && run.Server.Requests.Count(r => r.Cmd == "clear_msg") == 2, 10));
 		var sent = run.Server.Requests.Where(r => r.Cmd == "clear_msg").Select(r => r.Zone + ":" + r.Params.GetInt("action"));
 		Assert.Equal(new[] { "Meishuihu:0", "Meishuihu1:1" }, sent);
+	}
+
+	[Fact]
+	public void J47_test_pages_hire_test_counts_and_system_test()
+	{
+		string hero(int id) => "{\"id\": " + (10 + id) + ", \"user_id\": 1, \"hero_id\": " + id + ", \"level\": 1}";
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"hire_test\": {\"silver_count\": 400, \"gold_count\": 7, \"all_result\": ["
+			+ hero(1) + ", " + hero(2) + ", " + hero(4) + ", " + hero(6) + "]}, \"systemtest\": {}"));
+		Player.LoadScene("TestPages");
+		const string P = "Camera/MainUIPanel/HireTestPage/", S = "Camera/MainUIPanel/SystemTest";
+		Assert.True(run.Type(P + "silver", "lots"));
+		Assert.True(run.Click(P + "play"));
+		Assert.Contains("labels[5]  label \"请输入数字！\"", run.Screen(P.TrimEnd('/')));
+		Assert.True(run.Type(P + "silver", "1000"));
+		Assert.True(run.Type(P + "gold", "50"));
+		Assert.True(run.Click(P + "play"));
+		Assert.True(run.UntilShown("labels[5]  label \"返回结果成功！\"", 5));
+		string page = run.Screen(P.TrimEnd('/'));
+		Assert.Contains("silver  input \"400\"", page);
+		Assert.Contains("labels[1]  label \"1\"", page);
+		Assert.Contains("labels[2]  label \"2\"", page);
+		Assert.Contains("labels[3]  label \"1\"", page);
+		GameServer.Server.Request hire = run.Server.Requests.Single(r => r.Cmd == "hire_test");
+		Assert.Equal(1000, hire.Params.GetInt("silver_count"));
+		Assert.Equal(0, hire.Params.GetInt("condition"));
+
+		// The system test sends its text with the faction id, which must be a number.
+		Assert.True(run.Type(S + "/content", "hello"));
+		Assert.True(run.Click(S));
+		Assert.False(run.Sent("systemtest"));
+		Assert.True(run.Type(S + "/faction", "3"));
+		Assert.True(run.Click(S));
+		Assert.True(run.Until(() => run.Sent("systemtest"), 3));
+		GameServer.Server.Request test = run.Server.Requests.Single(r => r.Cmd == "systemtest");
+		Assert.Equal("hello", test.Params.GetUtfString("content"));
+		Assert.Equal(3, test.Params.GetInt("faction_id"));
 	}
 
 	[Fact]
