@@ -483,4 +483,79 @@ public class BattleTests
 		Assert.Equal(50, GlobalData.userInfo.wheat_count);   // the local wheat stays
 		Assert.False(run.Sent("Battle"));
 	}
+
+	const string Ycls = "Camera/MainUIPanel/EventPage/Centre/ycls(Clone)";
+	// The ladder at the given state (ycls_type 3: no side chosen yet) with 7 stars.
+	static string Ladder(int type) => ",\"Ycls\": {\"rank\": 12, \"time\": 600, \"userinfo\": {\"id\": 1, \"user_name\": \"player1\", \"level\": 5, \"complete_tutorial\": 8,"
+		+ " \"cur_line_up\": 1, \"ycls_attack_count\": 1}, \"ycls\": {\"ycls_type\": " + type + ", \"ycls_star\": 7, \"battle_num\": 3, \"ycls_defense_id\": 5, \"ycls_defense_max_id\": 4}}";
+
+	static void OpenLadder(GameRun run)
+	{
+		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[15]"));
+		Assert.True(run.Click("Camera/MainUIPanel/EventPage/mBtnList[2]"));
+		Assert.True(run.UntilShown("mStar  label \"7/99\"", 3));
+	}
+
+	[Fact]
+	public void J32_ladder_attack_side_a_privilege_bought_and_a_stage_won()
+	{
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Ladder(3) + ",\"YclsBuff\": {\"ycls\": {\"ycls_type\": 0, \"ycls_star\": 7, \"battle_num\": 3,"
+			+ " \"ycls_attack_id\": 2, \"ycls_attack_max_id\": 1, \"ycls_current_privilege_0\": 1, \"ycls_current_privilege_1\": 2, \"ycls_current_privilege_2\": 3}},"
+			+ "\"exchange_item_list\": {\"user_star\": 1, \"effect_type\": 1, \"effect\": {\"$float\": 0.1}},"
+			+ "\"YclsBattle\": " + Battle(1, ", \"ycls\": {\"ycls_type\": 0, \"ycls_star\": 4, \"battle_num\": 3, \"ycls_attack_id\": 3, \"ycls_attack_max_id\": 2}")));
+		OpenLadder(run);
+		Assert.True(run.Click(Ycls + "/scene/1/g"));
+		Assert.True(run.UntilShown("mCurrent2  label \"Stage 2\"", 3));
+		Assert.Equal(0, run.Server.Requests.Single(r => r.Cmd == "YclsBuff").Params.GetInt("type"));
+		string page = run.Screen(Ycls);
+		Assert.Contains("mAgain2  label \"Stages to a reward: 4\"", page);   // stage 5 carries a reward
+		Assert.Contains("stage/0/star/numb  label \"3\"", page);   // the hardest of stage 2's three fights
+		Assert.Contains("boxs/2/buttons/normal/star  label \"x6\"", page);
+		Assert.Contains("boxs/3/buttons/disable/star  label \"x9\"", page);
+		Assert.True(run.Click(Ycls + "/scene/privilege/boxs/3/buttons"));
+		Assert.True(run.UntilShown("msgLabel  label \"Not enough stars.\"", 1));
+		Assert.False(run.Sent("exchange_item_list"));
+
+		Assert.True(run.Click(Ycls + "/scene/privilege/boxs/2/buttons"));
+		Assert.True(run.UntilShown("mInfo[1]  label \"Defence Defence:10%\"", 3));
+		GameServer.Server.Request buy = run.Server.Requests.Single(r => r.Cmd == "exchange_item_list");
+		Assert.Equal(2, buy.Params.GetInt("id"));
+		Assert.Equal(4, buy.Params.GetInt("type"));
+		Assert.Contains("mStar  label \"1/99\"", run.Screen(Ycls));
+		Assert.False(Player.Find(Ycls + "/scene/privilege").activeSelf);
+
+		Assert.True(run.Click(Ycls + "/scene/stage/2/button"));
+		Assert.True(run.Until(() => Player.Find(Fight + "/victory")?.activeInHierarchy == true, 30));
+		GameServer.Server.Request fight = run.Server.Requests.Single(r => r.Cmd == "YclsBattle");
+		Assert.Equal(0, fight.Params.GetInt("type"));
+		Assert.Equal(0, fight.Params.GetInt("difficulty"));
+		Assert.True(run.Click(Fight + "/victory/3"));
+		Assert.True(run.UntilShown("mCurrent2  label \"Stage 3\"", 3));
+		Assert.Contains("mStar  label \"4/99\"", run.Screen(Ycls));
+	}
+
+	[Fact]
+	public void J32_ladder_side_refused_then_a_reward_stage_on_the_defence()
+	{
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Ladder(3) + ",\"YclsBuff\": [{\"sync_error\": 15}, {\"ycls\": {\"ycls_type\": 1, \"ycls_star\": 7,"
+			+ " \"battle_num\": 3, \"ycls_defense_id\": 5, \"ycls_defense_max_id\": 4}}],"
+			+ "\"YclsBattle\": " + Battle(1, ", \"is_specific_reward\": true, \"ycls\": {\"ycls_type\": 1, \"ycls_star\": 8, \"battle_num\": 3, \"ycls_defense_id\": 6, \"ycls_defense_max_id\": 5}")));
+		OpenLadder(run);
+		Assert.True(run.Click(Ycls + "/scene/1/f"));
+		Assert.True(run.UntilShown("message  label \"No attempts left today.\"", 3));
+		Assert.True(run.Click("SmallUI/tipBox/sure"));
+		Assert.True(Idle(run));
+		Assert.True(run.Click(Ycls + "/scene/1/f"));
+		Assert.True(run.UntilShown("mAgain2  label \"Stages to a reward: 1\"", 3));
+		Assert.Equal(1, run.Server.Requests.Last(r => r.Cmd == "YclsBuff").Params.GetInt("type"));
+
+		Assert.True(run.Click(Ycls + "/scene/stage/2/button"));
+		Assert.True(run.Until(() => Player.Find(Fight + "/victory")?.activeInHierarchy == true, 30));
+		Assert.Equal(1, run.Server.Requests.Single(r => r.Cmd == "YclsBattle").Params.GetInt("type"));
+		Assert.True(run.Click(Fight + "/victory/3"));
+		Assert.True(run.UntilShown("reward/gold/Label  label \"10\"", 3));
+		Assert.Contains("uigrid/0/Common_Name_nor  label \"Building Scroll\"", run.Screen(Ycls + "/scene/reward"));
+		Assert.True(run.Click(Ycls + "/scene/reward/close"));
+		Assert.False(Player.Find(Ycls + "/scene/reward").activeSelf);
+	}
 }
