@@ -23,17 +23,17 @@ public class BattleTests
 			+ " {\"time\": 3500, \"atk_top\": 2, \"def_top\": 0, \"mAtk\": {\"apply_times\": 3, \"value\": 55, \"atk_times\": 6}}],"
 			+ "\"getmeleerank\": {\"atk_top\": 3, \"def_top\": 0, \"mAtk\": {\"value\": 40}, \"next\": \"21:00\", \"TopAtk\": [{\"user_name\": \"Wolf\", \"atk_times\": 9, \"value\": 90}]},"
 			+ "\"battlemelee\": " + Battle(1, ",\"userinfo\": {\"silver_count\": 5050, \"wheat_count\": 50, \"shiqi_count\": 50}")));
-		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[23]"));
-		Assert.True(run.UntilShown("GongJiJiFen  label \"40\"", 3), run.Screen("Camera/MainUIPanel"));
-		Assert.Contains("GongJiCanZhanNum  label \"2/5\"", run.Screen("Camera/MainUIPanel/MeleePage"));
-		Assert.Contains("FangYuPaiMing  label \"0\"", run.Screen("Camera/MainUIPanel/MeleePage"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons[23]"));
+		Assert.True(run.UntilShown("GongJiJiFen  label \"40\"", 3), run.Screen("Camera/Panel_contents"));
+		Assert.Contains("GongJiCanZhanNum  label \"2/5\"", run.Screen("Camera/Panel_contents/MeleePage"));
+		Assert.Contains("FangYuPaiMing  label \"0\"", run.Screen("Camera/Panel_contents/MeleePage"));
 
-		Assert.True(run.Click("Camera/MainUIPanel/MeleePage/mLookRank"));
+		Assert.True(run.Click("Camera/Panel_contents/MeleePage/mLookRank"));
 		Assert.True(run.UntilShown("uigrid_atk/0/mNiChen  label \"Wolf\"", 3));
 		Assert.Contains("mRankContent/WoDePaiMing  label \"3\"", run.Screen());
 
-		Assert.True(run.Click("Camera/MainUIPanel/MeleePage/mRankContent/mRankBack"));
-		Assert.True(run.Click("Camera/MainUIPanel/MeleePage/buttom_attack"));
+		Assert.True(run.Click("Camera/Panel_contents/MeleePage/mRankContent/mRankBack"));
+		Assert.True(run.Click("Camera/Panel_contents/MeleePage/buttom_attack"));
 		Assert.True(run.Until(() => Player.Find(Fight + "/victory")?.activeInHierarchy == true, 30));
 		Assert.Equal(0, run.Server.Requests.Last(r => r.Cmd == "battlemelee").Params.GetInt("type"));
 		Assert.True(run.Click(Fight + "/victory/3"));
@@ -50,10 +50,10 @@ public class BattleTests
 	{
 		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"getworldboss\": {\"describe\": \"The boss is awake.\", \"times\": 1, " + Boss + "},"
 			+ "\"BattleBoss\": " + Battle(0, ", \"times\": 5, " + Boss.Replace("0.75", "0.7")) + ", \"buyworldbosstimes\": {\"costgold\": 40, \"times\": 3, " + BossUser.Replace("100", "80") + "}"));
-		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[8]"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons[8]"));
 		Assert.True(run.UntilShown("mInfo  label \"The boss is awake.\"", 3));
-		Assert.True(run.Click("Camera/MainUIPanel/WorldBossMain/mBtn"));
-		string page = run.Screen("Camera/MainUIPanel/WorldBossPage");
+		Assert.True(run.Click("Camera/Panel_contents/WorldBossMain/mBtn"));
+		string page = run.Screen("Camera/Panel_contents/WorldBossPage");
 		Assert.Contains("mUILabel  label \"75%\"", page);
 		Assert.Contains("mNickName  label \"Yun Xia\"", page);
 		Assert.Contains("uigrid/0/name  label \"Wolf\"", page);
@@ -61,13 +61,13 @@ public class BattleTests
 		Assert.Contains("mBattle_num  label \"4\"", page);
 
 		// The fight uses the last attempt (5 of 5): the page then offers to buy attempts for the reply's gold.
-		Assert.True(run.Click("Camera/MainUIPanel/WorldBossPage/mBattle"));
+		Assert.True(run.Click("Camera/Panel_contents/WorldBossPage/mBattle"));
 		Assert.True(run.Until(() => Player.Find(Fight + "/fail")?.activeInHierarchy == true, 30));
 		Assert.True(run.Click(Fight + "/fail/3"));
 		Assert.True(run.UntilShown("mUILabel  label \"70%\"", 3));
-		Assert.False(Player.Find("Camera/MainUIPanel/WorldBossPage/mBattle").activeSelf);
-		Assert.Contains("mBattle_num  label \"0\"", run.Screen("Camera/MainUIPanel/WorldBossPage"));
-		Assert.True(run.Click("Camera/MainUIPanel/WorldBossPage/mBuyNum"));
+		Assert.False(Player.Find("Camera/Panel_contents/WorldBossPage/mBattle").activeSelf);
+		Assert.Contains("mBattle_num  label \"0\"", run.Screen("Camera/Panel_contents/WorldBossPage"));
+		Assert.True(run.Click("Camera/Panel_contents/WorldBossPage/mBuyNum"));
 		Assert.Contains("num  label \"20\"", run.Screen("SmallUI/tipBox"));
 		Assert.True(run.Click("SmallUI/tipBox/sure"));
 		Assert.True(run.UntilShown("mBattle_num  label \"2\"", 3));
@@ -77,12 +77,12 @@ public class BattleTests
 	[Fact]
 	public void J33_sworn_hero_fight_raises_affinity_then_exchange()
 	{
-		const string Yjls = "Camera/MainUIPanel/EventPage/Centre/YjlsPage(Clone)";
+		const string Yjls = "Camera/Panel_contents/EventPage/Centre/YjlsPage(Clone)";
 		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"getsworn\": {\"time\": 300, \"times\": 3, \"1st\": \"Wolf\","
 			+ " \"user_sworn\": [{\"hero_id\": 4, \"value\": 90, \"exchange_times\": 0}, {\"hero_id\": 6, \"value\": 120, \"exchange_times\": 1}]},"
 			+ "\"battlesworn\": " + Battle(1, ", \"times\": 2") + ", \"exchangesworn\": {\"heroobj\": {\"id\": 7, \"user_id\": 1, \"hero_id\": 4, \"level\": 1}}"));
-		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[15]"));
-		Assert.True(run.Click("Camera/MainUIPanel/EventPage/mBtnList[3]"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons[15]"));
+		Assert.True(run.Click("Camera/Panel_contents/EventPage/mBtnList[3]"));
 		Assert.True(run.UntilShown("mExpLable  label \"90/100\"", 3));
 		string page = run.Screen(Yjls);
 		Assert.Contains("mCGWrapContent/0/mName  label \"Shi Hu\"", page);
@@ -105,17 +105,17 @@ public class BattleTests
 	[Fact]
 	public void J29_siege_menu_opponents_fight_and_leaderboard()
 	{
-		const string Page = "Camera/MainUIPanel/PvpAttackItemUI";
+		const string Page = "Camera/Panel_contents/PvpAttackItemUI";
 		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"load_attack_top\": {\"time\": 0, \"exploits\": 120, \"attack_top\": 8, \"item_list\": ["
 			+ "{\"id\": 21, \"user_name\": \"Wolf\", \"level\": 6, \"attack_top\": 5, \"attack_count\": 0}, {\"id\": 22, \"user_name\": \"Hawk\", \"level\": 4, \"attack_top\": 7, \"attack_count\": 5}],"
 			+ " \"hero_list\": {\"id\": {\"$int[]\": [31]}, \"user_id\": {\"$int[]\": [21]}, \"hero_id\": {\"$int[]\": [4]}}},"
 			+ "\"load_top\": {\"attack_top\": 8, \"item_list\": [{\"user_name\": \"Wolf\", \"exploits\": 400}]},"
 			+ "\"Battle\": " + Battle(1, ", \"userinfo\": {\"wheat_count\": 50, \"shiqi_count\": 45, \"exp\": 40}")));
-		Assert.True(run.Click("Camera/Functions/Functions/ScrollView/UIGrid/button_3"));
-		string menu = run.Screen("Camera/MainUIPanel/PvpUI/Top/uigrid");
+		Assert.True(run.Click("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_3"));
+		string menu = run.Screen("Camera/Panel_contents/PvpUI/Top/uigrid");
 		Assert.Contains("0/normal/use/label  label \"Siege\"", menu);
 		Assert.Contains("4/disable/function/label  label \"Opens at level 8\"", menu);
-		Assert.True(run.Click("Camera/MainUIPanel/PvpUI/Top/uigrid/0/normal"));
+		Assert.True(run.Click("Camera/Panel_contents/PvpUI/Top/uigrid/0/normal"));
 		Assert.True(run.UntilShown("uigrid/0/title/name  label \"Wolf\"", 3));
 		string rows = run.Screen(Page);
 		Assert.Contains("user_attack_top  label \"120\"", rows);
@@ -139,15 +139,15 @@ public class BattleTests
 	[Fact]
 	public void J27_stage_fight_lost_revived_and_won()
 	{
-		const string Stages = "Camera/MainUIPanel/PveItemUI/uigrid";
+		const string Stages = "Camera/Panel_contents/PveItemUI/uigrid";
 		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"load\": {\"userinfo\": {\"id\": 1, \"user_name\": \"player1\", \"level\": 5, \"gold_count\": 100,"
 			+ " \"silver_count\": 5000, \"wheat_count\": 50, \"shiqi_count\": 50, \"complete_tutorial\": 8, \"cur_line_up\": 1, \"max_pve_principal_id\": 1, \"max_pve_section_id\": 1},"
 			+ " \"userpve\": {\"id\": {\"$int[]\": [1]}, \"pve_principal_id\": {\"$int[]\": [1]}, \"pve_section_id\": {\"$int[]\": [1]}, \"pve_item_id\": {\"$int[]\": [1]},"
 			+ " \"state\": {\"$int[]\": [1]}, \"remain_attack_count\": {\"$int[]\": [3]}}, \"friendsCount\": 0, \"index\": 0,"
 			+ " \"userhero\": {\"id\": {\"$int[]\": [1]}, \"user_id\": {\"$int[]\": [1]}, \"hero_id\": {\"$int[]\": [1]}, \"level\": {\"$int[]\": [3]}, \"type\": {\"$int[]\": [1]}, \"battle_order_1\": {\"$int[]\": [1]}}},"
 			+ "\"Battle\": [" + Battle(0) + ", " + Battle(1, ", \"DefendIndex\": 0, \"defend_potency_end\": 300, \"remain_attack_count\": 2") + "]"));
-		Assert.True(run.Click("Camera/Functions/Functions/ScrollView/UIGrid/button_4"));
-		Assert.True(run.Click("Camera/MainUIPanel/PveUI/Heros/heros/scrollview/uigrid/1"));
+		Assert.True(run.Click("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_4"));
+		Assert.True(run.Click("Camera/Panel_contents/PveUI/Heros/heros/scrollview/uigrid/1"));
 		string rows = run.Screen(Stages);
 		Assert.Contains("0/title/Label_2  label \"Stage 1-1-1\"", rows);
 		Assert.Contains("0/award/award_1/Label  label \"100\"", rows);
@@ -174,8 +174,8 @@ public class BattleTests
 	{
 		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"getmelee\": {\"time\": 3600, \"atk_top\": 0, \"def_top\": 0},"
 			+ "\"battlemelee\": [" + Battle(1, ", \"item_name\": \"Wolf\", \"newUserLv\": 2, \"userinfo\": {\"exp\": 130, \"wheat_count\": 50, \"shiqi_count\": 50}") + ", {\"sync_error\": 25}]"));
-		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[23]"));
-		Assert.True(run.Click("Camera/MainUIPanel/MeleePage/buttom_attack"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons[23]"));
+		Assert.True(run.Click("Camera/Panel_contents/MeleePage/buttom_attack"));
 		Assert.True(run.UntilShown("mAttackUI/PlayerName  label \"player1\"", 5));
 		Assert.True(Player.Find(Fight + "/skip").GetComponent<UIButton>().isEnabled);
 		string view = run.Screen("Camera/Battle");
@@ -194,11 +194,11 @@ public class BattleTests
 		Assert.Equal(2, GlobalData.userInfo.level);
 		Assert.Equal(120, GlobalData.userInfo.wheat_count);   // refilled to level 2's cap
 		Assert.True(run.Click("UIManager/levelUpPage/mBackground_black"));
-		Assert.True(run.Until(() => Player.Find("Camera/MainUIPanel/MeleePage")?.activeInHierarchy == true, 3));
+		Assert.True(run.Until(() => Player.Find("Camera/Panel_contents/MeleePage")?.activeInHierarchy == true, 3));
 		Assert.Equal(130, GlobalData.userInfo.exp);
 		Assert.False(Player.Find(Fight).activeSelf);
 
-		Assert.True(run.Click("Camera/MainUIPanel/MeleePage/buttom_attack"));
+		Assert.True(run.Click("Camera/Panel_contents/MeleePage/buttom_attack"));
 		Assert.True(run.UntilShown("label \"No melee fights left today.\"", 3));
 		Assert.False(Player.Find(Fight).activeSelf);
 	}
@@ -206,13 +206,13 @@ public class BattleTests
 	[Fact]
 	public void J32_ladder_stars_rank_and_leaderboard()
 	{
-		const string Ycls = "Camera/MainUIPanel/EventPage/Centre/ycls(Clone)";
+		const string Ycls = "Camera/Panel_contents/EventPage/Centre/ycls(Clone)";
 		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"Ycls\": {\"rank\": 12, \"time\": 600, \"userinfo\": {\"id\": 1, \"user_name\": \"player1\", \"level\": 1,"
 			+ " \"complete_tutorial\": 8, \"cur_line_up\": 1, \"ycls_attack_count\": 1}, \"ycls\": {\"ycls_type\": 2, \"ycls_star\": 7}},"
 			+ "\"YclsRank\": {\"division\": 0, \"UserList\": {\"user_name\": {\"$utf[]\": [\"Wolf\", \"player1\"]}, \"ycls_rank\": {\"$int[]\": [1, 2]},"
 			+ " \"ycls_sum_star\": {\"$int[]\": [30, 7]}, \"ycls_rank_id_0\": {\"$int[]\": [3, 2]}}}"));
-		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[15]"));
-		Assert.True(run.Click("Camera/MainUIPanel/EventPage/mBtnList[2]"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons[15]"));
+		Assert.True(run.Click("Camera/Panel_contents/EventPage/mBtnList[2]"));
 		Assert.True(run.UntilShown("mStar  label \"7/99\"", 3));
 		string page = run.Screen(Ycls);
 		Assert.Contains("mRank  label \"12\"", page);
@@ -228,8 +228,8 @@ public class BattleTests
 		Assert.Equal(0, run.Server.Requests.Last(r => r.Cmd == "YclsRank").Params.GetInt("division"));
 	}
 
-	const string Build = "Camera/MainUIPanel/HireBuild/buildPage";
-	const string Skills = "Camera/MainUIPanel/SzSkillUI";
+	const string Build = "Camera/Panel_contents/HireBuild/buildPage";
+	const string Skills = "Camera/Panel_contents/SzSkillUI";
 	static readonly long Now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 	static string Ints(string key, params long[] v) => "\"" + key + "\": {\"$int[]\": [" + string.Join(", ", v) + "]}";
 	// player1 with the estate's buildings (usercottage columns) and a bag of the given items (bag id 100 + item id) and counts.
@@ -249,8 +249,8 @@ public class BattleTests
 
 	static void OpenEstate(GameRun run)
 	{
-		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[26]"));
-		Assert.True(run.Click("Camera/MainUIPanel/HireBuild/headButtons[1]"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons[26]"));
+		Assert.True(run.Click("Camera/Panel_contents/HireBuild/headButtons[1]"));
 	}
 
 	[Fact]
@@ -352,7 +352,7 @@ public class BattleTests
 		Assert.Contains("buildSkillLabel[1]/skillInfo/name  label \"Element\"", run.Screen(Build));
 	}
 
-	const string RobFrags = "Camera/MainUIPanel/RobFragsPage";
+	const string RobFrags = "Camera/Panel_contents/RobFragsPage";
 	const string Raid = ",\"load_rob_frag\": {\"time\": 0, \"item_list\": [{\"id\": 21, \"user_name\": \"Wolf\", \"level\": 6, \"attack_top\": 5}], \"hero_list\": {\"id\": {\"$int[]\": [31]}, \"user_id\": {\"$int[]\": [21]}, \"hero_id\": {\"$int[]\": [4]}}}";
 
 	[Fact]
@@ -404,12 +404,12 @@ public class BattleTests
 			Assert.True(run.Click(Build + "/detail/basicInfo/chipInfo/uigrid/d1"));
 			Assert.True(run.UntilShown("uigrid/0/title/name  label \"Wolf\"", 3));
 			Assert.True(run.Click(RobFrags + "/uigrid/0/Button"));   // a raid takes 3 morale
-			Assert.True(Player.Find("Camera/MainUIPanel/LackOfFoodUI").activeSelf);
+			Assert.True(Player.Find("Camera/Panel_contents/LackOfFoodUI").activeSelf);
 			Assert.False(run.Sent("Battle"));
 		}
 	}
 
-	const string PveRows = "Camera/MainUIPanel/PveItemUI/uigrid";
+	const string PveRows = "Camera/Panel_contents/PveItemUI/uigrid";
 	// player1 at level 5 in chapter 1: stages 1-1-1 (no attempts left) and 1-1-2 won, the wheel of 1-1-3 open; extra: more userinfo.
 	static string Chapter(string extra = "") => ",\"load\": {\"userinfo\": {\"id\": 1, \"user_name\": \"player1\", \"level\": 5, \"exp\": 40, \"gold_count\": 100, \"silver_count\": 5000,"
 		+ " \"wheat_count\": 50, \"shiqi_count\": 50, \"complete_tutorial\": 8, \"cur_line_up\": 1, \"max_pve_principal_id\": 1, \"max_pve_section_id\": 1" + extra + "},"
@@ -419,36 +419,36 @@ public class BattleTests
 
 	static void OpenChapter(GameRun run)
 	{
-		Assert.True(run.Click("Camera/Functions/Functions/ScrollView/UIGrid/button_4"));
-		Assert.True(run.Click("Camera/MainUIPanel/PveUI/Heros/heros/scrollview/uigrid/1"));
+		Assert.True(run.Click("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_4"));
+		Assert.True(run.Click("Camera/Panel_contents/PveUI/Heros/heros/scrollview/uigrid/1"));
 	}
 
 	[Fact]
 	public void J27_reward_wheel_meets_a_player_drops_an_item_and_completes_the_stage()
 	{
-		const string Wheel = "Camera/MainUIPanel/TurnPlateUI";
+		const string Wheel = "Camera/Panel_contents/TurnPlateUI";
 		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Chapter() + ",\"Turnplate\": [{\"result\": 0, \"resultValue\": 0, \"newUserLv\": 5},"
 			+ " {\"result\": 3, \"resultValue\": 2, \"newUserLv\": 5, \"bonus_drop\": {\"object_type\": 1, \"object_id\": 2, \"id\": 2, \"num\": 11}}, {\"sync_error\": 5, \"newUserLv\": 5}]"));
 		OpenChapter(run);
 		Assert.Contains("2/time/Label_1  label \"Cleared:0/3\"", run.Screen(PveRows));
 		Assert.True(run.Click(PveRows + "/2/Button_fight"));
-		Assert.True(run.Until(() => Player.Find("Camera/MainUIPanel/MeetOtherPlayers")?.activeInHierarchy == true, 5), run.Screen("Camera/MainUIPanel/TurnPlateUI") + run.Screen("SmallUI"));
+		Assert.True(run.Until(() => Player.Find("Camera/Panel_contents/MeetOtherPlayers")?.activeInHierarchy == true, 5), run.Screen("Camera/Panel_contents/TurnPlateUI") + run.Screen("SmallUI"));
 		Assert.Equal("1_1_3", run.Server.Requests.Single(r => r.Cmd == "Turnplate").Params.GetUtfString("pve_uid"));
 		Assert.Equal(90, Mathf.RoundToInt(Player.Find(Wheel + "/mTP").transform.localEulerAngles.z));   // the plain reward's slot
 		Assert.Contains("labels[1]  label \"300\"", run.Screen(Wheel));
 		Assert.Equal(5300, GlobalData.userInfo.silver_count);
 		Assert.Equal(100, GlobalData.userInfo.exp);
 		Assert.Equal(45, GlobalData.userInfo.wheat_count);
-		Assert.True(run.Click("Camera/MainUIPanel/MeetOtherPlayers/buttons"));
+		Assert.True(run.Click("Camera/Panel_contents/MeetOtherPlayers/buttons"));
 		Assert.False(Player.Find(Wheel).activeSelf);
 		Assert.Contains("2/time/Label_1  label \"Cleared:1/3\"", run.Screen(PveRows));
 
 		Assert.True(Idle(run));
 		Assert.True(run.Click(PveRows + "/2/Button_fight"));
-		Assert.True(run.Until(() => Player.Find("Camera/MainUIPanel/ReceiveItemUI")?.activeInHierarchy == true, 5));
+		Assert.True(run.Until(() => Player.Find("Camera/Panel_contents/ReceiveItemUI")?.activeInHierarchy == true, 5));
 		Assert.Equal(180, Mathf.RoundToInt(Player.Find(Wheel + "/mTP").transform.localEulerAngles.z));
 		Assert.Equal(11, GlobalData.userBagList.Single(b => b.id == 2).num);
-		Assert.True(run.Click("Camera/MainUIPanel/ReceiveItemUI/close"));
+		Assert.True(run.Click("Camera/Panel_contents/ReceiveItemUI/close"));
 		Assert.False(Player.Find(Wheel).activeSelf);
 		Assert.Contains("2/time/Label_1  label \"Cleared:2/3\"", run.Screen(PveRows));
 
@@ -484,15 +484,15 @@ public class BattleTests
 		Assert.False(run.Sent("Battle"));
 	}
 
-	const string Ycls = "Camera/MainUIPanel/EventPage/Centre/ycls(Clone)";
+	const string Ycls = "Camera/Panel_contents/EventPage/Centre/ycls(Clone)";
 	// The ladder at the given state (ycls_type 3: no side chosen yet) with 7 stars.
 	static string Ladder(int type) => ",\"Ycls\": {\"rank\": 12, \"time\": 600, \"userinfo\": {\"id\": 1, \"user_name\": \"player1\", \"level\": 5, \"complete_tutorial\": 8,"
 		+ " \"cur_line_up\": 1, \"ycls_attack_count\": 1}, \"ycls\": {\"ycls_type\": " + type + ", \"ycls_star\": 7, \"battle_num\": 3, \"ycls_defense_id\": 5, \"ycls_defense_max_id\": 4}}";
 
 	static void OpenLadder(GameRun run)
 	{
-		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[15]"));
-		Assert.True(run.Click("Camera/MainUIPanel/EventPage/mBtnList[2]"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons[15]"));
+		Assert.True(run.Click("Camera/Panel_contents/EventPage/mBtnList[2]"));
 		Assert.True(run.UntilShown("mStar  label \"7/99\"", 3));
 	}
 

@@ -14,7 +14,7 @@ public class EventTests
 	}
 	static int Shown(string path, string under) => Player.Print(under).Split('\n').Count(l => System.Text.RegularExpressions.Regex.IsMatch(l, path));
 
-	const string Page = "Camera/MainUIPanel/EventPage/";
+	const string Page = "Camera/Panel_contents/EventPage/";
 	const string Sale = Page + "Centre/sale(Clone)/";
 
 	[Fact]
@@ -25,7 +25,7 @@ public class EventTests
 			+ "\"auction\": {\"top10\": 1, \"maxgold\": 400, \"mygold\": 100, \"user_name\": \"player1\"},"
 			+ "\"gethopehero\": {\"heros\": [{\"hero_name\": \"hero_name_1\", \"hope_value\": 5}, {\"hero_name\": \"hero_name_2\", \"hope_value\": 3}]},"
 			+ "\"sethopehero\": {\"heros\": [{\"hero_name\": \"hero_name_2\", \"hope_value\": 4}, {\"hero_name\": \"hero_name_1\", \"hope_value\": 5}], \"last_setauction_time\": 2000000000}"));
-		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[15]"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons[15]"));
 		Assert.True(run.UntilShown("Child/0/name  label \"Rival\"", 5), run.Screen(Page));
 		string sale = run.Screen(Sale + "hero/Card");
 		Assert.Contains("Child/1/numb  label \"300\"", sale);
@@ -65,7 +65,7 @@ public class EventTests
 			+ ", \"newitem\": {\"id\": 9, \"user_id\": 1, \"item_id\": 2, \"num\": 1, \"name\": \"Drum\"}}")
 			.Replace("\"friendsCount\": 0,", "\"friendsCount\": 0, \"userbag\": {\"id\": {\"$int[]\": [5]}, \"user_id\": {\"$int[]\": [1]}, \"item_id\": {\"$int[]\": [10]}, \"num\": {\"$int[]\": [1]}},");
 		using GameRun run = GameRun.ToMainScene(replies);
-		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[15]"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons[15]"));
 		Assert.True(run.Click(Page + "mBtnList"));
 		Assert.Contains("content_1/Button/bronze_key/Label_1  label \"1\"", run.Screen(Slot + "center"));
 		Assert.Contains("scrollview/uigrid/2  sprite \"item_drum\"", run.Screen(Slot + "center/content_1"));
@@ -91,7 +91,7 @@ public class EventTests
 			+ " {\"birthobj\": {\"birth_id\": 1, \"times\": 1, \"free_times\": 0, \"item_1\": 3}}],"
 			+ "\"birth\": {\"item\": 3, \"itemid\": 10, \"type\": 1, \"userinfo\": " + UserInfo + ", \"itemobj\": {\"id\": 12, \"user_id\": 1, \"item_id\": 10, \"num\": 2}},"
 			+ "\"reset_birth\": {\"sync_error\": 3}"));
-		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[15]"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons[15]"));
 		Assert.True(run.Click(Page + "Centre/boxs/birth"));
 		Assert.True(run.UntilShown("buttons/1/label_2  label \"0\"", 5));
 		Assert.Contains("box_4/item/portrait  sprite \"item_key\"", run.Screen(Birth + "turnplate"));
@@ -126,7 +126,7 @@ public class EventTests
 			+ " \"mAtkTimes\": 1, \"playertop\": [], \"userinfo\": " + UserInfo) + "},"
 			+ "\"getworshiptop\": [{\"end\": 0, \"mSilver\": 50, \"mTop\": 3, \"playerList\": []},"
 			+ " {\"end\": 1, \"mTop\": 0, \"next\": \"tomorrow\", \"playertop\": [{\"envoy_lv\": 1, \"level\": 5, \"user_name\": \"Rival\", \"silver_count\": 900}]}]"));
-		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[24]"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons[24]"));
 		Assert.True(run.UntilShown("worship/richlabel/label1  label \"Northern Envoy携\"", 5));
 		string page = run.Screen(Worship + "1");
 		Assert.Contains("worship/envoy/envoy_sliver1/numb  label \"800\"", page);
@@ -157,7 +157,7 @@ public class EventTests
 	public void J34_drinking_contest_opens_at_noon_and_evening()
 	{
 		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"doujiu\": {\"wheat\": 80, \"shiqi\": 90, \"dtime\": 1900000000}"));
-		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[15]"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons[15]"));
 		Assert.True(run.Click(Page + "mBtnList[4]"));
 		run.Until(() => false, 0.1f);
 		double hours = System.DateTime.Now.TimeOfDay.TotalHours;
@@ -177,7 +177,7 @@ public class EventTests
 		.Replace("\"cur_line_up\": 1}", "\"cur_line_up\": 1, \"faction_id\": 7, \"faction_contribution\": 20}, \"faction\": " + Wolves + ", \"tlist\": []");
 	static string Fighter(string name, int times, int lost) => "{\"user_id\": " + (name == "player1" ? 1 : 21) + ", \"user_name\": \"" + name + "\", \"faction_position\": \"Chief\","
 		+ " \"atk_count\": 2, \"atk_times\": " + times + ", \"def_lose\": " + lost + ", \"msg\": \"\"}";
-	const string Social = "Camera/MainUIPanel/SocialPage/";
+	const string Social = "Camera/Panel_contents/SocialPage/";
 	const string War = Social + "FactionPage/fight/";
 
 	[Fact]
@@ -187,11 +187,11 @@ public class EventTests
 			+ " \"faction_level\": 3, \"faction_member_num\": 10, \"faction_battle_win_rate\": 0.25, \"faction_store_silver\": 900}]},"
 			+ "\"refreshfactionbattlelist\": {\"sync_error\": 2}, \"targetfaction\": {\"player\": [" + Fighter("Bear1", 0, 0) + "], \"mplayer\": [" + Fighter("player1", 0, 0) + "], \"userinfo\": " + UserInfo + "},"
 			+ "\"battlefaction\": " + Battle(", \"player\": [" + Fighter("Bear1", 0, 1) + "], \"mplayer\": [" + Fighter("player1", 1, 0) + "]}")));
-		Assert.True(run.Click("Camera/Functions/Functions/ScrollView/UIGrid/button_5"));
+		Assert.True(run.Click("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_5"));
 		Assert.True(run.Click(Social + "buttons[1]"));
 		Assert.Contains("FactionPage/labels  label \"Wolves\"", run.Screen(Social + "FactionPage"));
 		Assert.True(run.Click(Social + "FactionPage/buttons"));
-		string h = "Camera/MainUIPanel/Faction_fight_h/";
+		string h = "Camera/Panel_contents/Faction_fight_h/";
 		Assert.True(run.UntilShown("uigrid/1/content/name  label \"Bears\"", 5));
 		Assert.Contains("free_num  label \"2\"", run.Screen(h.TrimEnd('/')));
 		Assert.False(Player.Find(h + "uigrid/2").activeSelf);
@@ -223,10 +223,10 @@ public class EventTests
 		using GameRun run = GameRun.ToMainScene(InGuild(",\"totemlist\": {\"totems\": [" + totem + "], \"faction\": " + Wolves + "},"
 			+ "\"fl\": {\"t_id\": 1, \"totem_id\": 3, \"lv\": 3, \"exp\": 10, \"t_factor\": {\"$float\": 0.03}, \"pluscontri\": 5, \"ids\": {\"$int[]\": [2]}, \"plusexp\": 160, \"ft\": 2000000000}")
 			.Replace("\"hero_id\": {\"$int[]\": [1, 2]}", "\"hero_id\": {\"$int[]\": [1, 4]}"));
-		Assert.True(run.Click("Camera/Functions/Functions/ScrollView/UIGrid/button_5"));
+		Assert.True(run.Click("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_5"));
 		Assert.True(run.Click(Social + "buttons[1]"));
 		Assert.True(run.Click(Social + "FactionPage/buttons[1]"));
-		string page = "Camera/MainUIPanel/FactionTotemPage/";
+		string page = "Camera/Panel_contents/FactionTotemPage/";
 		Assert.True(run.UntilShown("totems/1/build/exp/Label  label \"2\"", 5));
 		Assert.Contains("totems/1/build/exp  slider 0.17", run.Screen(page + "totems/1"));
 		Assert.Contains("totems/1/function/label  label \"2%\"", run.Screen(page + "totems/1"));
@@ -252,7 +252,7 @@ public class EventTests
 		Assert.Contains("totems/1/build/exp/Label  label \"3\"", run.Screen(page + "totems/1"));
 		Assert.Contains("labels[1]  label \"25\"", run.Screen(page.TrimEnd('/')));
 	}
-	const string Bag = "Camera/MainUIPanel/HeroBagPage";
+	const string Bag = "Camera/Panel_contents/HeroBagPage";
 
 	[Fact]
 	public void J42_first_tutorial_plays_the_opening_and_its_dialogues()
@@ -260,7 +260,7 @@ public class EventTests
 		using GameRun run = GameRun.ToMainScene(GameRun.Replies().Replace("\"complete_tutorial\": 8", "\"complete_tutorial\": 0"));
 		Assert.True(Player.Find("NewGuide/Start_Game").activeSelf);
 		Assert.True(Player.Find("NewGuide/back").activeSelf);
-		Assert.DoesNotContain("Announcement", run.Screen("Camera/MainUIPanel"));
+		Assert.DoesNotContain("Announcement", run.Screen("Camera/Panel_contents"));
 		// The opening clip ends, then the guide speaks; "Button" moves on one step.
 		Assert.True(run.UntilShown("NewGuide/right/content  label \"Welcome lord. Let us start the campaign.\"", 3));
 		Assert.True(run.Click("NewGuide/right/Button"));
@@ -358,7 +358,7 @@ public class EventTests
 		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"hire_test\": {\"silver_count\": 400, \"gold_count\": 7, \"all_result\": ["
 			+ hero(1) + ", " + hero(2) + ", " + hero(4) + ", " + hero(6) + "]}, \"systemtest\": {}"));
 		Player.LoadScene("TestPages");
-		const string P = "Camera/MainUIPanel/HireTestPage/", S = "Camera/MainUIPanel/SystemTest";
+		const string P = "Camera/Panel_contents/HireTestPage/", S = "Camera/Panel_contents/SystemTest";
 		Assert.True(run.Type(P + "silver", "lots"));
 		Assert.True(run.Click(P + "play"));
 		Assert.Contains("labels[5]  label \"请输入数字！\"", run.Screen(P.TrimEnd('/')));

@@ -26,11 +26,11 @@ public class HeroTests
 	static GameRun Start(string replies)
 	{
 		GameRun run = GameRun.ToMainScene(replies);
-		Assert.True(run.Click("Camera/MainUIPanel/Announcement/button_activity"));
+		Assert.True(run.Click("Camera/Panel_contents/Announcement/button_activity"));
 		return run;
 	}
 
-	const string Hire = "Camera/MainUIPanel/HireBuild/hirePage";
+	const string Hire = "Camera/Panel_contents/HireBuild/hirePage";
 
 	[Fact]
 	public void J16_recruit_one_hero_then_a_batch_that_sells_the_low_stars()
@@ -38,7 +38,7 @@ public class HeroTests
 		using GameRun run = GameRun.ToMainScene(Replies(
 			",\"hire2\": {\"hire_result\": {\"id\": 4, \"user_id\": 1, \"hero_id\": 6, \"level\": 1}, \"silver_count\": 4000, \"grade\": 1, \"isactive\": true}"
 			+ ",\"hire_batch\": {\"success_hero\": [{\"id\": 5, \"hero_id\": 4, \"level\": 1}], \"fail_hero\": [{\"id\": 6, \"hero_id\": 6, \"level\": 1}], \"grade\": 2, \"silver_count\": 3000}"));
-		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[26]"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons[26]"));
 		Assert.Contains("1/Texture/cost/Label_2  label \"1000\"", run.Screen(Hire));
 		Assert.Contains("2/Texture_gray", run.Screen(Hire));
 
@@ -65,7 +65,7 @@ public class HeroTests
 	{
 		using GameRun run = GameRun.ToMainScene(Replies(",\"hire2\": [{\"sync_error\": 2},"
 			+ " {\"hire_result\": {\"id\": 4, \"hero_id\": 6, \"level\": 1}, \"silver_count\": 4000, \"grade\": 1, \"isactive\": true}]"));
-		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[26]"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons[26]"));
 		Assert.True(run.Click(Hire + "/2"));
 		Assert.False(run.Sent("hire2"));
 
@@ -81,12 +81,12 @@ public class HeroTests
 		Assert.Equal(2, run.Server.Requests.Count(r => r.Cmd == "hire2"));
 	}
 
-	const string Bag = "Camera/MainUIPanel/HeroBagPage";
+	const string Bag = "Camera/Panel_contents/HeroBagPage";
 	const string HeroTab = Bag + "/heroRegion";
 
 	static void OpenHeroTab(GameRun run)
 	{
-		Assert.True(run.Click("Camera/Functions/Functions/ScrollView/UIGrid/button_2"));
+		Assert.True(run.Click("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_2"));
 		Assert.True(run.Click(Bag + "/tabs/hero"));
 	}
 
@@ -120,7 +120,7 @@ public class HeroTests
 	public void J19_a_bag_hero_joins_the_lineup_once_there_is_room()
 	{
 		using GameRun run = Start(Replies(",\"uhs\": [{\"sync_error\": 3}, {\"heros\": [{\"id\": 3, \"hero_id\": 3, \"level\": 1, \"type\": 1, \"battle_order_1\": 3}]}]"));
-		Assert.True(run.Click("Camera/MainUIPanel/MainPage/heroSpaces[2]/plus_button"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/heroSpaces[2]/plus_button"));
 		Assert.Contains("list/0/1/Label  label \"Mei Ling\"", run.Screen(HeroTab));
 		Assert.True(run.Click(HeroTab + "/bagPage/list/0/1"));
 		Assert.True(run.Click(HeroTab + "/addHeroBottomRegion/add"));
@@ -139,9 +139,9 @@ public class HeroTests
 	{
 		using GameRun run = Start(Replies(",\"intensifyhero\": {}, \"hefc\": [{\"sync_error\": 4}, {\"newf\": {\"id\": 2, \"item_id\": 4, \"num\": 0}, \"newt\": {\"id\": 8, \"hero_id\": 4, \"level\": 1}}]"));
 		// Zhao Feng (Lv.1) takes in Mei Ling: her 300 exp (3_1) for 150 silver, short of the 600 of Lv.2.
-		Assert.True(run.Click("Camera/MainUIPanel/MainPage/heroSpaces[1]/info_button"));
-		Assert.True(run.Click("Camera/MainUIPanel/HeroLineUpUI/intensify"));
-		Assert.True(run.Click("Camera/MainUIPanel/IntensifyByItem/box/Button_2"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/heroSpaces[1]/info_button"));
+		Assert.True(run.Click("Camera/Panel_contents/HeroLineUpUI/intensify"));
+		Assert.True(run.Click("Camera/Panel_contents/IntensifyByItem/box/Button_2"));
 		Assert.True(run.Click(HeroTab + "/bagPage/list/0/1"));
 		Assert.Contains("intensifyBottomRegion/silver  label \"150\"", run.Screen(HeroTab));
 		Assert.True(run.Click(HeroTab + "/intensifyBottomRegion/intensify"));
@@ -154,7 +154,7 @@ public class HeroTests
 		Assert.Equal(300, GlobalData.UserHeroList.Find(h => h.id == 2).exp);
 
 		// Back from the result to the bag: ten Shi Hu souls make Shi Hu; the first answer is a full hero bag.
-		Assert.True(run.Click("Camera/MainUIPanel/HeroUpgradeResult/Background"));
+		Assert.True(run.Click("Camera/Panel_contents/HeroUpgradeResult/Background"));
 		Assert.True(run.Click(HeroTab + "/addHeroHead/back"));
 		Assert.True(run.Click(HeroTab + "/soulTab"));
 		Assert.Contains("collect/count/Label  label \"10/10\"", run.Screen(HeroTab + "/soulPage"));
@@ -174,7 +174,7 @@ public class HeroTests
 	{
 		using GameRun run = Start(Replies(",\"use_item\": [{\"item_id\": 3, \"gold_count\": 120},"
 			+ " {\"item_id\": 26, \"newhero\": {\"id\": 7, \"hero_id\": 5, \"level\": 1}}]"));
-		Assert.True(run.Click("Camera/Functions/Functions/ScrollView/UIGrid/button_2"));
+		Assert.True(run.Click("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_2"));
 		string bag = run.Screen(Items);
 		Assert.Contains("list/0/1/Label  label \"Gold Pouch\"", bag);
 		Assert.Contains("list/0/3/Label  label \"Lucky Charm\"", bag);
@@ -193,9 +193,9 @@ public class HeroTests
 		Assert.True(run.Click(Items + "/bottomPage/use"));
 		Assert.True(run.UntilShown("ReceiveItemUI/item/card_item/Hero/Label  label \"Yun Xia\"", 2));
 		Assert.NotNull(GlobalData.UserHeroList.Find(h => h.id == 7));
-		Assert.True(run.Click("Camera/MainUIPanel/ReceiveItemUI/close"));
-		Assert.Contains("item/effect/Hero/Label  label \"Yun Xia\"", run.Screen("Camera/MainUIPanel/ReceiveItemUI"));
-		Assert.True(run.Until(() => !Player.Find("Camera/MainUIPanel/ReceiveItemUI").activeSelf, 2));
+		Assert.True(run.Click("Camera/Panel_contents/ReceiveItemUI/close"));
+		Assert.Contains("item/effect/Hero/Label  label \"Yun Xia\"", run.Screen("Camera/Panel_contents/ReceiveItemUI"));
+		Assert.True(run.Until(() => !Player.Find("Camera/Panel_contents/ReceiveItemUI").activeSelf, 2));
 		Assert.False(Player.Find("SmallUI/cannotClick").activeSelf);
 		Assert.DoesNotContain("Lucky Charm", run.Screen(Items));
 	}
@@ -204,7 +204,7 @@ public class HeroTests
 	public void J21_the_battle_token_is_not_used_from_the_bag_and_an_item_the_server_lacks_is_emptied()
 	{
 		using GameRun run = Start(Replies(",\"use_item\": {\"sync_error\": 2}"));
-		Assert.True(run.Click("Camera/Functions/Functions/ScrollView/UIGrid/button_2"));
+		Assert.True(run.Click("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_2"));
 		Assert.True(run.Click(Items + "/scroll/list/0/2"));
 		Assert.Contains("bottomPage/info  label \"Kept for battles.\"", run.Screen(Items));
 		Assert.DoesNotContain("bottomPage/use", run.Screen(Items));
@@ -219,18 +219,18 @@ public class HeroTests
 	public void J22_lineup_page_shows_the_hero_and_swaps_two_places()
 	{
 		using GameRun run = Start(Replies(",\"transposition\": {}"));
-		Assert.True(run.Click("Camera/MainUIPanel/MainPage/heroSpaces/info_button"));
-		string page = run.Screen("Camera/MainUIPanel/HeroLineUpUI");
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/heroSpaces/info_button"));
+		string page = run.Screen("Camera/Panel_contents/HeroLineUpUI");
 		Assert.Contains("labels[1]  label \"Lan Wei\"", page);
 		Assert.Contains("LineUp/LineUp/TotalAp/Label  label \"230\"", page);
 		Assert.Contains("HeroLineUpUI/1/halo", page);
 		Assert.Equal(6, page.Split("/plus_button\n").Length - 1); // 8 places open at Lv.10, 2 taken
 		Assert.DoesNotContain("lock_button", page);
-		Assert.True(run.Click("Camera/MainUIPanel/HeroLineUpUI/2/info_button"));
-		Assert.Contains("labels[1]  label \"Zhao Feng\"", run.Screen("Camera/MainUIPanel/HeroLineUpUI"));
+		Assert.True(run.Click("Camera/Panel_contents/HeroLineUpUI/2/info_button"));
+		Assert.Contains("labels[1]  label \"Zhao Feng\"", run.Screen("Camera/Panel_contents/HeroLineUpUI"));
 
-		Assert.True(run.Click("Camera/MainUIPanel/HeroLineUpUI/LineUp/LineUp/SwitchLineUpButton"));
-		const string Adjust = "Camera/MainUIPanel/AdjustLineUpUI";
+		Assert.True(run.Click("Camera/Panel_contents/HeroLineUpUI/LineUp/LineUp/SwitchLineUpButton"));
+		const string Adjust = "Camera/Panel_contents/AdjustLineUpUI";
 		Assert.DoesNotContain("1/Button", run.Screen(Adjust));
 		Assert.True(run.Click(Adjust + "/1"));
 		Assert.Contains("1/halo", run.Screen(Adjust));
@@ -241,20 +241,20 @@ public class HeroTests
 		Assert.StartsWith(Adjust + "/2\n", run.Screen(Adjust).Substring(run.Screen(Adjust).IndexOf(Adjust + "/2")));
 
 		Assert.True(run.Click(Adjust + "/back"));
-		Assert.Contains("HeroLineUpUI/2/halo", run.Screen("Camera/MainUIPanel/HeroLineUpUI"));
+		Assert.Contains("HeroLineUpUI/2/halo", run.Screen("Camera/Panel_contents/HeroLineUpUI"));
 	}
 
 	[Fact]
 	public void J22_lineup_switch_and_replace_wait_for_the_tutorial()
 	{
 		using GameRun run = GameRun.ToMainScene(Replies(load: ", \"userinfo\": {\"id\": 1, \"user_name\": \"player1\", \"level\": 10, \"silver_count\": 5000, \"complete_tutorial\": 7, \"cur_line_up\": 1}"));
-		Assert.True(run.Click("Camera/MainUIPanel/MainPage/heroSpaces/info_button"));
-		Assert.Contains("SwitchLineUpButton/Gray", run.Screen("Camera/MainUIPanel/HeroLineUpUI"));
-		Assert.True(run.Click("Camera/MainUIPanel/HeroLineUpUI/LineUp/LineUp/SwitchLineUpButton"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/heroSpaces/info_button"));
+		Assert.Contains("SwitchLineUpButton/Gray", run.Screen("Camera/Panel_contents/HeroLineUpUI"));
+		Assert.True(run.Click("Camera/Panel_contents/HeroLineUpUI/LineUp/LineUp/SwitchLineUpButton"));
 		Assert.True(run.UntilShown("msgLabel  label \"This opens later in the tutorial.\"", 1));
-		Assert.True(run.Click("Camera/MainUIPanel/HeroLineUpUI/replace"));
-		Assert.Null(Player.Find("Camera/MainUIPanel/AdjustLineUpUI"));
-		Assert.False(Player.Find("Camera/MainUIPanel/HeroBagPage")?.activeSelf == true);
+		Assert.True(run.Click("Camera/Panel_contents/HeroLineUpUI/replace"));
+		Assert.Null(Player.Find("Camera/Panel_contents/AdjustLineUpUI"));
+		Assert.False(Player.Find("Camera/Panel_contents/HeroBagPage")?.activeSelf == true);
 	}
 
 	const string Equips = Bag + "/equipRegion";
@@ -263,7 +263,7 @@ public class HeroTests
 	public void J20_equipment_bag_sells_a_four_star_weapon_after_asking()
 	{
 		using GameRun run = Start(Replies(",\"sell\": {\"sell_ids\": {\"$int[]\": [12]}, \"silver\": 330, \"cursilver\": 5330}"));
-		Assert.True(run.Click("Camera/Functions/Functions/ScrollView/UIGrid/button_2"));
+		Assert.True(run.Click("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_2"));
 		Assert.True(run.Click(Bag + "/tabs/equip"));
 		Assert.Contains("bagPage/star4/select", run.Screen(Equips));
 		Assert.True(run.Click(Equips + "/bagPage/list/0/1"));
@@ -287,8 +287,8 @@ public class HeroTests
 		using GameRun run = Start(Replies(",\"updateequip\": [{\"hero\": {\"id\": 1, \"hero_id\": 1, \"level\": 3, \"type\": 1, \"battle_order_1\": 1, \"equitment_1\": 12},"
 			+ " \"equips\": [{\"id\": 12, \"equipment_id\": 3, \"level\": 1, \"hero_id\": 1}]},"
 			+ " {\"hero\": {\"id\": 2, \"hero_id\": 2, \"level\": 1, \"type\": 1, \"battle_order_1\": 2}, \"equips\": [{\"id\": 13, \"equipment_id\": 2, \"level\": 1}]}]"));
-		const string LineUp = "Camera/MainUIPanel/HeroLineUpUI";
-		Assert.True(run.Click("Camera/MainUIPanel/MainPage/heroSpaces/info_button"));
+		const string LineUp = "Camera/Panel_contents/HeroLineUpUI";
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/heroSpaces/info_button"));
 		Assert.True(run.Click(LineUp + "/weapon/empty"));
 		Assert.Contains("list/0/1/Label  label \"Steel Blade\"", run.Screen(Equips));
 		Assert.True(run.Click(Equips + "/bagPage/list/0/1"));
@@ -300,8 +300,8 @@ public class HeroTests
 
 		Assert.True(run.Click(LineUp + "/2/info_button"));
 		Assert.True(run.Click(LineUp + "/13/not_empty"));
-		Assert.Contains("labels[3]  label \"Lv 1\"", run.Screen("Camera/MainUIPanel/EquipUI"));
-		Assert.True(run.Click("Camera/MainUIPanel/EquipUI/buttons[2]"));
+		Assert.Contains("labels[3]  label \"Lv 1\"", run.Screen("Camera/Panel_contents/EquipUI"));
+		Assert.True(run.Click("Camera/Panel_contents/EquipUI/buttons[2]"));
 		Assert.True(run.UntilShown("HeroLineUpUI/13/empty", 2));
 		GameServer.Server.Request off = run.Server.Requests.Last(r => r.Cmd == "updateequip");
 		Assert.Equal((2, 1, 0, 13), (off.Params.GetInt("uh_id"), off.Params.GetInt("equip_type"), off.Params.GetInt("id_1"), off.Params.GetInt("id_2")));
@@ -313,13 +313,13 @@ public class HeroTests
 	{
 		using GameRun run = Start(Replies(",\"intensifyequip\": {\"silver\": 4880, \"ids\": {\"$int[]\": [11]}, \"islvup\": true, \"plusexp\": 240, \"id\": 12, \"finallv\": 2, \"finalexp\": 0}"
 			+ ",\"hefc\": {\"newf\": {\"id\": 5, \"item_id\": 5, \"num\": 0}, \"newt\": {\"id\": 15, \"equipment_id\": 1, \"level\": 1}}"));
-		Assert.True(run.Click("Camera/Functions/Functions/ScrollView/UIGrid/button_2"));
+		Assert.True(run.Click("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_2"));
 		Assert.True(run.Click(Bag + "/tabs/equip"));
 		Assert.True(run.Click(Equips + "/bagPage/list/0/1"));
 		Assert.True(run.Click(Equips + "/bottomRegion/detail"));
-		Assert.Contains("labels  label \"Steel Blade\"", run.Screen("Camera/MainUIPanel/EquipUI2"));
-		Assert.True(run.Click("Camera/MainUIPanel/EquipUI2/buttons[1]"));
-		Assert.True(run.Click("Camera/MainUIPanel/IntensifyByItem/box/Button_2"));
+		Assert.Contains("labels  label \"Steel Blade\"", run.Screen("Camera/Panel_contents/EquipUI2"));
+		Assert.True(run.Click("Camera/Panel_contents/EquipUI2/buttons[1]"));
+		Assert.True(run.Click("Camera/Panel_contents/IntensifyByItem/box/Button_2"));
 		Assert.Contains("list/0/1/Label  label \"Iron Sword\"", run.Screen(Equips));
 		Assert.DoesNotContain("Steel Blade", run.Screen(Equips));
 		Assert.True(run.Click(Equips + "/bagPage/list/0/1"));
@@ -332,9 +332,9 @@ public class HeroTests
 		Assert.Null(GlobalData.userEquipmentList.Find(e => e.id == 11));
 		Assert.Equal(4880, GlobalData.userInfo.silver_count);
 
-		Assert.True(run.Click("Camera/MainUIPanel/EquipmentUpgradeResult/Background"));
+		Assert.True(run.Click("Camera/Panel_contents/EquipmentUpgradeResult/Background"));
 		Assert.True(run.Click(Equips + "/addEquipHead/back"));
-		Assert.True(run.Click("Camera/Functions/Functions/ScrollView/UIGrid/button_2"));
+		Assert.True(run.Click("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_2"));
 		Assert.True(run.Click(Equips + "/soulTab"));
 		Assert.Contains("collect/count/Label  label \"10/10\"", run.Screen(Equips + "/soulPage"));
 		Assert.True(run.Click(Equips + "/soulPage/list/0/Button"));
@@ -357,8 +357,8 @@ public class HeroTests
 	public void J23_fire_Lv2_passes_from_a_bag_hero_to_a_lineup_hero_for_silver()
 	{
 		using GameRun run = Start(Replies(",\"inherit\": {\"del_id\": 3, \"hero_2\": {\"id\": 2, \"hero_id\": 2, \"level\": 1, \"type\": 1, \"battle_order_1\": 2, \"wx_skill_id\": 2}}"));
-		const string Skills = Bag + "/skillRegion", Page = "Camera/MainUIPanel/InheritPage";
-		Assert.True(run.Click("Camera/Functions/Functions/ScrollView/UIGrid/button_2"));
+		const string Skills = Bag + "/skillRegion", Page = "Camera/Panel_contents/InheritPage";
+		Assert.True(run.Click("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_2"));
 		Assert.True(run.Click(Bag + "/tabs/skill"));
 		Assert.True(run.Click(SkillName("wx_skill_1")));
 		Assert.Contains("heroes/0/2/Label  label \"Mei Ling\"", run.Screen(Skills));
@@ -388,7 +388,7 @@ public class HeroTests
 		Assert.Equal(2, GlobalData.UserHeroList.Find(h => h.id == 2).wx_skill_id);
 	}
 
-	const string Smelt = "Camera/MainUIPanel/SmeltHero/smeltPage";
+	const string Smelt = "Camera/Panel_contents/SmeltHero/smeltPage";
 	// Heroes 1-2 in lineup 1 and Shi Hu, Lv.10, four stars, in the bag in all five elements (4 fire, 7 gold, 8 wood, 9 water, 10 earth);
 	// the gold and water stones (11, 12) and one of each attribute material (7, 8, 10, 24).
 	const string ShiHus = ", \"userhero\": {\"id\": {\"$int[]\": [1, 2, 4, 7, 8, 9, 10]}, \"hero_id\": {\"$int[]\": [1, 2, 4, 7, 8, 9, 10]},"
@@ -400,7 +400,7 @@ public class HeroTests
 	{
 		using GameRun run = Start(Replies(",\"stars_resolve\": {\"item_id\": {\"$int[]\": [5, 0, 4, 0]}, \"item_num\": {\"$int[]\": [3, 0, 2, 0]},"
 			+ " \"silver\": {\"$int[]\": [330, 520]}, \"update_item\": [], \"insert_item\": [{\"id\": 9, \"item_id\": 5, \"num\": 3}, {\"id\": 10, \"item_id\": 4, \"num\": 2}]}", ShiHus));
-		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[25]"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons[25]"));
 		Assert.False(run.Click(Smelt + "/begin"));
 		Assert.True(run.Click(Smelt + "/allWeapons"));
 		Assert.Contains("slots/1/item/name  label \"Steel Blade\"", run.Screen(Smelt));
@@ -434,9 +434,9 @@ public class HeroTests
 		using GameRun run = Start(Replies(",\"attrichange\": {\"nh\": {\"id\": 4, \"hero_id\": 7, \"level\": 10}, \"silver\": 0,"
 			+ " \"userbag\": {\"id\": {\"$int[]\": [1, 3, 4, 5, 6]}, \"item_id\": {\"$int[]\": [11, 7, 8, 10, 24]}, \"num\": {\"$int[]\": [0, 0, 0, 0, 0]}}}"
 			+ ",\"load_rob_frag\": {\"sync_error\": 2}", ShiHus));
-		const string Page = "Camera/MainUIPanel/SmeltHero/attributeChagePage";
-		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[25]"));
-		Assert.True(run.Click("Camera/MainUIPanel/SmeltHero/headButtons[2]"));
+		const string Page = "Camera/Panel_contents/SmeltHero/attributeChagePage";
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons[25]"));
+		Assert.True(run.Click("Camera/Panel_contents/SmeltHero/headButtons[2]"));
 		Assert.True(run.Click(Page + "/change"));
 		Assert.True(run.UntilShown("msgLabel  label \"Choose a hero first.\"", 1));
 
@@ -468,9 +468,9 @@ public class HeroTests
 	{
 		using GameRun run = Start(Replies(",\"baijiang\": {\"mh\": {\"id\": 4, \"hero_id\": 4, \"level\": 1, \"exp\": 0}, \"heros\": {\"$int[]\": [4, 7, 8, 9, 10]}, \"silver\": 5000,"
 			+ " \"items\": [{\"id\": 1, \"item_id\": 11, \"num\": 0}, {\"id\": 2, \"item_id\": 12, \"num\": 0}]}", ShiHus));
-		const string Page = "Camera/MainUIPanel/SmeltHero/baijiangPage";
-		Assert.True(run.Click("Camera/MainUIPanel/MainPage/buttons[25]"));
-		Assert.True(run.Click("Camera/MainUIPanel/SmeltHero/headButtons[1]"));
+		const string Page = "Camera/Panel_contents/SmeltHero/baijiangPage";
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons[25]"));
+		Assert.True(run.Click("Camera/Panel_contents/SmeltHero/headButtons[1]"));
 		Assert.True(run.Click(Page + "/s1"));
 		Assert.True(run.UntilShown("msgLabel  label \"Choose the main hero first.\"", 1));
 		Assert.Contains("item1/name  label \"Gold Stone\"", run.Screen(Page));

@@ -7,7 +7,7 @@ using Xunit;
 
 public class HubTests
 {
-	const string Main = "Camera/MainUIPanel/MainPage/", Chat = "Camera/MainUIPanel/ChatWindow/", Friends = "Camera/MainUIPanel/SocialPage/FriendsPage/", Msg = "Camera/MainUIPanel/UIMsgPage/";
+	const string Main = "Camera/Panel_contents/MainPage/", Chat = "Camera/Panel_contents/ChatWindow/", Friends = "Camera/Panel_contents/SocialPage/FriendsPage/", Msg = "Camera/Panel_contents/UIMsgPage/";
 
 	// player1's load reply with these userinfo values (and more load keys).
 	static string Load(string user, string more = "") => ",\"load\": {\"userinfo\": {\"id\": 1, \"user_name\": \"player1\", \"gold_count\": 100, \"wheat_count\": 50,"
@@ -34,7 +34,7 @@ public class HubTests
 		Assert.True(Player.Find(Main + "buttons[13]/Sprite").activeInHierarchy);
 
 		Assert.True(run.Click("Camera/UserInfo/Background"));
-		string page = run.Screen("Camera/MainUIPanel/PlayerInfoPage");
+		string page = run.Screen("Camera/Panel_contents/PlayerInfoPage");
 		Assert.Contains("labels[5]  label \"250\"", page);
 		Assert.Contains("labels[8]  label \"04:", page);
 		Assert.Contains("labels[9]  label \"05:4", page);
@@ -42,8 +42,8 @@ public class HubTests
 		Assert.Contains("labels[18]  label \"66%\"", page);
 		Assert.Contains("labels[19]  label \"100%\"", page);
 		Assert.Contains("labels[20]  label \"0\"", page);
-		Assert.True(run.Click("Camera/MainUIPanel/PlayerInfoPage/return"));
-		Assert.False(Player.Find("Camera/MainUIPanel/PlayerInfoPage").activeSelf);
+		Assert.True(run.Click("Camera/Panel_contents/PlayerInfoPage/return"));
+		Assert.False(Player.Find("Camera/Panel_contents/PlayerInfoPage").activeSelf);
 		Assert.True(Player.Find(Main.TrimEnd('/')).activeSelf);
 	}
 
@@ -55,7 +55,7 @@ public class HubTests
 		Assert.True(run.UntilShown("silver/Label  label \"999999...\"", 3));
 		Assert.Contains("lv_bar/Label  label \"0/2000\"", run.Screen("Camera/UserInfo"));
 		Assert.True(run.Click("Camera/UserInfo/Background"));
-		string page = run.Screen("Camera/MainUIPanel/PlayerInfoPage");
+		string page = run.Screen("Camera/Panel_contents/PlayerInfoPage");
 		Assert.Contains("labels[4]  label \"999999...\"", page);
 		Assert.Contains("labels[8]  label \"--：--\"", page);
 	}
@@ -64,15 +64,15 @@ public class HubTests
 	public void J7_hub_buttons_open_their_pages()
 	{
 		using GameRun run = Run(",\"getfriend\": {\"sync_error\": 2}, \"matchingfriend\": {\"findfriend_sfs\": []}, \"get_user_msg\": {}");
-		(string button, string tag)[] opens = { (Main + "buttons[21]", Tags.friendsPage), ("Camera/Functions/Functions/ScrollView/UIGrid/button_1", Tags.mainPage),
-			("Camera/Functions/Functions/ScrollView/UIGrid/button_5", Tags.SocialPage), ("Camera/Functions/Functions/ScrollView/UIGrid/button_1", Tags.mainPage),
+		(string button, string tag)[] opens = { (Main + "buttons[21]", Tags.friendsPage), ("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_1", Tags.mainPage),
+			("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_5", Tags.SocialPage), ("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_1", Tags.mainPage),
 			(Main + "buttons[17]", Tags.chatwindow), ("Camera/UserInfo/system", Tags.chatwindow), (Main + "buttons[13]", Tags.uiMsgPage) };
 		foreach ((string button, string tag) in opens)
 		{
 			Assert.True(run.Click(button), button);
 			if (tag != null) Assert.Equal(tag, BaseUI.GetLastPageTag());
 		}
-		Assert.True(Player.Find("Camera/MainUIPanel/SystemOption").activeSelf);
+		Assert.True(Player.Find("Camera/Panel_contents/SystemOption").activeSelf);
 		Assert.True(run.Sent("getfriend"));
 		Assert.True(run.Sent("get_user_msg"));
 	}
@@ -128,7 +128,7 @@ public class HubTests
 		Assert.True(run.Click(Chat + "world/grid/0/linklabel"));
 		Assert.True(run.UntilShown("LookPlayerInfo/lv  label \"Lv12\"", 2));
 		Assert.Equal(2, run.Server.Requests.Last(r => r.Cmd == "lookplayerinfo").Params.GetInt("obj_id"));
-		Assert.True(run.Click("Camera/MainUIPanel/LookPlayerInfo/friend"));
+		Assert.True(run.Click("Camera/Panel_contents/LookPlayerInfo/friend"));
 		Assert.True(run.Until(() => run.Sent("addfriend"), 2));
 		Assert.True(Shown(run, "Friend request sent."));
 
@@ -162,7 +162,7 @@ public class HubTests
 	public void J9_friends_list_steal_and_delete()
 	{
 		using GameRun run = Run(TwoFriends + ",\"stealfriend\": {\"rndType\": 1, \"percentIndex\": 1, \"result\": 120, \"player_Silver\": 5120}, \"deletefriend\": {}");
-		Assert.True(run.Click("Camera/Functions/Functions/ScrollView/UIGrid/button_5"));
+		Assert.True(run.Click("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_5"));
 		Assert.True(run.UntilShown("mUIResetWrapContent/1/Label_name1  label \"Zhangfei\"", 2));
 		string list = run.Screen(Friends.TrimEnd('/'));
 		Assert.Contains("Button_searchfriend/Label_renshunumber  label \"2/20\"", list);
@@ -195,19 +195,19 @@ public class HubTests
 			+ ",\"matchingfriend\": {\"findfriend_sfs\": [{\"id\": 4, \"user_name\": \"Machao\", \"level\": 7, \"is_captured\": 0}]}, \"addfriend\": {\"sync_error\": 3}");
 		Assert.True(run.Click(Main + "buttons[21]"));
 		Assert.True(run.UntilShown("findfriendsItemParent/0/Label_name  label \"Machao\"", 2));
-		Assert.True(Player.Find("Camera/MainUIPanel/FriendsPage/friendsearchParent").activeSelf);
-		Assert.True(run.Click("Camera/MainUIPanel/FriendsPage/friendsearchParent/Button_search"));
+		Assert.True(Player.Find("Camera/Panel_contents/FriendsPage/friendsearchParent").activeSelf);
+		Assert.True(run.Click("Camera/Panel_contents/FriendsPage/friendsearchParent/Button_search"));
 		Assert.True(Shown(run, "Please enter a name."));
 		Assert.False(run.Sent("findfriend"));
-		Assert.True(run.Type("Camera/MainUIPanel/FriendsPage/searchInput", "Nobody"));
-		Assert.True(run.Click("Camera/MainUIPanel/FriendsPage/friendsearchParent/Button_search"));
+		Assert.True(run.Type("Camera/Panel_contents/FriendsPage/searchInput", "Nobody"));
+		Assert.True(run.Click("Camera/Panel_contents/FriendsPage/friendsearchParent/Button_search"));
 		Assert.True(Shown(run, "No player of that name."));
 		Assert.Equal("Nobody", run.Server.Requests.Last(r => r.Cmd == "findfriend").Params.GetUtfString("suid"));
-		Assert.True(run.Click("Camera/MainUIPanel/FriendsPage/findfriendsItemParent/0/yaoqing/Button_yaoqing"));
+		Assert.True(run.Click("Camera/Panel_contents/FriendsPage/findfriendsItemParent/0/yaoqing/Button_yaoqing"));
 		Assert.True(Shown(run, "Your friend list is full."));
 		Assert.Equal(4, run.Server.Requests.Last(r => r.Cmd == "addfriend").Params.GetInt("uid"));
 
-		Assert.True(run.Click("Camera/Functions/Functions/ScrollView/UIGrid/button_5"));
+		Assert.True(run.Click("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_5"));
 		Assert.True(run.UntilShown("mUIResetWrapContent/0/Button_yingjiu/Label_qiequ  label \"Steal\"", 2));
 		Assert.True(run.Click(Friends + "mUIResetWrapContent/0/Button_yingjiu"));
 		Assert.True(Shown(run, "No steals left today."));
@@ -289,17 +289,17 @@ public class HubTests
 	{
 		using GameRun run = Run("");
 		Assert.True(run.Click("Camera/UserInfo/system"));
-		Assert.Contains("SystemOption/1  toggle on", run.Screen("Camera/MainUIPanel/SystemOption"));
-		Assert.True(run.Click("Camera/MainUIPanel/SystemOption/1"));
-		Assert.True(run.Click("Camera/MainUIPanel/SystemOption/0"));
+		Assert.Contains("SystemOption/1  toggle on", run.Screen("Camera/Panel_contents/SystemOption"));
+		Assert.True(run.Click("Camera/Panel_contents/SystemOption/1"));
+		Assert.True(run.Click("Camera/Panel_contents/SystemOption/0"));
 		Assert.Equal(0, PlayerPrefs.GetInt("MusicSwitch"));
 		Assert.Equal(0, PlayerPrefs.GetInt("SoundEffectSwitch"));
-		Assert.True(run.Click("Camera/MainUIPanel/SystemOption/close"));
+		Assert.True(run.Click("Camera/Panel_contents/SystemOption/close"));
 		Assert.True(run.Click("Camera/UserInfo/system"));
-		Assert.Contains("SystemOption/1  toggle off", run.Screen("Camera/MainUIPanel/SystemOption"));
-		Assert.Contains("SureButton/Label  label \"Log out\"", run.Screen("Camera/MainUIPanel/SystemOption"));
+		Assert.Contains("SystemOption/1  toggle off", run.Screen("Camera/Panel_contents/SystemOption"));
+		Assert.Contains("SureButton/Label  label \"Log out\"", run.Screen("Camera/Panel_contents/SystemOption"));
 
-		Assert.True(run.Click("Camera/MainUIPanel/SystemOption/2/SureButton"));
+		Assert.True(run.Click("Camera/Panel_contents/SystemOption/2/SureButton"));
 		Assert.True(run.Until(() => Application.loadedLevelName == "LoginRegister", 2));
 		Assert.True(run.Until(() => run.Server.Requests.Any(r => r.Type == "logout"), 2));
 	}

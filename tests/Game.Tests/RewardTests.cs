@@ -6,8 +6,8 @@ using Xunit;
 
 public class RewardTests
 {
-	const string Main = "Camera/MainUIPanel/MainPage/", Mission = "Camera/MainUIPanel/MissionPage/", Gift = "Camera/MainUIPanel/GiftPage/",
-		Shop = "Camera/MainUIPanel/Shop/", Buy = "Camera/MainUIPanel/BuyInput/", Vip = "Camera/MainUIPanel/VipPage/";
+	const string Main = "Camera/Panel_contents/MainPage/", Mission = "Camera/Panel_contents/MissionPage/", Gift = "Camera/Panel_contents/GiftPage/",
+		Shop = "Camera/Panel_contents/Shop/", Buy = "Camera/Panel_contents/BuyInput/", Vip = "Camera/Panel_contents/VipPage/";
 
 	// The load reply again (the later "load" entry is the one served), with the gifts of the gift table and more userinfo keys or lists.
 	static string Load(string userinfo = "", string lists = "", int firstGift = -1) =>
@@ -151,8 +151,8 @@ public class RewardTests
 		Assert.True(run.Click("SmallUI/tipBox/sure"));
 		Assert.True(run.Click(Gift + "tabs/0"));
 		Assert.True(run.Click(Gift + "first/recharge"));
-		Assert.True(run.UntilShown("Camera/MainUIPanel/Pay/Centre/boxs/content/uigrid/0/price/Label  label \"6\"", 2));
-		Assert.False(Player.Find("Camera/MainUIPanel/GiftPage").activeSelf);
+		Assert.True(run.UntilShown("Camera/Panel_contents/Pay/Centre/boxs/content/uigrid/0/price/Label  label \"6\"", 2));
+		Assert.False(Player.Find("Camera/Panel_contents/GiftPage").activeSelf);
 	}
 
 	// Discounted War Drums (item 2, gold 5): 15 bought by everyone, discounts from 10, 30 and 60.
@@ -214,7 +214,7 @@ public class RewardTests
 		Assert.True(run.UntilShown("message  label \"Not enough gold. Recharge now?\"", 2));
 		Assert.Equal(100, GlobalData.userInfo.gold_count);
 		Assert.True(run.Click("SmallUI/tipBox/sure"));
-		Assert.True(run.UntilShown("Camera/MainUIPanel/Pay/Centre/boxs/content/uigrid/0/price/Label  label \"6\"", 2));
+		Assert.True(run.UntilShown("Camera/Panel_contents/Pay/Centre/boxs/content/uigrid/0/price/Label  label \"6\"", 2));
 	}
 
 	[Fact]
@@ -222,14 +222,14 @@ public class RewardTests
 	{
 		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Load(", \"is_first_recharge\": 1") + Offers));
 		Assert.True(run.Click("Camera/UserInfo/Button_plus"));
-		string pay = "Camera/MainUIPanel/Pay/Centre/shouchongjiangli";
+		string pay = "Camera/Panel_contents/Pay/Centre/shouchongjiangli";
 		Assert.True(run.UntilShown(pay + "/content/uigrid/0/price/Label  label \"6\"", 2));
 		string panel = run.Screen(pay);
 		Assert.Contains("uigrid/0/0_Gold/Label  label \"60\"", panel);
 		Assert.Contains("uigrid/0/1_Gold/Label  label \"120\"", panel);
 		Assert.Contains("uigrid/2/0_Gold/Label  label \"980\"", panel);
 		Assert.Contains("reward/0/card_item/Item/icon  sprite \"item_wheat\"", panel);
-		Assert.DoesNotContain("Centre/boxs", run.Screen("Camera/MainUIPanel/Pay"));
+		Assert.DoesNotContain("Centre/boxs", run.Screen("Camera/Panel_contents/Pay"));
 
 		Assert.True(run.Click(pay + "/content/uigrid/1/Button_top-up"));
 		Assert.Contains("code=gold_300", EtceteraAndroid.shownUrls.Last());
@@ -327,7 +327,7 @@ public class RewardTests
 	static void OpenVipPage(GameRun run)
 	{
 		Assert.True(run.Click("Camera/UserInfo/vip"));
-		Assert.True(run.Click("Camera/MainUIPanel/PlayerInfoPage/vip"));
+		Assert.True(run.Click("Camera/Panel_contents/PlayerInfoPage/vip"));
 		Assert.True(run.UntilShown("VipPage/Centre/boxs/vip/vip", 2));
 	}
 
@@ -349,14 +349,14 @@ public class RewardTests
 		Assert.True(run.Click(Vip + "Centre/tequan/scrollview/Table/1/draw"));
 		Assert.True(run.UntilShown("VipLevelUpPage/vip_later  label \"VIP2\"", 2));
 		Assert.Equal(1, run.Server.Requests.Single(r => r.Cmd == "buy_vip_bag").Params.GetInt("baglevel"));
-		Assert.Contains("vip_ago  label \"VIP1\"", run.Screen("Camera/MainUIPanel/VipLevelUpPage/vip_ago"));
+		Assert.Contains("vip_ago  label \"VIP1\"", run.Screen("Camera/Panel_contents/VipLevelUpPage/vip_ago"));
 		Assert.Contains("VipTipBox/tequan/item/0/Label  label \"War Drum\"", run.Screen(Vip + "VipTipBox"));
 		Assert.Equal(450, GlobalData.userInfo.gold_count);
 		Assert.Equal(50, GlobalData.userInfo.wheat_count);
 		Assert.Equal(1, Helper.GetUserBagById(9).num);
 		Assert.Contains("Table/1/alreadydraw", run.Screen(Vip + "Centre/tequan/scrollview/Table/1"));
 		Assert.Contains("boxs/vip/vip  label \"VIP2\"", run.Screen(Vip + "Centre/boxs"));
-		Assert.True(run.Click("Camera/MainUIPanel/VipLevelUpPage/Button"));
+		Assert.True(run.Click("Camera/Panel_contents/VipLevelUpPage/Button"));
 		Assert.True(run.Click(Vip + "VipTipBox/lijilingqu"));
 
 		Assert.True(run.Click(Vip + "Centre/button_vip"));
@@ -396,10 +396,10 @@ public class RewardTests
 	// The siege page's exchange tab: bottom menu, PvP menu, siege, tab 1.
 	static string OpenExchange(GameRun run)
 	{
-		Assert.True(run.Click("Camera/Functions/Functions/ScrollView/UIGrid/button_3"));
-		Assert.True(run.Click("Camera/MainUIPanel/PvpUI/Top/uigrid/0/normal"));
-		Assert.True(run.Click("Camera/MainUIPanel/PvpAttackItemUI/1"));
-		return "Camera/MainUIPanel/PvpAttackItemUI/exchange/";
+		Assert.True(run.Click("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_3"));
+		Assert.True(run.Click("Camera/Panel_contents/PvpUI/Top/uigrid/0/normal"));
+		Assert.True(run.Click("Camera/Panel_contents/PvpAttackItemUI/1"));
+		return "Camera/Panel_contents/PvpAttackItemUI/exchange/";
 	}
 
 	const string Siege = ",\"load_attack_top\": {\"time\": 0, \"exploits\": 120, \"attack_top\": 8, \"item_list\": []}";

@@ -115,7 +115,7 @@ public class StartTests
 		Assert.Contains("lv_lbl  label \"LV.1\"", info);
 		Assert.Contains("silver/Label  label \"5000\"", info);
 		Assert.Contains("gold/Label  label \"100\"", info);
-		Assert.Contains("LineUp/TotalAp/Label  label \"1/3\"", run.Screen("Camera/MainUIPanel/MainPage"));
+		Assert.Contains("LineUp/TotalAp/Label  label \"1/3\"", run.Screen("Camera/Panel_contents/MainPage"));
 
 		Level level = (Level)GlobalData.LevelList["1"];
 		Player.RealSleepMs = 0;
