@@ -23,7 +23,7 @@ public class BattleTests
 			+ " {\"time\": 3500, \"atk_top\": 2, \"def_top\": 0, \"mAtk\": {\"apply_times\": 3, \"value\": 55, \"atk_times\": 6}}],"
 			+ "\"getmeleerank\": {\"atk_top\": 3, \"def_top\": 0, \"mAtk\": {\"value\": 40}, \"next\": \"21:00\", \"TopAtk\": [{\"user_name\": \"Wolf\", \"atk_times\": 9, \"value\": 90}]},"
 			+ "\"battlemelee\": " + Battle(1, ",\"userinfo\": {\"silver_count\": 5050, \"wheat_count\": 50, \"shiqi_count\": 50}")));
-		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons[23]"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons/23"));
 		Assert.True(run.UntilShown("GongJiJiFen  label \"40\"", 3), run.Screen("Camera/Panel_contents"));
 		Assert.Contains("GongJiCanZhanNum  label \"2/5\"", run.Screen("Camera/Panel_contents/MeleePage"));
 		Assert.Contains("FangYuPaiMing  label \"0\"", run.Screen("Camera/Panel_contents/MeleePage"));
@@ -50,7 +50,7 @@ public class BattleTests
 	{
 		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"getworldboss\": {\"describe\": \"The boss is awake.\", \"times\": 1, " + Boss + "},"
 			+ "\"BattleBoss\": " + Battle(0, ", \"times\": 5, " + Boss.Replace("0.75", "0.7")) + ", \"buyworldbosstimes\": {\"costgold\": 40, \"times\": 3, " + BossUser.Replace("100", "80") + "}"));
-		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons[8]"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons/8"));
 		Assert.True(run.UntilShown("mInfo  label \"The boss is awake.\"", 3));
 		Assert.True(run.Click("Camera/Panel_contents/WorldBossMain/mBtn"));
 		string page = run.Screen("Camera/Panel_contents/WorldBossPage");
@@ -81,7 +81,7 @@ public class BattleTests
 		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"getsworn\": {\"time\": 300, \"times\": 3, \"1st\": \"Wolf\","
 			+ " \"user_sworn\": [{\"hero_id\": 4, \"value\": 90, \"exchange_times\": 0}, {\"hero_id\": 6, \"value\": 120, \"exchange_times\": 1}]},"
 			+ "\"battlesworn\": " + Battle(1, ", \"times\": 2") + ", \"exchangesworn\": {\"heroobj\": {\"id\": 7, \"user_id\": 1, \"hero_id\": 4, \"level\": 1}}"));
-		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons[15]"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons/15"));
 		Assert.True(run.Click("Camera/Panel_contents/EventPage/mBtnList[3]"));
 		Assert.True(run.UntilShown("mExpLable  label \"90/100\"", 3));
 		string page = run.Screen(Yjls);
@@ -174,7 +174,7 @@ public class BattleTests
 	{
 		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"getmelee\": {\"time\": 3600, \"atk_top\": 0, \"def_top\": 0},"
 			+ "\"battlemelee\": [" + Battle(1, ", \"item_name\": \"Wolf\", \"newUserLv\": 2, \"userinfo\": {\"exp\": 130, \"wheat_count\": 50, \"shiqi_count\": 50}") + ", {\"sync_error\": 25}]"));
-		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons[23]"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons/23"));
 		Assert.True(run.Click("Camera/Panel_contents/MeleePage/buttom_attack"));
 		Assert.True(run.UntilShown("mAttackUI/PlayerName  label \"player1\"", 5));
 		Assert.True(Player.Find(Fight + "/skip").GetComponent<UIButton>().isEnabled);
@@ -211,7 +211,7 @@ public class BattleTests
 			+ " \"complete_tutorial\": 8, \"cur_line_up\": 1, \"ycls_attack_count\": 1}, \"ycls\": {\"ycls_type\": 2, \"ycls_star\": 7}},"
 			+ "\"YclsRank\": {\"division\": 0, \"UserList\": {\"user_name\": {\"$utf[]\": [\"Wolf\", \"player1\"]}, \"ycls_rank\": {\"$int[]\": [1, 2]},"
 			+ " \"ycls_sum_star\": {\"$int[]\": [30, 7]}, \"ycls_rank_id_0\": {\"$int[]\": [3, 2]}}}"));
-		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons[15]"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons/15"));
 		Assert.True(run.Click("Camera/Panel_contents/EventPage/mBtnList[2]"));
 		Assert.True(run.UntilShown("mStar  label \"7/99\"", 3));
 		string page = run.Screen(Ycls);
@@ -249,7 +249,7 @@ public class BattleTests
 
 	static void OpenEstate(GameRun run)
 	{
-		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons[26]"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons/button/5"));
 		Assert.True(run.Click("Camera/Panel_contents/HireBuild/headButtons[1]"));
 	}
 
@@ -491,7 +491,7 @@ public class BattleTests
 
 	static void OpenLadder(GameRun run)
 	{
-		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons[15]"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons/15"));
 		Assert.True(run.Click("Camera/Panel_contents/EventPage/mBtnList[2]"));
 		Assert.True(run.UntilShown("mStar  label \"7/99\"", 3));
 	}

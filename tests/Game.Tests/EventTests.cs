@@ -25,7 +25,7 @@ public class EventTests
 			+ "\"auction\": {\"top10\": 1, \"maxgold\": 400, \"mygold\": 100, \"user_name\": \"player1\"},"
 			+ "\"gethopehero\": {\"heros\": [{\"hero_name\": \"hero_name_1\", \"hope_value\": 5}, {\"hero_name\": \"hero_name_2\", \"hope_value\": 3}]},"
 			+ "\"sethopehero\": {\"heros\": [{\"hero_name\": \"hero_name_2\", \"hope_value\": 4}, {\"hero_name\": \"hero_name_1\", \"hope_value\": 5}], \"last_setauction_time\": 2000000000}"));
-		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons[15]"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons/15"));
 		Assert.True(run.UntilShown("Child/0/name  label \"Rival\"", 5), run.Screen(Page));
 		string sale = run.Screen(Sale + "hero/Card");
 		Assert.Contains("Child/1/numb  label \"300\"", sale);
@@ -65,7 +65,7 @@ public class EventTests
 			+ ", \"newitem\": {\"id\": 9, \"user_id\": 1, \"item_id\": 2, \"num\": 1, \"name\": \"Drum\"}}")
 			.Replace("\"friendsCount\": 0,", "\"friendsCount\": 0, \"userbag\": {\"id\": {\"$int[]\": [5]}, \"user_id\": {\"$int[]\": [1]}, \"item_id\": {\"$int[]\": [10]}, \"num\": {\"$int[]\": [1]}},");
 		using GameRun run = GameRun.ToMainScene(replies);
-		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons[15]"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons/15"));
 		Assert.True(run.Click(Page + "mBtnList"));
 		Assert.Contains("content_1/Button/bronze_key/Label_1  label \"1\"", run.Screen(Slot + "center"));
 		Assert.Contains("scrollview/uigrid/2  sprite \"item_drum\"", run.Screen(Slot + "center/content_1"));
@@ -91,7 +91,7 @@ public class EventTests
 			+ " {\"birthobj\": {\"birth_id\": 1, \"times\": 1, \"free_times\": 0, \"item_1\": 3}}],"
 			+ "\"birth\": {\"item\": 3, \"itemid\": 10, \"type\": 1, \"userinfo\": " + UserInfo + ", \"itemobj\": {\"id\": 12, \"user_id\": 1, \"item_id\": 10, \"num\": 2}},"
 			+ "\"reset_birth\": {\"sync_error\": 3}"));
-		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons[15]"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons/15"));
 		Assert.True(run.Click(Page + "Centre/boxs/birth"));
 		Assert.True(run.UntilShown("buttons/1/label_2  label \"0\"", 5));
 		Assert.Contains("box_4/item/portrait  sprite \"item_key\"", run.Screen(Birth + "turnplate"));
@@ -126,7 +126,7 @@ public class EventTests
 			+ " \"mAtkTimes\": 1, \"playertop\": [], \"userinfo\": " + UserInfo) + "},"
 			+ "\"getworshiptop\": [{\"end\": 0, \"mSilver\": 50, \"mTop\": 3, \"playerList\": []},"
 			+ " {\"end\": 1, \"mTop\": 0, \"next\": \"tomorrow\", \"playertop\": [{\"envoy_lv\": 1, \"level\": 5, \"user_name\": \"Rival\", \"silver_count\": 900}]}]"));
-		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons[24]"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons/24"));
 		Assert.True(run.UntilShown("worship/richlabel/label1  label \"Northern Envoy携\"", 5));
 		string page = run.Screen(Worship + "1");
 		Assert.Contains("worship/envoy/envoy_sliver1/numb  label \"800\"", page);
@@ -157,7 +157,7 @@ public class EventTests
 	public void J34_drinking_contest_opens_at_noon_and_evening()
 	{
 		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"doujiu\": {\"wheat\": 80, \"shiqi\": 90, \"dtime\": 1900000000}"));
-		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons[15]"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons/15"));
 		Assert.True(run.Click(Page + "mBtnList[4]"));
 		run.Until(() => false, 0.1f);
 		double hours = System.DateTime.Now.TimeOfDay.TotalHours;

@@ -38,7 +38,7 @@ public class HeroTests
 		using GameRun run = GameRun.ToMainScene(Replies(
 			",\"hire2\": {\"hire_result\": {\"id\": 4, \"user_id\": 1, \"hero_id\": 6, \"level\": 1}, \"silver_count\": 4000, \"grade\": 1, \"isactive\": true}"
 			+ ",\"hire_batch\": {\"success_hero\": [{\"id\": 5, \"hero_id\": 4, \"level\": 1}], \"fail_hero\": [{\"id\": 6, \"hero_id\": 6, \"level\": 1}], \"grade\": 2, \"silver_count\": 3000}"));
-		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons[26]"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons/button/5"));
 		Assert.Contains("1/Texture/cost/Label_2  label \"1000\"", run.Screen(Hire));
 		Assert.Contains("2/Texture_gray", run.Screen(Hire));
 
@@ -65,7 +65,7 @@ public class HeroTests
 	{
 		using GameRun run = GameRun.ToMainScene(Replies(",\"hire2\": [{\"sync_error\": 2},"
 			+ " {\"hire_result\": {\"id\": 4, \"hero_id\": 6, \"level\": 1}, \"silver_count\": 4000, \"grade\": 1, \"isactive\": true}]"));
-		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons[26]"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons/button/5"));
 		Assert.True(run.Click(Hire + "/2"));
 		Assert.False(run.Sent("hire2"));
 
@@ -120,14 +120,14 @@ public class HeroTests
 	public void J19_a_bag_hero_joins_the_lineup_once_there_is_room()
 	{
 		using GameRun run = Start(Replies(",\"uhs\": [{\"sync_error\": 3}, {\"heros\": [{\"id\": 3, \"hero_id\": 3, \"level\": 1, \"type\": 1, \"battle_order_1\": 3}]}]"));
-		Assert.True(run.Click("Camera/Panel_contents/MainPage/heroSpaces[2]/plus_button"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/Contents/LineUp/LineUpHeros/UIGrid/hero_3/plus_button"));
 		Assert.Contains("list/0/1/Label  label \"Mei Ling\"", run.Screen(HeroTab));
 		Assert.True(run.Click(HeroTab + "/bagPage/list/0/1"));
 		Assert.True(run.Click(HeroTab + "/addHeroBottomRegion/add"));
 		Assert.True(run.UntilShown("msgLabel  label \"No free place in the line-up.\"", 2));
 		Assert.True(run.Click(HeroTab + "/bagPage/list/0/1"));
 		Assert.True(run.Click(HeroTab + "/addHeroBottomRegion/add"));
-		Assert.True(run.UntilShown("MainPage/heroSpaces[2]/info_button/portrait  sprite \"hero_3\"", 2));
+		Assert.True(run.UntilShown("MainPage/Contents/LineUp/LineUpHeros/UIGrid/hero_3/info_button/portrait  sprite \"hero_3\"", 2));
 		GameServer.Server.Request uhs = run.Server.Requests.Last(r => r.Cmd == "uhs");
 		Assert.Equal(3, uhs.Params.GetInt("id_2"));
 		Assert.Equal(1, uhs.Params.GetInt("type"));
@@ -139,7 +139,7 @@ public class HeroTests
 	{
 		using GameRun run = Start(Replies(",\"intensifyhero\": {}, \"hefc\": [{\"sync_error\": 4}, {\"newf\": {\"id\": 2, \"item_id\": 4, \"num\": 0}, \"newt\": {\"id\": 8, \"hero_id\": 4, \"level\": 1}}]"));
 		// Zhao Feng (Lv.1) takes in Mei Ling: her 300 exp (3_1) for 150 silver, short of the 600 of Lv.2.
-		Assert.True(run.Click("Camera/Panel_contents/MainPage/heroSpaces[1]/info_button"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/Contents/LineUp/LineUpHeros/UIGrid/hero_2/info_button"));
 		Assert.True(run.Click("Camera/Panel_contents/HeroLineUpUI/intensify"));
 		Assert.True(run.Click("Camera/Panel_contents/IntensifyByItem/box/Button_2"));
 		Assert.True(run.Click(HeroTab + "/bagPage/list/0/1"));
@@ -219,7 +219,7 @@ public class HeroTests
 	public void J22_lineup_page_shows_the_hero_and_swaps_two_places()
 	{
 		using GameRun run = Start(Replies(",\"transposition\": {}"));
-		Assert.True(run.Click("Camera/Panel_contents/MainPage/heroSpaces/info_button"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/Contents/LineUp/LineUpHeros/UIGrid/hero_1/info_button"));
 		string page = run.Screen("Camera/Panel_contents/HeroLineUpUI");
 		Assert.Contains("labels[1]  label \"Lan Wei\"", page);
 		Assert.Contains("LineUp/LineUp/TotalAp/Label  label \"230\"", page);
@@ -248,7 +248,7 @@ public class HeroTests
 	public void J22_lineup_switch_and_replace_wait_for_the_tutorial()
 	{
 		using GameRun run = GameRun.ToMainScene(Replies(load: ", \"userinfo\": {\"id\": 1, \"user_name\": \"player1\", \"level\": 10, \"silver_count\": 5000, \"complete_tutorial\": 7, \"cur_line_up\": 1}"));
-		Assert.True(run.Click("Camera/Panel_contents/MainPage/heroSpaces/info_button"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/Contents/LineUp/LineUpHeros/UIGrid/hero_1/info_button"));
 		Assert.Contains("SwitchLineUpButton/Gray", run.Screen("Camera/Panel_contents/HeroLineUpUI"));
 		Assert.True(run.Click("Camera/Panel_contents/HeroLineUpUI/LineUp/LineUp/SwitchLineUpButton"));
 		Assert.True(run.UntilShown("msgLabel  label \"This opens later in the tutorial.\"", 1));
@@ -288,7 +288,7 @@ public class HeroTests
 			+ " \"equips\": [{\"id\": 12, \"equipment_id\": 3, \"level\": 1, \"hero_id\": 1}]},"
 			+ " {\"hero\": {\"id\": 2, \"hero_id\": 2, \"level\": 1, \"type\": 1, \"battle_order_1\": 2}, \"equips\": [{\"id\": 13, \"equipment_id\": 2, \"level\": 1}]}]"));
 		const string LineUp = "Camera/Panel_contents/HeroLineUpUI";
-		Assert.True(run.Click("Camera/Panel_contents/MainPage/heroSpaces/info_button"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/Contents/LineUp/LineUpHeros/UIGrid/hero_1/info_button"));
 		Assert.True(run.Click(LineUp + "/weapon/empty"));
 		Assert.Contains("list/0/1/Label  label \"Steel Blade\"", run.Screen(Equips));
 		Assert.True(run.Click(Equips + "/bagPage/list/0/1"));
@@ -400,7 +400,7 @@ public class HeroTests
 	{
 		using GameRun run = Start(Replies(",\"stars_resolve\": {\"item_id\": {\"$int[]\": [5, 0, 4, 0]}, \"item_num\": {\"$int[]\": [3, 0, 2, 0]},"
 			+ " \"silver\": {\"$int[]\": [330, 520]}, \"update_item\": [], \"insert_item\": [{\"id\": 9, \"item_id\": 5, \"num\": 3}, {\"id\": 10, \"item_id\": 4, \"num\": 2}]}", ShiHus));
-		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons[25]"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons/25"));
 		Assert.False(run.Click(Smelt + "/begin"));
 		Assert.True(run.Click(Smelt + "/allWeapons"));
 		Assert.Contains("slots/1/item/name  label \"Steel Blade\"", run.Screen(Smelt));
@@ -435,7 +435,7 @@ public class HeroTests
 			+ " \"userbag\": {\"id\": {\"$int[]\": [1, 3, 4, 5, 6]}, \"item_id\": {\"$int[]\": [11, 7, 8, 10, 24]}, \"num\": {\"$int[]\": [0, 0, 0, 0, 0]}}}"
 			+ ",\"load_rob_frag\": {\"sync_error\": 2}", ShiHus));
 		const string Page = "Camera/Panel_contents/SmeltHero/attributeChagePage";
-		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons[25]"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons/25"));
 		Assert.True(run.Click("Camera/Panel_contents/SmeltHero/headButtons[2]"));
 		Assert.True(run.Click(Page + "/change"));
 		Assert.True(run.UntilShown("msgLabel  label \"Choose a hero first.\"", 1));
@@ -469,7 +469,7 @@ public class HeroTests
 		using GameRun run = Start(Replies(",\"baijiang\": {\"mh\": {\"id\": 4, \"hero_id\": 4, \"level\": 1, \"exp\": 0}, \"heros\": {\"$int[]\": [4, 7, 8, 9, 10]}, \"silver\": 5000,"
 			+ " \"items\": [{\"id\": 1, \"item_id\": 11, \"num\": 0}, {\"id\": 2, \"item_id\": 12, \"num\": 0}]}", ShiHus));
 		const string Page = "Camera/Panel_contents/SmeltHero/baijiangPage";
-		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons[25]"));
+		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons/25"));
 		Assert.True(run.Click("Camera/Panel_contents/SmeltHero/headButtons[1]"));
 		Assert.True(run.Click(Page + "/s1"));
 		Assert.True(run.UntilShown("msgLabel  label \"Choose the main hero first.\"", 1));

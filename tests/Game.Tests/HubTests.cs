@@ -31,7 +31,7 @@ public class HubTests
 		Assert.Contains("vip/Label  label \"VIP 1\"", info);
 		Assert.Contains("lv_bar/Label  label \"50/300\"", info);
 		Assert.Contains("wheat/Label_2  label \"/120\"", info);
-		Assert.True(Player.Find(Main + "buttons[13]/Sprite").activeInHierarchy);
+		Assert.True(Player.Find(Main + "buttons/13/Sprite").activeInHierarchy);
 
 		Assert.True(run.Click("Camera/UserInfo/Background"));
 		string page = run.Screen("Camera/Panel_contents/PlayerInfoPage");
@@ -64,9 +64,9 @@ public class HubTests
 	public void J7_hub_buttons_open_their_pages()
 	{
 		using GameRun run = Run(",\"getfriend\": {\"sync_error\": 2}, \"matchingfriend\": {\"findfriend_sfs\": []}, \"get_user_msg\": {}");
-		(string button, string tag)[] opens = { (Main + "buttons[21]", Tags.friendsPage), ("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_1", Tags.mainPage),
+		(string button, string tag)[] opens = { (Main + "buttons/21", Tags.friendsPage), ("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_1", Tags.mainPage),
 			("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_5", Tags.SocialPage), ("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_1", Tags.mainPage),
-			(Main + "buttons[17]", Tags.chatwindow), ("Camera/UserInfo/system", Tags.chatwindow), (Main + "buttons[13]", Tags.uiMsgPage) };
+			(Main + "buttons/17", Tags.chatwindow), ("Camera/UserInfo/system", Tags.chatwindow), (Main + "buttons/13", Tags.uiMsgPage) };
 		foreach ((string button, string tag) in opens)
 		{
 			Assert.True(run.Click(button), button);
@@ -81,11 +81,11 @@ public class HubTests
 	public void J7_lineup_slots_locks_and_switch()
 	{
 		using GameRun run = Run("");
-		Assert.Contains("heroSpaces/info_button/portrait  sprite \"hero_1\"", run.Screen(Main + "heroSpaces"));
-		Assert.NotNull(Player.Find(Main + "heroSpaces[2]/plus_button"));
-		Assert.True(Player.Find(Main + "heroSpaces[3]/lock_button").activeInHierarchy);
-		Assert.False(Player.Find(Main + "heroSpaces[4]").activeSelf);
-		Assert.True(run.Click(Main + "heroSpaces[3]/lock_button"));
+		Assert.Contains("hero_1/info_button/portrait  sprite \"hero_1\"", run.Screen(Main + "Contents/LineUp/LineUpHeros/UIGrid/hero_1"));
+		Assert.NotNull(Player.Find(Main + "Contents/LineUp/LineUpHeros/UIGrid/hero_3/plus_button"));
+		Assert.True(Player.Find(Main + "Contents/LineUp/LineUpHeros/UIGrid/hero_4/lock_button").activeInHierarchy);
+		Assert.False(Player.Find(Main + "Contents/LineUp/LineUpHeros/UIGrid/hero_5").activeSelf);
+		Assert.True(run.Click(Main + "Contents/LineUp/LineUpHeros/UIGrid/hero_4/lock_button"));
 		Assert.True(Shown(run, "Opens at level 3"));
 
 		Assert.True(run.Click(Main + "Contents/LineUp/SwitchLineUpButton"));
@@ -94,7 +94,7 @@ public class HubTests
 		Assert.Contains("TotalAp/Label  label \"0/3\"", panel);
 		Assert.Contains("TotalDp/Sprite  sprite \"DefenseIcon\"", panel);
 		Assert.Equal(2, GlobalData.userInfo.cur_line_up);
-		Assert.True(Player.Find(Main + "heroSpaces/plus_button").activeInHierarchy);
+		Assert.True(Player.Find(Main + "Contents/LineUp/LineUpHeros/UIGrid/hero_1/plus_button").activeInHierarchy);
 	}
 
 	const string ChatMsgs = ",\"chatmsg\": {\"index\": 3, \"sy_index\": 2, \"msglist\": {\"id\": {\"$int[]\": [1, 2, 3]}, \"uid\": {\"$int[]\": [2, 0, 2]},"
@@ -109,7 +109,7 @@ public class HubTests
 			+ ",\"zrlook\": {\"name\": \"Guanyu\", \"hero_list\": {\"id\": {\"$int[]\": [1, 2]}, \"hero_id\": {\"$int[]\": [1, 2]}, \"level\": {\"$int[]\": [4, 2]}}}");
 		Assert.True(run.Until(() => ChatMain.Instance.ListObj.Count == 2, 3));
 		Assert.Equal(3, ChatMain.Instance.ServerIndex);
-		Assert.True(run.Click(Main + "buttons[17]"));
+		Assert.True(run.Click(Main + "buttons/17"));
 		Assert.True(run.UntilShown("world/grid/0/label  label \"Hello all\"", 1));
 		string window = run.Screen(Chat.TrimEnd('/'));
 		Assert.Contains("world/grid/0/linklabel  label \"【Guanyu】：\"", window);
@@ -147,7 +147,7 @@ public class HubTests
 		Assert.True(run.Until(() => ChatMain.Instance.ServerIndex == 55, 3));
 		Assert.Equal(50, ChatMain.Instance.ListObj.Count);
 		Assert.Equal("m6", ChatMain.Instance.ListObj[0].msg.Split('>')[^2].Split('<')[0]);
-		Assert.True(run.Click(Main + "buttons[17]"));
+		Assert.True(run.Click(Main + "buttons/17"));
 		Assert.True(run.Type(Chat + "input/text", "hello"));
 		Assert.True(run.Click(Chat + "input/button"));
 		Assert.True(Shown(run, "Chat opens at a higher level."));
@@ -193,7 +193,7 @@ public class HubTests
 	{
 		using GameRun run = Run(",\"getfriend\": [{\"sync_error\": 2}, " + TwoFriends.Substring(14) + "], \"stealfriend\": {\"sync_error\": 2}, \"findfriend\": {\"sync_error\": 3}"
 			+ ",\"matchingfriend\": {\"findfriend_sfs\": [{\"id\": 4, \"user_name\": \"Machao\", \"level\": 7, \"is_captured\": 0}]}, \"addfriend\": {\"sync_error\": 3}");
-		Assert.True(run.Click(Main + "buttons[21]"));
+		Assert.True(run.Click(Main + "buttons/21"));
 		Assert.True(run.UntilShown("findfriendsItemParent/0/Label_name  label \"Machao\"", 2));
 		Assert.True(Player.Find("Camera/Panel_contents/FriendsPage/friendsearchParent").activeSelf);
 		Assert.True(run.Click("Camera/Panel_contents/FriendsPage/friendsearchParent/Button_search"));
@@ -226,7 +226,7 @@ public class HubTests
 	{
 		using GameRun run = Run(UserMsgs() + ",\"putintobag\": {\"additems\": [{\"id\": 1, \"user_id\": 1, \"item_id\": 1, \"num\": 4}], \"gold_count\": 100, \"silver_count\": 5300, \"exploits\": 0}"
 			+ ",\"feedbackfriend\": {\"um_id\": 2}");
-		Assert.True(run.Click(Main + "buttons[13]"));
+		Assert.True(run.Click(Main + "buttons/13"));
 		Assert.True(run.Until(() => GlobalData.userMsgList.Count == 4, 2));
 		Assert.True(Player.Find(Chat.TrimEnd('/')).activeSelf);
 		Assert.True(run.Click(Msg + "buttons"));
@@ -264,7 +264,7 @@ public class HubTests
 	{
 		using GameRun run = Run(UserMsgs("1, 0, 0, 0") + ",\"feedbackfriend\": {\"sync_error\": 3}"
 			+ ",\"processing\": {\"type\": 0, \"putintobags\": [4], \"gold_count\": 100, \"silver_count\": 5200, \"exploits\": 0}");
-		Assert.True(run.Click(Main + "buttons[13]"));
+		Assert.True(run.Click(Main + "buttons/13"));
 		Assert.True(run.Until(() => GlobalData.userMsgList.Count == 4, 2));
 		Assert.True(run.Click(Msg + "buttons"));
 		Assert.NotNull(Player.Find(Msg + "battleLogItemParent/1"));
@@ -332,7 +332,7 @@ public class HubTests
 		run.Server.Push("noticemsg", SFSJson.ReadObject("{\"type\": 1, \"p1\": \"Guanyu\", \"p2\": \"Yun Xia\"}"));
 		Assert.True(run.UntilShown("Notice/panel_label/Label  label \"Guanyu recruited the 5-star hero Yun Xia!\"", 2));
 		run.Server.Push("hasnewmsg", SFSJson.ReadObject("{\"has_new_msg_2\": 1}"));
-		Assert.True(run.Until(() => Player.Find(Main + "buttons[13]/Sprite").activeInHierarchy, 2));
+		Assert.True(run.Until(() => Player.Find(Main + "buttons/13/Sprite").activeInHierarchy, 2));
 		run.Server.Push("refreshsilver", SFSJson.ReadObject("{\"silver_count\": 7000}"));
 		Assert.True(run.UntilShown("silver/Label  label \"7000\"", 2));
 		run.Server.Push("d_hire", SFSJson.ReadObject("{\"finalhero\": {\"id\": 9, \"user_id\": 1, \"hero_id\": 3, \"level\": 1}}"));
@@ -344,16 +344,16 @@ public class HubTests
 	public void J41_replies_cached_for_their_time_and_reconnect_with_relogin()
 	{
 		using GameRun run = Run(",\"get_user_msg\": {}");
-		Assert.True(run.Click(Main + "buttons[13]"));
+		Assert.True(run.Click(Main + "buttons/13"));
 		Assert.True(run.Until(() => run.Sent("get_user_msg"), 1));
 		Player.RunFrames(2);
 		Assert.True(run.Click(Msg + "buttons[3]"));
-		Assert.True(run.Click(Main + "buttons[13]"));
+		Assert.True(run.Click(Main + "buttons/13"));
 		Player.RunFrames(5);
 		Assert.Equal(1, Count(run, "get_user_msg"));
 		Assert.True(run.Click(Msg + "buttons[3]"));
 		Player.Wait(1.2f);
-		Assert.True(run.Click(Main + "buttons[13]"));
+		Assert.True(run.Click(Main + "buttons/13"));
 		Assert.True(run.Until(() => Count(run, "get_user_msg") == 2, 2));
 
 		int port = run.Server.Port;

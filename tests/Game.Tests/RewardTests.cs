@@ -26,7 +26,7 @@ public class RewardTests
 		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Load(", \"liveness_count\": 30") + Missions
 			+ ",\"getmissionaward\": {\"items\": [], \"nums\": {\"$int[]\": [100, 6000, 50, 50, 30]}}"
 			+ ",\"getgiftaward\": {\"gift_id\": 1, \"items\": [], \"heros\": [], \"equips\": [], \"nums\": {\"$int[]\": [100, 7000, 50, 50]}}"));
-		Assert.True(run.Click(Main + "buttons[22]"));
+		Assert.True(run.Click(Main + "buttons/22"));
 		string row = Mission + "mainMissionPage/boxs/adjust1scrollview/uigrid/";
 		Assert.True(run.UntilShown("uigrid/11/Progress Bar/Label  label \"完成度：5/5\"", 2));
 		Assert.Contains("12/Button/disable/Label", run.Screen(row + "12"));
@@ -57,7 +57,7 @@ public class RewardTests
 	{
 		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Load(", \"liveness_count\": 30") + Missions
 			+ ",\"getmissionaward\": [{\"sync_error\": 3}, {\"sync_error\": 2}], \"getgiftaward\": {\"sync_error\": 2}"));
-		Assert.True(run.Click(Main + "buttons[22]"));
+		Assert.True(run.Click(Main + "buttons/22"));
 		string row = Mission + "mainMissionPage/boxs/adjust1scrollview/uigrid/11/Button";
 		Assert.True(run.UntilShown("uigrid/11/Button/normal", 2));
 		Assert.True(run.Click(row));
@@ -86,7 +86,7 @@ public class RewardTests
 			+ ",\"getgiftaward\": [{\"gift_id\": 5" + award + "}, {\"gift_id\": 4" + award + "}, {\"gift_id\": 6, \"lastsignintime\": " + (today + 1) + ", \"lastsigninid\": 6" + award + "}]"
 			+ ",\"cdkey\": {\"userinfo\": {\"id\": 1, \"user_name\": \"player1\", \"level\": 5, \"gold_count\": 150, \"silver_count\": 5500, \"wheat_count\": 1},"
 			+ " \"additems\": [{\"id\": 3, \"item_id\": 7, \"num\": 2}]}"));
-		Assert.True(run.Click(Main + "buttons[14]"));
+		Assert.True(run.Click(Main + "buttons/14"));
 		string first = run.Screen(Gift + "first");
 		Assert.Contains("first/5/awards/1/normal/Label  label \"Lan Wei\"", first);
 		Assert.Contains("first/5/awards/4/normal/Label  label \"War Horse\"", first);
@@ -132,7 +132,7 @@ public class RewardTests
 	{
 		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Load()
 			+ ",\"getgiftaward\": {\"sync_error\": 3}, \"cdkey\": [{\"sync_error\": 4}, {\"sync_error\": 9}]"));
-		Assert.True(run.Click(Main + "buttons[14]"));
+		Assert.True(run.Click(Main + "buttons/14"));
 		Assert.DoesNotContain("btns/get", run.Screen(Gift + "first"));
 		Assert.True(run.Click(Gift + "tabs/1"));
 		Assert.True(run.Click(Gift + "level/scrollview/grid/4/others/normal/Button_lingqu"));
@@ -165,7 +165,7 @@ public class RewardTests
 	{
 		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Offers + ",\"buy_item\": [{\"gold_count\": 90,"
 			+ " \"userbag\": {\"id\": {\"$int[]\": [7]}, \"item_id\": {\"$int[]\": [2]}, \"num\": {\"$int[]\": [2]}}}, {\"gold_count\": 75}]"));
-		Assert.True(run.Click(Main + "buttons[12]"));
+		Assert.True(run.Click(Main + "buttons/12"));
 		Assert.True(run.Until(() => run.Sent("preferential_item"), 2));
 		Assert.True(run.Click(Shop + "tabs/0"));
 		Assert.True(run.UntilShown("Shop/tab_0/scrollview/uigrid/0/item_1/name  label \"War Drum\"", 2));
@@ -200,7 +200,7 @@ public class RewardTests
 	public void J15_shop_refuses_bad_quantities_and_sends_the_poor_to_recharge()
 	{
 		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Offers + ",\"buy_item\": {\"sync_error\": 2}"));
-		Assert.True(run.Click(Main + "buttons[12]"));
+		Assert.True(run.Click(Main + "buttons/12"));
 		Assert.True(run.Click(Shop + "tabs/0"));
 		Assert.True(run.UntilShown("Shop/tab_0/scrollview/uigrid/0", 2));
 		Assert.True(run.Click(Shop + "tab_0/scrollview/uigrid/0/Button"));
@@ -297,7 +297,7 @@ public class RewardTests
 		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Load(", \"timinggift_is_get\": 1")
 			+ ",\"opentiminggift\": {\"giftobj\": {\"open_time\": " + (now - 400) + ", \"is_get_1\": 1}}"
 			+ ",\"gettiminggift\": {\"itemobj\": {\"id\": 4, \"item_id\": 2, \"num\": 1}}"));
-		Assert.True(run.Click(Main + "buttons[18]"));
+		Assert.True(run.Click(Main + "buttons/18"));
 		string grid = Main + "mKeepTimeGiftPage/uigrid/";
 		Assert.True(run.UntilShown("uigrid/2/buttons/button_nor", 2));
 		Assert.Contains("1/buttons/button_gray", run.Screen(grid + "1"));
@@ -317,8 +317,8 @@ public class RewardTests
 	public void J37_timed_gifts_all_taken_hide_the_button()
 	{
 		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Load(", \"timinggift_is_get\": 1") + ",\"opentiminggift\": {\"sync_error\": 2}"));
-		Assert.True(run.Click(Main + "buttons[18]"));
-		Assert.True(run.Until(() => !Player.Find(Main + "buttons[18]").activeSelf, 2));
+		Assert.True(run.Click(Main + "buttons/18"));
+		Assert.True(run.Until(() => !Player.Find(Main + "buttons/18").activeSelf, 2));
 		Assert.Equal(2, GlobalData.userInfo.timinggift_is_get);
 		Assert.False(Player.Find(Main + "mKeepTimeGiftPage").activeSelf);
 	}
@@ -372,7 +372,7 @@ public class RewardTests
 	{
 		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Load()
 			+ ",\"get_free_frag\": {\"sync_error\": 3}, \"get_free_vipbag\": [{\"sync_error\": 2}, {\"baglevel\": 1}]"));
-		Assert.True(run.Click(Main + "buttons[14]"));
+		Assert.True(run.Click(Main + "buttons/14"));
 		Assert.True(run.Click(Gift + "tabs/3"));
 		string vip = Gift + "vip/";
 		Assert.True(run.UntilShown("vip/Centre/boxs/vip/vip  label \"VIP0\"", 2));
