@@ -228,7 +228,7 @@ public class BattleTests
 		Assert.Equal(0, run.Server.Requests.Last(r => r.Cmd == "YclsRank").Params.GetInt("division"));
 	}
 
-	const string Build = "Camera/Panel_contents/HireBuild/buildPage";
+	const string Build = "Camera/Panel_contents/HireBuild/Centre/BuildPage", Detail = Build + "/Centre/content/scrollview/uitable/build_juyi", Tiles = Build + "/Centre/Bulid/";
 	const string Skills = "Camera/Panel_contents/SzSkillUI";
 	static readonly long Now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 	static string Ints(string key, params long[] v) => "\"" + key + "\": {\"$int[]\": [" + string.Join(", ", v) + "]}";
@@ -250,7 +250,7 @@ public class BattleTests
 	static void OpenEstate(GameRun run)
 	{
 		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons/button/5"));
-		Assert.True(run.Click("Camera/Panel_contents/HireBuild/headButtons[1]"));
+		Assert.True(run.Click("Camera/Panel_contents/HireBuild/Centre/head/buttons/scrollview/UIGrid/build"));
 	}
 
 	[Fact]
@@ -262,30 +262,30 @@ public class BattleTests
 			+ ",\"collect_building_res\": {\"cc\": 1, \"resnum\": 250, \"szid\": 11, \"totalnum\": 250}"));
 		OpenEstate(run);
 		// Two hours at 110 an hour (skill 1 adds 10%) would make 270: the server's count replaces the estimate.
-		Assert.True(run.UntilShown("Bulid/1/nature/yield/numb  label \"250\"", 3));
+		Assert.True(run.UntilShown("build_qinglong/1/nature/yield/numb  label \"250\"", 3));
 		Assert.Equal(11, run.Server.Requests.Single(r => r.Cmd == "produceres2").Params.GetSFSArray("szid").GetInt(0));
 		string page = run.Screen(Build);
-		Assert.Contains("Bulid/1/nature/rate/numb2  label \"10\"", page);
-		Assert.Contains("Bulid/0/nature/yield/numb  label \"?\"", page);   // the granary is not built
+		Assert.Contains("build_qinglong/1/nature/rate/numb2  label \"10\"", page);
+		Assert.Contains("build_liangcang/0/nature/yield/numb  label \"?\"", page);   // the granary is not built
 		Assert.Contains("totalSaving  label \"2000\"", page);
-		Assert.True(Player.Find(Build + "/Bulid/collect/1").activeSelf);
-		Assert.False(Player.Find(Build + "/Bulid/collect/0").activeSelf);
+		Assert.True(Player.Find(Tiles + "collect/1").activeSelf);
+		Assert.False(Player.Find(Tiles + "collect/0").activeSelf);
 
-		Assert.True(run.Click(Build + "/Bulid/1"));
-		Assert.Contains("lv_bar/Label  label \"25%\"", run.Screen(Build + "/detail"));   // 100 of the 400 exp to level 2
-		Assert.True(run.Click(Build + "/detail/upgrade"));
+		Assert.True(run.Click(Tiles + "uitable/build_qinglong/1"));
+		Assert.Contains("lv_bar/Label  label \"25%\"", run.Screen(Detail));   // 100 of the 400 exp to level 2
+		Assert.True(run.Click(Detail + "/natureInfo/buttons/buttom_upgrade"));
 		Assert.True(run.UntilShown("head/Lv/label  label \"2\"", 3));
 		Assert.Equal(1, run.Server.Requests.Single(r => r.Cmd == "upgrade_building").Params.GetInt("id"));
-		string detail = run.Screen(Build + "/detail");
+		string detail = run.Screen(Detail);
 		Assert.Contains("head/nature/savings/numb1  label \"4000\"", detail);
 		Assert.Contains("uigrid/d1/normal/numb  label \"1\"", detail);
 		Assert.Contains("uigrid/d2/disable/numb  label \"0\"", detail);   // one of each of the four shards spent
 
-		Assert.True(run.Click(Build + "/detail/head"));
-		Assert.True(run.Click(Build + "/Bulid/collect/1"));
+		Assert.True(run.Click(Detail + "/head"));
+		Assert.True(run.Click(Tiles + "collect/1"));
 		Assert.True(run.Until(() => GlobalData.userInfo.silver_count == 5250, 3));
 		Assert.Equal(11, run.Server.Requests.Single(r => r.Cmd == "collect_building_res").Params.GetInt("id"));
-		Assert.False(Player.Find(Build + "/Bulid/collect/1").activeSelf);
+		Assert.False(Player.Find(Tiles + "collect/1").activeSelf);
 	}
 
 	[Fact]
@@ -294,21 +294,21 @@ public class BattleTests
 		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Estate(Hall(5), new long[] { 7, 28, 29 }, new long[] { 1, 1, 1 })
 			+ ",\"collect_building_res\": {\"sync_error\": 2}"));
 		OpenEstate(run);
-		Assert.True(run.Click(Build + "/Bulid/1"));
-		Assert.True(run.Click(Build + "/detail/upgrade"));
+		Assert.True(run.Click(Tiles + "uitable/build_qinglong/1"));
+		Assert.True(run.Click(Detail + "/natureInfo/buttons/buttom_upgrade"));
 		Assert.Contains("message  label \"This building is at its highest level.\"", run.Screen("SmallUI/tipBox"));
 		Assert.True(run.Click("SmallUI/tipBox/sure"));
 		// The white hall is not built: the button activates it, which takes one of each shard.
-		Assert.True(run.Click(Build + "/detail/head"));
-		Assert.True(run.Click(Build + "/Bulid/2"));
-		Assert.Contains("upgrade/button/Label  label \"建筑激活\"", run.Screen(Build + "/detail"));
-		Assert.True(run.Click(Build + "/detail/upgrade"));
+		Assert.True(run.Click(Detail + "/head"));
+		Assert.True(run.Click(Tiles + "uitable/build_baihu/2"));
+		Assert.Contains("buttom_upgrade/button/Label  label \"建筑激活\"", run.Screen(Detail));
+		Assert.True(run.Click(Detail + "/natureInfo/buttons/buttom_upgrade"));
 		Assert.Contains("message  label \"Not enough exp items to upgrade this building.\"", run.Screen("SmallUI/tipBox"));
 		Assert.False(run.Sent("upgrade_building"));
 
 		Assert.True(run.Click("SmallUI/tipBox/sure"));
-		Assert.True(run.Click(Build + "/detail/head"));
-		Assert.True(run.Click(Build + "/Bulid/collect/1"));
+		Assert.True(run.Click(Detail + "/head"));
+		Assert.True(run.Click(Tiles + "collect/1"));
 		Assert.True(run.UntilShown("msgLabel  label \"This building does not exist.\"", 3));
 		Assert.Equal(5000, GlobalData.userInfo.silver_count);
 	}
@@ -320,8 +320,8 @@ public class BattleTests
 			+ ",\"lock_unlock_sz_skill\": [{\"cottage\": " + Locks(0) + "}, {\"bag\": {\"id\": 108, \"num\": 1, \"temp_num\": 0}, \"cottage\": " + Locks(1) + "}]"
 			+ ",\"switch_building_skill\": {\"index\": 2, \"skill_id\": 3, \"userbag\": {" + Ints("id", 108) + ", " + Ints("num", 0) + "}}"));
 		OpenEstate(run);
-		Assert.True(run.Click(Build + "/Bulid/1"));
-		Assert.True(run.Click(Build + "/detail/skill"));
+		Assert.True(run.Click(Tiles + "uitable/build_qinglong/1"));
+		Assert.True(run.Click(Detail + "/natureInfo/buttons/buttom_skill"));
 		// Opening the page resets the building's locks (slot 0) with the player's skill seal.
 		Assert.True(Idle(run));
 		GameServer.Server.Request reset = run.Server.Requests.Single(r => r.Cmd == "lock_unlock_sz_skill");
@@ -361,8 +361,8 @@ public class BattleTests
 		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Estate(Hall(1), new long[] { 7, 28 }, new long[] { 2, 1 }) + Raid
 			+ ",\"Battle\": " + Battle(1, ", \"frag_id\": 28, \"fragobject\": {\"id\": 128, \"item_id\": 28, \"num\": 2}, \"userinfo\": {\"shiqi_count\": 47, \"wheat_count\": 50}")));
 		OpenEstate(run);
-		Assert.True(run.Click(Build + "/Bulid/1"));
-		Assert.True(run.Click(Build + "/detail/basicInfo/chipInfo/uigrid/d2"));
+		Assert.True(run.Click(Tiles + "uitable/build_qinglong/1"));
+		Assert.True(run.Click(Detail + "/basicInfo/chipInfo/uigrid/d2"));
 		Assert.True(run.UntilShown("RobFragsPage/uigrid/0/title/name  label \"Wolf\"", 3));
 		GameServer.Server.Request load = run.Server.Requests.Single(r => r.Cmd == "load_rob_frag");
 		Assert.Equal(2, load.Params.GetInt("frag_id"));   // the second of the building's four shards
@@ -383,7 +383,7 @@ public class BattleTests
 		Assert.True(run.Until(() => run.Server.Requests.Count(r => r.Cmd == "load_rob_frag") == 2, 1));
 		Assert.Equal(7, run.Server.Requests.Last(r => r.Cmd == "load_rob_frag").Params.GetInt("index"));   // Pvp_Max_Num
 		Assert.True(run.Click(RobFrags + "/mbtnBack"));
-		Assert.Contains("uigrid/d2/normal/numb  label \"2\"", run.Screen(Build + "/detail"));
+		Assert.Contains("uigrid/d2/normal/numb  label \"2\"", run.Screen(Detail));
 	}
 
 	[Fact]
@@ -392,16 +392,16 @@ public class BattleTests
 		using (GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Estate(Hall(1), Shards, new long[] { 1, 1, 1, 1 }, level: 4) + Raid)))
 		{
 			OpenEstate(run);
-			Assert.True(run.Click(Build + "/Bulid/1"));
-			Assert.True(run.Click(Build + "/detail/basicInfo/chipInfo/uigrid/d1"));
+			Assert.True(run.Click(Tiles + "uitable/build_qinglong/1"));
+			Assert.True(run.Click(Detail + "/basicInfo/chipInfo/uigrid/d1"));
 			Assert.Contains("message  label \"Your level is too low for this upgrade.\"", run.Screen("SmallUI/tipBox"));
 			Assert.False(run.Sent("load_rob_frag"));
 		}
 		using (GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Estate(Hall(1), Shards, new long[] { 1, 1, 1, 1 }, morale: 2) + Raid)))
 		{
 			OpenEstate(run);
-			Assert.True(run.Click(Build + "/Bulid/1"));
-			Assert.True(run.Click(Build + "/detail/basicInfo/chipInfo/uigrid/d1"));
+			Assert.True(run.Click(Tiles + "uitable/build_qinglong/1"));
+			Assert.True(run.Click(Detail + "/basicInfo/chipInfo/uigrid/d1"));
 			Assert.True(run.UntilShown("uigrid/0/title/name  label \"Wolf\"", 3));
 			Assert.True(run.Click(RobFrags + "/uigrid/0/Button"));   // a raid takes 3 morale
 			Assert.True(Player.Find("Camera/Panel_contents/LackOfFoodUI").activeSelf);

@@ -30,7 +30,7 @@ public class HeroTests
 		return run;
 	}
 
-	const string Hire = "Camera/Panel_contents/HireBuild/hirePage";
+	const string Hire = "Camera/Panel_contents/HireBuild/Centre/HirePage";
 
 	[Fact]
 	public void J16_recruit_one_hero_then_a_batch_that_sells_the_low_stars()
@@ -39,10 +39,10 @@ public class HeroTests
 			",\"hire2\": {\"hire_result\": {\"id\": 4, \"user_id\": 1, \"hero_id\": 6, \"level\": 1}, \"silver_count\": 4000, \"grade\": 1, \"isactive\": true}"
 			+ ",\"hire_batch\": {\"success_hero\": [{\"id\": 5, \"hero_id\": 4, \"level\": 1}], \"fail_hero\": [{\"id\": 6, \"hero_id\": 6, \"level\": 1}], \"grade\": 2, \"silver_count\": 3000}"));
 		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons/button/5"));
-		Assert.Contains("1/Texture/cost/Label_2  label \"1000\"", run.Screen(Hire));
+		Assert.Contains("cards/1/Texture/cost/Label_2  label \"1000\"", run.Screen(Hire));
 		Assert.Contains("2/Texture_gray", run.Screen(Hire));
 
-		Assert.True(run.Click(Hire + "/1"));
+		Assert.True(run.Click(Hire + "/cards/1"));
 		Assert.True(run.UntilShown("content/4/name  label \"Old Ma\"", 2));
 		Assert.Equal(1, run.Server.Requests.Single(r => r.Cmd == "hire2").Params.GetInt("grade"));
 		Assert.Equal(4000, GlobalData.userInfo.silver_count);
@@ -66,17 +66,17 @@ public class HeroTests
 		using GameRun run = GameRun.ToMainScene(Replies(",\"hire2\": [{\"sync_error\": 2},"
 			+ " {\"hire_result\": {\"id\": 4, \"hero_id\": 6, \"level\": 1}, \"silver_count\": 4000, \"grade\": 1, \"isactive\": true}]"));
 		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons/button/5"));
-		Assert.True(run.Click(Hire + "/2"));
+		Assert.True(run.Click(Hire + "/cards/2"));
 		Assert.False(run.Sent("hire2"));
 
-		Assert.True(run.Click(Hire + "/1"));
+		Assert.True(run.Click(Hire + "/cards/1"));
 		Assert.True(run.UntilShown("message  label \"The recruit list is full.\"", 2));
 		Assert.Equal(3, GlobalData.UserHeroList.Count);
 		Assert.True(run.Click("SmallUI/tipBox/sure"));
 
-		Assert.True(run.Click(Hire + "/1"));
+		Assert.True(run.Click(Hire + "/cards/1"));
 		Assert.True(run.UntilShown("content/4", 2));
-		Assert.True(run.Click(Hire + "/2"));
+		Assert.True(run.Click(Hire + "/cards/2"));
 		Assert.Contains("message  label \"Not enough silver.\"", Tip(run));
 		Assert.Equal(2, run.Server.Requests.Count(r => r.Cmd == "hire2"));
 	}
