@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// Wrap content whose rows are made again from a list. Row r from the top (0-based) of rowCount
 /// rows is handed to onInitializeItem with realIndex rowCount - r, so the top row gets rowCount and
-/// the bottom row 1, which is how every caller maps realIndex back to its data.
+/// the bottom row 1, which is how every caller maps realIndex back to its data. Each row is named
+/// after its realIndex (a single row is "1"), as the tutorials' paths name them.
 /// </summary>
 public class UIResetWrapContent : UIWrapContent
 {
@@ -35,7 +36,7 @@ public class UIResetWrapContent : UIWrapContent
         for (int r = 0; r < rowCount; r++)
         {
             GameObject row = Object.Instantiate(prefab) as GameObject;
-            row.name = r.ToString();
+            row.name = (rowCount - r).ToString();
             row.transform.parent = parent;
             row.transform.localPosition = new Vector3(0, -r * wrap.itemSize, 0);
             row.transform.localScale = Vector3.one;

@@ -237,8 +237,8 @@ public class EventTests
 		Assert.False(run.Sent("fl"));
 
 		Assert.True(run.Click(page + "heros/0/plus_button"));
-		Assert.True(run.Click(Bag + "/heroRegion/bagPage/list/0/1"));
-		Assert.True(run.Click(Bag + "/heroRegion/addHeroBottomRegion/add"));
+		Assert.True(run.Click(Bag + "/Centre/box/heros/herobagpage/drag/scrollview/uigrid/1/1"));
+		Assert.True(run.Click(Bag + "/Centre/box/heros/herobagpage/addHeroBottomRegion/Button_add"));
 		Assert.True(run.UntilShown("heros/0/info_button", 3));
 		Assert.True(run.Click(page + "buttons[2]"));
 		Assert.True(run.Until(() => GlobalData.userInfo.faction_contribution == 25, 3));

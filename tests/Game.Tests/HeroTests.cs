@@ -82,7 +82,9 @@ public class HeroTests
 	}
 
 	const string Bag = "Camera/Panel_contents/HeroBagPage";
-	const string HeroTab = Bag + "/heroRegion";
+	const string HeroTab = Bag + "/Centre/box/heros", HeroList = HeroTab + "/herobagpage/drag/scrollview/uigrid/";
+	// The first row of a list (rows are named after their real index: the top one after the row count).
+	static string TopRow(string list) => list + Player.Find(list.TrimEnd('/')).transform.GetChild(0).name + "/";
 
 	static void OpenHeroTab(GameRun run)
 	{
@@ -96,24 +98,24 @@ public class HeroTests
 		using GameRun run = GameRun.ToMainScene(Replies(",\"sell\": {\"sell_ids\": {\"$int[]\": [3]}, \"silver\": 320, \"cursilver\": 5320}"));
 		OpenHeroTab(run);
 		string bag = run.Screen(HeroTab);
-		Assert.Contains("bagPage/star3/select", bag);
-		Assert.Contains("bagPage/own/count  label \"Owned: 3\"", bag);
-		Assert.Contains("list/0/3/Label  label \"Mei Ling\"", bag);
+		Assert.Contains("herobagpage/star3/select", bag);
+		Assert.Contains("herobagpage/own/count  label \"Owned: 3\"", bag);
+		Assert.Contains("uigrid/1/3/Label  label \"Mei Ling\"", bag);
 
-		Assert.True(run.Click(HeroTab + "/bagPage/list/0/1"));
+		Assert.True(run.Click(HeroList + "1/1"));
 		Assert.Contains("bottomRegion/sell/disable", run.Screen(HeroTab));
 		Assert.True(run.Click(HeroTab + "/bottomRegion/sell"));
 		Assert.False(run.Sent("sell"));
 
-		Assert.True(run.Click(HeroTab + "/bagPage/list/0/1"));
-		Assert.True(run.Click(HeroTab + "/bagPage/list/0/3"));
+		Assert.True(run.Click(HeroList + "1/1"));
+		Assert.True(run.Click(HeroList + "1/3"));
 		Assert.Contains("bottomRegion/sellInfo/silver  label \"320\"", run.Screen(HeroTab));
 		Assert.True(run.Click(HeroTab + "/bottomRegion/sell"));
 		Assert.True(run.UntilShown("msgLabel  label \"Got 320 silver.\"", 2));
 		Assert.Equal(new[] { 3 }, run.Server.Requests.Single(r => r.Cmd == "sell").Params.GetIntArray("sell_ids"));
 		Assert.Equal(5320, GlobalData.userInfo.silver_count);
 		Assert.DoesNotContain("Mei Ling", run.Screen(HeroTab));
-		Assert.Contains("bagPage/own/count  label \"Owned: 2\"", run.Screen(HeroTab));
+		Assert.Contains("herobagpage/own/count  label \"Owned: 2\"", run.Screen(HeroTab));
 	}
 
 	[Fact]
@@ -121,12 +123,12 @@ public class HeroTests
 	{
 		using GameRun run = Start(Replies(",\"uhs\": [{\"sync_error\": 3}, {\"heros\": [{\"id\": 3, \"hero_id\": 3, \"level\": 1, \"type\": 1, \"battle_order_1\": 3}]}]"));
 		Assert.True(run.Click("Camera/Panel_contents/MainPage/Contents/LineUp/LineUpHeros/UIGrid/hero_3/plus_button"));
-		Assert.Contains("list/0/1/Label  label \"Mei Ling\"", run.Screen(HeroTab));
-		Assert.True(run.Click(HeroTab + "/bagPage/list/0/1"));
-		Assert.True(run.Click(HeroTab + "/addHeroBottomRegion/add"));
+		Assert.Contains("uigrid/1/1/Label  label \"Mei Ling\"", run.Screen(HeroTab));
+		Assert.True(run.Click(HeroList + "1/1"));
+		Assert.True(run.Click(HeroTab + "/herobagpage/addHeroBottomRegion/Button_add"));
 		Assert.True(run.UntilShown("msgLabel  label \"No free place in the line-up.\"", 2));
-		Assert.True(run.Click(HeroTab + "/bagPage/list/0/1"));
-		Assert.True(run.Click(HeroTab + "/addHeroBottomRegion/add"));
+		Assert.True(run.Click(HeroList + "1/1"));
+		Assert.True(run.Click(HeroTab + "/herobagpage/addHeroBottomRegion/Button_add"));
 		Assert.True(run.UntilShown("MainPage/Contents/LineUp/LineUpHeros/UIGrid/hero_3/info_button/portrait  sprite \"hero_3\"", 2));
 		GameServer.Server.Request uhs = run.Server.Requests.Last(r => r.Cmd == "uhs");
 		Assert.Equal(3, uhs.Params.GetInt("id_2"));
@@ -142,9 +144,9 @@ public class HeroTests
 		Assert.True(run.Click("Camera/Panel_contents/MainPage/Contents/LineUp/LineUpHeros/UIGrid/hero_2/info_button"));
 		Assert.True(run.Click("Camera/Panel_contents/HeroLineUpUI/intensify"));
 		Assert.True(run.Click("Camera/Panel_contents/IntensifyByItem/box/Button_2"));
-		Assert.True(run.Click(HeroTab + "/bagPage/list/0/1"));
-		Assert.Contains("intensifyBottomRegion/silver  label \"150\"", run.Screen(HeroTab));
-		Assert.True(run.Click(HeroTab + "/intensifyBottomRegion/intensify"));
+		Assert.True(run.Click(HeroList + "1/1"));
+		Assert.Contains("intensifybottomRegion/silver  label \"150\"", run.Screen(HeroTab));
+		Assert.True(run.Click(HeroTab + "/herobagpage/intensifybottomRegion/Button_details"));
 		Assert.True(run.UntilShown("HeroUpgradeResult/box/CardInfo/name/name_2  label \"Zhao Feng\"", 2));
 		GameServer.Server.Request up = run.Server.Requests.Single(r => r.Cmd == "intensifyhero");
 		Assert.Equal(new[] { 3 }, up.Params.GetIntArray("ids"));
@@ -158,9 +160,9 @@ public class HeroTests
 		Assert.True(run.Click(HeroTab + "/addHeroHead/back"));
 		Assert.True(run.Click(HeroTab + "/soulTab"));
 		Assert.Contains("collect/count/Label  label \"10/10\"", run.Screen(HeroTab + "/soulPage"));
-		Assert.True(run.Click(HeroTab + "/soulPage/list/0/Button"));
+		Assert.True(run.Click(HeroTab + "/soulPage/list/1/Button"));
 		Assert.True(run.UntilShown("msgLabel  label \"The hero bag is full.\"", 2));
-		Assert.True(run.Click(HeroTab + "/soulPage/list/0/Button"));
+		Assert.True(run.Click(HeroTab + "/soulPage/list/1/Button"));
 		Assert.True(run.UntilShown("ReceiveItemUI/item/card_item/Hero/Label  label \"Shi Hu\"", 2));
 		Assert.Equal(4, run.Server.Requests.Last(r => r.Cmd == "hefc").Params.GetInt("id"));
 		Assert.Equal(0, GlobalData.userBagList.Find(b => b.id == 2).num);
@@ -176,12 +178,12 @@ public class HeroTests
 			+ " {\"item_id\": 26, \"newhero\": {\"id\": 7, \"hero_id\": 5, \"level\": 1}}]"));
 		Assert.True(run.Click("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_2"));
 		string bag = run.Screen(Items);
-		Assert.Contains("list/0/1/Label  label \"Gold Pouch\"", bag);
-		Assert.Contains("list/0/3/Label  label \"Lucky Charm\"", bag);
+		Assert.Contains("list/1/1/Label  label \"Gold Pouch\"", bag);
+		Assert.Contains("list/1/3/Label  label \"Lucky Charm\"", bag);
 		Assert.DoesNotContain("Shi Hu Soul", bag);
 		Assert.DoesNotContain("bottomPage/use", bag);
 
-		Assert.True(run.Click(Items + "/scroll/list/0/1"));
+		Assert.True(run.Click(Items + "/scroll/list/1/1"));
 		Assert.Contains("bottomPage/info  label \"Gives gold.\"", run.Screen(Items));
 		Assert.True(run.Click(Items + "/bottomPage/use"));
 		Assert.True(run.UntilShown("msgLabel  label \"Got 20 gold.\"", 2));
@@ -189,7 +191,7 @@ public class HeroTests
 		Assert.Equal(120, GlobalData.userInfo.gold_count);
 		Assert.Equal(1, GlobalData.userBagList.Find(b => b.id == 1).num);
 
-		Assert.True(run.Click(Items + "/scroll/list/0/3"));
+		Assert.True(run.Click(Items + "/scroll/list/1/3"));
 		Assert.True(run.Click(Items + "/bottomPage/use"));
 		Assert.True(run.UntilShown("ReceiveItemUI/item/card_item/Hero/Label  label \"Yun Xia\"", 2));
 		Assert.NotNull(GlobalData.UserHeroList.Find(h => h.id == 7));
@@ -205,10 +207,10 @@ public class HeroTests
 	{
 		using GameRun run = Start(Replies(",\"use_item\": {\"sync_error\": 2}"));
 		Assert.True(run.Click("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_2"));
-		Assert.True(run.Click(Items + "/scroll/list/0/2"));
+		Assert.True(run.Click(Items + "/scroll/list/1/2"));
 		Assert.Contains("bottomPage/info  label \"Kept for battles.\"", run.Screen(Items));
 		Assert.DoesNotContain("bottomPage/use", run.Screen(Items));
-		Assert.True(run.Click(Items + "/scroll/list/0/1"));
+		Assert.True(run.Click(Items + "/scroll/list/1/1"));
 		Assert.True(run.Click(Items + "/bottomPage/use"));
 		Assert.True(run.UntilShown("msgLabel  label \"You have no such item.\"", 2));
 		Assert.Equal(0, GlobalData.userBagList.Find(b => b.id == 1).num);
@@ -257,7 +259,7 @@ public class HeroTests
 		Assert.False(Player.Find("Camera/Panel_contents/HeroBagPage")?.activeSelf == true);
 	}
 
-	const string Equips = Bag + "/equipRegion";
+	const string Equips = Bag + "/Centre/box/equips";
 
 	[Fact]
 	public void J20_equipment_bag_sells_a_four_star_weapon_after_asking()
@@ -265,8 +267,8 @@ public class HeroTests
 		using GameRun run = Start(Replies(",\"sell\": {\"sell_ids\": {\"$int[]\": [12]}, \"silver\": 330, \"cursilver\": 5330}"));
 		Assert.True(run.Click("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_2"));
 		Assert.True(run.Click(Bag + "/tabs/equip"));
-		Assert.Contains("bagPage/star4/select", run.Screen(Equips));
-		Assert.True(run.Click(Equips + "/bagPage/list/0/1"));
+		Assert.Contains("equipbagpage/star4/select", run.Screen(Equips));
+		Assert.True(run.Click(Equips + "/equipbagpage/drag/scrollview/uigrid/1/1"));
 		Assert.True(run.Click(Equips + "/bottomRegion/sell"));
 		Assert.Contains("message  label \"Sell the chosen equipment?\"", Tip(run));
 		Assert.False(run.Sent("sell"));
@@ -276,9 +278,9 @@ public class HeroTests
 		Assert.Equal(1, sell.Params.GetInt("type"));
 		Assert.Equal(new[] { 12 }, sell.Params.GetIntArray("sell_ids"));
 		Assert.Equal(5330, GlobalData.userInfo.silver_count);
-		Assert.Contains("bagPage/star4/disable", run.Screen(Equips));
+		Assert.Contains("equipbagpage/star4/disable", run.Screen(Equips));
 		Assert.True(run.Click(Equips + "/switch"));
-		Assert.Contains("list/0/1/Label  label \"Leather Armour\"", run.Screen(Equips));
+		Assert.Contains("uigrid/1/1/Label  label \"Leather Armour\"", run.Screen(Equips));
 	}
 
 	[Fact]
@@ -290,9 +292,9 @@ public class HeroTests
 		const string LineUp = "Camera/Panel_contents/HeroLineUpUI";
 		Assert.True(run.Click("Camera/Panel_contents/MainPage/Contents/LineUp/LineUpHeros/UIGrid/hero_1/info_button"));
 		Assert.True(run.Click(LineUp + "/weapon/empty"));
-		Assert.Contains("list/0/1/Label  label \"Steel Blade\"", run.Screen(Equips));
-		Assert.True(run.Click(Equips + "/bagPage/list/0/1"));
-		Assert.True(run.Click(Equips + "/addEquipBottomRegion/add"));
+		Assert.Contains("uigrid/1/1/Label  label \"Steel Blade\"", run.Screen(Equips));
+		Assert.True(run.Click(Equips + "/equipbagpage/drag/scrollview/uigrid/1/1"));
+		Assert.True(run.Click(Equips + "/equipbagpage/addEquipBottomRegion/Button_add"));
 		Assert.True(run.UntilShown("HeroLineUpUI/12/not_empty/skill_nam  label \"Steel Blade\"", 2));
 		GameServer.Server.Request wear = run.Server.Requests.Single(r => r.Cmd == "updateequip");
 		Assert.Equal((1, 1, 0, 12, 0), (wear.Params.GetInt("uh_id"), wear.Params.GetInt("curlu"), wear.Params.GetInt("equip_type"), wear.Params.GetInt("id_1"), wear.Params.GetInt("id_2")));
@@ -315,14 +317,14 @@ public class HeroTests
 			+ ",\"hefc\": {\"newf\": {\"id\": 5, \"item_id\": 5, \"num\": 0}, \"newt\": {\"id\": 15, \"equipment_id\": 1, \"level\": 1}}"));
 		Assert.True(run.Click("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_2"));
 		Assert.True(run.Click(Bag + "/tabs/equip"));
-		Assert.True(run.Click(Equips + "/bagPage/list/0/1"));
+		Assert.True(run.Click(Equips + "/equipbagpage/drag/scrollview/uigrid/1/1"));
 		Assert.True(run.Click(Equips + "/bottomRegion/detail"));
 		Assert.Contains("labels  label \"Steel Blade\"", run.Screen("Camera/Panel_contents/EquipUI2"));
 		Assert.True(run.Click("Camera/Panel_contents/EquipUI2/buttons[1]"));
 		Assert.True(run.Click("Camera/Panel_contents/IntensifyByItem/box/Button_2"));
-		Assert.Contains("list/0/1/Label  label \"Iron Sword\"", run.Screen(Equips));
+		Assert.Contains("uigrid/1/1/Label  label \"Iron Sword\"", run.Screen(Equips));
 		Assert.DoesNotContain("Steel Blade", run.Screen(Equips));
-		Assert.True(run.Click(Equips + "/bagPage/list/0/1"));
+		Assert.True(run.Click(Equips + "/equipbagpage/drag/scrollview/uigrid/1/1"));
 		Assert.True(run.Click(Equips + "/intensifyBottomRegion/intensify"));
 		Assert.True(run.UntilShown("EquipmentUpgradeResult/box/EquipInfo/name/name_2  label \"Steel Blade\"", 2));
 		GameServer.Server.Request up = run.Server.Requests.Single(r => r.Cmd == "intensifyequip");
@@ -337,7 +339,7 @@ public class HeroTests
 		Assert.True(run.Click("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_2"));
 		Assert.True(run.Click(Equips + "/soulTab"));
 		Assert.Contains("collect/count/Label  label \"10/10\"", run.Screen(Equips + "/soulPage"));
-		Assert.True(run.Click(Equips + "/soulPage/list/0/Button"));
+		Assert.True(run.Click(Equips + "/soulPage/list/1/Button"));
 		Assert.True(run.UntilShown("ReceiveItemUI/item/card_item/Equip/Label  label \"Iron Sword\"", 2));
 		Assert.Equal(5, run.Server.Requests.Single(r => r.Cmd == "hefc").Params.GetInt("id"));
 		Assert.NotNull(GlobalData.userEquipmentList.Find(e => e.id == 15));
@@ -346,7 +348,7 @@ public class HeroTests
 	// The path of the skill name in the skill tab's list that shows the icon.
 	static string SkillName(string icon)
 	{
-		const string Names = Bag + "/skillRegion/scroll/names";
+		const string Names = Bag + "/Centre/box/skills/scroll/names";
 		for (int i = 0; i < Player.Find(Names).transform.childCount; i++)
 			if (Player.Print(Names + "/name(Clone)" + (i > 0 ? "[" + i + "]" : "")).Contains("sprite \"" + icon + "\""))
 				return Names + "/name(Clone)" + (i > 0 ? "[" + i + "]" : "");
@@ -357,27 +359,27 @@ public class HeroTests
 	public void J23_fire_Lv2_passes_from_a_bag_hero_to_a_lineup_hero_for_silver()
 	{
 		using GameRun run = Start(Replies(",\"inherit\": {\"del_id\": 3, \"hero_2\": {\"id\": 2, \"hero_id\": 2, \"level\": 1, \"type\": 1, \"battle_order_1\": 2, \"wx_skill_id\": 2}}"));
-		const string Skills = Bag + "/skillRegion", Page = "Camera/Panel_contents/InheritPage";
+		const string Skills = Bag + "/Centre/box/skills", Page = "Camera/Panel_contents/InheritPage";
 		Assert.True(run.Click("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_2"));
 		Assert.True(run.Click(Bag + "/tabs/skill"));
 		Assert.True(run.Click(SkillName("wx_skill_1")));
-		Assert.Contains("heroes/0/2/Label  label \"Mei Ling\"", run.Screen(Skills));
+		Assert.Contains("uigrid/1/2/Label  label \"Mei Ling\"", run.Screen(Skills));
 		Assert.True(run.Click(Skills + "/level"));
 		Assert.Contains("GradeButtom/3/disable", run.Screen(Skills + "/selectLevel"));
 		Assert.True(run.Click(Skills + "/selectLevel/GradeButtom/1"));
-		Assert.Contains("heroes/0/1/Label  label \"Zhao Feng\"", run.Screen(Skills));
-		Assert.DoesNotContain("Mei Ling", run.Screen(Skills + "/heroes"));
-		Assert.True(run.Click(Skills + "/heroes/0/1"));
+		Assert.Contains("uigrid/1/1/Label  label \"Zhao Feng\"", run.Screen(Skills));
+		Assert.DoesNotContain("Mei Ling", run.Screen(Skills + "/heroregion/box/uigrid"));
+		Assert.True(run.Click(Skills + "/heroregion/box/uigrid/1/1"));
 		Assert.True(run.Click(Skills + "/inherit"));
 		Assert.Contains("Card_1/Card/nature/skill_label/Label_3  label \"Lv.1\"", run.Screen(Page));
 		Assert.True(run.Click(Page + "/start"));
 		Assert.True(run.UntilShown("msgLabel  label \"These heroes can not pass on a skill.\"", 1));
 
 		Assert.True(run.Click(Page + "/Card_2"));
-		Assert.Contains("heroes/0/1/Label  label \"Mei Ling\"", run.Screen(Skills));
-		Assert.DoesNotContain("Zhao Feng", run.Screen(Skills + "/heroes"));
-		Assert.True(run.Click(Skills + "/heroes/0/1"));
-		Assert.True(run.Click(Skills + "/addInheritHeroPlugins/add"));
+		Assert.Contains("uigrid/1/1/Label  label \"Mei Ling\"", run.Screen(Skills));
+		Assert.DoesNotContain("Zhao Feng", run.Screen(Skills + "/heroregion/box/uigrid"));
+		Assert.True(run.Click(Skills + "/heroregion/box/uigrid/1/1"));
+		Assert.True(run.Click(Skills + "/addInheritHeroHead/Button_add"));
 		Assert.Contains("labels  label \"1500\"", run.Screen(Page));
 		Assert.True(run.Click(Page + "/start"));
 		Assert.Equal(3500, GlobalData.userInfo.silver_count);
@@ -407,9 +409,9 @@ public class HeroTests
 		Assert.DoesNotContain("slots/2/item", run.Screen(Smelt));
 
 		Assert.True(run.Click(Smelt + "/slots/2"));
-		Assert.Contains("bagPage/star3/disable", run.Screen(HeroTab));
-		Assert.True(run.Click(HeroTab + "/bagPage/list/0/1"));
-		Assert.True(run.Click(HeroTab + "/addHeroBottomRegion/add"));
+		Assert.Contains("herobagpage/star3/disable", run.Screen(HeroTab));
+		Assert.True(run.Click(HeroList + "1/1"));
+		Assert.True(run.Click(HeroTab + "/herobagpage/addHeroBottomRegion/Button_add"));
 		Assert.Contains("slots/2/item/name  label \"Shi Hu\"", run.Screen(Smelt));
 
 		Assert.True(run.Click(Smelt + "/begin"));
@@ -441,8 +443,8 @@ public class HeroTests
 		Assert.True(run.UntilShown("msgLabel  label \"Choose a hero first.\"", 1));
 
 		Assert.True(run.Click(Page + "/hero"));
-		Assert.True(run.Click(HeroTab + "/bagPage/list/0/1"));
-		Assert.True(run.Click(HeroTab + "/addHeroBottomRegion/add"));
+		Assert.True(run.Click(TopRow(HeroList) + "1"));
+		Assert.True(run.Click(HeroTab + "/herobagpage/addHeroBottomRegion/Button_add"));
 		Assert.True(run.UntilShown(Page + "/f1/normal/numb_1  label \"1\"", 2));
 		Assert.Contains("hero/icon/goods/name  label \"Shi Hu\"", run.Screen(Page));
 		Assert.True(run.Click(Page + "/f1"));
@@ -450,8 +452,8 @@ public class HeroTests
 		Assert.Equal(1, raid.Params.GetInt("frag_id")); // material 7 is a building's first upgrade item
 
 		Assert.True(run.Click(Page + "/gem"));
-		Assert.Contains("list/0/1/Label  label \"Gold Stone\"", run.Screen(Items));
-		Assert.True(run.Click(Items + "/scroll/list/0/1"));
+		Assert.Contains("list/1/1/Label  label \"Gold Stone\"", run.Screen(Items));
+		Assert.True(run.Click(Items + "/scroll/list/1/1"));
 		Assert.True(run.Click(Items + "/bottomPage/use"));
 		Assert.True(run.UntilShown(Page + "/gem/name  label \"Gold Stone\"", 2));
 		Assert.True(run.Click(Page + "/change"));
@@ -478,8 +480,8 @@ public class HeroTests
 		foreach (string slot in new[] { "main", "s1", "s2", "s3", "s4" })
 		{
 			Assert.True(run.Click(Page + "/" + slot));
-			Assert.True(run.Click(HeroTab + "/bagPage/list/0/1"));
-			Assert.True(run.Click(HeroTab + "/addHeroBottomRegion/add"));
+			Assert.True(run.Click(TopRow(HeroList) + "1"));
+			Assert.True(run.Click(HeroTab + "/herobagpage/addHeroBottomRegion/Button_add"));
 			Assert.Contains(slot + "/icon/icon  sprite \"hero_4\"", run.Screen(Page));
 			if (slot == "main")
 			{

@@ -166,12 +166,12 @@ public class HubTests
 		Assert.True(run.UntilShown("mUIResetWrapContent/1/Label_name1  label \"Zhangfei\"", 2));
 		string list = run.Screen(Friends.TrimEnd('/'));
 		Assert.Contains("Button_searchfriend/Label_renshunumber  label \"2/20\"", list);
-		Assert.Contains("mUIResetWrapContent/0/Label_num1  label \"400\"", list);
-		Assert.Contains("mUIResetWrapContent/0/Button_yingjiu/Label_qiequ  label \"Steal\"", list);
+		Assert.Contains("mUIResetWrapContent/2/Label_num1  label \"400\"", list);
+		Assert.Contains("mUIResetWrapContent/2/Button_yingjiu/Label_qiequ  label \"Steal\"", list);
 		Assert.Contains("mUIResetWrapContent/1/Button_yingjiu/Label_qiequ  label \"Nothing to steal\"", list);
 		Assert.Equal(2, GlobalData.friendsCount);
 
-		Assert.True(run.Click(Friends + "mUIResetWrapContent/0/Button_yingjiu"));
+		Assert.True(run.Click(Friends + "mUIResetWrapContent/2/Button_yingjiu"));
 		Assert.True(run.Until(() => Player.Find(Friends + "fanpai").activeSelf, 2));
 		Assert.Equal(2, run.Server.Requests.Last(r => r.Cmd == "stealfriend").Params.GetInt("uid"));
 		Assert.Equal(5120, GlobalData.userInfo.silver_count);
@@ -208,8 +208,8 @@ public class HubTests
 		Assert.Equal(4, run.Server.Requests.Last(r => r.Cmd == "addfriend").Params.GetInt("uid"));
 
 		Assert.True(run.Click("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_5"));
-		Assert.True(run.UntilShown("mUIResetWrapContent/0/Button_yingjiu/Label_qiequ  label \"Steal\"", 2));
-		Assert.True(run.Click(Friends + "mUIResetWrapContent/0/Button_yingjiu"));
+		Assert.True(run.UntilShown("mUIResetWrapContent/2/Button_yingjiu/Label_qiequ  label \"Steal\"", 2));
+		Assert.True(run.Click(Friends + "mUIResetWrapContent/2/Button_yingjiu"));
 		Assert.True(Shown(run, "No steals left today."));
 		Assert.False(Player.Find(Friends + "fanpai").activeSelf);
 		Assert.Equal(5000, GlobalData.userInfo.silver_count);
@@ -231,30 +231,30 @@ public class HubTests
 		Assert.True(Player.Find(Chat.TrimEnd('/')).activeSelf);
 		Assert.True(run.Click(Msg + "buttons"));
 		string battle = run.Screen(Msg + "battleLogItemParent");
-		Assert.Contains("0/label  label \"Machao attacked your city and lost.\"", battle);
-		Assert.Contains("0/silver/number  label \"300\"", battle);
+		Assert.Contains("2/label  label \"Machao attacked your city and lost.\"", battle);
+		Assert.Contains("2/silver/number  label \"300\"", battle);
 		Assert.Contains("1/silver/number  label \"-200\"", battle);
 		Assert.False(Player.Find(Chat.TrimEnd('/')).activeSelf);
 
-		Assert.True(run.Click(Msg + "battleLogItemParent/0/succeed/Button"));
+		Assert.True(run.Click(Msg + "battleLogItemParent/2/succeed/Button"));
 		Assert.Contains("box/silver/Label  label \"300\"", run.Screen(Msg + "spoilsPage"));
 		Assert.True(run.Click(Msg + "buttons[4]"));
-		Assert.True(run.UntilShown("0/succeed/Button/Label  label \"Claimed\"", 2));
+		Assert.True(run.UntilShown("2/succeed/Button/Label  label \"Claimed\"", 2));
 		Assert.Equal(1, run.Server.Requests.Last(r => r.Cmd == "putintobag").Params.GetInt("um_id"));
 		Assert.Equal(5300, GlobalData.userInfo.silver_count);
 		Assert.Equal(4, GlobalData.userBagList.First(b => b.id == 1).num);
 
 		Assert.True(run.Click(Msg + "buttons[1]"));
 		Assert.Contains("content/Label  label \"Zhaoyun wants to be your friend.\"", run.Screen(Msg + "friendLogItemParent"));
-		Assert.True(run.Click(Msg + "friendLogItemParent/0/buttons/Button_jieshou"));
-		Assert.True(run.UntilShown("0/buttons/label  label \"Answered.\"", 2));
+		Assert.True(run.Click(Msg + "friendLogItemParent/1/buttons/Button_jieshou"));
+		Assert.True(run.UntilShown("1/buttons/label  label \"Answered.\"", 2));
 		GameServer.Server.Request answer = run.Server.Requests.Last(r => r.Cmd == "feedbackfriend");
 		Assert.Equal(5, answer.Params.GetInt("uid"));
 		Assert.Equal(1, answer.Params.GetInt("agree"));
 
 		Assert.True(run.Click(Msg + "buttons[2]"));
 		Assert.Contains("content/Label  label \"A reward for you: 500 silver.\"", run.Screen(Msg + "systemLogItemParent"));
-		Assert.True(run.Click(Msg + "systemLogItemParent/0/Button_jujue"));
+		Assert.True(run.Click(Msg + "systemLogItemParent/1/Button_jujue"));
 		Assert.True(run.UntilShown("Button_jujue/Label_tianjiahaoyou  label \"Claimed\"", 2));
 		Assert.Equal(3, run.Server.Requests.Last(r => r.Cmd == "putintobag").Params.GetInt("um_id"));
 	}
@@ -268,9 +268,9 @@ public class HubTests
 		Assert.True(run.Until(() => GlobalData.userMsgList.Count == 4, 2));
 		Assert.True(run.Click(Msg + "buttons"));
 		Assert.NotNull(Player.Find(Msg + "battleLogItemParent/1"));
-		Assert.Contains("0/succeed/Button/disable", run.Screen(Msg + "battleLogItemParent"));
+		Assert.Contains("2/succeed/Button/disable", run.Screen(Msg + "battleLogItemParent"));
 		Assert.True(run.Click(Msg + "BattleLogCb"));
-		Assert.Null(Player.Find(Msg + "battleLogItemParent/0"));
+		Assert.Null(Player.Find(Msg + "battleLogItemParent/2"));
 		Assert.True(run.Click(Msg + "buttons[6]"));
 		Assert.True(Shown(run, "Gift claimed."));
 		Assert.Equal(0, run.Server.Requests.Last(r => r.Cmd == "processing").Params.GetInt("type"));
@@ -278,7 +278,7 @@ public class HubTests
 		Assert.Equal(5200, GlobalData.userInfo.silver_count);
 
 		Assert.True(run.Click(Msg + "buttons[1]"));
-		Assert.True(run.Click(Msg + "friendLogItemParent/0/buttons/Button_jujue"));
+		Assert.True(run.Click(Msg + "friendLogItemParent/1/buttons/Button_jujue"));
 		Assert.True(Shown(run, "Your friend list is full."));
 		Assert.Equal(0, run.Server.Requests.Last(r => r.Cmd == "feedbackfriend").Params.GetInt("agree"));
 		Assert.Equal(0, GlobalData.userMsgList.First(m => m.id == 2).is_put_bag);

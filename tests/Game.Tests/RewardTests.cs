@@ -168,12 +168,12 @@ public class RewardTests
 		Assert.True(run.Click(Main + "buttons/12"));
 		Assert.True(run.Until(() => run.Sent("preferential_item"), 2));
 		Assert.True(run.Click(Shop + "tabs/0"));
-		Assert.True(run.UntilShown("Shop/tab_0/scrollview/uigrid/0/item_1/name  label \"War Drum\"", 2));
-		string row = run.Screen(Shop + "tab_0/scrollview/uigrid/0");
+		Assert.True(run.UntilShown("Shop/tab_0/scrollview/uigrid/1/item_1/name  label \"War Drum\"", 2));
+		string row = run.Screen(Shop + "tab_0/scrollview/uigrid/1");
 		Assert.Contains("discount/ProgressBar  slider 0.24", row);
 		Assert.Contains("discount/discount_1  sprite \"discount_9\"", row);
 		Assert.Contains("time  label \"2030-12-31\"", row);
-		Assert.True(run.Click(Shop + "tab_0/scrollview/uigrid/0/Button"));
+		Assert.True(run.Click(Shop + "tab_0/scrollview/uigrid/1/Button"));
 		Assert.Contains("mItemName  label \"War Drum\"", run.Screen(Buy + "mItemName"));
 		Assert.True(run.Click(Buy + "mBtnChangeNum[1]"));
 		Assert.Contains("mPrice  label \"10\"", run.Screen(Buy + "mPrice"));
@@ -186,7 +186,7 @@ public class RewardTests
 
 		Assert.True(run.Click(Shop + "tabs/1"));
 		Assert.Contains("buy_time  label \"Bought today: 0/3\"", run.Screen(Shop + "tab_1"));
-		Assert.True(run.Click(Shop + "tab_1/scrollview/uigrid/0/Button"));
+		Assert.True(run.Click(Shop + "tab_1/scrollview/uigrid/1/Button"));
 		Assert.True(run.Type(Buy + "mInput", "9"));
 		Assert.True(run.Click(Buy + "mBtnOK"));
 		Assert.True(run.UntilShown("buy_time  label \"Bought today: 3/3\"", 2));
@@ -202,8 +202,8 @@ public class RewardTests
 		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Offers + ",\"buy_item\": {\"sync_error\": 2}"));
 		Assert.True(run.Click(Main + "buttons/12"));
 		Assert.True(run.Click(Shop + "tabs/0"));
-		Assert.True(run.UntilShown("Shop/tab_0/scrollview/uigrid/0", 2));
-		Assert.True(run.Click(Shop + "tab_0/scrollview/uigrid/0/Button"));
+		Assert.True(run.UntilShown("Shop/tab_0/scrollview/uigrid/1", 2));
+		Assert.True(run.Click(Shop + "tab_0/scrollview/uigrid/1/Button"));
 		Assert.True(run.Type(Buy + "mInput", "x"));
 		Assert.True(run.Click(Buy + "mBtnOK"));
 		Assert.Contains("message  label \"Please enter a number.\"", run.Screen("SmallUI"));
