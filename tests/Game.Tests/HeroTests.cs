@@ -142,7 +142,7 @@ public class HeroTests
 		using GameRun run = Start(Replies(",\"intensifyhero\": {}, \"hefc\": [{\"sync_error\": 4}, {\"newf\": {\"id\": 2, \"item_id\": 4, \"num\": 0}, \"newt\": {\"id\": 8, \"hero_id\": 4, \"level\": 1}}]"));
 		// Zhao Feng (Lv.1) takes in Mei Ling: her 300 exp (3_1) for 150 silver, short of the 600 of Lv.2.
 		Assert.True(run.Click("Camera/Panel_contents/MainPage/Contents/LineUp/LineUpHeros/UIGrid/hero_2/info_button"));
-		Assert.True(run.Click("Camera/Panel_contents/HeroLineUpUI/intensify"));
+		Assert.True(run.Click("Camera/Panel_contents/HeroLineUpUI/Contents/Centre/Child/Skill-equ/Button_upgrade"));
 		Assert.True(run.Click("Camera/Panel_contents/IntensifyByItem/box/Button_2"));
 		Assert.True(run.Click(HeroList + "1/1"));
 		Assert.Contains("intensifybottomRegion/silver  label \"150\"", run.Screen(HeroTab));
@@ -291,20 +291,20 @@ public class HeroTests
 			+ " {\"hero\": {\"id\": 2, \"hero_id\": 2, \"level\": 1, \"type\": 1, \"battle_order_1\": 2}, \"equips\": [{\"id\": 13, \"equipment_id\": 2, \"level\": 1}]}]"));
 		const string LineUp = "Camera/Panel_contents/HeroLineUpUI";
 		Assert.True(run.Click("Camera/Panel_contents/MainPage/Contents/LineUp/LineUpHeros/UIGrid/hero_1/info_button"));
-		Assert.True(run.Click(LineUp + "/weapon/empty"));
+		Assert.True(run.Click(LineUp + "/Contents/Centre/Child/Skill-equ/equ/equ_1/empty"));
 		Assert.Contains("uigrid/1/1/Label  label \"Steel Blade\"", run.Screen(Equips));
 		Assert.True(run.Click(Equips + "/equipbagpage/drag/scrollview/uigrid/1/1"));
 		Assert.True(run.Click(Equips + "/equipbagpage/addEquipBottomRegion/Button_add"));
-		Assert.True(run.UntilShown("HeroLineUpUI/12/not_empty/skill_nam  label \"Steel Blade\"", 2));
+		Assert.True(run.UntilShown("equ/12/not_empty/skill_nam  label \"Steel Blade\"", 2));
 		GameServer.Server.Request wear = run.Server.Requests.Single(r => r.Cmd == "updateequip");
 		Assert.Equal((1, 1, 0, 12, 0), (wear.Params.GetInt("uh_id"), wear.Params.GetInt("curlu"), wear.Params.GetInt("equip_type"), wear.Params.GetInt("id_1"), wear.Params.GetInt("id_2")));
 		Assert.Equal(12, GlobalData.UserHeroList.Find(h => h.id == 1).equitment_1);
 
 		Assert.True(run.Click(LineUp + "/2/info_button"));
-		Assert.True(run.Click(LineUp + "/13/not_empty"));
+		Assert.True(run.Click(LineUp + "/Contents/Centre/Child/Skill-equ/equ/13/not_empty"));
 		Assert.Contains("labels[3]  label \"Lv 1\"", run.Screen("Camera/Panel_contents/EquipUI"));
 		Assert.True(run.Click("Camera/Panel_contents/EquipUI/buttons[2]"));
-		Assert.True(run.UntilShown("HeroLineUpUI/13/empty", 2));
+		Assert.True(run.UntilShown("equ/13/empty", 2));
 		GameServer.Server.Request off = run.Server.Requests.Last(r => r.Cmd == "updateequip");
 		Assert.Equal((2, 1, 0, 13), (off.Params.GetInt("uh_id"), off.Params.GetInt("equip_type"), off.Params.GetInt("id_1"), off.Params.GetInt("id_2")));
 		Assert.Equal(0, GlobalData.userEquipmentList.Find(e => e.id == 13).hero_id);
