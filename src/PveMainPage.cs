@@ -97,8 +97,9 @@ public class PveMainPage : BaseUI
     }
 
     /// <summary>
-    /// One entry per chapter under Heros/heros/scrollview/uigrid, named by chapter id and showing
-    /// the chapter's first section; chapters past the player's furthest are locked.
+    /// One entry per chapter under Heros/heros/scrollview/uigrid, named by its place from 0 (chapter
+    /// id - 1, as the tutorials' paths name them) and showing the chapter's first section; chapters
+    /// past the player's furthest are locked.
     /// </summary>
     public override void Initialize()
     {
@@ -116,10 +117,10 @@ public class PveMainPage : BaseUI
         for (int i = 0; i < heads.Count; i++)
         {
             int id = heads[i].pve_principal_id;
-            Transform itemTrans = grid.Find(id.ToString());
+            Transform itemTrans = grid.Find(i.ToString());
             GameObject item = itemTrans != null ? itemTrans.gameObject : Instantiate(Resources.Load("Prefabs/UI/item/pve_chapter_item")) as GameObject;
             SetHeadState(heads, grid, item, i, id <= GlobalData.userInfo.max_pve_principal_id);
-            item.name = id.ToString();
+            item.name = i.ToString();
             item.transform.localPosition = new Vector3(0, -150 * i, 0);
             UIEventListener.Get(item).onClick = OnChapterAction;
         }
@@ -130,7 +131,7 @@ public class PveMainPage : BaseUI
     /// </summary>
     private void OnChapterAction(GameObject sender)
     {
-        int id = int.Parse(sender.name);
+        int id = int.Parse(sender.name) + 1;
         List<PvePlot> plots = GetPveList[id - 1].mPvePlot;
         int index = 0;
         for (int i = 0; i < plots.Count; i++)

@@ -147,7 +147,7 @@ public class BattleTests
 			+ " \"userhero\": {\"id\": {\"$int[]\": [1]}, \"user_id\": {\"$int[]\": [1]}, \"hero_id\": {\"$int[]\": [1]}, \"level\": {\"$int[]\": [3]}, \"type\": {\"$int[]\": [1]}, \"battle_order_1\": {\"$int[]\": [1]}}},"
 			+ "\"Battle\": [" + Battle(0) + ", " + Battle(1, ", \"DefendIndex\": 0, \"defend_potency_end\": 300, \"remain_attack_count\": 2") + "]"));
 		Assert.True(run.Click("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_4"));
-		Assert.True(run.Click("Camera/Panel_contents/PveUI/Heros/heros/scrollview/uigrid/1"));
+		Assert.True(run.Click("Camera/Panel_contents/PveUI/Heros/heros/scrollview/uigrid/0"));
 		string rows = run.Screen(Stages);
 		Assert.Contains("0/title/Label_2  label \"Stage 1-1-1\"", rows);
 		Assert.Contains("0/award/award_1/Label  label \"100\"", rows);
@@ -420,7 +420,7 @@ public class BattleTests
 	static void OpenChapter(GameRun run)
 	{
 		Assert.True(run.Click("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_4"));
-		Assert.True(run.Click("Camera/Panel_contents/PveUI/Heros/heros/scrollview/uigrid/1"));
+		Assert.True(run.Click("Camera/Panel_contents/PveUI/Heros/heros/scrollview/uigrid/0"));
 	}
 
 	[Fact]
