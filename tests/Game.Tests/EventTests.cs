@@ -277,6 +277,85 @@ public class EventTests
 		Assert.Equal(0, GlobalData.userInfo.complete_tutorial);
 	}
 
+	const string Guide = "NewGuide/";
+	static string Ints(string key, params int[] v) => "\"" + key + "\": {\"$int[]\": [" + string.Join(", ", v) + "]}";
+	// A player at the start of the given tutorial (step 0): hero 1 in the line-up (hero 2 too from tutorial 3), the four recruit tiers,
+	// an Iron Sword in the bag, chapters 1-2 open; then more command entries.
+	static string Newbie(int tutorial, string commands = "", int level = 1) => GameRun.Replies(commands: ",\"load\": {\"userinfo\": {\"id\": 1, \"user_name\": \"player1\","
+		+ " \"level\": " + level + ", \"gold_count\": 100, \"silver_count\": 200000, \"wheat_count\": 50, \"shiqi_count\": 50, \"complete_tutorial\": " + tutorial + ", \"complete_step\": 0,"
+		+ " \"cur_line_up\": 1, \"max_pve_principal_id\": 2, \"max_pve_section_id\": 1}, \"friendsCount\": 0, \"index\": 0, \"userhero\": {" + Ints("id", 1, 2) + ", " + Ints("user_id", 1, 1)
+		+ ", " + Ints("hero_id", 1, 2) + ", " + Ints("level", 1, 1) + ", " + Ints("type", 1, tutorial >= 3 ? 1 : 0) + ", " + Ints("battle_order_1", 1, tutorial >= 3 ? 2 : 0) + "},"
+		+ " \"userhire\": {" + Ints("id", 1, 2, 3, 4) + ", " + Ints("grade", 1, 2, 3, 4) + ", " + Ints("is_active", 1, 0, 0, 0) + ", " + Ints("is_first", 0, 0, 0, 1) + "},"
+		+ " \"userequipment\": {" + Ints("id", 11) + ", " + Ints("equipment_id", 1) + ", " + Ints("level", 1) + ", " + Ints("hero_id", 0) + "}}" + commands);
+	static bool Says(GameRun run, string side, string text) => run.UntilShown(Guide + side + "/content  label \"" + text + "\"", 2);
+
+	[Fact]
+	public void J42_recruit_tutorial_hires_from_each_tier_through_the_highlighted_cards()
+	{
+		// Each tier's recruit opens the next one; the fourth gives a four-star hero.
+		using GameRun run = GameRun.ToMainScene(Newbie(1, ",\"hire2\": [" + string.Join(", ", new[] { 6, 3, 2, 4 }.Select((hero, i) => "{\"hire_result\": {\"id\": "
+			+ (4 + i) + ", \"user_id\": 1, \"hero_id\": " + hero + ", \"level\": 1}, \"silver_count\": " + (190000 - 30000 * i) + ", \"grade\": " + (i + 1) + ", \"isactive\": " + (i < 3 ? "true" : "false") + "}")) + "]"));
+		// The highlighted copies are the bottom menu's city button and the main page's recruit building.
+		Assert.True(run.Click(Guide + "depth/button_1"));
+		Assert.True(run.Click(Guide + "depth/5"));
+		Assert.True(Player.Find("Camera/Panel_contents/HireBuild/Centre/HirePage").activeInHierarchy);
+		Assert.True(Says(run, "left", "Let us recruit a hero."));
+		Assert.True(run.Click(Guide + "left/Button"));
+		Assert.True(run.Click(Guide + "left/Button"));
+		Assert.True(run.Click(Guide + "right/Button"));
+		for (int grade = 1; grade <= 4; grade++)
+		{
+			Assert.Contains(Guide + "depth/" + grade + "/Texture/cost", run.Screen(Guide + "depth"));
+			Assert.True(run.Click(Guide + "depth/" + grade));
+			Assert.True(run.Until(() => GlobalData.UserHeroList.Count == 2 + grade, 2));
+		}
+		Assert.Equal(new[] { 1, 2, 3, 4 }, run.Server.Requests.Where(r => r.Cmd == "hire2").Select(r => r.Params.GetInt("grade")));
+		// The four-star card's clip ends in the closing words; they take the card away and start the line-up tutorial.
+		Assert.Contains("highGradeCardEffect/Info/Label_1  label \"Shi Hu\"", run.Screen("UIManager"));
+		Assert.True(Says(run, "right", "A new hero joined you."));
+		Assert.True(run.Click(Guide + "right/Button"));
+		Assert.False(UIManager.Instance.highGradeCardEffect.activeSelf);
+		Assert.Equal(2, GlobalData.userInfo.complete_tutorial);
+		Assert.Contains(Guide + "depth/plus_button", run.Screen(Guide + "depth"));
+	}
+
+	[Fact]
+	public void J42_line_up_and_equipment_tutorials_add_a_hero_and_a_weapon()
+	{
+		using GameRun run = GameRun.ToMainScene(Newbie(2, ",\"uhs\": {\"heros\": [{\"id\": 2, \"user_id\": 1, \"hero_id\": 2, \"level\": 1, \"type\": 1, \"battle_order_1\": 2}]}"
+			+ ",\"updateequip\": {\"hero\": {\"id\": 2, \"user_id\": 1, \"hero_id\": 2, \"level\": 1, \"type\": 1, \"battle_order_1\": 2, \"equitment_1\": 11},"
+			+ " \"equips\": [{\"id\": 11, \"user_id\": 1, \"equipment_id\": 1, \"level\": 1, \"hero_id\": 2}]}"));
+		Assert.True(Says(run, "left", "Put the new hero in the line-up."));
+		Assert.True(run.Click(Guide + "depth/plus_button"));
+		Assert.Contains(Guide + "depth/1/Label  label \"Zhao Feng\"", run.Screen(Guide + "depth"));
+		Assert.True(run.Click(Guide + "depth/1"));
+		Assert.True(run.Click(Guide + "depth/Button_add"));
+		// The line-up's answer ends the tutorial; the equipment tutorial starts on the main page.
+		Assert.True(Says(run, "right", "Let us equip a hero."));
+		Assert.Equal(2, run.Server.Requests.Single(r => r.Cmd == "uhs").Params.GetInt("id_2"));
+		Assert.Equal(3, GlobalData.userInfo.complete_tutorial);
+		Assert.True(run.Click(Guide + "right/Button"));
+		Assert.True(run.Click(Guide + "left/Button"));
+		Assert.Contains(Guide + "depth/info_button/portrait  sprite \"hero_2\"", run.Screen(Guide + "depth"));
+		Assert.True(run.Click(Guide + "depth/info_button"));
+		// The line-up page's opening clip takes the tutorial on to the empty weapon place.
+		Assert.True(run.Until(() => Player.Find(Guide + "depth/empty") != null, 2));
+		Assert.True(run.Click(Guide + "depth/empty"));
+		Assert.Contains(Guide + "depth/1/Label  label \"Iron Sword\"", run.Screen(Guide + "depth"));
+		Assert.True(run.Click(Guide + "depth/1"));
+		Assert.True(run.Click(Guide + "depth/Button_add"));
+		Assert.True(Says(run, "right", "Choose a weapon."));
+		Assert.Equal(11, run.Server.Requests.Single(r => r.Cmd == "updateequip").Params.GetInt("id_1"));
+		Assert.True(run.Click(Guide + "right/Button"));
+		Assert.True(run.Click(Guide + "left/Button"));
+		Assert.True(run.Click(Guide + "depth/button_4"));
+		Assert.True(run.Click(Guide + "depth/1"));
+		Assert.True(Player.Find("Camera/Panel_contents/PveItemUI").activeSelf);
+		// The upgrade tutorial waits for level 3.
+		Assert.Equal(4, GlobalData.userInfo.complete_tutorial);
+		Assert.False(Player.Find(Guide + "block").activeSelf);
+	}
+
 	[Fact]
 	public void J43_test_battle_plays_to_the_end_and_replays()
 	{
