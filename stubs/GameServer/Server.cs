@@ -8,11 +8,12 @@
 //
 // Replies file:
 //   { "logins":   { "<user>@<zone>" or "<user>": REPLY or [REPLY, ...] },
-//     "commands": { "<cmd>": {...params...} or [{...}, ...] } }
+//     "commands": { "<cmd>@<user>" or "<cmd>": {...params...} or [{...}, ...] } }
 //   REPLY is {"error": "3^...;...", "code": 0} (a LOGIN_ERROR, the login server's way of answering:
 //   server list, register, password, tips...) or {"params": {...}} (a LOGIN with these parameters).
 //   A login looks up "<user>@<zone>" first, then "<user>"; a user with neither gets the error "11"
-//   (not registered). A list is served in turn and its last entry repeats: for logins counted on each
+//   (not registered). A command looks up "<cmd>@<user>" (the user logged in on that connection) first,
+//   then "<cmd>". A list is served in turn and its last entry repeats: for logins counted on each
 //   connection, for commands across the server. An extension request gets its command's params with
 //   the request's eventindex echoed; a command with no entry gets sync_error 1. A login or command
 //   reply (and a push) without sync_error gets sync_error 0. Every "{data}" in the file becomes the
@@ -46,6 +47,7 @@ namespace GameServer
 			public TcpClient Tcp;
 			public StreamWriter Out;
 			public Dictionary<string, int> LoginTurns = new Dictionary<string, int>();
+			public string User;
 		}
 
 		TcpListener listener;
@@ -174,6 +176,7 @@ namespace GameServer
 			}
 			SFSObject data = reply.TryGetProperty("params", out JsonElement p) ? SFSJson.ReadObject(p) : new SFSObject();
 			if (!data.ContainsKey("sync_error")) data.PutInt("sync_error", 0);
+			c.User = r.Cmd;
 			Send(c, Line("login", w => WriteParams(w, data)));
 		}
 
@@ -181,7 +184,8 @@ namespace GameServer
 		{
 			SFSObject data = null;
 			lock (commandTurns)
-				if (Pick("commands", r.Cmd, commandTurns, out JsonElement reply)) data = SFSJson.ReadObject(reply);
+				if (Pick("commands", r.Cmd + "@" + c.User, commandTurns, out JsonElement reply) || Pick("commands", r.Cmd, commandTurns, out reply))
+					data = SFSJson.ReadObject(reply);
 			if (data == null) { data = new SFSObject(); data.PutInt("sync_error", 1); }
 			else if (!data.ContainsKey("sync_error")) data.PutInt("sync_error", 0);
 			if (r.Params.ContainsKey("eventindex")) data.PutInt("eventindex", r.Params.GetInt("eventindex"));
