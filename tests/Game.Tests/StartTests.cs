@@ -54,7 +54,7 @@ public class StartTests
 		Assert.NotEqual(table, cached);
 		Assert.Equal(table, ResUpdate.DecryptDES(cached, "KEY_HERE"));
 		Assert.Equal(20, GlobalData.LevelList.Count);
-		Assert.Equal(10, GlobalData.csvTable.Count);
+		Assert.Equal(11, GlobalData.csvTable.Count);
 		Assert.True(Player.Find("Login/SelectServer").activeSelf);
 		Assert.False(Player.Find("Login/Loading").activeSelf);
 	}
