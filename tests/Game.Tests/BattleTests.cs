@@ -337,14 +337,14 @@ public class BattleTests
 		Assert.True(run.UntilShown("msgLabel  label \"At least one skill must stay unlocked.\"", 1));
 		Assert.Equal(2, run.Server.Requests.Count(r => r.Cmd == "lock_unlock_sz_skill"));
 
-		Assert.True(run.Click(Skills + "/change"));
+		Assert.True(run.Click(Skills + "/Centre/requirement/Button_skillchange"));
 		Assert.Equal(4000, GlobalData.userInfo.silver_count);
 		Assert.True(run.UntilShown("szSkillChange/new  sprite \"sz_skill_3\"", 3));
 		Assert.Contains("szSkillChange/old  sprite \"sz_skill_2\"", run.Screen(Skills));
 		Assert.True(run.Until(() => !Player.Find(Skills + "/szSkillChange").activeSelf, 2));
 		Assert.Contains("skill_2/skill_name/Label  label \"Element\"", run.Screen(Skills));
 		Assert.DoesNotContain("lock_small", run.Screen(Skills));
-		Assert.True(run.Click(Skills + "/change"));   // the seal is spent
+		Assert.True(run.Click(Skills + "/Centre/requirement/Button_skillchange"));   // the seal is spent
 		Assert.True(run.UntilShown("msgLabel  label \"Not enough items to switch skills.\"", 1));
 		Assert.Equal(4000, GlobalData.userInfo.silver_count);
 
@@ -363,16 +363,16 @@ public class BattleTests
 		OpenEstate(run);
 		Assert.True(run.Click(Tiles + "uitable/build_qinglong/1"));
 		Assert.True(run.Click(Detail + "/basicInfo/chipInfo/uigrid/d2"));
-		Assert.True(run.UntilShown("RobFragsPage/uigrid/0/title/name  label \"Wolf\"", 3));
+		Assert.True(run.UntilShown("scrollview/uigrid/0/title/name  label \"Wolf\"", 3));
 		GameServer.Server.Request load = run.Server.Requests.Single(r => r.Cmd == "load_rob_frag");
 		Assert.Equal(2, load.Params.GetInt("frag_id"));   // the second of the building's four shards
 		Assert.Equal(1, load.Params.GetInt("type"));
 		string rows = run.Screen(RobFrags);
 		Assert.Contains("title_Location  sprite \"word_gen_chinese\"", rows);
 		Assert.Contains("uigrid/0/heros/0/portrait  sprite \"hero_4\"", rows);
-		Assert.False(Player.Find(RobFrags + "/uigrid/1").activeSelf);
+		Assert.False(Player.Find(RobFrags + "/Centre/boxs/scrollview/uigrid/1").activeSelf);
 
-		Assert.True(run.Click(RobFrags + "/uigrid/0/Button"));
+		Assert.True(run.Click(RobFrags + "/Centre/boxs/scrollview/uigrid/0/Button"));
 		Assert.True(run.Until(() => GlobalData.userBagList.Find(b => b.id == 128).num == 2, 30));
 		GameServer.Server.Request fight = run.Server.Requests.Single(r => r.Cmd == "Battle");
 		Assert.Equal(28, fight.Params.GetInt("frag_id"));
@@ -382,7 +382,7 @@ public class BattleTests
 		Assert.True(run.Click(RobFrags + "/mRefresh"));
 		Assert.True(run.Until(() => run.Server.Requests.Count(r => r.Cmd == "load_rob_frag") == 2, 1));
 		Assert.Equal(7, run.Server.Requests.Last(r => r.Cmd == "load_rob_frag").Params.GetInt("index"));   // Pvp_Max_Num
-		Assert.True(run.Click(RobFrags + "/mbtnBack"));
+		Assert.True(run.Click(RobFrags + "/Centre/Button_back"));
 		Assert.Contains("uigrid/d2/normal/numb  label \"2\"", run.Screen(Detail));
 	}
 
@@ -403,7 +403,7 @@ public class BattleTests
 			Assert.True(run.Click(Tiles + "uitable/build_qinglong/1"));
 			Assert.True(run.Click(Detail + "/basicInfo/chipInfo/uigrid/d1"));
 			Assert.True(run.UntilShown("uigrid/0/title/name  label \"Wolf\"", 3));
-			Assert.True(run.Click(RobFrags + "/uigrid/0/Button"));   // a raid takes 3 morale
+			Assert.True(run.Click(RobFrags + "/Centre/boxs/scrollview/uigrid/0/Button"));   // a raid takes 3 morale
 			Assert.True(Player.Find("Camera/Panel_contents/LackOfFoodUI").activeSelf);
 			Assert.False(run.Sent("Battle"));
 		}
