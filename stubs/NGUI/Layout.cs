@@ -186,6 +186,7 @@ public class UICenterOnChild : MonoBehaviour
 	public GameObject centeredObject { get; private set; }
 
 	void OnEnable() { Recenter(); }
+	void Start() { Recenter(); }
 
 	// Centres the active child nearest to the middle of the view.
 	public void Recenter()
