@@ -448,6 +448,11 @@ public class InheriteUI : BaseUI
         beInheritHero.CopyFrom(newHero);
 
         mAnimator2.CrossFade("jnzh2", 0, 0, 0);
+        // The guide callback taken in OnEnable, as HirePage calls its own after a hire.
+        if (mNewGuide != null)
+        {
+            mNewGuide();
+        }
     }
 
     public void StartAnimation()

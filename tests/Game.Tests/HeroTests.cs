@@ -372,16 +372,16 @@ public class HeroTests
 		Assert.True(run.Click(Skills + "/heroregion/box/uigrid/1/1"));
 		Assert.True(run.Click(Skills + "/inherit"));
 		Assert.Contains("Card_1/Card/nature/skill_label/Label_3  label \"Lv.1\"", run.Screen(Page));
-		Assert.True(run.Click(Page + "/start"));
+		Assert.True(run.Click(Page + "/Centre/Button_chuancheng"));
 		Assert.True(run.UntilShown("msgLabel  label \"These heroes can not pass on a skill.\"", 1));
 
-		Assert.True(run.Click(Page + "/Card_2"));
+		Assert.True(run.Click(Page + "/Centre/Card_2"));
 		Assert.Contains("uigrid/1/1/Label  label \"Mei Ling\"", run.Screen(Skills));
 		Assert.DoesNotContain("Zhao Feng", run.Screen(Skills + "/heroregion/box/uigrid"));
 		Assert.True(run.Click(Skills + "/heroregion/box/uigrid/1/1"));
 		Assert.True(run.Click(Skills + "/addInheritHeroHead/Button_add"));
 		Assert.Contains("labels  label \"1500\"", run.Screen(Page));
-		Assert.True(run.Click(Page + "/start"));
+		Assert.True(run.Click(Page + "/Centre/Button_chuancheng"));
 		Assert.Equal(3500, GlobalData.userInfo.silver_count);
 		GameServer.Server.Request inherit = run.Server.Requests.Single(r => r.Cmd == "inherit");
 		Assert.Equal((3, 2), (inherit.Params.GetInt("id_1"), inherit.Params.GetInt("id_2")));
