@@ -279,14 +279,21 @@ public class EventTests
 
 	const string Guide = "NewGuide/";
 	static string Ints(string key, params int[] v) => "\"" + key + "\": {\"$int[]\": [" + string.Join(", ", v) + "]}";
-	// A player at the start of the given tutorial (step 0): hero 1 in the line-up (hero 2 too from tutorial 3), the four recruit tiers,
-	// an Iron Sword in the bag, chapters 1-2 open; then more command entries.
-	static string Newbie(int tutorial, string commands = "", int level = 1) => GameRun.Replies(commands: ",\"load\": {\"userinfo\": {\"id\": 1, \"user_name\": \"player1\","
-		+ " \"level\": " + level + ", \"gold_count\": 100, \"silver_count\": 200000, \"wheat_count\": 50, \"shiqi_count\": 50, \"complete_tutorial\": " + tutorial + ", \"complete_step\": 0,"
-		+ " \"cur_line_up\": 1, \"max_pve_principal_id\": 2, \"max_pve_section_id\": 1}, \"friendsCount\": 0, \"index\": 0, \"userhero\": {" + Ints("id", 1, 2) + ", " + Ints("user_id", 1, 1)
-		+ ", " + Ints("hero_id", 1, 2) + ", " + Ints("level", 1, 1) + ", " + Ints("type", 1, tutorial >= 3 ? 1 : 0) + ", " + Ints("battle_order_1", 1, tutorial >= 3 ? 2 : 0) + "},"
-		+ " \"userhire\": {" + Ints("id", 1, 2, 3, 4) + ", " + Ints("grade", 1, 2, 3, 4) + ", " + Ints("is_active", 1, 0, 0, 0) + ", " + Ints("is_first", 0, 0, 0, 1) + "},"
-		+ " \"userequipment\": {" + Ints("id", 11) + ", " + Ints("equipment_id", 1) + ", " + Ints("level", 1) + ", " + Ints("hero_id", 0) + "}}" + commands);
+	// A player at the start of the given tutorial (step 0): Lan Wei (1) in the line-up, Zhao Feng (2); from tutorial 2 the four recruits
+	// (4-7: Old Ma with Thunder Call, Mei Ling, Zhao Feng, Shi Hu), Shi Hu in the line-up from tutorial 3; three one-star Wu Da (8-10)
+	// from tutorial 4; the recruit tiers, an Iron Sword, chapters 1-2 open; extra: more load entries; then more command entries.
+	static string Newbie(int tutorial, string commands = "", int level = 1, string extra = "")
+	{
+		int n = tutorial < 2 ? 2 : tutorial < 4 ? 6 : 9;
+		int[] Take(params int[] v) => v.Take(n).ToArray();
+		return GameRun.Replies(commands: ",\"load\": {\"userinfo\": {\"id\": 1, \"user_name\": \"player1\", \"level\": " + level + ", \"gold_count\": 100,"
+			+ " \"silver_count\": 200000, \"wheat_count\": 50, \"shiqi_count\": 50, \"complete_tutorial\": " + tutorial + ", \"complete_step\": 0, \"cur_line_up\": 1,"
+			+ " \"max_pve_principal_id\": 2, \"max_pve_section_id\": 1}, \"friendsCount\": 0, \"index\": 0, \"userhero\": {" + Ints("id", Take(1, 2, 4, 5, 6, 7, 8, 9, 10))
+			+ ", " + Ints("hero_id", Take(1, 2, 6, 3, 2, 4, 11, 11, 11)) + ", " + Ints("level", Take(1, 1, 1, 1, 1, 1, 1, 1, 1)) + ", " + Ints("wx_skill_id", Take(0, 0, 46, 0, 0, 0, 0, 0, 0))
+			+ ", " + Ints("type", Take(1, 0, 0, 0, 0, tutorial >= 3 ? 1 : 0, 0, 0, 0)) + ", " + Ints("battle_order_1", Take(1, 0, 0, 0, 0, tutorial >= 3 ? 2 : 0, 0, 0, 0)) + "},"
+			+ " \"userhire\": {" + Ints("id", 1, 2, 3, 4) + ", " + Ints("grade", 1, 2, 3, 4) + ", " + Ints("is_active", 1, 0, 0, 0) + ", " + Ints("is_first", 0, 0, 0, 1) + "},"
+			+ " \"userequipment\": {" + Ints("id", 11) + ", " + Ints("equipment_id", 1) + ", " + Ints("level", 1) + ", " + Ints("hero_id", 0) + "}" + extra + "}" + commands);
+	}
 	static bool Says(GameRun run, string side, string text) => run.UntilShown(Guide + side + "/content  label \"" + text + "\"", 2);
 
 	[Fact]
@@ -322,21 +329,21 @@ public class EventTests
 	[Fact]
 	public void J42_line_up_and_equipment_tutorials_add_a_hero_and_a_weapon()
 	{
-		using GameRun run = GameRun.ToMainScene(Newbie(2, ",\"uhs\": {\"heros\": [{\"id\": 2, \"user_id\": 1, \"hero_id\": 2, \"level\": 1, \"type\": 1, \"battle_order_1\": 2}]}"
-			+ ",\"updateequip\": {\"hero\": {\"id\": 2, \"user_id\": 1, \"hero_id\": 2, \"level\": 1, \"type\": 1, \"battle_order_1\": 2, \"equitment_1\": 11},"
-			+ " \"equips\": [{\"id\": 11, \"user_id\": 1, \"equipment_id\": 1, \"level\": 1, \"hero_id\": 2}]}"));
+		using GameRun run = GameRun.ToMainScene(Newbie(2, ",\"uhs\": {\"heros\": [{\"id\": 7, \"user_id\": 1, \"hero_id\": 4, \"level\": 1, \"type\": 1, \"battle_order_1\": 2}]}"
+			+ ",\"updateequip\": {\"hero\": {\"id\": 7, \"user_id\": 1, \"hero_id\": 4, \"level\": 1, \"type\": 1, \"battle_order_1\": 2, \"equitment_1\": 11},"
+			+ " \"equips\": [{\"id\": 11, \"user_id\": 1, \"equipment_id\": 1, \"level\": 1, \"hero_id\": 7}]}"));
 		Assert.True(Says(run, "left", "Put the new hero in the line-up."));
 		Assert.True(run.Click(Guide + "depth/plus_button"));
-		Assert.Contains(Guide + "depth/1/Label  label \"Zhao Feng\"", run.Screen(Guide + "depth"));
+		Assert.Contains(Guide + "depth/1/Label  label \"Shi Hu\"", run.Screen(Guide + "depth"));
 		Assert.True(run.Click(Guide + "depth/1"));
 		Assert.True(run.Click(Guide + "depth/Button_add"));
 		// The line-up's answer ends the tutorial; the equipment tutorial starts on the main page.
 		Assert.True(Says(run, "right", "Let us equip a hero."));
-		Assert.Equal(2, run.Server.Requests.Single(r => r.Cmd == "uhs").Params.GetInt("id_2"));
+		Assert.Equal(7, run.Server.Requests.Single(r => r.Cmd == "uhs").Params.GetInt("id_2"));
 		Assert.Equal(3, GlobalData.userInfo.complete_tutorial);
 		Assert.True(run.Click(Guide + "right/Button"));
 		Assert.True(run.Click(Guide + "left/Button"));
-		Assert.Contains(Guide + "depth/info_button/portrait  sprite \"hero_2\"", run.Screen(Guide + "depth"));
+		Assert.Contains(Guide + "depth/info_button/portrait  sprite \"hero_4\"", run.Screen(Guide + "depth"));
 		Assert.True(run.Click(Guide + "depth/info_button"));
 		// The line-up page's opening clip takes the tutorial on to the empty weapon place.
 		Assert.True(run.Until(() => Player.Find(Guide + "depth/empty") != null, 2));
@@ -354,6 +361,108 @@ public class EventTests
 		// The upgrade tutorial waits for level 3.
 		Assert.Equal(4, GlobalData.userInfo.complete_tutorial);
 		Assert.False(Player.Find(Guide + "block").activeSelf);
+	}
+
+	[Fact]
+	public void J42_upgrade_tutorial_feeds_three_one_star_heroes_to_a_line_up_hero()
+	{
+		using GameRun run = GameRun.ToMainScene(Newbie(4, ",\"intensifyhero\": {}", level: 3));
+		Assert.True(Says(run, "right", "Let us upgrade a hero."));
+		foreach (string side in new[] { "right", "left", "right", "right", "right" }) Assert.True(run.Click(Guide + side + "/Button"));
+		Assert.True(run.Click(Guide + "depth/info_button"));
+		Assert.True(run.Until(() => Player.Find(Guide + "depth/Button_upgrade") != null, 2));
+		Assert.True(run.Click(Guide + "depth/Button_upgrade"));
+		Assert.True(run.Click(Guide + "depth/Button_2"));
+		// The bag shows its one-star heroes; the tutorial takes the first row's three.
+		for (int i = 1; i <= 3; i++)
+		{
+			Assert.Contains(Guide + "depth/" + i + "/Label  label \"Wu Da\"", run.Screen(Guide + "depth"));
+			Assert.True(run.Click(Guide + "depth/" + i));
+		}
+		Assert.True(run.Click(Guide + "depth/Button_details"));
+		Assert.True(run.Until(() => Player.Find("Camera/Panel_contents/HeroUpgradeResult")?.activeSelf == true, 2));
+		Assert.Equal(new[] { 8, 9, 10 }, run.Server.Requests.Single(r => r.Cmd == "intensifyhero").Params.GetIntArray("ids").OrderBy(i => i));
+		Assert.Equal(7, run.Server.Requests.Single(r => r.Cmd == "intensifyhero").Params.GetInt("uh_id"));
+		// Closing the result goes on to the closing words, then to the chapter list.
+		Assert.True(run.Click("Camera/Panel_contents/HeroUpgradeResult/Background"));
+		Assert.True(Says(run, "right", "The hero went up a level."));
+		Assert.True(run.Click(Guide + "right/Button"));
+		Assert.True(run.Click(Guide + "right/Button"));
+		Assert.True(run.Click(Guide + "depth/button_4"));
+		Assert.True(run.Click(Guide + "depth/1"));
+		Assert.Equal(5, GlobalData.userInfo.complete_tutorial);
+	}
+
+	[Fact]
+	public void J42_building_and_skill_tutorials_raid_a_shard_upgrade_and_switch_a_skill()
+	{
+		long now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 100;
+		string hall = "\"id\": 11, \"type\": 1, \"exp\": 0, \"cottage_skill_1\": 1, \"res_1_start_time\": " + now + ", \"res_1_num\": 0";
+		// The Azure Hall with three of its four shards and a skill seal; a rival to raid for the fourth; the answers to the raid, upgrade and switch.
+		using GameRun run = GameRun.ToMainScene(Newbie(5, ",\"produceres2\": {\"result\": [{\"szid\": 11, \"starttime\": " + now + ", \"resnum\": 0}]}"
+			+ ",\"load_rob_frag\": {\"time\": 0, \"item_list\": [{\"id\": 21, \"user_name\": \"Wolf\", \"level\": 6, \"attack_top\": 5}], \"hero_list\": {" + Ints("id", 31) + ", " + Ints("user_id", 21) + ", " + Ints("hero_id", 4) + "}}"
+			+ ",\"Battle\": {\"Result\": 1, \"a_potency\": {\"$int[]\": [500]}, \"d_potency\": {\"$int[]\": [300]}, \"Attack_List\": {" + Ints("id", 1) + ", " + Ints("hero_id", 1) + ", " + Ints("level", 5) + "},"
+			+ " \"Defend_List\": {" + Ints("id", 9) + ", " + Ints("hero_id", 2) + ", " + Ints("level", 3) + "}, \"BattleList\": {" + Ints("type", 0, 0) + ", " + Ints("attack_potency", 450, 400) + ", "
+			+ Ints("defend_potency", 150, 0) + ", " + Ints("silver_count", 20, 30) + "}, \"frag_id\": 30, \"fragobject\": {\"id\": 130, \"item_id\": 30, \"num\": 1}, \"userinfo\": {\"shiqi_count\": 47, \"wheat_count\": 50, \"silver_count\": 200000}}"
+			+ ",\"upgrade_building\": {\"sz\": {" + hall.Replace("\"exp\": 0", "\"level\": 2, \"exp\": 0") + "}}"
+			+ ",\"lock_unlock_sz_skill\": {\"cottage\": {\"id\": 11, " + string.Join(", ", Enumerable.Range(1, 5).Select(i => "\"is_skill_" + i + "_lock\": 0")) + "}}, \"switch_building_skill\": {\"index\": 1, \"skill_id\": 3, \"userbag\": {" + Ints("id", 108) + ", " + Ints("num", 0) + "}}",
+			level: 5, extra: ", \"usercottage\": {" + string.Join(", ", hall.Split(", ").Select(kv => "\"" + kv.Split(": ")[0].Trim('"') + "\": {\"$int[]\": [" + kv.Split(": ")[1] + "]}")) + ", " + Ints("level", 1) + "},"
+			+ " \"userbag\": {" + Ints("id", 107, 128, 129, 108) + ", " + Ints("item_id", 7, 28, 29, 8) + ", " + Ints("num", 1, 1, 1, 1) + "}"));
+		Assert.True(Says(run, "right", "Let us upgrade a building."));
+		foreach (string side in new[] { "right", "left", "right" }) Assert.True(run.Click(Guide + side + "/Button"));
+		Assert.True(run.Click(Guide + "depth/5"));
+		Assert.True(run.Click(Guide + "depth/build"));
+		Assert.True(run.Click(Guide + "depth/1"));
+		// The detail view's show clip takes the tutorial on to the missing fourth shard, then to the raid.
+		Assert.True(run.Until(() => Player.Find(Guide + "depth/d4") != null, 2));
+		Assert.True(run.Click(Guide + "depth/d4"));
+		Assert.True(run.UntilShown(Guide + "depth/Button", 2));
+		Assert.True(run.Click(Guide + "depth/Button"));
+		Assert.True(run.Until(() => Helper.GetUserBagById(130)?.num == 1, 30));
+		Assert.Equal(21, run.Server.Requests.Single(r => r.Cmd == "Battle").Params.GetInt("enemy_uid"));
+		Assert.True(run.Click("Camera/Battle/mCamera/victory/3"));
+		Assert.True(run.Click(Guide + "depth/Button_back"));
+		Assert.True(run.Click(Guide + "depth/buttom_upgrade"));
+		// The level-up clip ends the building tutorial; the skill tutorial goes on from the skill button.
+		Assert.True(run.Until(() => GlobalData.userInfo.complete_tutorial == 6, 2));
+		Assert.Equal(1, run.Server.Requests.Single(r => r.Cmd == "upgrade_building").Params.GetInt("id"));
+		Assert.True(run.Click(Guide + "depth/buttom_skill"));
+		// The page's lock reset answers first and moves the step on; the player switches with the page's own button.
+		Assert.True(run.Until(() => run.Sent("lock_unlock_sz_skill") && !Player.Find(Guide + "depth").activeSelf, 2));
+		Assert.True(run.Click("Camera/Panel_contents/SzSkillUI/Centre/requirement/Button_skillchange"));
+		Assert.True(Says(run, "right", "Let us raid for fragments."));
+		Assert.Equal(11, run.Server.Requests.Single(r => r.Cmd == "switch_building_skill").Params.GetInt("id"));
+		foreach (string side in new[] { "right", "left", "right" }) Assert.True(run.Click(Guide + side + "/Button"));
+		Assert.Equal(7, GlobalData.userInfo.complete_tutorial);
+	}
+
+	[Fact]
+	public void J42_inherit_tutorial_passes_Thunder_Call_to_the_first_line_up_hero()
+	{
+		using GameRun run = GameRun.ToMainScene(Newbie(7, ",\"inherit\": {\"del_id\": 4, \"hero_2\": {\"id\": 1, \"user_id\": 1, \"hero_id\": 1, \"level\": 1, \"type\": 1, \"battle_order_1\": 1, \"wx_skill_id\": 46}}", level: 8));
+		Assert.True(Says(run, "right", "Let us pass on a skill."));
+		// On the main page already, the tutorial skips the bottom menu's city button.
+		Assert.True(run.Click(Guide + "right/Button"));
+		Assert.Contains(Guide + "depth/info_button/portrait  sprite \"hero_1\"", run.Screen(Guide + "depth"));
+		Assert.True(run.Click(Guide + "depth/info_button"));
+		Assert.True(run.Until(() => Player.Find(Guide + "depth/Button_chuancheng") != null, 2));
+		Assert.True(run.Click(Guide + "depth/Button_chuancheng"));
+		// The line-up page's clip opens the inherit page, whose own clip goes on to the giver's card.
+		Assert.True(run.Until(() => Player.Find(Guide + "depth/Card_2") != null, 3));
+		Assert.True(run.Click(Guide + "depth/Card_2"));
+		// The skill list centres on Thunder Call, and the tutorial goes on to its hero.
+		Assert.True(run.UntilShown(Guide + "depth/1/Label  label \"Old Ma\"", 2));
+		Assert.True(run.Click(Guide + "depth/1"));
+		Assert.True(run.Click(Guide + "depth/Button_add"));
+		Assert.True(run.Until(() => Player.Find(Guide + "depth/Button_chuancheng") != null, 2));
+		Assert.True(run.Click(Guide + "depth/Button_chuancheng"));
+		Assert.True(Says(run, "right", "Choose the two heroes."));
+		Assert.Equal((4, 1), run.Server.Requests.Where(r => r.Cmd == "inherit").Select(r => (r.Params.GetInt("id_1"), r.Params.GetInt("id_2"))).Single());
+		Assert.True(run.Click(Guide + "right/Button"));
+		Assert.True(run.Click(Guide + "left/Button"));
+		Assert.Equal(8, GlobalData.userInfo.complete_tutorial);
+		Assert.Equal(46, GlobalData.UserHeroList.Find(h => h.id == 1).wx_skill_id);
+		Assert.True(Player.Find("Camera/Panel_contents/MainPage").activeSelf);
 	}
 
 	[Fact]
