@@ -139,24 +139,24 @@ public class BattleTests
 	[Fact]
 	public void J27_stage_fight_lost_revived_and_won()
 	{
-		const string Stages = "Camera/Panel_contents/PveItemUI/uigrid";
+		const string Stages = "Camera/Panel_contents/PveItemUI/centre/1/uigrid1";
 		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"load\": {\"userinfo\": {\"id\": 1, \"user_name\": \"player1\", \"level\": 5, \"gold_count\": 100,"
 			+ " \"silver_count\": 5000, \"wheat_count\": 50, \"shiqi_count\": 50, \"complete_tutorial\": 8, \"cur_line_up\": 1, \"max_pve_principal_id\": 1, \"max_pve_section_id\": 1},"
-			+ " \"userpve\": {\"id\": {\"$int[]\": [1]}, \"pve_principal_id\": {\"$int[]\": [1]}, \"pve_section_id\": {\"$int[]\": [1]}, \"pve_item_id\": {\"$int[]\": [1]},"
+			+ " \"userpve\": {\"id\": {\"$int[]\": [1]}, \"pve_principal_id\": {\"$int[]\": [1]}, \"pve_section_id\": {\"$int[]\": [1]}, \"pve_item_id\": {\"$int[]\": [2]},"
 			+ " \"state\": {\"$int[]\": [1]}, \"remain_attack_count\": {\"$int[]\": [3]}}, \"friendsCount\": 0, \"index\": 0,"
 			+ " \"userhero\": {\"id\": {\"$int[]\": [1]}, \"user_id\": {\"$int[]\": [1]}, \"hero_id\": {\"$int[]\": [1]}, \"level\": {\"$int[]\": [3]}, \"type\": {\"$int[]\": [1]}, \"battle_order_1\": {\"$int[]\": [1]}}},"
 			+ "\"Battle\": [" + Battle(0) + ", " + Battle(1, ", \"DefendIndex\": 0, \"defend_potency_end\": 300, \"remain_attack_count\": 2") + "]"));
 		Assert.True(run.Click("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_4"));
 		Assert.True(run.Click("Camera/Panel_contents/PveUI/Heros/heros/scrollview/uigrid/0"));
 		string rows = run.Screen(Stages);
-		Assert.Contains("0/title/Label_2  label \"Stage 1-1-1\"", rows);
-		Assert.Contains("0/award/award_1/Label  label \"100\"", rows);
-		Assert.Contains("1/Button_fight  disabled", rows);   // the next stage stays locked
+		Assert.Contains("1/title/Label_2  label \"Stage 1-1-2\"", rows);
+		Assert.Contains("1/award/award_1/Label  label \"200\"", rows);
+		Assert.Contains("2/Button_fight  disabled", rows);   // the next stage stays locked
 
-		Assert.True(run.Click(Stages + "/0/Button_fight"));
+		Assert.True(run.Click(Stages + "/1/Button_fight"));
 		Assert.True(run.Until(() => Player.Find(Fight + "/revive")?.activeInHierarchy == true, 30));
-		Assert.Equal("1_1_1", run.Server.Requests.Last(r => r.Cmd == "Battle").Params.GetUtfString("pve_uid"));
-		Assert.Contains("revive/m_Label  label \"150\"", run.Screen(Fight));   // stage silver 100 + 50 picked up
+		Assert.Equal("1_1_2", run.Server.Requests.Last(r => r.Cmd == "Battle").Params.GetUtfString("pve_uid"));
+		Assert.Contains("revive/m_Label  label \"250\"", run.Screen(Fight));   // stage silver 200 + 50 picked up
 
 		Assert.True(run.Click(Fight + "/revive/1"));
 		Assert.True(run.Until(() => Player.Find(Fight + "/victory")?.activeInHierarchy == true, 30), run.Screen("Camera/Battle") + run.Screen("SmallUI"));
@@ -164,8 +164,8 @@ public class BattleTests
 		Assert.Equal(1, GlobalData.userInfo.free_revive_count);
 		Assert.True(run.Click(Fight + "/victory/3"));
 		// The win opens the next section of the chapter and the view moves on to it.
-		Assert.True(run.UntilShown("uigrid[1]/0/Button_fight/Nor/Label  label \"Fight\"", 3));
-		Assert.Equal("2", Player.Find(Stages + "/0/time/Label_1").GetComponent<UILabel>().text);
+		Assert.True(run.UntilShown("uigrid2/0/Button_fight/Nor/Label  label \"Fight\"", 3));
+		Assert.Equal("2", Player.Find(Stages + "/1/time/Label_1").GetComponent<UILabel>().text);
 		Assert.Equal(2, GlobalData.userInfo.max_pve_section_id);
 	}
 
@@ -409,12 +409,12 @@ public class BattleTests
 		}
 	}
 
-	const string PveRows = "Camera/Panel_contents/PveItemUI/uigrid";
-	// player1 at level 5 in chapter 1: stages 1-1-1 (no attempts left) and 1-1-2 won, the wheel of 1-1-3 open; extra: more userinfo.
+	const string PveRows = "Camera/Panel_contents/PveItemUI/centre/1/uigrid1";
+	// player1 at level 5 in chapter 1: the wheel of 1-1-1 and stage 1-1-2 (no attempts left) done, the wheel of 1-1-3 open; extra: more userinfo.
 	static string Chapter(string extra = "") => ",\"load\": {\"userinfo\": {\"id\": 1, \"user_name\": \"player1\", \"level\": 5, \"exp\": 40, \"gold_count\": 100, \"silver_count\": 5000,"
 		+ " \"wheat_count\": 50, \"shiqi_count\": 50, \"complete_tutorial\": 8, \"cur_line_up\": 1, \"max_pve_principal_id\": 1, \"max_pve_section_id\": 1" + extra + "},"
 		+ " \"userpve\": {" + Ints("id", 1, 2, 3) + ", " + Ints("pve_principal_id", 1, 1, 1) + ", " + Ints("pve_section_id", 1, 1, 1) + ", " + Ints("pve_item_id", 1, 2, 3) + ", "
-		+ Ints("state", 2, 2, 1) + ", " + Ints("remain_attack_count", 0, 1, 0) + "}, \"friendsCount\": 0, \"index\": 0,"
+		+ Ints("state", 2, 2, 1) + ", " + Ints("remain_attack_count", 1, 0, 0) + "}, \"friendsCount\": 0, \"index\": 0,"
 		+ " \"userhero\": {" + Ints("id", 1) + ", " + Ints("user_id", 1) + ", " + Ints("hero_id", 1) + ", " + Ints("level", 3) + ", " + Ints("type", 1) + ", " + Ints("battle_order_1", 1) + "}}";
 
 	static void OpenChapter(GameRun run)
@@ -466,19 +466,19 @@ public class BattleTests
 		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: Chapter() + ",\"buy_pve_num\": [{\"sync_error\": 2}, {\"remain_attack_count\": 5, \"userinfo\": {\"id\": 1,"
 			+ " \"user_name\": \"player1\", \"level\": 5, \"exp\": 40, \"gold_count\": 80, \"silver_count\": 5000, \"wheat_count\": 0, \"complete_tutorial\": 8, \"cur_line_up\": 1}}]"));
 		OpenChapter(run);
-		Assert.True(run.Click(PveRows + "/0/Button_fight"));
+		Assert.True(run.Click(PveRows + "/1/Button_fight"));
 		string tip = run.Screen("SmallUI/tipBox");
 		Assert.Contains("message  label \"Buy more attempts with gold?\"", tip);
 		Assert.Contains("num  label \"20\"", tip);
 		Assert.Contains("icon  sprite \"money_hire_gold\"", tip);
 		Assert.True(run.Click("SmallUI/tipBox/sure"));
 		Assert.True(run.UntilShown("message  label \"No attempts left for this stage today.\"", 3));
-		Assert.Equal("1_1_1", run.Server.Requests.Single(r => r.Cmd == "buy_pve_num").Params.GetUtfString("pve_uid"));
+		Assert.Equal("1_1_2", run.Server.Requests.Single(r => r.Cmd == "buy_pve_num").Params.GetUtfString("pve_uid"));
 		Assert.True(run.Click("SmallUI/tipBox/sure"));
 
-		Assert.True(run.Click(PveRows + "/0/Button_fight"));
+		Assert.True(run.Click(PveRows + "/1/Button_fight"));
 		Assert.True(run.Click("SmallUI/tipBox/sure"));
-		Assert.True(run.UntilShown("0/time/Label_1  label \"5\"", 3));
+		Assert.True(run.UntilShown("1/time/Label_1  label \"5\"", 3));
 		Assert.Equal(80, GlobalData.userInfo.gold_count);
 		Assert.Equal(50, GlobalData.userInfo.wheat_count);   // the local wheat stays
 		Assert.False(run.Sent("Battle"));
