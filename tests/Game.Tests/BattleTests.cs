@@ -9,7 +9,7 @@ public class BattleTests
 	const string Fight = "Camera/Battle/mCamera";
 
 	// A fight reply: player1's hero 1 against hero 2 over two rounds, 20 + 30 silver dropped; extra: more ",\"key\": value" entries.
-	static string Battle(int result, string extra = "") => "{\"Result\": " + result + ", \"a_potency\": {\"$int[]\": [500]}, \"d_potency\": {\"$int[]\": [300]},"
+	internal static string Battle(int result, string extra = "") => "{\"Result\": " + result + ", \"a_potency\": {\"$int[]\": [500]}, \"d_potency\": {\"$int[]\": [300]},"
 		+ " \"Attack_List\": {\"id\": {\"$int[]\": [1]}, \"hero_id\": {\"$int[]\": [1]}, \"level\": {\"$int[]\": [5]}},"
 		+ " \"Defend_List\": {\"id\": {\"$int[]\": [9]}, \"hero_id\": {\"$int[]\": [2]}, \"level\": {\"$int[]\": [3]}},"
 		+ " \"BattleList\": {\"type\": {\"$int[]\": [0, 0]}, \"attack_potency\": {\"$int[]\": [450, 400]}, \"defend_potency\": {\"$int[]\": [150, 0]},"

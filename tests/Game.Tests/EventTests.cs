@@ -254,76 +254,92 @@ public class EventTests
 	}
 	const string Bag = "Camera/Panel_contents/HeroBagPage";
 
-	[Fact]
-	public void J42_first_tutorial_plays_the_opening_and_its_dialogues()
-	{
-		using GameRun run = GameRun.ToMainScene(GameRun.Replies().Replace("\"complete_tutorial\": 8", "\"complete_tutorial\": 0"));
-		Assert.True(Player.Find("NewGuide/Start_Game").activeSelf);
-		Assert.True(Player.Find("NewGuide/back").activeSelf);
-		Assert.DoesNotContain("Announcement", run.Screen("Camera/Panel_contents"));
-		// The opening clip ends, then the guide speaks; "Button" moves on one step.
-		Assert.True(run.UntilShown("NewGuide/right/content  label \"Welcome lord. Let us start the campaign.\"", 3));
-		Assert.True(run.Click("NewGuide/right/Button"));
-		Assert.Contains("NewGuide/left/content  label \"Tap the campaign button.\"", run.Screen("NewGuide"));
-		Assert.True(Player.Find("NewGuide/left/boy").activeSelf);
-		Assert.True(run.Click("NewGuide/left/Button"));
-		// Step 2 plays the second clip first.
-		Assert.False(Player.Find("NewGuide/right").activeSelf);
-		Assert.True(run.UntilShown("NewGuide/right/content  label \"Choose the first chapter.\"", 3));
-		Assert.Null(Player.Find("NewGuide/Start_Game"));
-		Assert.True(run.Click("NewGuide/right/Button"));
-		Assert.Contains("NewGuide/left/content  label \"Tap Fight to start the stage.\"", run.Screen("NewGuide"));
-		Assert.Equal(3, GlobalData.userInfo.complete_step);
-		Assert.Equal(0, GlobalData.userInfo.complete_tutorial);
-	}
-
-	const string Guide = "NewGuide/";
+	const string Guide = "NewGuide/", Depth = Guide + "depth/", Fight = "Camera/Battle/mCamera/", Pages = "Camera/Panel_contents/";
 	static string Ints(string key, params int[] v) => "\"" + key + "\": {\"$int[]\": [" + string.Join(", ", v) + "]}";
-	// A player at the start of the given tutorial (step 0): Lan Wei (1) in the line-up, Zhao Feng (2); from tutorial 2 the four recruits
-	// (4-7: Old Ma with Thunder Call, Mei Ling, Zhao Feng, Shi Hu), Shi Hu in the line-up from tutorial 3; three one-star Wu Da (8-10)
-	// from tutorial 4; the recruit tiers, an Iron Sword, chapters 1-2 open; extra: more load entries; then more command entries.
-	static string Newbie(int tutorial, string commands = "", int level = 1, string extra = "")
+	// A player at a tutorial's start: Lan Wei (1) in the line-up, Zhao Feng (2); from tutorial 2 the recruits (4-7: Old Ma with Thunder Call,
+	// Mei Ling, Zhao Feng, Shi Hu, in the line-up from 3); one-star Wu Da (8-10) from 4; recruit tiers, an Iron Sword; extra: more load entries.
+	static string Newbie(int tutorial, string commands = "", int level = 1, string extra = "", int chapters = 1)
 	{
 		int n = tutorial < 2 ? 2 : tutorial < 4 ? 6 : 9;
 		int[] Take(params int[] v) => v.Take(n).ToArray();
 		return GameRun.Replies(commands: ",\"load\": {\"userinfo\": {\"id\": 1, \"user_name\": \"player1\", \"level\": " + level + ", \"gold_count\": 100,"
 			+ " \"silver_count\": 200000, \"wheat_count\": 50, \"shiqi_count\": 50, \"complete_tutorial\": " + tutorial + ", \"complete_step\": 0, \"cur_line_up\": 1,"
-			+ " \"max_pve_principal_id\": 2, \"max_pve_section_id\": 1}, \"friendsCount\": 0, \"index\": 0, \"userhero\": {" + Ints("id", Take(1, 2, 4, 5, 6, 7, 8, 9, 10))
+			+ " \"max_pve_principal_id\": " + chapters + ", \"max_pve_section_id\": 1}, \"friendsCount\": 0, \"index\": 0, \"userhero\": {" + Ints("id", Take(1, 2, 4, 5, 6, 7, 8, 9, 10))
 			+ ", " + Ints("hero_id", Take(1, 2, 6, 3, 2, 4, 11, 11, 11)) + ", " + Ints("level", Take(1, 1, 1, 1, 1, 1, 1, 1, 1)) + ", " + Ints("wx_skill_id", Take(0, 0, 46, 0, 0, 0, 0, 0, 0))
 			+ ", " + Ints("type", Take(1, 0, 0, 0, 0, tutorial >= 3 ? 1 : 0, 0, 0, 0)) + ", " + Ints("battle_order_1", Take(1, 0, 0, 0, 0, tutorial >= 3 ? 2 : 0, 0, 0, 0)) + "},"
 			+ " \"userhire\": {" + Ints("id", 1, 2, 3, 4) + ", " + Ints("grade", 1, 2, 3, 4) + ", " + Ints("is_active", 1, 0, 0, 0) + ", " + Ints("is_first", 0, 0, 0, 1) + "},"
 			+ " \"userequipment\": {" + Ints("id", 11) + ", " + Ints("equipment_id", 1) + ", " + Ints("level", 1) + ", " + Ints("hero_id", 0) + "}" + extra + "}" + commands);
 	}
 	static bool Says(GameRun run, string side, string text) => run.UntilShown(Guide + side + "/content  label \"" + text + "\"", 2);
+	// Clicks the dialogue's Button on each side named ('r', 'l') in turn.
+	static void Talk(GameRun run, string sides) { foreach (char c in sides) Assert.True(run.Click(Guide + (c == 'r' ? "right" : "left") + "/Button")); }
+	static bool Shows(GameRun run, string line) => run.Screen(Guide + "depth").Contains(Depth + line);
+	static bool Highlights(GameRun run, string name, float seconds = 2) => run.Until(() => Player.Find(Depth + name) != null, seconds);
+	static string Pves(string states, string counts) => ", \"userpve\": {" + Ints("id", 1, 2, 3, 4) + ", " + Ints("pve_principal_id", 1, 1, 1, 1) + ", " + Ints("pve_section_id", 1, 1, 1, 1)
+		+ ", " + Ints("pve_item_id", 1, 2, 3, 4) + ", \"state\": {\"$int[]\": [" + states + "]}, \"remain_attack_count\": {\"$int[]\": [" + counts + "]}}";
+
+	[Fact]
+	public void J42_first_tutorial_plays_the_opening_a_wheel_and_a_fight()
+	{
+		using GameRun run = GameRun.ToMainScene(Newbie(0, ",\"Turnplate\": {\"result\": 1, \"resultValue\": 0, \"newUserLv\": 1}, \"Battle\": "
+			+ BattleTests.Battle(1, ", \"DefendIndex\": 0, \"defend_potency_end\": 300, \"remain_attack_count\": 2"), extra: Pves("1, 0, 0, 0", "0, 0, 0, 0")));
+		Assert.True(Player.Find(Guide + "Start_Game").activeSelf && Player.Find(Guide + "back").activeSelf);
+		Assert.DoesNotContain("Announcement", run.Screen(Pages.TrimEnd('/')));
+		// The opening clip ends, then the guide speaks; Button moves on one step.
+		Assert.True(Says(run, "right", "Welcome lord. Let us start the campaign."));
+		Talk(run, "r");
+		Assert.Contains("NewGuide/left/content  label \"Tap the campaign button.\"", run.Screen("NewGuide"));
+		Assert.True(Player.Find("NewGuide/left/boy").activeSelf);
+		Talk(run, "l");
+		// Step 2 plays the second clip first.
+		Assert.False(Player.Find("NewGuide/right").activeSelf);
+		Assert.True(run.UntilShown("NewGuide/right/content  label \"Choose the first chapter.\"", 3));
+		Assert.Null(Player.Find("NewGuide/Start_Game"));
+		Talk(run, "rl");
+		Assert.True(run.Click(Depth + "button_4"));
+		Assert.True(run.Click(Depth + "0"));
+		// Stage 1 is a reward wheel: the spin moves on to the wheel's close button, which opens the first fight.
+		Assert.True(run.Click(Depth + "Button_fight"));
+		Assert.True(Highlights(run, "bg", 5));
+		Assert.Equal("1_1_1", run.Server.Requests.Single(r => r.Cmd == "Turnplate").Params.GetUtfString("pve_uid"));
+		Assert.True(run.Click(Depth + "bg"));
+		Assert.Contains(Depth + "Button_fight/Nor", run.Screen(Depth + "Button_fight"));
+		Assert.True(run.Click(Depth + "Button_fight"));
+		Assert.True(run.Until(() => Player.Find(Fight + "victory/3")?.activeInHierarchy == true, 30));
+		Assert.Equal("1_1_2", run.Server.Requests.Single(r => r.Cmd == "Battle").Params.GetUtfString("pve_uid"));
+		Assert.True(run.Click(Fight + "victory/3"));
+		Assert.True(Says(run, "right", "Claim the mission reward."));
+		Talk(run, "rl");
+		// The recruit tutorial follows from the bottom menu's city button.
+		Assert.Equal(1, GlobalData.userInfo.complete_tutorial);
+		Assert.True(Highlights(run, "button_1"));
+	}
 
 	[Fact]
 	public void J42_recruit_tutorial_hires_from_each_tier_through_the_highlighted_cards()
 	{
-		// Each tier's recruit opens the next one; the fourth gives a four-star hero.
 		using GameRun run = GameRun.ToMainScene(Newbie(1, ",\"hire2\": [" + string.Join(", ", new[] { 6, 3, 2, 4 }.Select((hero, i) => "{\"hire_result\": {\"id\": "
 			+ (4 + i) + ", \"user_id\": 1, \"hero_id\": " + hero + ", \"level\": 1}, \"silver_count\": " + (190000 - 30000 * i) + ", \"grade\": " + (i + 1) + ", \"isactive\": " + (i < 3 ? "true" : "false") + "}")) + "]"));
-		// The highlighted copies are the bottom menu's city button and the main page's recruit building.
-		Assert.True(run.Click(Guide + "depth/button_1"));
-		Assert.True(run.Click(Guide + "depth/5"));
-		Assert.True(Player.Find("Camera/Panel_contents/HireBuild/Centre/HirePage").activeInHierarchy);
+		// Highlighted copies of the bottom menu's city button and the main page's recruit building; each tier's recruit opens the next.
+		Assert.True(run.Click(Depth + "button_1"));
+		Assert.True(run.Click(Depth + "5"));
+		Assert.True(Player.Find(Pages + "HireBuild/Centre/HirePage").activeInHierarchy);
 		Assert.True(Says(run, "left", "Let us recruit a hero."));
-		Assert.True(run.Click(Guide + "left/Button"));
-		Assert.True(run.Click(Guide + "left/Button"));
-		Assert.True(run.Click(Guide + "right/Button"));
+		Talk(run, "llr");
 		for (int grade = 1; grade <= 4; grade++)
 		{
-			Assert.Contains(Guide + "depth/" + grade + "/Texture/cost", run.Screen(Guide + "depth"));
-			Assert.True(run.Click(Guide + "depth/" + grade));
+			Assert.True(Shows(run, grade + "/Texture/cost"));
+			Assert.True(run.Click(Depth + grade));
 			Assert.True(run.Until(() => GlobalData.UserHeroList.Count == 2 + grade, 2));
 		}
 		Assert.Equal(new[] { 1, 2, 3, 4 }, run.Server.Requests.Where(r => r.Cmd == "hire2").Select(r => r.Params.GetInt("grade")));
-		// The four-star card's clip ends in the closing words; they take the card away and start the line-up tutorial.
+		// The four-star card's clip ends in the closing words, which take the card away.
 		Assert.Contains("highGradeCardEffect/Info/Label_1  label \"Shi Hu\"", run.Screen("UIManager"));
 		Assert.True(Says(run, "right", "A new hero joined you."));
-		Assert.True(run.Click(Guide + "right/Button"));
+		Talk(run, "r");
 		Assert.False(UIManager.Instance.highGradeCardEffect.activeSelf);
 		Assert.Equal(2, GlobalData.userInfo.complete_tutorial);
-		Assert.Contains(Guide + "depth/plus_button", run.Screen(Guide + "depth"));
+		Assert.True(Highlights(run, "plus_button"));
 	}
 
 	[Fact]
@@ -331,33 +347,30 @@ public class EventTests
 	{
 		using GameRun run = GameRun.ToMainScene(Newbie(2, ",\"uhs\": {\"heros\": [{\"id\": 7, \"user_id\": 1, \"hero_id\": 4, \"level\": 1, \"type\": 1, \"battle_order_1\": 2}]}"
 			+ ",\"updateequip\": {\"hero\": {\"id\": 7, \"user_id\": 1, \"hero_id\": 4, \"level\": 1, \"type\": 1, \"battle_order_1\": 2, \"equitment_1\": 11},"
-			+ " \"equips\": [{\"id\": 11, \"user_id\": 1, \"equipment_id\": 1, \"level\": 1, \"hero_id\": 7}]}"));
+			+ " \"equips\": [{\"id\": 11, \"user_id\": 1, \"equipment_id\": 1, \"level\": 1, \"hero_id\": 7}]}", chapters: 2));
 		Assert.True(Says(run, "left", "Put the new hero in the line-up."));
-		Assert.True(run.Click(Guide + "depth/plus_button"));
-		Assert.Contains(Guide + "depth/1/Label  label \"Shi Hu\"", run.Screen(Guide + "depth"));
-		Assert.True(run.Click(Guide + "depth/1"));
-		Assert.True(run.Click(Guide + "depth/Button_add"));
-		// The line-up's answer ends the tutorial; the equipment tutorial starts on the main page.
+		Assert.True(run.Click(Depth + "plus_button"));
+		Assert.True(Shows(run, "1/Label  label \"Shi Hu\""));
+		Assert.True(run.Click(Depth + "1"));
+		Assert.True(run.Click(Depth + "Button_add"));
 		Assert.True(Says(run, "right", "Let us equip a hero."));
 		Assert.Equal(7, run.Server.Requests.Single(r => r.Cmd == "uhs").Params.GetInt("id_2"));
 		Assert.Equal(3, GlobalData.userInfo.complete_tutorial);
-		Assert.True(run.Click(Guide + "right/Button"));
-		Assert.True(run.Click(Guide + "left/Button"));
-		Assert.Contains(Guide + "depth/info_button/portrait  sprite \"hero_4\"", run.Screen(Guide + "depth"));
-		Assert.True(run.Click(Guide + "depth/info_button"));
+		Talk(run, "rl");
+		Assert.True(Shows(run, "info_button/portrait  sprite \"hero_4\""));
+		Assert.True(run.Click(Depth + "info_button"));
 		// The line-up page's opening clip takes the tutorial on to the empty weapon place.
-		Assert.True(run.Until(() => Player.Find(Guide + "depth/empty") != null, 2));
-		Assert.True(run.Click(Guide + "depth/empty"));
-		Assert.Contains(Guide + "depth/1/Label  label \"Iron Sword\"", run.Screen(Guide + "depth"));
-		Assert.True(run.Click(Guide + "depth/1"));
-		Assert.True(run.Click(Guide + "depth/Button_add"));
+		Assert.True(Highlights(run, "empty"));
+		Assert.True(run.Click(Depth + "empty"));
+		Assert.True(Shows(run, "1/Label  label \"Iron Sword\""));
+		Assert.True(run.Click(Depth + "1"));
+		Assert.True(run.Click(Depth + "Button_add"));
 		Assert.True(Says(run, "right", "Choose a weapon."));
 		Assert.Equal(11, run.Server.Requests.Single(r => r.Cmd == "updateequip").Params.GetInt("id_1"));
-		Assert.True(run.Click(Guide + "right/Button"));
-		Assert.True(run.Click(Guide + "left/Button"));
-		Assert.True(run.Click(Guide + "depth/button_4"));
-		Assert.True(run.Click(Guide + "depth/1"));
-		Assert.True(Player.Find("Camera/Panel_contents/PveItemUI").activeSelf);
+		Talk(run, "rl");
+		Assert.True(run.Click(Depth + "button_4"));
+		Assert.True(run.Click(Depth + "1"));
+		Assert.True(Player.Find(Pages + "PveItemUI").activeSelf);
 		// The upgrade tutorial waits for level 3.
 		Assert.Equal(4, GlobalData.userInfo.complete_tutorial);
 		Assert.False(Player.Find(Guide + "block").activeSelf);
@@ -366,30 +379,28 @@ public class EventTests
 	[Fact]
 	public void J42_upgrade_tutorial_feeds_three_one_star_heroes_to_a_line_up_hero()
 	{
-		using GameRun run = GameRun.ToMainScene(Newbie(4, ",\"intensifyhero\": {}", level: 3));
+		using GameRun run = GameRun.ToMainScene(Newbie(4, ",\"intensifyhero\": {}", level: 3, chapters: 2));
 		Assert.True(Says(run, "right", "Let us upgrade a hero."));
-		foreach (string side in new[] { "right", "left", "right", "right", "right" }) Assert.True(run.Click(Guide + side + "/Button"));
-		Assert.True(run.Click(Guide + "depth/info_button"));
-		Assert.True(run.Until(() => Player.Find(Guide + "depth/Button_upgrade") != null, 2));
-		Assert.True(run.Click(Guide + "depth/Button_upgrade"));
-		Assert.True(run.Click(Guide + "depth/Button_2"));
-		// The bag shows its one-star heroes; the tutorial takes the first row's three.
+		Talk(run, "rlrrr");
+		Assert.True(run.Click(Depth + "info_button"));
+		Assert.True(Highlights(run, "Button_upgrade"));
+		Assert.True(run.Click(Depth + "Button_upgrade"));
+		Assert.True(run.Click(Depth + "Button_2"));
+		// The bag's one-star list: the first row's three.
 		for (int i = 1; i <= 3; i++)
 		{
-			Assert.Contains(Guide + "depth/" + i + "/Label  label \"Wu Da\"", run.Screen(Guide + "depth"));
-			Assert.True(run.Click(Guide + "depth/" + i));
+			Assert.True(Shows(run, i + "/Label  label \"Wu Da\""));
+			Assert.True(run.Click(Depth + i));
 		}
-		Assert.True(run.Click(Guide + "depth/Button_details"));
-		Assert.True(run.Until(() => Player.Find("Camera/Panel_contents/HeroUpgradeResult")?.activeSelf == true, 2));
-		Assert.Equal(new[] { 8, 9, 10 }, run.Server.Requests.Single(r => r.Cmd == "intensifyhero").Params.GetIntArray("ids").OrderBy(i => i));
-		Assert.Equal(7, run.Server.Requests.Single(r => r.Cmd == "intensifyhero").Params.GetInt("uh_id"));
-		// Closing the result goes on to the closing words, then to the chapter list.
-		Assert.True(run.Click("Camera/Panel_contents/HeroUpgradeResult/Background"));
+		Assert.True(run.Click(Depth + "Button_details"));
+		Assert.True(run.Until(() => Player.Find(Pages + "HeroUpgradeResult")?.activeSelf == true, 2));
+		GameServer.Server.Request up = run.Server.Requests.Single(r => r.Cmd == "intensifyhero");
+		Assert.Equal(new[] { 7, 8, 9, 10 }, up.Params.GetIntArray("ids").OrderBy(i => i).Prepend(up.Params.GetInt("uh_id")));
+		Assert.True(run.Click(Pages + "HeroUpgradeResult/Background"));
 		Assert.True(Says(run, "right", "The hero went up a level."));
-		Assert.True(run.Click(Guide + "right/Button"));
-		Assert.True(run.Click(Guide + "right/Button"));
-		Assert.True(run.Click(Guide + "depth/button_4"));
-		Assert.True(run.Click(Guide + "depth/1"));
+		Talk(run, "rr");
+		Assert.True(run.Click(Depth + "button_4"));
+		Assert.True(run.Click(Depth + "1"));
 		Assert.Equal(5, GlobalData.userInfo.complete_tutorial);
 	}
 
@@ -398,41 +409,40 @@ public class EventTests
 	{
 		long now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 100;
 		string hall = "\"id\": 11, \"type\": 1, \"exp\": 0, \"cottage_skill_1\": 1, \"res_1_start_time\": " + now + ", \"res_1_num\": 0";
-		// The Azure Hall with three of its four shards and a skill seal; a rival to raid for the fourth; the answers to the raid, upgrade and switch.
+		// The Azure Hall with three of its shards and a skill seal; a rival to raid for the fourth.
 		using GameRun run = GameRun.ToMainScene(Newbie(5, ",\"produceres2\": {\"result\": [{\"szid\": 11, \"starttime\": " + now + ", \"resnum\": 0}]}"
 			+ ",\"load_rob_frag\": {\"time\": 0, \"item_list\": [{\"id\": 21, \"user_name\": \"Wolf\", \"level\": 6, \"attack_top\": 5}], \"hero_list\": {" + Ints("id", 31) + ", " + Ints("user_id", 21) + ", " + Ints("hero_id", 4) + "}}"
-			+ ",\"Battle\": {\"Result\": 1, \"a_potency\": {\"$int[]\": [500]}, \"d_potency\": {\"$int[]\": [300]}, \"Attack_List\": {" + Ints("id", 1) + ", " + Ints("hero_id", 1) + ", " + Ints("level", 5) + "},"
-			+ " \"Defend_List\": {" + Ints("id", 9) + ", " + Ints("hero_id", 2) + ", " + Ints("level", 3) + "}, \"BattleList\": {" + Ints("type", 0, 0) + ", " + Ints("attack_potency", 450, 400) + ", "
-			+ Ints("defend_potency", 150, 0) + ", " + Ints("silver_count", 20, 30) + "}, \"frag_id\": 30, \"fragobject\": {\"id\": 130, \"item_id\": 30, \"num\": 1}, \"userinfo\": {\"shiqi_count\": 47, \"wheat_count\": 50, \"silver_count\": 200000}}"
+			+ ",\"Battle\": " + BattleTests.Battle(1, ", \"frag_id\": 30, \"fragobject\": {\"id\": 130, \"item_id\": 30, \"num\": 1}, \"userinfo\": {\"shiqi_count\": 47, \"wheat_count\": 50, \"silver_count\": 200000}")
 			+ ",\"upgrade_building\": {\"sz\": {" + hall.Replace("\"exp\": 0", "\"level\": 2, \"exp\": 0") + "}}"
-			+ ",\"lock_unlock_sz_skill\": {\"cottage\": {\"id\": 11, " + string.Join(", ", Enumerable.Range(1, 5).Select(i => "\"is_skill_" + i + "_lock\": 0")) + "}}, \"switch_building_skill\": {\"index\": 1, \"skill_id\": 3, \"userbag\": {" + Ints("id", 108) + ", " + Ints("num", 0) + "}}",
+			+ ",\"lock_unlock_sz_skill\": {\"cottage\": {\"id\": 11, " + string.Join(", ", Enumerable.Range(1, 5).Select(i => "\"is_skill_" + i + "_lock\": 0")) + "}}"
+			+ ",\"switch_building_skill\": {\"index\": 1, \"skill_id\": 3, \"userbag\": {" + Ints("id", 108) + ", " + Ints("num", 0) + "}}",
 			level: 5, extra: ", \"usercottage\": {" + string.Join(", ", hall.Split(", ").Select(kv => "\"" + kv.Split(": ")[0].Trim('"') + "\": {\"$int[]\": [" + kv.Split(": ")[1] + "]}")) + ", " + Ints("level", 1) + "},"
 			+ " \"userbag\": {" + Ints("id", 107, 128, 129, 108) + ", " + Ints("item_id", 7, 28, 29, 8) + ", " + Ints("num", 1, 1, 1, 1) + "}"));
 		Assert.True(Says(run, "right", "Let us upgrade a building."));
-		foreach (string side in new[] { "right", "left", "right" }) Assert.True(run.Click(Guide + side + "/Button"));
-		Assert.True(run.Click(Guide + "depth/5"));
-		Assert.True(run.Click(Guide + "depth/build"));
-		Assert.True(run.Click(Guide + "depth/1"));
+		Talk(run, "rlr");
+		Assert.True(run.Click(Depth + "5"));
+		Assert.True(run.Click(Depth + "build"));
+		Assert.True(run.Click(Depth + "1"));
 		// The detail view's show clip takes the tutorial on to the missing fourth shard, then to the raid.
-		Assert.True(run.Until(() => Player.Find(Guide + "depth/d4") != null, 2));
-		Assert.True(run.Click(Guide + "depth/d4"));
-		Assert.True(run.UntilShown(Guide + "depth/Button", 2));
-		Assert.True(run.Click(Guide + "depth/Button"));
+		Assert.True(Highlights(run, "d4"));
+		Assert.True(run.Click(Depth + "d4"));
+		Assert.True(Highlights(run, "Button"));
+		Assert.True(run.Click(Depth + "Button"));
 		Assert.True(run.Until(() => Helper.GetUserBagById(130)?.num == 1, 30));
 		Assert.Equal(21, run.Server.Requests.Single(r => r.Cmd == "Battle").Params.GetInt("enemy_uid"));
-		Assert.True(run.Click("Camera/Battle/mCamera/victory/3"));
-		Assert.True(run.Click(Guide + "depth/Button_back"));
-		Assert.True(run.Click(Guide + "depth/buttom_upgrade"));
-		// The level-up clip ends the building tutorial; the skill tutorial goes on from the skill button.
+		Assert.True(run.Click(Fight + "victory/3"));
+		Assert.True(run.Click(Depth + "Button_back"));
+		Assert.True(run.Click(Depth + "buttom_upgrade"));
+		// The level-up clip ends the building tutorial; the skill tutorial goes on at the skill button.
 		Assert.True(run.Until(() => GlobalData.userInfo.complete_tutorial == 6, 2));
 		Assert.Equal(1, run.Server.Requests.Single(r => r.Cmd == "upgrade_building").Params.GetInt("id"));
-		Assert.True(run.Click(Guide + "depth/buttom_skill"));
-		// The page's lock reset answers first and moves the step on; the player switches with the page's own button.
-		Assert.True(run.Until(() => run.Sent("lock_unlock_sz_skill") && !Player.Find(Guide + "depth").activeSelf, 2));
-		Assert.True(run.Click("Camera/Panel_contents/SzSkillUI/Centre/requirement/Button_skillchange"));
+		Assert.True(run.Click(Depth + "buttom_skill"));
+		// The page's lock reset answers first and moves the step on; the player switches with the page's button.
+		Assert.True(run.Until(() => run.Sent("lock_unlock_sz_skill") && !Player.Find(Depth.TrimEnd('/')).activeSelf, 2));
+		Assert.True(run.Click(Pages + "SzSkillUI/Centre/requirement/Button_skillchange"));
 		Assert.True(Says(run, "right", "Let us raid for fragments."));
 		Assert.Equal(11, run.Server.Requests.Single(r => r.Cmd == "switch_building_skill").Params.GetInt("id"));
-		foreach (string side in new[] { "right", "left", "right" }) Assert.True(run.Click(Guide + side + "/Button"));
+		Talk(run, "rlr");
 		Assert.Equal(7, GlobalData.userInfo.complete_tutorial);
 	}
 
@@ -442,27 +452,51 @@ public class EventTests
 		using GameRun run = GameRun.ToMainScene(Newbie(7, ",\"inherit\": {\"del_id\": 4, \"hero_2\": {\"id\": 1, \"user_id\": 1, \"hero_id\": 1, \"level\": 1, \"type\": 1, \"battle_order_1\": 1, \"wx_skill_id\": 46}}", level: 8));
 		Assert.True(Says(run, "right", "Let us pass on a skill."));
 		// On the main page already, the tutorial skips the bottom menu's city button.
-		Assert.True(run.Click(Guide + "right/Button"));
-		Assert.Contains(Guide + "depth/info_button/portrait  sprite \"hero_1\"", run.Screen(Guide + "depth"));
-		Assert.True(run.Click(Guide + "depth/info_button"));
-		Assert.True(run.Until(() => Player.Find(Guide + "depth/Button_chuancheng") != null, 2));
-		Assert.True(run.Click(Guide + "depth/Button_chuancheng"));
-		// The line-up page's clip opens the inherit page, whose own clip goes on to the giver's card.
-		Assert.True(run.Until(() => Player.Find(Guide + "depth/Card_2") != null, 3));
-		Assert.True(run.Click(Guide + "depth/Card_2"));
-		// The skill list centres on Thunder Call, and the tutorial goes on to its hero.
-		Assert.True(run.UntilShown(Guide + "depth/1/Label  label \"Old Ma\"", 2));
-		Assert.True(run.Click(Guide + "depth/1"));
-		Assert.True(run.Click(Guide + "depth/Button_add"));
-		Assert.True(run.Until(() => Player.Find(Guide + "depth/Button_chuancheng") != null, 2));
-		Assert.True(run.Click(Guide + "depth/Button_chuancheng"));
+		Talk(run, "r");
+		Assert.True(Shows(run, "info_button/portrait  sprite \"hero_1\""));
+		Assert.True(run.Click(Depth + "info_button"));
+		Assert.True(Highlights(run, "Button_chuancheng"));
+		Assert.True(run.Click(Depth + "Button_chuancheng"));
+		// The line-up page's clip opens the inherit page, whose clip goes on to the giver's card.
+		Assert.True(Highlights(run, "Card_2", 3));
+		Assert.True(run.Click(Depth + "Card_2"));
+		// The skill list centres on Thunder Call and its hero.
+		Assert.True(run.UntilShown(Depth + "1/Label  label \"Old Ma\"", 2));
+		Assert.True(run.Click(Depth + "1"));
+		Assert.True(run.Click(Depth + "Button_add"));
+		Assert.True(Highlights(run, "Button_chuancheng"));
+		Assert.True(run.Click(Depth + "Button_chuancheng"));
 		Assert.True(Says(run, "right", "Choose the two heroes."));
 		Assert.Equal((4, 1), run.Server.Requests.Where(r => r.Cmd == "inherit").Select(r => (r.Params.GetInt("id_1"), r.Params.GetInt("id_2"))).Single());
-		Assert.True(run.Click(Guide + "right/Button"));
-		Assert.True(run.Click(Guide + "left/Button"));
+		Talk(run, "rl");
 		Assert.Equal(8, GlobalData.userInfo.complete_tutorial);
 		Assert.Equal(46, GlobalData.UserHeroList.Find(h => h.id == 1).wx_skill_id);
-		Assert.True(Player.Find("Camera/Panel_contents/MainPage").activeSelf);
+		Assert.True(Player.Find(Pages + "MainPage").activeSelf);
+	}
+
+	[Fact]
+	public void J42_a_lost_defence_stage_starts_the_defence_tutorial_once()
+	{
+		// Past the tutorials, the player loses stage 1-1-4 (defence line-up recommended) and gives up the revive.
+		using GameRun run = GameRun.ToMainScene(Newbie(8, ",\"Battle\": " + BattleTests.Battle(0), level: 5, extra: Pves("2, 2, 2, 1", "0, 2, 0, 3")));
+		Assert.True(run.Click(Pages + "Announcement/button_activity"));
+		Assert.True(run.Click("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_4"));
+		Assert.True(run.Click(Pages + "PveUI/Heros/heros/scrollview/uigrid/0"));
+		Assert.True(run.Click(Pages + "PveItemUI/centre/1/uigrid1/3/Button_fight"));
+		Assert.True(run.Until(() => Player.Find(Fight + "revive")?.activeInHierarchy == true, 30));
+		Assert.True(run.Click(Fight + "revive/0"));
+		Assert.True(run.Until(() => Player.Find(Fight + "fail")?.activeInHierarchy == true, 5));
+		Assert.True(run.Click(Fight + "fail/3"));
+		Assert.True(Says(run, "left", "官人，进攻虽易，防守不易，且攻且防守。"));
+		// A frame round the stage's defence mark with words; then the city, the line-up switch, the defence line-up.
+		Talk(run, "lll");
+		Assert.True(run.Click(Depth + "button_1"));
+		Assert.True(run.Click(Depth + "SwitchLineUpButton"));
+		Assert.Equal(2, GlobalData.userInfo.cur_line_up);
+		Talk(run, "rr");
+		// It counts past the last tutorial, so it does not come again.
+		Assert.Equal(9, GlobalData.userInfo.complete_tutorial);
+		Assert.True(NewGuideMain.Instance.IsGuideEnd);
 	}
 
 	[Fact]
