@@ -256,8 +256,8 @@ public class EventTests
 
 	const string Guide = "NewGuide/", Depth = Guide + "depth/", Fight = "Camera/Battle/mCamera/", Pages = "Camera/Panel_contents/";
 	static string Ints(string key, params int[] v) => "\"" + key + "\": {\"$int[]\": [" + string.Join(", ", v) + "]}";
-	// A player at a tutorial's start: Lan Wei (1) in the line-up, Zhao Feng (2); from tutorial 2 the recruits (4-7: Old Ma with Thunder Call,
-	// Mei Ling, Zhao Feng, Shi Hu, in the line-up from 3); one-star Wu Da (8-10) from 4; recruit tiers, an Iron Sword; extra: more load entries.
+	// At a tutorial's start: Lan Wei (1) in the line-up, Zhao Feng (2); from tutorial 2 recruits 4-7 (Old Ma with Thunder Call, Mei Ling,
+	// Zhao Feng, Shi Hu: in the line-up from 3); Wu Da (8-10, one star) from 4; recruit tiers, an Iron Sword.
 	static string Newbie(int tutorial, string commands = "", int level = 1, string extra = "", int chapters = 1)
 	{
 		int n = tutorial < 2 ? 2 : tutorial < 4 ? 6 : 9;
@@ -310,7 +310,6 @@ public class EventTests
 		Assert.True(run.Click(Fight + "victory/3"));
 		Assert.True(Says(run, "right", "Claim the mission reward."));
 		Talk(run, "rl");
-		// The recruit tutorial follows from the bottom menu's city button.
 		Assert.Equal(1, GlobalData.userInfo.complete_tutorial);
 		Assert.True(Highlights(run, "button_1"));
 	}
@@ -318,21 +317,26 @@ public class EventTests
 	[Fact]
 	public void J42_recruit_tutorial_hires_from_each_tier_through_the_highlighted_cards()
 	{
-		using GameRun run = GameRun.ToMainScene(Newbie(1, ",\"hire2\": [" + string.Join(", ", new[] { 6, 3, 2, 4 }.Select((hero, i) => "{\"hire_result\": {\"id\": "
+		using GameRun run = GameRun.ToMainScene(Newbie(1, ",\"hire2\": [{\"sync_error\": 3}, " + string.Join(", ", new[] { 6, 3, 2, 4 }.Select((hero, i) => "{\"hire_result\": {\"id\": "
 			+ (4 + i) + ", \"user_id\": 1, \"hero_id\": " + hero + ", \"level\": 1}, \"silver_count\": " + (190000 - 30000 * i) + ", \"grade\": " + (i + 1) + ", \"isactive\": " + (i < 3 ? "true" : "false") + "}")) + "]"));
-		// Highlighted copies of the bottom menu's city button and the main page's recruit building; each tier's recruit opens the next.
+		// Copies of the bottom menu's city button and the recruit building; each tier's recruit opens the next.
 		Assert.True(run.Click(Depth + "button_1"));
 		Assert.True(run.Click(Depth + "5"));
 		Assert.True(Player.Find(Pages + "HireBuild/Centre/HirePage").activeInHierarchy);
 		Assert.True(Says(run, "left", "Let us recruit a hero."));
 		Talk(run, "llr");
+		// A refused recruit keeps the step and its highlight.
+		Assert.True(run.Click(Depth + "1"));
+		Assert.True(run.UntilShown("message  label \"Not enough silver.\"", 2));
+		Assert.True(run.Click("SmallUI/tipBox/sure"));
+		Assert.Equal(5, GlobalData.userInfo.complete_step);
 		for (int grade = 1; grade <= 4; grade++)
 		{
 			Assert.True(Shows(run, grade + "/Texture/cost"));
 			Assert.True(run.Click(Depth + grade));
 			Assert.True(run.Until(() => GlobalData.UserHeroList.Count == 2 + grade, 2));
 		}
-		Assert.Equal(new[] { 1, 2, 3, 4 }, run.Server.Requests.Where(r => r.Cmd == "hire2").Select(r => r.Params.GetInt("grade")));
+		Assert.Equal(new[] { 1, 1, 2, 3, 4 }, run.Server.Requests.Where(r => r.Cmd == "hire2").Select(r => r.Params.GetInt("grade")));
 		// The four-star card's clip ends in the closing words, which take the card away.
 		Assert.Contains("highGradeCardEffect/Info/Label_1  label \"Shi Hu\"", run.Screen("UIManager"));
 		Assert.True(Says(run, "right", "A new hero joined you."));
@@ -359,7 +363,7 @@ public class EventTests
 		Talk(run, "rl");
 		Assert.True(Shows(run, "info_button/portrait  sprite \"hero_4\""));
 		Assert.True(run.Click(Depth + "info_button"));
-		// The line-up page's opening clip takes the tutorial on to the empty weapon place.
+		// The line-up page's opening clip goes on to the empty weapon place.
 		Assert.True(Highlights(run, "empty"));
 		Assert.True(run.Click(Depth + "empty"));
 		Assert.True(Shows(run, "1/Label  label \"Iron Sword\""));
@@ -371,7 +375,7 @@ public class EventTests
 		Assert.True(run.Click(Depth + "button_4"));
 		Assert.True(run.Click(Depth + "1"));
 		Assert.True(Player.Find(Pages + "PveItemUI").activeSelf);
-		// The upgrade tutorial waits for level 3.
+		// The next one waits for level 3.
 		Assert.Equal(4, GlobalData.userInfo.complete_tutorial);
 		Assert.False(Player.Find(Guide + "block").activeSelf);
 	}
@@ -407,11 +411,9 @@ public class EventTests
 	[Fact]
 	public void J42_building_and_skill_tutorials_raid_a_shard_upgrade_and_switch_a_skill()
 	{
-		long now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 100;
-		string hall = "\"id\": 11, \"type\": 1, \"exp\": 0, \"cottage_skill_1\": 1, \"res_1_start_time\": " + now + ", \"res_1_num\": 0";
+		const string hall = "\"id\": 11, \"type\": 1, \"exp\": 0, \"cottage_skill_1\": 1";
 		// The Azure Hall with three of its shards and a skill seal; a rival to raid for the fourth.
-		using GameRun run = GameRun.ToMainScene(Newbie(5, ",\"produceres2\": {\"result\": [{\"szid\": 11, \"starttime\": " + now + ", \"resnum\": 0}]}"
-			+ ",\"load_rob_frag\": {\"time\": 0, \"item_list\": [{\"id\": 21, \"user_name\": \"Wolf\", \"level\": 6, \"attack_top\": 5}], \"hero_list\": {" + Ints("id", 31) + ", " + Ints("user_id", 21) + ", " + Ints("hero_id", 4) + "}}"
+		using GameRun run = GameRun.ToMainScene(Newbie(5, ",\"load_rob_frag\": {\"time\": 0, \"item_list\": [{\"id\": 21, \"user_name\": \"Wolf\", \"level\": 6, \"attack_top\": 5}], \"hero_list\": {" + Ints("id", 31) + ", " + Ints("user_id", 21) + ", " + Ints("hero_id", 4) + "}}"
 			+ ",\"Battle\": " + BattleTests.Battle(1, ", \"frag_id\": 30, \"fragobject\": {\"id\": 130, \"item_id\": 30, \"num\": 1}, \"userinfo\": {\"shiqi_count\": 47, \"wheat_count\": 50, \"silver_count\": 200000}")
 			+ ",\"upgrade_building\": {\"sz\": {" + hall.Replace("\"exp\": 0", "\"level\": 2, \"exp\": 0") + "}}"
 			+ ",\"lock_unlock_sz_skill\": {\"cottage\": {\"id\": 11, " + string.Join(", ", Enumerable.Range(1, 5).Select(i => "\"is_skill_" + i + "_lock\": 0")) + "}}"
@@ -423,7 +425,7 @@ public class EventTests
 		Assert.True(run.Click(Depth + "5"));
 		Assert.True(run.Click(Depth + "build"));
 		Assert.True(run.Click(Depth + "1"));
-		// The detail view's show clip takes the tutorial on to the missing fourth shard, then to the raid.
+		// The detail view's show clip goes on to the missing fourth shard, then the raid.
 		Assert.True(Highlights(run, "d4"));
 		Assert.True(run.Click(Depth + "d4"));
 		Assert.True(Highlights(run, "Button"));
@@ -437,7 +439,7 @@ public class EventTests
 		Assert.True(run.Until(() => GlobalData.userInfo.complete_tutorial == 6, 2));
 		Assert.Equal(1, run.Server.Requests.Single(r => r.Cmd == "upgrade_building").Params.GetInt("id"));
 		Assert.True(run.Click(Depth + "buttom_skill"));
-		// The page's lock reset answers first and moves the step on; the player switches with the page's button.
+		// The page's lock reset answers first and moves the step on; the page's own button switches.
 		Assert.True(run.Until(() => run.Sent("lock_unlock_sz_skill") && !Player.Find(Depth.TrimEnd('/')).activeSelf, 2));
 		Assert.True(run.Click(Pages + "SzSkillUI/Centre/requirement/Button_skillchange"));
 		Assert.True(Says(run, "right", "Let us raid for fragments."));
@@ -451,7 +453,7 @@ public class EventTests
 	{
 		using GameRun run = GameRun.ToMainScene(Newbie(7, ",\"inherit\": {\"del_id\": 4, \"hero_2\": {\"id\": 1, \"user_id\": 1, \"hero_id\": 1, \"level\": 1, \"type\": 1, \"battle_order_1\": 1, \"wx_skill_id\": 46}}", level: 8));
 		Assert.True(Says(run, "right", "Let us pass on a skill."));
-		// On the main page already, the tutorial skips the bottom menu's city button.
+		// On the main page already, it skips the city button.
 		Talk(run, "r");
 		Assert.True(Shows(run, "info_button/portrait  sprite \"hero_1\""));
 		Assert.True(run.Click(Depth + "info_button"));
@@ -494,7 +496,7 @@ public class EventTests
 		Assert.True(run.Click(Depth + "SwitchLineUpButton"));
 		Assert.Equal(2, GlobalData.userInfo.cur_line_up);
 		Talk(run, "rr");
-		// It counts past the last tutorial, so it does not come again.
+		// It counts past the last tutorial: it does not come again.
 		Assert.Equal(9, GlobalData.userInfo.complete_tutorial);
 		Assert.True(NewGuideMain.Instance.IsGuideEnd);
 	}
