@@ -226,6 +226,10 @@ public class BattleTests
 		Assert.Contains("uigrid/6/name  label \"??????\"", rank);   // padded to the 7 rewarded places
 		Assert.Contains("mRank  label \"2\"", rank);
 		Assert.Equal(0, run.Server.Requests.Last(r => r.Cmd == "YclsRank").Params.GetInt("division"));
+		// Its back button (child 0, wired by the leaderboard on its page) returns to the ladder.
+		Assert.True(run.Click(Ycls + "/mYclsRank/0"));
+		Assert.False(Player.Find(Ycls + "/mYclsRank").activeSelf);
+		Assert.True(Player.Find(Ycls + "/scene/1").activeInHierarchy);
 	}
 
 	const string Build = "Camera/Panel_contents/HireBuild/Centre/BuildPage", Detail = Build + "/Centre/content/scrollview/uitable/build_juyi", Tiles = Build + "/Centre/Bulid/";
