@@ -286,14 +286,14 @@ public class EventTests
 		Assert.True(Player.Find(Guide + "Start_Game").activeSelf && Player.Find(Guide + "back").activeSelf);
 		Assert.DoesNotContain("Announcement", run.Screen(Pages.TrimEnd('/')));
 		// The opening clip ends, then the guide speaks; Button moves on one step.
-		Assert.True(Says(run, "right", "Welcome lord. Let us start the campaign."));
+		Assert.True(Says(run, "right", "Welcome, my lord. Bandits are raiding our lands."));
 		Talk(run, "r");
-		Assert.Contains("NewGuide/left/content  label \"Tap the campaign button.\"", run.Screen("NewGuide"));
+		Assert.Contains("NewGuide/left/content  label \"Then we march out against them.\"", run.Screen("NewGuide"));
 		Assert.True(Player.Find("NewGuide/left/boy").activeSelf);
 		Talk(run, "l");
 		// Step 2 plays the second clip first.
 		Assert.False(Player.Find("NewGuide/right").activeSelf);
-		Assert.True(run.UntilShown("NewGuide/right/content  label \"Choose the first chapter.\"", 3));
+		Assert.True(run.UntilShown("NewGuide/right/content  label \"Tap the campaign button, then the first chapter.\"", 3));
 		Assert.Null(Player.Find("NewGuide/Start_Game"));
 		Talk(run, "rl");
 		Assert.True(run.Click(Depth + "button_4"));
@@ -308,7 +308,7 @@ public class EventTests
 		Assert.True(run.Until(() => Player.Find(Fight + "victory/3")?.activeInHierarchy == true, 30));
 		Assert.Equal("1_1_2", run.Server.Requests.Single(r => r.Cmd == "Battle").Params.GetUtfString("pve_uid"));
 		Assert.True(run.Click(Fight + "victory/3"));
-		Assert.True(Says(run, "right", "Claim the mission reward."));
+		Assert.True(Says(run, "right", "Victory! The bandits flee."));
 		Talk(run, "rl");
 		Assert.Equal(1, GlobalData.userInfo.complete_tutorial);
 		Assert.True(Highlights(run, "button_1"));
@@ -323,7 +323,7 @@ public class EventTests
 		Assert.True(run.Click(Depth + "button_1"));
 		Assert.True(run.Click(Depth + "5"));
 		Assert.True(Player.Find(Pages + "HireBuild/Centre/HirePage").activeInHierarchy);
-		Assert.True(Says(run, "left", "Let us recruit a hero."));
+		Assert.True(Says(run, "left", "My lord, here you recruit heroes for silver."));
 		Talk(run, "llr");
 		// A refused recruit keeps the step and its highlight.
 		Assert.True(run.Click(Depth + "1"));
@@ -339,7 +339,7 @@ public class EventTests
 		Assert.Equal(new[] { 1, 1, 2, 3, 4 }, run.Server.Requests.Where(r => r.Cmd == "hire2").Select(r => r.Params.GetInt("grade")));
 		// The four-star card's clip ends in the closing words, which take the card away.
 		Assert.Contains("highGradeCardEffect/Info/Label_1  label \"Shi Hu\"", run.Screen("UIManager"));
-		Assert.True(Says(run, "right", "A new hero joined you."));
+		Assert.True(Says(run, "right", "Strong heroes have joined you."));
 		Talk(run, "r");
 		Assert.False(UIManager.Instance.highGradeCardEffect.activeSelf);
 		Assert.Equal(2, GlobalData.userInfo.complete_tutorial);
@@ -352,12 +352,12 @@ public class EventTests
 		using GameRun run = GameRun.ToMainScene(Newbie(2, ",\"uhs\": {\"heros\": [{\"id\": 7, \"user_id\": 1, \"hero_id\": 4, \"level\": 1, \"type\": 1, \"battle_order_1\": 2}]}"
 			+ ",\"updateequip\": {\"hero\": {\"id\": 7, \"user_id\": 1, \"hero_id\": 4, \"level\": 1, \"type\": 1, \"battle_order_1\": 2, \"equitment_1\": 11},"
 			+ " \"equips\": [{\"id\": 11, \"user_id\": 1, \"equipment_id\": 1, \"level\": 1, \"hero_id\": 7}]}", chapters: 2));
-		Assert.True(Says(run, "left", "Put the new hero in the line-up."));
+		Assert.True(Says(run, "left", "Tap + to put a new hero in the line-up."));
 		Assert.True(run.Click(Depth + "plus_button"));
 		Assert.True(Shows(run, "1/Label  label \"Shi Hu\""));
 		Assert.True(run.Click(Depth + "1"));
 		Assert.True(run.Click(Depth + "Button_add"));
-		Assert.True(Says(run, "right", "Let us equip a hero."));
+		Assert.True(Says(run, "right", "My lord, a weapon makes a hero stronger."));
 		Assert.Equal(7, run.Server.Requests.Single(r => r.Cmd == "uhs").Params.GetInt("id_2"));
 		Assert.Equal(3, GlobalData.userInfo.complete_tutorial);
 		Talk(run, "rl");
@@ -369,7 +369,7 @@ public class EventTests
 		Assert.True(Shows(run, "1/Label  label \"Iron Sword\""));
 		Assert.True(run.Click(Depth + "1"));
 		Assert.True(run.Click(Depth + "Button_add"));
-		Assert.True(Says(run, "right", "Choose a weapon."));
+		Assert.True(Says(run, "right", "Well done. The hero is stronger now."));
 		Assert.Equal(11, run.Server.Requests.Single(r => r.Cmd == "updateequip").Params.GetInt("id_1"));
 		Talk(run, "rl");
 		Assert.True(run.Click(Depth + "button_4"));
@@ -384,7 +384,7 @@ public class EventTests
 	public void J42_upgrade_tutorial_feeds_three_one_star_heroes_to_a_line_up_hero()
 	{
 		using GameRun run = GameRun.ToMainScene(Newbie(4, ",\"intensifyhero\": {}", level: 3, chapters: 2));
-		Assert.True(Says(run, "right", "Let us upgrade a hero."));
+		Assert.True(Says(run, "right", "My lord, heroes grow stronger by upgrading."));
 		Talk(run, "rlrrr");
 		Assert.True(run.Click(Depth + "info_button"));
 		Assert.True(Highlights(run, "Button_upgrade"));
@@ -420,7 +420,7 @@ public class EventTests
 			+ ",\"switch_building_skill\": {\"index\": 1, \"skill_id\": 3, \"userbag\": {" + Ints("id", 108) + ", " + Ints("num", 0) + "}}",
 			level: 5, extra: ", \"usercottage\": {" + string.Join(", ", hall.Split(", ").Select(kv => "\"" + kv.Split(": ")[0].Trim('"') + "\": {\"$int[]\": [" + kv.Split(": ")[1] + "]}")) + ", " + Ints("level", 1) + "},"
 			+ " \"userbag\": {" + Ints("id", 107, 128, 129, 108) + ", " + Ints("item_id", 7, 28, 29, 8) + ", " + Ints("num", 1, 1, 1, 1) + "}"));
-		Assert.True(Says(run, "right", "Let us upgrade a building."));
+		Assert.True(Says(run, "right", "My lord, let us upgrade a building."));
 		Talk(run, "rlr");
 		Assert.True(run.Click(Depth + "5"));
 		Assert.True(run.Click(Depth + "build"));
@@ -442,7 +442,7 @@ public class EventTests
 		// The page's lock reset answers first and moves the step on; the page's own button switches.
 		Assert.True(run.Until(() => run.Sent("lock_unlock_sz_skill") && !Player.Find(Depth.TrimEnd('/')).activeSelf, 2));
 		Assert.True(run.Click(Pages + "SzSkillUI/Centre/requirement/Button_skillchange"));
-		Assert.True(Says(run, "right", "Let us raid for fragments."));
+		Assert.True(Says(run, "right", "Well done. The building uses its new skill now."));
 		Assert.Equal(11, run.Server.Requests.Single(r => r.Cmd == "switch_building_skill").Params.GetInt("id"));
 		Talk(run, "rlr");
 		Assert.Equal(7, GlobalData.userInfo.complete_tutorial);
@@ -452,7 +452,7 @@ public class EventTests
 	public void J42_inherit_tutorial_passes_Thunder_Call_to_the_first_line_up_hero()
 	{
 		using GameRun run = GameRun.ToMainScene(Newbie(7, ",\"inherit\": {\"del_id\": 4, \"hero_2\": {\"id\": 1, \"user_id\": 1, \"hero_id\": 1, \"level\": 1, \"type\": 1, \"battle_order_1\": 1, \"wx_skill_id\": 46}}", level: 8));
-		Assert.True(Says(run, "right", "Let us pass on a skill."));
+		Assert.True(Says(run, "right", "My lord, a hero can pass its skill to another. Let us try."));
 		// On the main page already, it skips the city button.
 		Talk(run, "r");
 		Assert.True(Shows(run, "info_button/portrait  sprite \"hero_1\""));
@@ -468,7 +468,7 @@ public class EventTests
 		Assert.True(run.Click(Depth + "Button_add"));
 		Assert.True(Highlights(run, "Button_chuancheng"));
 		Assert.True(run.Click(Depth + "Button_chuancheng"));
-		Assert.True(Says(run, "right", "Choose the two heroes."));
+		Assert.True(Says(run, "right", "The skill is passed on, and the giving hero is gone."));
 		Assert.Equal((4, 1), run.Server.Requests.Where(r => r.Cmd == "inherit").Select(r => (r.Params.GetInt("id_1"), r.Params.GetInt("id_2"))).Single());
 		Talk(run, "rl");
 		Assert.Equal(8, GlobalData.userInfo.complete_tutorial);
