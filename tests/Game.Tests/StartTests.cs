@@ -45,6 +45,55 @@ public class StartTests
 	}
 
 	[Fact]
+	public void J2_register_change_password_and_the_login_server_notices()
+	{
+		using GameRun run = GameRun.Start(GameRun.Replies(",\"user_reg@Meishuihu\": {\"error\": \"-1^1^0^player3^" + GameRun.Md5Pass123 + "\"},"
+			+ "\"changePwd_reg@Meishuihu\": {\"error\": \"15^0^0^player1^newmd5\"}, \"notice@Meishuihu\": {\"error\": \"99^Notice^Back at noon.^0\"},"
+			+ "\"oldversion@Meishuihu\": {\"error\": \"2^http://localhost/update\"}, \"closed@Meishuihu\": {\"error\": \"1\"}"));
+		Assert.True(run.Until(() => Player.Find("Login/SelectServer").activeSelf, 60));
+		Assert.True(run.Click("Login/SelectServer/user"));
+		Assert.True(run.Click("Login/loginBox/login/0"));
+		Assert.True(run.Type("Login/loginBox/register/user", "player3"));
+		Assert.True(run.Type("Login/loginBox/register/password", "pass123"));
+		Assert.True(run.Type("Login/loginBox/register/password2", "pass124"));
+		Assert.True(run.Click("Login/loginBox/register/1"));
+		Assert.Contains("message  label \"The two passwords differ.\"", run.Screen("SmallUI"));
+		Assert.False(run.Sent("user_reg"));
+		Assert.True(run.Click("SmallUI/tipBox/sure"));
+		Assert.True(run.Type("Login/loginBox/register/password2", "pass123"));
+		Assert.True(run.Click("Login/loginBox/register/1"));
+		Assert.True(run.UntilShown("msgLabel  label \"Registered. Welcome!\"", 5));
+		Assert.Equal("pass123", run.Server.Requests.Single(r => r.Cmd == "user_reg").Params.GetUtfString("user_pwd"));
+		Assert.Equal("player3", PlayerPrefs.GetString("user_name", ""));
+		Assert.Contains("user/name  label \"player3\"", run.Screen("Login/SelectServer"));
+
+		Assert.True(run.Click("Login/SelectServer/user"));
+		Assert.True(run.Click("Login/loginBox/login/2"));
+		Assert.True(run.Type("Login/loginBox/password/user", "player1"));
+		Assert.True(run.Type("Login/loginBox/password/old", "pass123"));
+		Assert.True(run.Type("Login/loginBox/password/new", "pass456"));
+		Assert.True(run.Type("Login/loginBox/password/new2", "pass456"));
+		Assert.True(run.Click("Login/loginBox/password/1"));
+		Assert.True(run.UntilShown("message  label \"Password changed.\"", 5));
+		Assert.Equal("pass456", run.Server.Requests.Single(r => r.Cmd == "changePwd_reg").Params.GetUtfString("new_pwd"));
+		Assert.Equal("newmd5", PlayerPrefs.GetString("user_pwd", ""));
+		Assert.True(Player.Find("Login/loginBox/login").activeSelf);
+		Assert.True(run.Click("SmallUI/tipBox/sure"));
+
+		run.LogIn("notice", "pass123");
+		Assert.Contains("title  label \"Notice\"", run.Screen("SmallUI"));
+		Assert.Contains("message  label \"Back at noon.\"", run.Screen("SmallUI"));
+		Assert.True(run.Click("SmallUI/tipBox/sure"));
+		run.LogIn("oldversion", "pass123");
+		Assert.Contains("message  label \"A new version is out. Please update the game.\"", run.Screen("SmallUI"));
+		Assert.True(run.Click("SmallUI/tipBox/sure"));
+		Assert.Equal("http://localhost/update", Application.openedUrls.Single());
+		Assert.True(Application.quitRequested);
+		run.LogIn("closed", "pass123");
+		Assert.Contains("message  label \"The server is under maintenance. Please try again later.\"", run.Screen("SmallUI"));
+	}
+
+	[Fact]
 	public void J3_tables_download_to_the_cache_and_load()
 	{
 		using GameRun run = GameRun.Start(GameRun.Replies());
