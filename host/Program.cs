@@ -1,5 +1,5 @@
 // The start: what the engine does for the game's scripts (paths, the first scene, the player loop),
-// and between frames the typed commands: click PATH, type PATH TEXT, wait SECONDS, show [PATH], scene NAME (a scene of the list), quit.
+// and between frames the typed commands: click PATH, type PATH TEXT, wait SECONDS, show [PATH], scene NAME (a scene of the list), quit; it ends when the game quits.
 using System;
 using System.Collections.Concurrent;
 using System.IO;
@@ -20,7 +20,7 @@ namespace Host
 
 			var lines = new BlockingCollection<string>();
 			new Thread(() => { string l; while ((l = Console.ReadLine()) != null) lines.Add(l); lines.CompleteAdding(); }) { IsBackground = true }.Start();
-			while (!lines.IsCompleted)
+			while (!lines.IsCompleted && !Application.quitRequested)
 			{
 				if (!lines.TryTake(out string line, (int)(Player.Step * 1000))) { Player.RunFrames(1); continue; }
 				string[] w = line.Trim().Split(' ', 3);
