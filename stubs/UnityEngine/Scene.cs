@@ -121,10 +121,7 @@ namespace UnityEngine
 		internal static GameObject Prefab(string path)
 		{
 			if (!prefabs.TryGetValue(path, out JsonElement e)) return null;
-			if (cache.TryGetValue("prefab:" + path, out Object o) && o) return (GameObject)o;
-			GameObject g = Build(new[] { e }, true)[0];
-			cache["prefab:" + path] = g;
-			return g;
+			return (GameObject)Cached("prefab:" + path, () => Build(new[] { e }, true)[0]);
 		}
 		internal static Object Cached(string key, Func<Object> make)
 		{
