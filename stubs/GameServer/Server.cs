@@ -161,9 +161,8 @@ namespace GameServer
 
 		void Login(Client c, Request r)
 		{
-			string key = r.Cmd + "@" + r.Zone;
 			JsonElement reply;
-			if (!Pick("logins", key, c.LoginTurns, out reply) && !Pick("logins", key = r.Cmd, c.LoginTurns, out reply))
+			if (!Pick("logins", r.Cmd + "@" + r.Zone, c.LoginTurns, out reply) && !Pick("logins", r.Cmd, c.LoginTurns, out reply))
 			{
 				Send(c, Line("login_error", w => { w.WriteString("message", "11"); w.WriteNumber("code", 0); }));
 				return;
