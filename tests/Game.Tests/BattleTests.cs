@@ -63,6 +63,10 @@ public class BattleTests
 		// The fight uses the last attempt (5 of 5): the page then offers to buy attempts for the reply's gold.
 		Assert.True(run.Click("Camera/Panel_contents/WorldBossPage/mBattle"));
 		Assert.True(run.Until(() => Player.Find(Fight + "/fail")?.activeInHierarchy == true, 30));
+		Assert.True(run.Click(Fight + "/fail/2"));   // the line-up comparison, the loss's icon, and back to the defeat panel
+		Assert.Contains("compare/mIcon[1]\n", run.Screen(Fight + "/compare"));
+		Assert.True(run.Click(Fight + "/compare/2"));
+		Assert.False(Player.Find(Fight + "/compare").activeSelf);
 		Assert.True(run.Click(Fight + "/fail/3"));
 		Assert.True(run.UntilShown("mUILabel  label \"70%\"", 3));
 		Assert.False(Player.Find("Camera/Panel_contents/WorldBossPage/mBattle").activeSelf);
@@ -187,6 +191,13 @@ public class BattleTests
 		Assert.True(run.Click(Fight + "/victory/0"));   // replay: the rounds play again, the rewards stay applied once
 		Assert.False(Player.Find(Fight + "/victory").activeSelf);
 		Assert.True(run.Until(() => Player.Find(Fight + "/victory").activeInHierarchy, 30));
+		Assert.True(run.Click(Fight + "/victory/2"));   // the line-up comparison: both sides' heroes and totals
+		view = run.Screen(Fight + "/compare");
+		Assert.Contains("uigrid/0/defend/info/Label_name  label \"Zhao Feng\"", view);
+		Assert.Contains("mAttackLabel[2]  label \"500\"", view);
+		Assert.Contains("mDefendLabel  label \"Wolf\"", view);
+		Assert.True(run.Click(Fight + "/compare/2"));
+		Assert.True(Player.Find(Fight + "/victory/mVictoryStyle/m_Win").activeSelf);
 
 		Assert.True(run.Click(Fight + "/victory/3"));
 		Assert.True(Player.Find("UIManager/levelUpPage").activeSelf);
