@@ -94,6 +94,7 @@ public class BattleTests
 		Assert.Contains("mUser_name  label \"Wolf\"", page);
 		Assert.Contains("mBattle_num  label \"2/5\"", page);
 		Assert.False(Player.Find(Yjls + "/mExchange").activeSelf);
+		Assert.True(run.UntilShown("mTime  label \"00:04:5", 2));   // the refill countdown runs
 
 		Assert.True(run.Click(Yjls + "/mBattle"));
 		Assert.True(run.Until(() => Player.Find(Fight + "/victory")?.activeInHierarchy == true, 30));
