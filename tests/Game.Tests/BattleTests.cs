@@ -59,6 +59,7 @@ public class BattleTests
 		Assert.Contains("uigrid/0/name  label \"Wolf\"", page);
 		Assert.Contains("uigrid/1/hurt  label \"??????\"", page);
 		Assert.Contains("mBattle_num  label \"4\"", page);
+		Assert.True(Player.Find("Camera/Panel_UI/Functions").activeSelf);   // the bottom menu leads away
 
 		// The fight uses the last attempt (5 of 5): the page then offers to buy attempts for the reply's gold.
 		Assert.True(run.Click("Camera/Panel_contents/WorldBossPage/mBattle"));

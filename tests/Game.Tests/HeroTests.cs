@@ -164,6 +164,9 @@ public class HeroTests
 		Assert.True(run.UntilShown("msgLabel  label \"The hero bag is full.\"", 2));
 		Assert.True(run.Click(HeroTab + "/soulPage/list/1/Button"));
 		Assert.True(run.UntilShown("ReceiveItemUI/item/card_item/Hero/Label  label \"Shi Hu\"", 2));
+		Assert.True(run.Click("Camera/Panel_contents/ReceiveItemUI/close"));
+		Assert.True(run.Until(() => !Player.Find("Camera/Panel_contents/ReceiveItemUI").activeSelf, 2));
+		Assert.True(Player.Find("Camera/Panel_UI/Functions").activeSelf && Player.Find("Camera/UserInfo").activeSelf);   // the bag's bars stay
 		Assert.Equal(4, run.Server.Requests.Last(r => r.Cmd == "hefc").Params.GetInt("id"));
 		Assert.Equal(0, GlobalData.userBagList.Find(b => b.id == 2).num);
 		Assert.NotNull(GlobalData.UserHeroList.Find(h => h.id == 8));
@@ -413,6 +416,7 @@ public class HeroTests
 		Assert.True(run.Click(HeroList + "1/1"));
 		Assert.True(run.Click(HeroTab + "/herobagpage/addHeroBottomRegion/Button_add"));
 		Assert.Contains("slots/2/item/name  label \"Shi Hu\"", run.Screen(Smelt));
+		Assert.True(Player.Find("Camera/Panel_UI/Functions").activeSelf && Player.Find("Camera/UserInfo").activeSelf);   // the smelting page's bars stay
 
 		Assert.True(run.Click(Smelt + "/begin"));
 		Assert.True(run.UntilShown("resultPage/1/resolve/money/numb  label \"520\"", 2));

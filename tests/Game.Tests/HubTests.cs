@@ -64,8 +64,11 @@ public class HubTests
 	public void J7_hub_buttons_open_their_pages()
 	{
 		using GameRun run = Run(",\"getfriend\": {\"sync_error\": 2}, \"matchingfriend\": {\"findfriend_sfs\": []}, \"get_user_msg\": {}");
-		(string button, string tag)[] opens = { (Main + "buttons/21", Tags.friendsPage), ("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_1", Tags.mainPage),
-			("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_5", Tags.SocialPage), ("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_1", Tags.mainPage),
+		const string Menu = "Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/";
+		// Pages without a back button keep the bottom menu: world boss, PvP, events.
+		(string button, string tag)[] opens = { (Main + "buttons/21", Tags.friendsPage), (Menu + "button_1", Tags.mainPage), (Main + "buttons/8", Tags.WorldBossMain),
+			(Menu + "button_3", Tags.pvpUI), (Menu + "button_1", Tags.mainPage), (Main + "buttons/15", Tags.eventPage),
+			(Menu + "button_5", Tags.SocialPage), (Menu + "button_1", Tags.mainPage),
 			(Main + "buttons/17", Tags.chatwindow), ("Camera/UserInfo/system", Tags.chatwindow), (Main + "buttons/13", Tags.uiMsgPage) };
 		foreach ((string button, string tag) in opens)
 		{
