@@ -547,6 +547,10 @@ public class EventTests
 		// Registration answers "-1^0^1^ip^port": the account has no character; the client logs in at ip:port and makes one.
 		using GameRun run = Scene("TestNet", GameRun.Replies(",\"user_reg@Quaderio\": {\"error\": \"-1^0^1^127.0.0.1^9933\"}, \"127.0.0.1@Meishuihu\": {\"params\": {\"sync_error\": 2}}",
 			",\"choose\": {}"));
+		string errors = "";
+		Application.RegisterLogCallback((text, stack, type) => { if (type == LogType.Error) errors += text; });
+		run.Until(() => false, 6);   // no command repeats before a button was clicked
+		Assert.Equal("", errors);
 		Assert.True(run.Type("TestNet/count", "2"));
 		Assert.True(run.Click("TestNet/count/ok"));
 		Assert.True(run.Click("TestNet/register"));
