@@ -142,6 +142,9 @@ public class UIPopupList : MonoBehaviour, IScreenText
 {
 	public List<string> items = new List<string>();
 	public string value;
+	// Who hears of a choice: the receiver's functionName gets the chosen item.
+	public GameObject eventReceiver;
+	public string functionName = "OnSelectionChange";
 
 	public string ScreenText { get { return "popup " + UIWidget.Quote(value ?? ""); } }
 
@@ -150,5 +153,6 @@ public class UIPopupList : MonoBehaviour, IScreenText
 	{
 		if (items.Count == 0 || !UIButton.Reachable(gameObject)) return;
 		value = items[(items.IndexOf(value) + 1) % items.Count];
+		if (eventReceiver != null && !string.IsNullOrEmpty(functionName)) eventReceiver.SendMessage(functionName, value, SendMessageOptions.DontRequireReceiver);
 	}
 }

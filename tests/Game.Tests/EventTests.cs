@@ -590,6 +590,9 @@ public class EventTests
 		Assert.True(run.Type(P + "silver", "lots"));
 		Assert.True(run.Click(P + "play"));
 		Assert.Contains("labels[5]  label \"请输入数字！\"", run.Screen(P.TrimEnd('/')));
+		Assert.True(run.Click(P + "refresh"));
+		Assert.Contains("condition  popup \"银锭花光\"", run.Screen(P.TrimEnd('/')));
+		Assert.True(run.Click(P + "condition"));   // the next condition: gold spent
 		Assert.True(run.Type(P + "silver", "1000"));
 		Assert.True(run.Type(P + "gold", "50"));
 		Assert.True(run.Click(P + "play"));
@@ -601,7 +604,7 @@ public class EventTests
 		Assert.Contains("labels[3]  label \"1\"", page);
 		GameServer.Server.Request hire = run.Server.Requests.Single(r => r.Cmd == "hire_test");
 		Assert.Equal(1000, hire.Params.GetInt("silver_count"));
-		Assert.Equal(0, hire.Params.GetInt("condition"));
+		Assert.Equal(1, hire.Params.GetInt("condition"));
 
 		// The system test sends its text with the faction id, which must be a number.
 		Assert.True(run.Type(S + "/content", "hello"));
