@@ -241,7 +241,7 @@ public class HubTests
 
 		Assert.True(run.Click(Msg + "battleLogItemParent/2/succeed/Button"));
 		Assert.Contains("box/silver/Label  label \"300\"", run.Screen(Msg + "spoilsPage"));
-		Assert.True(run.Click(Msg + "buttons[4]"));
+		Assert.True(run.Click(Msg + "spoilsPage/buttons"));   // into the bag
 		Assert.True(run.UntilShown("2/succeed/Button/Label  label \"Claimed\"", 2));
 		Assert.Equal(1, run.Server.Requests.Last(r => r.Cmd == "putintobag").Params.GetInt("um_id"));
 		Assert.Equal(5300, GlobalData.userInfo.silver_count);
@@ -274,7 +274,7 @@ public class HubTests
 		Assert.Contains("2/succeed/Button/disable", run.Screen(Msg + "battleLogItemParent"));
 		Assert.True(run.Click(Msg + "BattleLogCb"));
 		Assert.Null(Player.Find(Msg + "battleLogItemParent/2"));
-		Assert.True(run.Click(Msg + "buttons[6]"));
+		Assert.True(run.Click(Msg + "buttons[4]"));   // all battle spoils
 		Assert.True(Shown(run, "Gift claimed."));
 		Assert.Equal(0, run.Server.Requests.Last(r => r.Cmd == "processing").Params.GetInt("type"));
 		Assert.Equal(1, GlobalData.userMsgList.First(m => m.id == 4).is_put_bag);
