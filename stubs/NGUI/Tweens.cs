@@ -1,4 +1,4 @@
-// Replaces NGUI's tweens and animation helpers: UITweener, TweenPosition, TweenScale, UIPlayAnimation, UISpriteAnimation.
+// Replaces NGUI's tweens and animation helpers: UITweener, TweenPosition, TweenScale, TweenAlpha, UIPlayAnimation, UISpriteAnimation.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -106,6 +106,19 @@ public class TweenScale : UITweener
 		comp.from = go.transform.localScale;
 		comp.to = scale;
 		return comp;
+	}
+}
+
+public class TweenAlpha : UITweener
+{
+	public float from = 1f;
+	public float to = 1f;
+
+	// Fades the panel on the same object.
+	protected override void OnUpdate(float factor)
+	{
+		UIPanel panel = GetComponent<UIPanel>();
+		if (panel != null) panel.alpha = from * (1f - factor) + to * factor;
 	}
 }
 

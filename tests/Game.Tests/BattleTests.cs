@@ -214,6 +214,7 @@ public class BattleTests
 		Assert.True(run.Click("Camera/Panel_contents/MeleePage/buttom_attack"));
 		Assert.True(run.UntilShown("label \"No melee fights left today.\"", 3));
 		Assert.False(Player.Find(Fight).activeSelf);
+		Assert.True(run.Until(() => Player.Find("Camera/UIToast(Clone)") == null, 4));   // the toast fades and goes
 	}
 
 	[Fact]
