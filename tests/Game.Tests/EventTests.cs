@@ -233,7 +233,7 @@ public class EventTests
 		Assert.Contains("labels[1]  label \"20\"", run.Screen(page.TrimEnd('/')));
 		// No hero to offer: refused.
 		Assert.True(run.Click(page + "buttons[2]"));
-		Assert.True(run.UntilShown("label \"Not enough contribution.\"", 3));
+		Assert.True(run.UntilShown("label \"No hero chosen.\"", 3));
 		Assert.False(run.Sent("fl"));
 
 		Assert.True(run.Click(page + "heros/0/plus_button"));
