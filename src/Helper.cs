@@ -1062,11 +1062,11 @@ public static class Helper
 	}
 
 	/// <summary>
-	/// Whether an account name is 4 to 16 letters, digits or underscores.
+	/// Whether an account name is 4 to 12 letters, digits or underscores (LoginRegisterController's limits).
 	/// </summary>
 	public static bool CheckUserName(string name)
 	{
-		return Regex.IsMatch(name, "^[A-Za-z0-9_]{4,16}$");
+		return Regex.IsMatch(name, "^[A-Za-z0-9_]{" + LoginRegisterController.minLength + "," + LoginRegisterController.maxLength + "}$");
 	}
 
 	public static string NumToString(int num)

@@ -36,6 +36,10 @@ public class StartTests
 		Assert.True(run.Click("Login/Serverpage/list/grid/0"));
 		Assert.Equal("East", GlobalData.curServer.name);
 
+		run.LogIn("player1234567", "pass123");   // 13 characters: refused before anything is sent
+		Assert.Contains("message  label \"User names need 4 to 12 letters or digits.\"", run.Screen("SmallUI"));
+		Assert.DoesNotContain(run.Server.Requests, r => r.Cmd == "player1234567");
+		Assert.True(run.Click("SmallUI/tipBox/sure"));
 		run.LogIn("player1", "pass123");
 		Assert.Contains("user/name  label \"player1\"", run.Screen("Login/SelectServer"));
 		Assert.Equal(GameRun.Md5Pass123, PlayerPrefs.GetString("user_pwd", ""));
