@@ -1133,6 +1133,7 @@ public static class Helper
 			sfs.Disconnect();
 		}
 		SmartFoxConnection.Connection = null;
+		CrashlLog.s_bInit = false;
 		Application.LoadLevel("LoginRegister");
 	}
 

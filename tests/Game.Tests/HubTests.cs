@@ -290,7 +290,8 @@ public class HubTests
 	[Fact]
 	public void J39_sound_switches_are_kept_and_logout()
 	{
-		using GameRun run = Run("");
+		using GameRun run = GameRun.ToMainScene(GameRun.Replies(",\"newbie@Meishuihu\": {\"error\": \"4^0^0^newbie^" + GameRun.Md5Pass123 + "\"}, \"newbie\": {\"params\": {\"sync_error\": 2}}",
+			",\"rename\": {\"name\": \"Lanwei\"}"));
 		Assert.True(run.Click("Camera/UserInfo/system"));
 		Assert.Contains("SystemOption/1  toggle on", run.Screen("Camera/Panel_contents/SystemOption"));
 		Assert.True(run.Click("Camera/Panel_contents/SystemOption/1"));
@@ -305,6 +306,12 @@ public class HubTests
 		Assert.True(run.Click("Camera/Panel_contents/SystemOption/2/SureButton"));
 		Assert.True(run.Until(() => Application.loadedLevelName == "LoginRegister", 2));
 		Assert.True(run.Until(() => run.Server.Requests.Any(r => r.Type == "logout"), 2));
+		// A new user after the logout: the character scene runs without errors (each would be sent as a crash log).
+		run.LogIn("newbie", "pass123");
+		Assert.True(run.Click("Login/SelectServer/start"));
+		Assert.True(run.UntilShown("CreateCharacter/scene/name  input \"Lanwei\""));
+		run.Until(() => false, 1);
+		Assert.False(run.Sent("crashlog"));
 	}
 
 	[Fact]
