@@ -77,16 +77,16 @@ public class PveMainPage : BaseUI
 
     /// <summary>
     /// Fills the section head at index from plots[index] and shows it open or locked; a locked head
-    /// takes no clicks.
+    /// takes no clicks unless lockedOpens (a locked chapter opens on its locked stages).
     /// </summary>
-    public static void SetHeadState(List<PvePlot> plots, Transform grid, GameObject head, int index, bool isOpen)
+    public static void SetHeadState(List<PvePlot> plots, Transform grid, GameObject head, int index, bool isOpen, bool lockedOpens = false)
     {
         ControlFight.mControlFight.UpdateIcon(grid, head, index, plots);
         head.transform.Find("lock").gameObject.SetActive(!isOpen);
         BoxCollider box = head.GetComponent<BoxCollider>();
         if (box != null)
         {
-            box.enabled = isOpen;
+            box.enabled = isOpen || lockedOpens;
         }
     }
 
@@ -99,7 +99,7 @@ public class PveMainPage : BaseUI
     /// <summary>
     /// One entry per chapter under Heros/heros/scrollview/uigrid, named by its place from 0 (chapter
     /// id - 1, as the tutorials' paths name them) and showing the chapter's first section; chapters
-    /// past the player's furthest are locked.
+    /// past the player's furthest show locked, and still open, as the tutorials point at the next one.
     /// </summary>
     public override void Initialize()
     {
@@ -119,7 +119,7 @@ public class PveMainPage : BaseUI
             int id = heads[i].pve_principal_id;
             Transform itemTrans = grid.Find(i.ToString());
             GameObject item = itemTrans != null ? itemTrans.gameObject : Instantiate(Resources.Load("Prefabs/UI/item/pve_chapter_item")) as GameObject;
-            SetHeadState(heads, grid, item, i, id <= GlobalData.userInfo.max_pve_principal_id);
+            SetHeadState(heads, grid, item, i, id <= GlobalData.userInfo.max_pve_principal_id, true);
             item.name = i.ToString();
             item.transform.localPosition = new Vector3(0, -150 * i, 0);
             UIEventListener.Get(item).onClick = OnChapterAction;

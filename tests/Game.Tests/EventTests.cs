@@ -258,13 +258,13 @@ public class EventTests
 	static string Ints(string key, params int[] v) => "\"" + key + "\": {\"$int[]\": [" + string.Join(", ", v) + "]}";
 	// At a tutorial's start: Lan Wei (1) in the line-up, Zhao Feng (2); from tutorial 2 recruits 4-7 (Old Ma with Thunder Call, Mei Ling,
 	// Zhao Feng, Shi Hu: in the line-up from 3); Wu Da (8-10, one star) from 4; recruit tiers, an Iron Sword.
-	static string Newbie(int tutorial, string commands = "", int level = 1, string extra = "", int chapters = 1)
+	static string Newbie(int tutorial, string commands = "", int level = 1, string extra = "")
 	{
 		int n = tutorial < 2 ? 2 : tutorial < 4 ? 6 : 9;
 		int[] Take(params int[] v) => v.Take(n).ToArray();
 		return GameRun.Replies(commands: ",\"load\": {\"userinfo\": {\"id\": 1, \"user_name\": \"player1\", \"level\": " + level + ", \"gold_count\": 100,"
 			+ " \"silver_count\": 200000, \"wheat_count\": 50, \"shiqi_count\": 50, \"complete_tutorial\": " + tutorial + ", \"complete_step\": 0, \"cur_line_up\": 1,"
-			+ " \"max_pve_principal_id\": " + chapters + ", \"max_pve_section_id\": 1}, \"friendsCount\": 0, \"index\": 0, \"userhero\": {" + Ints("id", Take(1, 2, 4, 5, 6, 7, 8, 9, 10))
+			+ " \"max_pve_principal_id\": 1, \"max_pve_section_id\": 1}, \"friendsCount\": 0, \"index\": 0, \"userhero\": {" + Ints("id", Take(1, 2, 4, 5, 6, 7, 8, 9, 10))
 			+ ", " + Ints("hero_id", Take(1, 2, 6, 3, 2, 4, 11, 11, 11)) + ", " + Ints("level", Take(1, 1, 1, 1, 1, 1, 1, 1, 1)) + ", " + Ints("wx_skill_id", Take(0, 0, 46, 0, 0, 0, 0, 0, 0))
 			+ ", " + Ints("type", Take(1, 0, 0, 0, 0, tutorial >= 3 ? 1 : 0, 0, 0, 0)) + ", " + Ints("battle_order_1", Take(1, 0, 0, 0, 0, tutorial >= 3 ? 2 : 0, 0, 0, 0)) + "},"
 			+ " \"userhire\": {" + Ints("id", 1, 2, 3, 4) + ", " + Ints("grade", 1, 2, 3, 4) + ", " + Ints("is_active", 1, 0, 0, 0) + ", " + Ints("is_first", 0, 0, 0, 1) + "},"
@@ -351,7 +351,8 @@ public class EventTests
 	{
 		using GameRun run = GameRun.ToMainScene(Newbie(2, ",\"uhs\": {\"heros\": [{\"id\": 7, \"user_id\": 1, \"hero_id\": 4, \"level\": 1, \"type\": 1, \"battle_order_1\": 2}]}"
 			+ ",\"updateequip\": {\"hero\": {\"id\": 7, \"user_id\": 1, \"hero_id\": 4, \"level\": 1, \"type\": 1, \"battle_order_1\": 2, \"equitment_1\": 11},"
-			+ " \"equips\": [{\"id\": 11, \"user_id\": 1, \"equipment_id\": 1, \"level\": 1, \"hero_id\": 7}]}", chapters: 2));
+			+ " \"equips\": [{\"id\": 11, \"user_id\": 1, \"equipment_id\": 1, \"level\": 1, \"hero_id\": 7}]}, \"Battle\": " + BattleTests.Battle(1, ", \"newUserLv\": 3"),
+			extra: Pves("1, 1, 0, 0", "0, 2, 0, 0")));
 		Assert.True(Says(run, "left", "Tap + to put a new hero in the line-up."));
 		Assert.True(run.Click(Depth + "plus_button"));
 		Assert.True(Shows(run, "1/Label  label \"Shi Hu\""));
@@ -373,17 +374,24 @@ public class EventTests
 		Assert.Equal(11, run.Server.Requests.Single(r => r.Cmd == "updateequip").Params.GetInt("id_1"));
 		Talk(run, "rl");
 		Assert.True(run.Click(Depth + "button_4"));
-		Assert.True(run.Click(Depth + "1"));
+		Assert.True(run.Click(Depth + "1"));   // chapter 2, still locked: it opens on its locked stages
 		Assert.True(Player.Find(Pages + "PveItemUI").activeSelf);
-		// The next one waits for level 3.
+		// The next one waits for level 3: a fight in chapter 1 that reaches it starts the upgrade tutorial.
 		Assert.Equal(4, GlobalData.userInfo.complete_tutorial);
 		Assert.False(Player.Find(Guide + "block").activeSelf);
+		Assert.True(run.Click("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_4"));
+		Assert.True(run.Click(Pages + "PveUI/Heros/heros/scrollview/uigrid/0"));
+		Assert.True(run.Click(Pages + "PveItemUI/centre/1/uigrid1/1/Button_fight"));
+		Assert.True(run.Until(() => Player.Find(Fight + "victory/3")?.activeInHierarchy == true, 30));
+		Assert.True(run.Click(Fight + "victory/3"));
+		Assert.True(run.Click("UIManager/levelUpPage/mBackground_black"));
+		Assert.True(Says(run, "right", "My lord, heroes grow stronger by upgrading."));
 	}
 
 	[Fact]
 	public void J42_upgrade_tutorial_feeds_three_one_star_heroes_to_a_line_up_hero()
 	{
-		using GameRun run = GameRun.ToMainScene(Newbie(4, ",\"intensifyhero\": {}", level: 3, chapters: 2));
+		using GameRun run = GameRun.ToMainScene(Newbie(4, ",\"intensifyhero\": {}", level: 3));
 		Assert.True(Says(run, "right", "My lord, heroes grow stronger by upgrading."));
 		Talk(run, "rlrrr");
 		Assert.True(run.Click(Depth + "info_button"));
