@@ -63,8 +63,7 @@ public class UIToast : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
-		// The toast is destroyed once something fades its panel alpha to 0.1 or below. If nothing
-		// fades it, the toast never goes away.
+		// The toast is destroyed once its TweenAlpha has faded the panel alpha to 0.1 or below.
 		if (mPanel!= null && mPanel.alpha <= 0.1f)
 		{
 			DestroyObject(gameObject);
