@@ -213,9 +213,9 @@ public class YjlsPage : BaseUI
     }
     void UpdateBattleNum()
     {
-        // The label shows get_times minus sworn_attack_count over get_times.
-        mBattle_num.text = (mSwornConfig.get_times - GlobalData.userInfo.sworn_attack_count) + "/" + mSwornConfig.get_times;
-        mBattle_num_dis.text = (mSwornConfig.get_times - GlobalData.userInfo.sworn_attack_count) + "/" + mSwornConfig.get_times;
+        // The label shows the attempts left, sworn_attack_count, over get_times.
+        mBattle_num.text = GlobalData.userInfo.sworn_attack_count + "/" + mSwornConfig.get_times;
+        mBattle_num_dis.text = GlobalData.userInfo.sworn_attack_count + "/" + mSwornConfig.get_times;
     }
     void OnChangeAttribute(GameObject obj)
     {

@@ -93,7 +93,7 @@ public class BattleTests
 		Assert.Contains("mCGWrapContent/0/mName  label \"Shi Hu\"", page);
 		Assert.Contains("mCGWrapContent/1/mName  label \"Old Ma\"", page);
 		Assert.Contains("mUser_name  label \"Wolf\"", page);
-		Assert.Contains("mBattle_num  label \"2/5\"", page);
+		Assert.Contains("mBattle_num  label \"3/5\"", page);
 		Assert.False(Player.Find(Yjls + "/mExchange").activeSelf);
 		Assert.True(run.UntilShown("mTime  label \"00:04:5", 2));   // the refill countdown runs
 
@@ -102,7 +102,7 @@ public class BattleTests
 		Assert.Equal(4, run.Server.Requests.Last(r => r.Cmd == "battlesworn").Params.GetInt("hero_id"));
 		Assert.True(run.Click(Fight + "/victory/3"));
 		Assert.True(run.UntilShown("mExpLable  label \"100/100\"", 3));
-		Assert.Contains("mBattle_num  label \"3/5\"", run.Screen(Yjls));
+		Assert.Contains("mBattle_num  label \"2/5\"", run.Screen(Yjls));
 		Assert.True(run.Click(Yjls + "/mExchange"));
 		Assert.True(run.UntilShown("mExpLable  label \"0/150\"", 3));
 		Assert.Contains(GlobalData.UserHeroList, h => h.id == 7);
