@@ -289,8 +289,8 @@ public class BattleMain : MonoBehaviour {
 	}
 	
 	public void ShowHP(CardAction obj,int dps,float time = 0){
-        // The label shows HP minus dps at once, before the floating number appears.
-        obj.Hp.text = obj.Data.Hp - dps + "";
+        // The label shows the HP after the hit (the caller has applied dps) before the floating number appears.
+        obj.Hp.text = obj.Data.Hp + "";
 		instance.StartCoroutine(showHP( obj.gameObject,dps, time));
 	}
 	public IEnumerator showHP(GameObject obj,int dps,float time = 0){

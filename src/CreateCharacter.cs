@@ -227,8 +227,8 @@ public class CreateCharacter : BaseMono
                     return;
                 ISFSObject reqData = new SFSObject();
                 Debug.Log(mType);
-                // The selected slot index (0 to 2) is sent as hero_id, not the configured hero id.
-                reqData.PutInt("hero_id", mType);
+                // The chosen slot's configured hero id is sent as hero_id.
+                reqData.PutInt("hero_id", id[mType]);
                 reqData.PutUtfString("name", mName.value);
                 NetworkManager.Instance.SendRequest(reqData, Comands.choose, true, CreateCallback);
             }

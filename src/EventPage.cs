@@ -2514,7 +2514,7 @@ public class EventPage : BaseUI
 
     /// <summary>
     /// Battle result for a player fight. It redraws section "2" the same way as HandleWorshipTop,
-    /// but fills only hero slots "0" to "2". Any end value other than 0 opens the final ranking
+    /// hero slots "0" to "3". Any end value other than 0 opens the final ranking
     /// page.
     /// </summary>
     public void CallBattlePvP(object obj)
@@ -2558,7 +2558,7 @@ public class EventPage : BaseUI
                         {
                             t.gameObject.SetActive(false);
                         }
-                        for (int j = 0; j < 3; j++)
+                        for (int j = 0; j < 4; j++)
                         {
                             if (playerList.GetSFSObject(i).ContainsKey(j + ""))
                             {

@@ -265,7 +265,7 @@ public class FriendsPage : BaseUI
         {
             // A friend with no cottages has nothing to take, so a still-stealable label is changed
             // to the empty text. The steal button stays active.
-            if (fl.is_captured == 0 && !fl.isSteal)
+            if (fl.is_captured == 0 && fl.isSteal)
             {
                 label_qiequ.text = Helper.GetLocalizationValue("friend_steal_empty");
             }

@@ -276,9 +276,8 @@ public class HeroAdjustLineUpUI : BaseUI
 		foreach(UserHero uh in userHeros) {
 			int a = 0;
 			int d = 0;
-			// Each hero's properties are computed against the active lineup number, not the lineup
-			// this panel shows.
-			Helper.GetUserHeroProperties (ref a, ref d, uh,2, cur_line_up);
+			// Each hero's properties are computed against the lineup this panel shows.
+			Helper.GetUserHeroProperties (ref a, ref d, uh,2, lineUp);
 			ap += a;
 			dp += d;
 		}

@@ -216,9 +216,8 @@ public class HeroAttributeChangePage : BaseUI, IAnimation
 
         AttributeChangeConfig config = GlobalData.attributeChangeConfig;
         int item1Num = config.star_1_require_item_1_num; // 蓝色
-        // Here the grade is compared with config.require_star_2, while the other checks compare it
-        // with 5. With no hero, the grade 4 amount is shown.
-        if (targetHero != null && targetHero.hero.grade == config.require_star_2)  // 紫色
+        // With no hero, the grade 4 amount is shown.
+        if (targetHero != null && targetHero.hero.grade == 5)  // 紫色
         {
             item1Num = config.star_2_require_item_1_num;
         }

@@ -145,10 +145,8 @@ public class InheriteUI : BaseUI
         {
             if (inheritHero != null && beInheritHero != null)
             {
-                // The cost here is read at star level 1 of the giver's grade, but the label in
-                // Initialize reads the receiver's grade and level, so the two can show different
-                // amounts.
-                StarLevel starLevel = (StarLevel)GlobalData.starLevelList[inheritHero.hero.grade + "_1"];
+                // The cost is read at the receiver's grade and level, as the label in Initialize.
+                StarLevel starLevel = (StarLevel)GlobalData.starLevelList[beInheritHero.hero.grade + "_" + beInheritHero.level];
                 int cost_silver_count = starLevel.inherit_cost_silver;
 
                 // While the guide is still running, the silver check is skipped so the step can

@@ -189,8 +189,7 @@ public class TestAciton {
     }
     public void Load()
     {
-        // Unlike the other actions, this sets Net.name rather than this action's Name.
-        Net.name = Comands.load;
+        Name = Comands.load;
         Net.SendRequest(null, Comands.load, true, CallDel);
     }
     /// <summary>
@@ -249,7 +248,7 @@ public class TestAciton {
         {
             Name = "劫富济贫列表";
             ISFSObject dt = new SFSObject();
-            dt.PutInt("type", 1);
+            dt.PutInt("type", 2);
             dt.PutInt("refresh", 1);
             Net.SendRequest(dt, "load_attack_top", true, CallDel);
         }
@@ -312,7 +311,7 @@ public class TestAciton {
         // PVE battle only on success.
         Name = Comands.Turnplate;
         ISFSObject dt = new SFSObject();
-        dt.PutUtfString("pve_uid", "1-1-1");
+        dt.PutUtfString("pve_uid", "1_1_1");
         Net.SendRequest(dt, Comands.Turnplate, true, UpdateCompleteCount);
     }
 

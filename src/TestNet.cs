@@ -353,7 +353,7 @@ public class TestNet : MonoBehaviour
     {
         for (int i = 0; i < TestLinkTable.Count; i++)
         {
-            TestLinkTable[i].PVPSendList();
+            TestLinkTable[i].PVPSend();
         }
     }
 

@@ -1189,11 +1189,11 @@ public class UIMsgPage : BaseUI
                 cancelBtn.gameObject.SetActive(true);
                 tipsLabel.gameObject.SetActive(false);
                 // The friend limit comes from the VIP table row keyed "<vip level>_1". A count
-                // strictly above the limit replaces accept and refuse with a button that opens the
+                // at the limit replaces accept and refuse with a button that opens the
                 // VIP page.
                 int vipLv = GlobalData.userInfo.vip_lv;
                 VipLevel vplv = (VipLevel)GlobalData.viplevelList[vipLv + "_1"];
-                if (GlobalData.friendsCount > vplv.max_friends_count)
+                if (GlobalData.friendsCount >= vplv.max_friends_count)
                 {
                     label.text = content + Helper.GetLocalizationValue("friend_msg_3");
                     acceptBtn.gameObject.SetActive(false);

@@ -432,10 +432,9 @@ public class YclsPage : BaseUI
                  // end of this branch.
                  GlobalData.userInfo.ycls_attack_count --;
                  
-                 // The count was already decremented above, so subtracting one more compares the
-                 // count after the next refill; the timer only re-arms for 36000 seconds (10
-                 // hours) when that next refill still leaves the count above the threshold.
-                 if (GlobalData.userInfo.ycls_attack_count-1 > MaxAttack_count - LessAttack_count)
+                 // The timer re-arms for 36000 seconds (10 hours) while the count is still above
+                 // the threshold, as UpdateInfo shows it.
+                 if (GlobalData.userInfo.ycls_attack_count > MaxAttack_count - LessAttack_count)
                  {
                      time = 3600*10;
                      passtime = Time.time;

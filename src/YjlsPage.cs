@@ -81,9 +81,8 @@ public class YjlsPage : BaseUI
         // limit_value comes from config; a value of 0 would make this ratio infinity or NaN.
         mUISlider.value = d.hgd * 1.0f / limit_value * 1.0f;
         mAttribute.spriteName = "yjls_word_" + RestrainUI.RestrainType(d.hero.five_element);
-        // Strictly greater than max_exchange_times disables fighting; at the maximum itself
-        // exchange is still offered.
-        if(d.exchange_times > mSwornConfig.max_exchange_times)
+        // Once max_exchange_times exchanges are used, fighting is disabled.
+        if(d.exchange_times >= mSwornConfig.max_exchange_times)
         {
             mBattle_dis.gameObject.SetActive(true);
             mExchange.gameObject.SetActive(false);
@@ -200,10 +199,10 @@ public class YjlsPage : BaseUI
                 time = mSwornConfig.wait_time;
                 passtime = Time.time;
                 mTimeObj.gameObject.SetActive(true);
-                // The 5 is compared with the uncapped sum, not with get_times.
+                // At the maximum attack count no refill is pending, so the timer is hidden.
                 int value = GlobalData.userInfo.sworn_attack_count + mSwornConfig.add_times;
                 GlobalData.userInfo.sworn_attack_count = value> mSwornConfig.get_times ? mSwornConfig.get_times : value;
-                if(value == 5)
+                if(GlobalData.userInfo.sworn_attack_count == mSwornConfig.get_times)
                 {
                     mTimeObj.gameObject.SetActive(false);
                 }

@@ -171,7 +171,7 @@ public class HubTests
 		Assert.Contains("Button_searchfriend/Label_renshunumber  label \"2/20\"", list);
 		Assert.Contains("mUIResetWrapContent/2/Label_num1  label \"400\"", list);
 		Assert.Contains("mUIResetWrapContent/2/Button_yingjiu/Label_qiequ  label \"Steal\"", list);
-		Assert.Contains("mUIResetWrapContent/1/Button_yingjiu/Label_qiequ  label \"Nothing to steal\"", list);
+		Assert.Contains("mUIResetWrapContent/1/Button_yingjiu/Label_qiequ  label \"Stolen\"", list);
 		Assert.Equal(2, GlobalData.friendsCount);
 
 		Assert.True(run.Click(Friends + "mUIResetWrapContent/2/Button_yingjiu"));
