@@ -84,7 +84,7 @@ public class BattleTests
 	{
 		const string Yjls = "Camera/Panel_contents/EventPage/Centre/YjlsPage(Clone)";
 		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"getsworn\": {\"time\": 300, \"times\": 3, \"1st\": \"Wolf\","
-			+ " \"user_sworn\": [{\"hero_id\": 4, \"value\": 90, \"exchange_times\": 0}, {\"hero_id\": 6, \"value\": 120, \"exchange_times\": 1}]},"
+			+ " \"user_sworn\": [{\"hero_id\": 4, \"value\": 90, \"exchange_times\": 0}, {\"hero_id\": 6, \"value\": 120, \"exchange_times\": 1}, {\"hero_id\": 2, \"value\": 0, \"exchange_times\": 3}]},"
 			+ "\"battlesworn\": " + Battle(1, ", \"times\": 2") + ", \"exchangesworn\": {\"heroobj\": {\"id\": 7, \"user_id\": 1, \"hero_id\": 4, \"level\": 1}}"));
 		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons/15"));
 		Assert.True(run.Click("Camera/Panel_contents/EventPage/mBtnList[3]"));
@@ -106,6 +106,14 @@ public class BattleTests
 		Assert.True(run.Click(Yjls + "/mExchange"));
 		Assert.True(run.UntilShown("mExpLable  label \"0/150\"", 3));
 		Assert.Contains(GlobalData.UserHeroList, h => h.id == 7);
+		// The refill fills the attempts to 5/5, and with none due the countdown hides.
+		Player.RealSleepMs = 0;
+		Player.Wait(301);
+		Assert.Contains("mBattle_num  label \"5/5\"", run.Screen(Yjls));
+		Assert.False(Player.Find(Yjls + "/mTimeObj").activeSelf);
+		// The third hero, reached by dragging, has used its three exchanges: the fight button shows disabled.
+		Player.Find(Yjls + "/mScrollView").GetComponent<UIScrollView>().MoveRelative(new Vector3(-200, 0, 0));
+		Assert.True(run.Until(() => Player.Find(Yjls + "/mBattle_dis").activeSelf, 1));
 	}
 
 	[Fact]
@@ -222,7 +230,7 @@ public class BattleTests
 	{
 		const string Ycls = "Camera/Panel_contents/EventPage/Centre/ycls(Clone)";
 		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"Ycls\": {\"rank\": 12, \"time\": 600, \"userinfo\": {\"id\": 1, \"user_name\": \"player1\", \"level\": 1,"
-			+ " \"complete_tutorial\": 8, \"cur_line_up\": 1, \"ycls_attack_count\": 1}, \"ycls\": {\"ycls_type\": 2, \"ycls_star\": 7}},"
+			+ " \"complete_tutorial\": 8, \"cur_line_up\": 1, \"ycls_attack_count\": 5}, \"ycls\": {\"ycls_type\": 2, \"ycls_star\": 7}},"
 			+ "\"YclsRank\": {\"division\": 0, \"UserList\": {\"user_name\": {\"$utf[]\": [\"Wolf\", \"player1\"]}, \"ycls_rank\": {\"$int[]\": [1, 2]},"
 			+ " \"ycls_sum_star\": {\"$int[]\": [30, 7]}, \"ycls_rank_id_0\": {\"$int[]\": [3, 2]}}}"));
 		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons/15"));
@@ -230,8 +238,13 @@ public class BattleTests
 		Assert.True(run.UntilShown("mStar  label \"7/99\"", 3));
 		string page = run.Screen(Ycls);
 		Assert.Contains("mRank  label \"12\"", page);
-		Assert.Contains("mNum  label \"1/5\"", page);
+		Assert.Contains("mNum  label \"5/5\"", page);
 		Assert.Contains("mTime  label \"00:10:00\"", page);
+		// A refill lowers the count to 4, still above 5 - 2: the countdown runs on to the next one.
+		Player.RealSleepMs = 0;
+		Player.Wait(601);
+		Assert.Contains("mNum  label \"4/5\"", run.Screen(Ycls));
+		Assert.True(Player.Find(Ycls + "/mTimeObj").activeSelf);
 
 		Assert.True(run.Click(Ycls + "/mUITabBtnControl/TabBtnList[1]"));
 		Assert.True(run.UntilShown("mYclsRank/uigrid/0/name  label \"Wolf\"", 3));

@@ -111,6 +111,7 @@ public class EventTests
 	}
 
 	const string Worship = Page + "Centre/worship(Clone)/";
+	const string Rival4 = "{\"user_id\": 2, \"level\": 5, \"user_name\": \"Rival\", \"top\": 1, \"silver_count\": 120, \"begintime\": 0, \"0\": 1, \"1\": 2, \"2\": 3, \"3\": 4}";
 	// A won battle of one round (the playback's keys), and the extra keys of the command's own reply.
 	static string Battle(string extra) => "{\"Result\": 1, \"a_potency\": {\"$int[]\": [500]}, \"d_potency\": {\"$int[]\": [300]},"
 		+ " \"Attack_List\": {\"id\": {\"$int[]\": [1]}, \"hero_id\": {\"$int[]\": [1]}, \"level\": {\"$int[]\": [5]}},"
@@ -122,9 +123,9 @@ public class EventTests
 	{
 		using GameRun run = GameRun.ToMainScene(GameRun.Replies(commands: ",\"getworship\": {\"end\": 0, \"envoy_type\": 1, \"envoy_lv\": 1, \"silver_count\": 1000,"
 			+ " \"surSilver\": 800, \"mSilver\": 50, \"envoytime\": 0, \"last_moment\": 0, \"mAtkTimes\": 0, \"playertop\": [{\"level\": 5, \"silver_count\": 120, \"user_name\": \"Rival\", \"begintime\": 0}]},"
-			+ "\"worshipbattle\": " + Battle(", \"end\": 0, \"mTop\": 2, \"envoy_type\": 1, \"envoy_lv\": 1, \"silver_count\": 1000, \"surSilver\": 760, \"mSilver\": 90, \"envoytime\": 0, \"last_moment\": 0,"
-			+ " \"mAtkTimes\": 1, \"playertop\": [], \"userinfo\": " + UserInfo) + "},"
-			+ "\"getworshiptop\": [{\"end\": 0, \"mSilver\": 50, \"mTop\": 3, \"playerList\": []},"
+			+ "\"worshipbattle\": [" + Battle(", \"end\": 0, \"mTop\": 2, \"envoy_type\": 1, \"envoy_lv\": 1, \"silver_count\": 1000, \"surSilver\": 760, \"mSilver\": 90, \"envoytime\": 0, \"last_moment\": 0,"
+			+ " \"mAtkTimes\": 1, \"playertop\": [], \"userinfo\": " + UserInfo) + "}, " + Battle(", \"end\": 0, \"mTop\": 2, \"mSilver\": 110, \"playerList\": [" + Rival4 + "]") + "}],"
+			+ "\"getworshiptop\": [{\"end\": 0, \"mSilver\": 50, \"mTop\": 3, \"playerList\": [" + Rival4 + "]},"
 			+ " {\"end\": 1, \"mTop\": 0, \"next\": \"tomorrow\", \"playertop\": [{\"envoy_lv\": 1, \"level\": 5, \"user_name\": \"Rival\", \"silver_count\": 900}]}]"));
 		Assert.True(run.Click("Camera/Panel_contents/MainPage/buttons/24"));
 		Assert.True(run.UntilShown("worship/richlabel/label1  label \"Northern Envoy携\"", 5));
@@ -145,6 +146,12 @@ public class EventTests
 		Assert.True(run.UntilShown("your/rank/numb  label \"第3名\"", 5));
 		Assert.Contains("2/rank/troops  label \"（8—9人阵）\"", run.Screen(Worship + "2/rank/troops"));
 		Assert.False(Player.Find(Worship + "1").activeSelf);
+		// Fighting a listed player redraws the list with all four of its heroes.
+		Assert.True(run.Click(Worship + "2/rank/players/scrollview/uigrid/1/Button"));
+		Assert.True(run.Until(() => Player.Find("Camera/Battle/mCamera/victory")?.activeInHierarchy == true, 30));
+		Assert.True(run.Click("Camera/Battle/mCamera/victory/3"));
+		Assert.True(run.UntilShown("your/sliver/numb  label \"110\"", 5));
+		Assert.True(Player.Find(Worship + "2/rank/players/scrollview/uigrid/1/heros/3").activeSelf);
 		// Once the event is over, the rivals' list gives the final ranking with its gold rewards.
 		Assert.True(run.Click(Worship + "2/rank/Button_refresh"));
 		Assert.True(run.UntilShown("your_rank/numb  label \"No rank\"", 5));
@@ -520,6 +527,7 @@ public class EventTests
 		Assert.True(run.Until(() => Player.Find("BattleMain/PlayBack").activeSelf, 100));
 		// The attackers (columns 3-5) strike the defenders of their row until one side is gone or round 30 ends.
 		Assert.True(run.Until(() => Shown(@"^BattleMain/Card/\d/[012]$", "BattleMain") == 0 || run.Screen("BattleMain/Round").Contains("\"30/30\""), 3));
+		Assert.All(BattleMain.Instance.List_Crad, c => Assert.Equal(c.Data.Hp + "", c.Hp.text));   // each label follows its card's hits
 		Assert.True(run.Click("BattleMain/PlayBack"));
 		Assert.Equal(10, Shown(@"^BattleMain/Card/\d/\d/Hp  label", "BattleMain"));
 		Assert.True(run.Click("BattleMain/Skip"));
@@ -567,6 +575,24 @@ public class EventTests
 		Assert.Equal(2, regs.Count);
 		Assert.All(regs, r => Assert.Equal("Quaderio", r.Zone));
 		Assert.Equal(regs.Select(r => r.Params.GetUtfString("user_name")).OrderBy(n => n), run.Server.Requests.Where(r => r.Cmd == "choose").Select(r => r.Params.GetUtfString("name")).OrderBy(n => n));
+		// Three of the random actions: load names the action, not the object; the plunder list asks for type 2; the wheel names stage 1_1_1.
+		TestAciton action = new TestAciton { Net = Player.Find("TestNet").GetComponent<TestManager>() };
+		action.Load();
+		Assert.Equal("load", action.Name);
+		do
+		{
+			Assert.True(run.Until(() => action.Net.End, 5));
+			action.PVPSendList();
+		} while (action.Name != "劫富济贫列表");
+		Assert.True(run.Until(() => action.Net.End, 5));
+		Assert.Equal(2, run.Server.Requests.Last(r => r.Cmd == "load_attack_top").Params.GetInt("type"));
+		action.TurnSend();
+		Assert.True(run.Until(() => run.Sent("Turnplate"), 5));
+		Assert.Equal("1_1_1", run.Server.Requests.Single(r => r.Cmd == "Turnplate").Params.GetUtfString("pve_uid"));
+		// The pvp button sends fights.
+		Assert.True(run.Until(() => action.Net.End, 5));
+		Assert.True(run.Click("TestNet/pvp"));
+		Assert.True(run.Until(() => run.Server.Requests.Count(r => r.Cmd == "Battle" && r.Params.ContainsKey("enemy_uid")) >= 2, 5));
 		// Random requests: each client sends one game request of its own choosing.
 		int sent = run.Server.Requests.Count(r => r.Type == "ext");
 		Assert.True(run.Click("TestNet/1"));

@@ -244,6 +244,15 @@ public class HeroTests
 		Assert.Equal((1, 2, 1), (swap.Params.GetInt("id_1"), swap.Params.GetInt("id_2"), swap.Params.GetInt("lineup")));
 		Assert.Equal((2, 1), (GlobalData.UserHeroList.Find(h => h.id == 1).battle_order_1, GlobalData.UserHeroList.Find(h => h.id == 2).battle_order_1));
 		Assert.StartsWith(Adjust + "/2\n", run.Screen(Adjust).Substring(run.Screen(Adjust).IndexOf(Adjust + "/2")));
+		// The quick-switch tab totals line-up 1 with its own equipment (Zhao Feng's armour), whichever line-up is active.
+		Assert.True(run.Click(Adjust + "/switchTab"));
+		string dp = run.Screen(Adjust + "/QuickSwitchPage/1/dp");
+		Assert.True(run.Click(Adjust + "/QuickSwitchPage/2/Button"));
+		Assert.True(run.Click(Adjust + "/adjustTab"));
+		Assert.True(run.Click(Adjust + "/switchTab"));
+		Assert.Equal(dp, run.Screen(Adjust + "/QuickSwitchPage/1/dp"));
+		Assert.True(run.Click(Adjust + "/QuickSwitchPage/1/Button"));
+		Assert.True(run.Click(Adjust + "/adjustTab"));
 
 		Assert.True(run.Click(Adjust + "/back"));
 		Assert.Contains("HeroLineUpUI/2/halo", run.Screen("Camera/Panel_contents/HeroLineUpUI"));
@@ -361,17 +370,20 @@ public class HeroTests
 	[Fact]
 	public void J23_fire_Lv2_passes_from_a_bag_hero_to_a_lineup_hero_for_silver()
 	{
-		using GameRun run = Start(Replies(",\"inherit\": {\"del_id\": 3, \"hero_2\": {\"id\": 2, \"hero_id\": 2, \"level\": 1, \"type\": 1, \"battle_order_1\": 2, \"wx_skill_id\": 2}}"));
+		// The giver, hero 3, is Shi Hu (four stars); the receiver Zhao Feng (three stars) sets the cost.
+		using GameRun run = Start(Replies(",\"inherit\": {\"del_id\": 3, \"hero_2\": {\"id\": 2, \"hero_id\": 2, \"level\": 1, \"type\": 1, \"battle_order_1\": 2, \"wx_skill_id\": 2}}",
+			", \"userhero\": {\"id\": {\"$int[]\": [1, 2, 3]}, \"hero_id\": {\"$int[]\": [1, 2, 4]}, \"level\": {\"$int[]\": [3, 1, 1]}, \"type\": {\"$int[]\": [1, 1, 0]},"
+			+ " \"battle_order_1\": {\"$int[]\": [1, 2, 0]}, \"equitment_2\": {\"$int[]\": [0, 13, 0]}, \"wx_skill_id\": {\"$int[]\": [0, 1, 2]}}"));
 		const string Skills = Bag + "/Centre/box/skills", Page = "Camera/Panel_contents/InheritPage";
 		Assert.True(run.Click("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_2"));
 		Assert.True(run.Click(Bag + "/tabs/skill"));
 		Assert.True(run.Click(SkillName("wx_skill_1")));
-		Assert.Contains("uigrid/1/2/Label  label \"Mei Ling\"", run.Screen(Skills));
+		Assert.Contains("uigrid/1/2/Label  label \"Shi Hu\"", run.Screen(Skills));
 		Assert.True(run.Click(Skills + "/level"));
 		Assert.Contains("GradeButtom/3/disable", run.Screen(Skills + "/selectLevel"));
 		Assert.True(run.Click(Skills + "/selectLevel/GradeButtom/1"));
 		Assert.Contains("uigrid/1/1/Label  label \"Zhao Feng\"", run.Screen(Skills));
-		Assert.DoesNotContain("Mei Ling", run.Screen(Skills + "/heroregion/box/uigrid"));
+		Assert.DoesNotContain("Shi Hu", run.Screen(Skills + "/heroregion/box/uigrid"));
 		Assert.True(run.Click(Skills + "/heroregion/box/uigrid/1/1"));
 		Assert.True(run.Click(Skills + "/inherit"));
 		Assert.Contains("Card_1/Card/nature/skill_label/Label_3  label \"Lv.1\"", run.Screen(Page));
@@ -379,7 +391,7 @@ public class HeroTests
 		Assert.True(run.UntilShown("msgLabel  label \"These heroes can not pass on a skill.\"", 1));
 
 		Assert.True(run.Click(Page + "/Centre/Card_2"));
-		Assert.Contains("uigrid/1/1/Label  label \"Mei Ling\"", run.Screen(Skills));
+		Assert.Contains("uigrid/1/1/Label  label \"Shi Hu\"", run.Screen(Skills));
 		Assert.DoesNotContain("Zhao Feng", run.Screen(Skills + "/heroregion/box/uigrid"));
 		Assert.True(run.Click(Skills + "/heroregion/box/uigrid/1/1"));
 		Assert.True(run.Click(Skills + "/addInheritHeroHead/Button_add"));
@@ -451,6 +463,7 @@ public class HeroTests
 		Assert.True(run.Click(HeroTab + "/herobagpage/addHeroBottomRegion/Button_add"));
 		Assert.True(run.UntilShown(Page + "/f1/normal/numb_1  label \"1\"", 2));
 		Assert.Contains("hero/icon/goods/name  label \"Shi Hu\"", run.Screen(Page));
+		Assert.Equal(Color.black, Player.Find(Page + "/powder/numb").GetComponent<UILabel>().color);   // 5000 silver is the four-star amount
 		Assert.True(run.Click(Page + "/f1"));
 		GameServer.Server.Request raid = run.Server.Requests.Single(r => r.Cmd == "load_rob_frag");
 		Assert.Equal(1, raid.Params.GetInt("frag_id")); // material 7 is a building's first upgrade item

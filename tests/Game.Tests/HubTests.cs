@@ -266,7 +266,9 @@ public class HubTests
 	public void J10_unclaimed_filter_and_a_refused_answer()
 	{
 		using GameRun run = Run(UserMsgs("1, 0, 0, 0") + ",\"feedbackfriend\": {\"sync_error\": 3}"
-			+ ",\"processing\": {\"type\": 0, \"putintobags\": [4], \"gold_count\": 100, \"silver_count\": 5200, \"exploits\": 0}");
+			+ ",\"processing\": {\"type\": 0, \"putintobags\": [4], \"gold_count\": 100, \"silver_count\": 5200, \"exploits\": 0}"
+			+ ",\"getfriend\": {\"friends\": [" + string.Join(", ", Enumerable.Range(10, 20).Select(id => "{\"fuserinfo\": {\"id\": " + id + ", \"user_name\": \"F" + id + "\", \"level\": 5}, \"isSteal\": false, \"is_captured\": 0, \"cottagesList\": {\"id\": {\"$int[]\": []}}}")) + "]}");
+		Assert.True(run.Click("Camera/Panel_contents/Announcement/button_activity"));
 		Assert.True(run.Click(Main + "buttons/13"));
 		Assert.True(run.Until(() => GlobalData.userMsgList.Count == 4, 2));
 		Assert.True(run.Click(Msg + "buttons"));
@@ -285,6 +287,14 @@ public class HubTests
 		Assert.True(Shown(run, "Your friend list is full."));
 		Assert.Equal(0, run.Server.Requests.Last(r => r.Cmd == "feedbackfriend").Params.GetInt("agree"));
 		Assert.Equal(0, GlobalData.userMsgList.First(m => m.id == 2).is_put_bag);
+		// With the list full (20 of 20), the request offers the VIP page instead of accept and refuse.
+		Assert.True(run.Click(Msg + "buttons[3]"));
+		Assert.True(run.Click("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_5"));
+		Assert.True(run.UntilShown("Label_renshunumber  label \"20/20\"", 2));
+		Assert.True(run.Click("Camera/Panel_UI/Functions/Functions/ScrollView/UIGrid/button_1"));
+		Assert.True(run.Click(Main + "buttons/13"));
+		Assert.True(run.Click(Msg + "buttons[1]"));
+		Assert.True(Player.Find(Msg + "friendLogItemParent/1/buttons/Button_kaiqhaoyoushanxian").activeSelf);
 	}
 
 	[Fact]

@@ -146,6 +146,7 @@ public class StartTests
 		Assert.True(run.Until(() => Player.Find("Plot")?.activeSelf == true));
 		GameServer.Server.Request choose = run.Server.Requests.Single(r => r.Cmd == "choose");
 		Assert.Equal("Zhaoyun", choose.Params.GetUtfString("name"));
+		Assert.Equal(1, choose.Params.GetInt("hero_id"));   // Lan Wei's id, CreateCharacter_Hero_1
 		UIButton next = Player.Find("Plot/next").GetComponent<UIButton>();
 		for (int i = 0; i < 3; i++)
 		{
