@@ -289,7 +289,8 @@ public class BattleMain : MonoBehaviour {
 	}
 	
 	public void ShowHP(CardAction obj,int dps,float time = 0){
-        // The label shows the HP after the hit (the caller has applied dps) before the floating number appears.
+        // The label shows the HP after the hit (the caller has already applied dps) at once,
+        // before the floating number appears.
         obj.Hp.text = obj.Data.Hp + "";
 		instance.StartCoroutine(showHP( obj.gameObject,dps, time));
 	}

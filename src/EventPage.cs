@@ -2514,7 +2514,7 @@ public class EventPage : BaseUI
 
     /// <summary>
     /// Battle result for a player fight. It redraws section "2" the same way as HandleWorshipTop,
-    /// hero slots "0" to "3". Any end value other than 0 opens the final ranking
+    /// with hero slots "0" to "3". Any end value other than 0 opens the final ranking
     /// page.
     /// </summary>
     public void CallBattlePvP(object obj)
