@@ -63,11 +63,11 @@ public class BaseMono : MonoBehaviour
 
             bundle = AssetBundleManager.getAssetBundle(url, version);
 
-			StartCoroutine(LoadTextAssetAsync<T>(bundle, assetName, typeof(TextAsset), hashTable, keyType));
+			yield return StartCoroutine(LoadTextAssetAsync<T>(bundle, assetName, typeof(TextAsset), hashTable, keyType));
         }
         else
         {
-			StartCoroutine(LoadTextAssetAsync<T>(bundle, assetName, typeof(TextAsset), hashTable, keyType));
+			yield return StartCoroutine(LoadTextAssetAsync<T>(bundle, assetName, typeof(TextAsset), hashTable, keyType));
         }
     }
 	private IEnumerator LoadTextAssetAsync<T>(AssetBundle bundle, string assetName, System.Type type, Hashtable hashTable, int keyType = 1) where T : BaseEntity, new()
