@@ -765,8 +765,8 @@ public class BaseUI : BaseMono
 				UILabel		heroName = hero_trans.Find("HeroObject").GetComponent<UILabel>();
 				UILabel		skillName = hero_trans.Find("skillName").GetComponent<UILabel>();
 				
-				// skillName is only written when a skill matches, so a reused row can keep an
-				// earlier name.
+				// skillName is cleared first and only written again when a skill matches.
+				skillName.text = string.Empty;
 				if(hero_ids[i] > 0)
 				{
 					hero_trans.gameObject.SetActive(true);
