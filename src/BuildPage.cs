@@ -270,6 +270,7 @@ public class  BuildPage : BaseUI {
 			btnNegLv.Find ("disable").gameObject.SetActive (false);
 			btnNegLv.Find ("button").gameObject.SetActive (true);
 			btnNegLv.GetComponent<BoxCollider>().enabled = true;
+			UIEventListener.Get (buttons[8]).onClick  -= OnChangeSkill;
 			UIEventListener.Get (buttons[8]).onClick  += OnChangeSkill;
 			lbUpLv.text = "建筑升级";
 			buttons[8].GetComponent<UIButton>().Data = userCottage;
