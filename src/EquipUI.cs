@@ -56,12 +56,17 @@ public class EquipUI : EquipUITwo
                 ue = Helper.GetUserEquipmentById(equipId_2);
             }
 
+            if (ue == null)
+            {
+                return;
+            }
+
             ISFSObject sfs = SFSObject.NewInstance();
             sfs.PutInt("uh_id", cur_uh.id);
             sfs.PutInt("curlu", GlobalData.userInfo.cur_line_up);
             sfs.PutInt("equip_type", equip_type);
             sfs.PutInt("id_1", 0);
-            // ue is null when no slot matches, and this line then throws.
+            // ue is non-null here; when no slot matches, nothing is sent.
             sfs.PutInt("id_2", ue.id);
             NetworkManager.Instance.SendRequest(sfs, Comands.updateEquip, true, HandleUnWieldEquip);
         }
