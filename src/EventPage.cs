@@ -645,9 +645,9 @@ public class EventPage : BaseUI
                 targetPoses[i] = t.localPosition + new Vector3(0, dis, 0);
             }
         }
-        // Exact float equality. The reel only finishes on the frame where the lerp has landed the
-        // result item exactly on its recomputed target.
-        if (uigrid[n].transform.Find((resultIndex[n] + 1) + "").localPosition.y == targetPoses[resultIndex[n]].y)
+        // Approximate float equality. The reel finishes on the frame where the lerp has landed the
+        // result item on its recomputed target, within float precision.
+        if (Mathf.Approximately(uigrid[n].transform.Find((resultIndex[n] + 1) + "").localPosition.y, targetPoses[resultIndex[n]].y))
         {
             startSlowMove[n] = false;
             isFirst[n] = true;
@@ -2327,7 +2327,7 @@ public class EventPage : BaseUI
                 isRefresh = false;
             }
         }
-        else if (worshipPage.gameObject.activeSelf)
+        else if (WorshipPage != null && WorshipPage.gameObject.activeSelf)
         {
             if (worshipPage.Find("1").gameObject.activeSelf)
             {
