@@ -21,7 +21,7 @@ public class FitScreen : MonoBehaviour
 
         if (ds != null)
         {
-            ds.SetLocalScale(new Vector3(width * camera.orthographicSize, height, 1f));
+            ds.SetLocalScale(new Vector3(width, height * camera.orthographicSize, 1f));
         }
     }
 }
