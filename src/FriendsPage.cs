@@ -153,6 +153,7 @@ public class FriendsPage : BaseUI
         // Wrapped rows are reused, so the colour is reset to normal first. Without this, a row
         // that last showed a stolen friend would stay grey.
         ControlFight.mControlFight.SetColor(button_yingjiu.gameObject, true);// 设非灰色
+        UIEventListener.Get(button_yingjiu.gameObject).onClick = null;
 
         Transform button_juejiao = item.transform.Find("Button_juejiao");//删除按钮!
         // The delete button carries its friend, because the handler receives only the clicked
