@@ -87,7 +87,7 @@ public class GameAnnouncement : BaseUI
 		// Only when at least one tab exists is the first tab selected and its content filled; with
 		// an empty list nothing is selected or filled.
 		Transform indexbtn = mIndexButton.transform.Find("0");
-		if (indexbtn != null)
+		if (indexbtn != null && GlobalData.AnnouncementList.Count > 0)
 		{
 			mUITabBtnControl.Init(0);
 			Transform boxitem = mBox.transform.Find("0");
