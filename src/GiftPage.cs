@@ -95,8 +95,7 @@ public class GiftPage : BaseUI
         tabScript.Init(index);
     }
     /// <summary>
-    /// Opens on the VIP tab. Unlike the overload above, buttons[4] here leads to the recharge page,
-    /// not the claim.
+    /// Opens on the VIP tab. As in the overload above, buttons[4] claims the first top-up gift.
     /// </summary>
     public void Initialize(int n)
     {
@@ -111,7 +110,7 @@ public class GiftPage : BaseUI
         UIEventListener.Get(tabScript.TabBtnList[4].gameObject).onClick = OnSignGiftAction;
 
         UIEventListener.Get(buttons[3]).onClick = OnOpenRechargePageAction;//充值去领
-        UIEventListener.Get(buttons[4]).onClick = OnOpenRechargePageAction;
+        UIEventListener.Get(buttons[4]).onClick = OnGetGiftAction;
         pageType = 0;
         mVipPage.Initialize();
         tabScript.Init(0);
