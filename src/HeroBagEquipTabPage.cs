@@ -1162,9 +1162,10 @@ public class HeroBagEquipTabPage : BaseUI, IDisplayDataUI<UserEquipment>, IDispl
             if (lastSelectedDataList.Count > 0)
             {
                 int i = 0;
-                sellStringIds = new int[lastSelectedDataList.Count];
+                List<UserEquipment> sellList = GetSellList();
+                sellStringIds = new int[sellList.Count];
                 //出售装备并提示
-                foreach (UserEquipment eb in lastSelectedDataList)
+                foreach (UserEquipment eb in sellList)
                 {
                     EquipStarLevel dt = (EquipStarLevel)GlobalData.equipStarLevelList[eb.equipment.star_level + "_" + eb.level];
                     sellStringIds[i] = eb.id;
