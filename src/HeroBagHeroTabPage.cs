@@ -1016,7 +1016,7 @@ public class HeroBagHeroTabPage : BaseUI, IDisplayDataUI<UserHero>, IDisplaySell
         {
             for (int i = 0; i < heroList.Count; i++)
             {
-                bool tsIsContain = true;
+                bool tsIsContain = heroList[i].type == 0;
                 for (int j = 0; j < arrUserHeroId.Length; j++)
                 {
                     if (arrUserHeroId[j] == heroList[i].id || heroList[i].type != 0)
