@@ -112,7 +112,8 @@ public class HeroBagUI : BaseUI
     public void SelfInitialize()
     {
         Initialize(pageType, targetHero, targetItem, inheritHero, beInheritHero, inheritType,
-                addType, baiJiangHeroList, baiJiangIndex, isHorse, cur_uf, beFuLingHeroList, beIntensifyEquip);
+                addType, baiJiangHeroList, baiJiangIndex, isHorse, cur_uf, beFuLingHeroList, beIntensifyEquip,
+                arrUserHeroId, arrUserEquipmentId);
     }
 
     /// <summary>
@@ -602,14 +603,9 @@ public class HeroSetSkillComparer : IComparer<HeroBagHeroTabPage.HeroSetSkill>
             }
             else
             {
-                // Entries with equal grade and equal active state never return 0. This gives
-                // inconsistent answers when x and y are swapped, and sort methods expect a
-                // consistent comparer.
-                if (!x.isSetSkillBeActive && !y.isSetSkillBeActive)
-                {
-                    return 1;
-                }
-                return -1;
+                // Entries with equal grade and equal active state compare as equal, which keeps
+                // the answers consistent when x and y are swapped, as sort methods expect.
+                return 0;
             }
         }
     }
