@@ -480,7 +480,7 @@ public class MBattleMain : RhythmConfig //注意这里继承了RhythmConfig
                     if (Random.Range(0, attackVigour) > 4)
                     {
                         isSneakAttack = false;
-                        int skillId = tempAtkCardActionList[0].Data.skill_id;
+                        int skillId = tempAtkCardActionList[1].Data.skill_id;
                         if (Random.Range(0f, 1f) < wxSkillList[skillId].param1)
                         {
                             Debug.Log("SneakPassiveSkill");
