@@ -23,6 +23,7 @@ public class MeleeContent : BaseUI
     public int time;
     public float passtime;
     public ISFSObject mDt;
+    private ISFSObject mTimedDt;
 
 
     /// <summary>
@@ -54,7 +55,11 @@ public class MeleeContent : BaseUI
 
     public void UpdateUi(ISFSObject dt)
     {
-        InitTime(dt);
+        if (dt != mTimedDt)
+        {
+            mTimedDt = dt;
+            InitTime(dt);
+        }
         int Atk_top = dt.GetInt("atk_top");
         int Def_top = dt.GetInt("def_top");
         // Entry cap shown after the slash, defaulting to 20 unless the config table overrides it.
