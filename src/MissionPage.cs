@@ -1011,6 +1011,7 @@ public class MissionPage : BaseUI
 			Transform awardTrans1 = itemTrans.Find("award_1");
 			Transform awardTrans2 = itemTrans.Find("award_2");
 			SetMoneyAward(ref has_gold,ref has_silver,ref has_wheat,ref has_shiqi, awardTrans1, um);
+			awardTrans2.gameObject.SetActive(has_gold || has_silver || has_wheat || has_shiqi);
 			SetMoneyAward(ref has_gold,ref has_silver,ref has_wheat,ref has_shiqi, awardTrans2, um);
 
 			Transform itemsTrans = itemTrans.Find("items");
