@@ -152,6 +152,8 @@ public class MultiLabel
 						// With -1, the row is full; the loop wraps and retries on a fresh row with
 						// x reset to 0.
 						int subIndex = SplitString( str, info.fontSize, width - x);
+						if( subIndex == -1 && x == 0 )
+							subIndex = str.Length > 1 ? 0 : str.Length;
 						if( subIndex == -1 )
 						{
 							y -= _height;
