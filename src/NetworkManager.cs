@@ -214,6 +214,7 @@ public class NetworkManager : MonoBehaviour
             if (mSocketPackage != null)
             {                
                 Debug.Log("mSocketPackage" + mSocketPackage.cmd);
+                SendRequest(mSocketPackage);
                
             }
         }
@@ -562,7 +563,7 @@ public class NetworkManager : MonoBehaviour
                                 && tem.cmd != Comands.choose
                               && m_CacheList.ContainsKey(mSocketPackage.CacheData.key))
                             {
-                                Isdel(mSocketPackage.CacheData, mSocketPackage.CacheData.isdel, mSocketPackage.onSuccess);                                
+                                Isdel((CacheData)m_CacheList[mSocketPackage.CacheData.key], mSocketPackage.CacheData.isdel, mSocketPackage.onSuccess);
                             }
                             num_over++;
                         }                       
