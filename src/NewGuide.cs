@@ -220,9 +220,9 @@ public class NewGuide : MonoBehaviour
             // Detached so dragging the clone cannot scroll the real list behind it.
             mDrag.scrollView = null;
         }
-        Transform trans = mCopy.transform;
+        Transform trans = oldBoxCollider.transform;
         int mDepth = 0;
-        // Finds the nearest panel depth up the clone's parents; if none is found before the root,
+        // Finds the nearest panel depth up the real button's parents; if none is found before the root,
         // 2 is used.
         while (true)
         {
