@@ -262,8 +262,14 @@ public class NewSkillPath : MonoBehaviour
                 break;
             case "five_elements_skill_11":
                 // Replays the attacker's first skill as the defender, which recurses back into
-                // GetSkill.
-                yield return StartCoroutine(GetSkill(ControlFight.mTileAni.mBattleDps.attack_skillid1, AttackHero.Defend, type, Dpstype));
+                // GetSkill, unless that skill is this same counter skill.
+                int replayId = ControlFight.mTileAni.mBattleDps.attack_skillid1;
+                WxSkill replaySkill = (WxSkill)GlobalData.WxSkilList[replayId.ToString()];
+                string replayName = replaySkill != null ? replaySkill.name_key : TestSkillKey(replayId);
+                if (replayName != SkillName)
+                {
+                    yield return StartCoroutine(GetSkill(replayId, AttackHero.Defend, type, Dpstype));
+                }
                 break;
             case "five_elements_skill_6":
                 StartCoroutine(UIPlaySound() );
