@@ -107,7 +107,7 @@ public class PayScene : BaseUI
         List<EnReward> rewards = new List<EnReward>();
         // Each of the three reward things is kept only when its id is non-zero and its type maps
         // to a bag type.
-        if (PayGift.thing_1_id != 0)
+        if (PayGift != null && PayGift.thing_1_id != 0)
         {
             EnReward reward = new EnReward();
             reward.bonus = PayGift.thing_1_id;
@@ -115,7 +115,7 @@ public class PayScene : BaseUI
             if (reward.type != -1)
                 rewards.Add(reward);
         }
-        if (PayGift.thing_2_id != 0)
+        if (PayGift != null && PayGift.thing_2_id != 0)
         {
             EnReward reward = new EnReward();
             reward.bonus = PayGift.thing_2_id;
@@ -123,7 +123,7 @@ public class PayScene : BaseUI
             if (reward.type != -1)
                 rewards.Add(reward);
         }
-        if (PayGift.thing_3_id != 0)
+        if (PayGift != null && PayGift.thing_3_id != 0)
         {
             EnReward reward = new EnReward();
             reward.bonus = PayGift.thing_3_id;
