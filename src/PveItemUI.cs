@@ -422,7 +422,7 @@ public class PveItemUI : BaseUI
             {
                 for (int i = 0; i < mPvePlot[m_index].List.Count; i++)
                 {
-                    if (mPvePlot[m_index].List[i].pve_item_id != pve.pve_item_id && IsCheapUnLock)
+                    if (mPvePlot[m_index].List[i].pve_item_id != pve.pve_item_id && IsCheapUnLock && mPvePlot[m_index].List[i].show_id == 0)
                     {
                         Transform lists = uigrid[m_index].transform.Find(i + string.Empty);//单个章节信息
                         UIButton Button = lists.transform.Find("Button_fight").GetComponent<UIButton>();//每一个翻牌中挑战按钮
