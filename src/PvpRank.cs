@@ -134,6 +134,8 @@ public class PvpRank : BaseUI {
             if (uitem == null)
             {
                 uitem = (Instantiate(Resources.Load(path)) as GameObject).transform;
+                uitem.name = i + "";
+                uitem.parent = uigrid;
             }
             if (i < ItemList.Size())
             {
