@@ -106,10 +106,10 @@
                         {
                             builder.Append(replaceStr);
                         }
-                        // Every occurrence of the word in the whole text is replaced by the same
+                        // Each occurrence of the word found in the text is replaced by the same
                         // number of asterisks. For example, a two-character word becomes "**".
                         // Matching continues on the original text.
-                        textTemp = textTemp.Replace(check, builder.ToString());
+                        textTemp = textTemp.Substring(0, i) + builder.ToString() + textTemp.Substring(i + lengthCount);
                     }
                 }
             }
