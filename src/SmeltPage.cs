@@ -275,7 +275,7 @@ public class SmeltPage : BaseUI
 				{
 					int wx_skill_id_A = res[i].wx_skill_id;
 					int wx_skill_id_B = res[j].wx_skill_id;                  
-					if(wx_skill_id_A >= 0  && wx_skill_id_B == 0)
+					if(wx_skill_id_A > 0  && wx_skill_id_B == 0)
 					{
 						ChangeSite<UserHero>(res,i,j);
 					}
