@@ -350,7 +350,7 @@ public class TestManager : MonoBehaviour{
         SystemConfig.StatisticalInfo(data);
         // Login sends the md5 of the password, while registration sends it plain inside the
         // params.
-        Send(username, Helper.md5(pwd), TestConfig.Instance.GameZone, data);
+        Send(username, Helper.md5(pwd), TestConfig.Instance.GameZone, data, 1);
     }
 
 
