@@ -12,7 +12,11 @@ public class ThirdSDK : MonoBehaviour
     public const string GAME_OBJECT_NAME = "THIRDSDK_GAME_OBJECT";
     
     private static ThirdSDK s_instance = null;
+#if UNITY_ANDROID && !UNITY_EDITOR
     private static AndroidJavaClass s_jc = new AndroidJavaClass("com.alnonia.meishuihu.main.SDKManager"); 
+#else
+    private static AndroidJavaClass s_jc = null;
+#endif
     public ThirdSDKDelegate Delegate { get; set; }
     private bool m_bInit = false;
 
