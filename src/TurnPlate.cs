@@ -48,6 +48,7 @@ public class TurnPlate : BaseUI
 		}
 		mdel = del;
 		mdt = dt;
+		this.md = null;
 		// Closing is blocked until the spin ends and RotaEnd sets this flag.
 		Isbool = false;
 		mPve = (Pve)data;
@@ -207,6 +208,10 @@ public class TurnPlate : BaseUI
 	EnBattleReward md;
 	private void SetItem()
 	{
+		if (md == null)
+		{
+			return;
+		}
 		ReceiveItem page = (ReceiveItem)OpenPage(Tags.receiveItemUI, false);
 		page.gameObject.SetActive(true);
 		// md is set only when a result 3 carried a bonus_drop.
