@@ -53,8 +53,11 @@ public class UILinkButton : MonoBehaviour {
 	public void SetText(string str)
 	{
 		TextTTF.text = str;
-		SpriteLine.width = TextTTF.width;
-		SpriteLine.height = 1;
+		if (SpriteLine != null)
+		{
+			SpriteLine.width = TextTTF.width;
+			SpriteLine.height = 1;
+		}
 	}
 	
 	//宽
