@@ -20,6 +20,9 @@ public struct UniWebViewMessage {
              
             string rawMessageHead = string.Empty;
             for (int i = 1; i < components.Length; i ++) {
+                if (i > 1) {
+                    rawMessageHead += "://";
+                }
                 rawMessageHead += components [i];
             }
              
