@@ -155,7 +155,7 @@ public class VictoryStyle : MonoBehaviour
 
         Debug.LogWarning("Initheight:"+height);
         // Slots fill in this fixed order, and only for rewards that are not zero.
-        if (Data.reward_silver != 0)
+        if (Data.reward_silver != 0 && index < t1.Length)
         {
             t1[index].gameObject.SetActive(true);
             UILabel Label = SetInfo(t1[index], height, Helper.GetLocalizationValue("award_silver"), "money_hire_sliver");
@@ -165,7 +165,7 @@ public class VictoryStyle : MonoBehaviour
             height = SetHeight(index, height, t[0], t[1]);
 
         }
-        if (Data.activity_silver != 0)
+        if (Data.activity_silver != 0 && index < t1.Length)
         {
             t1[index].gameObject.SetActive(true);
             UILabel Label = SetInfo(t1[index], height, Helper.GetLocalizationValue("wglc_hdyd"), "money_hire_sliver");
@@ -173,7 +173,7 @@ public class VictoryStyle : MonoBehaviour
             index++;         
            height= SetHeight(index, height, t[0], t[1]);
         }
-        if (Data.plunder_silver != 0)
+        if (Data.plunder_silver != 0 && index < t1.Length)
         {
             t1[index].gameObject.SetActive(true);
             UILabel Label = SetInfo(t1[index], height, Helper.GetLocalizationValue("rob_Silver"), "money_hire_sliver");
@@ -183,7 +183,7 @@ public class VictoryStyle : MonoBehaviour
             height=SetHeight(index, height, t[0], t[1]);
         }
 
-        if (Data.reward_exploits != 0)
+        if (Data.reward_exploits != 0 && index < t1.Length)
         {
             t1[index].gameObject.SetActive(true);
             UILabel Label = SetInfo(t1[index], height, Helper.GetLocalizationValue("rob_zg"), "money_7");
@@ -193,7 +193,7 @@ public class VictoryStyle : MonoBehaviour
             height=SetHeight(index, height, t[0], t[1]);
         }
 
-        if (Data.reward_feats != 0)
+        if (Data.reward_feats != 0 && index < t1.Length)
         {
             t1[index].gameObject.SetActive(true);
             UILabel Label = SetInfo(t1[index], height, Helper.GetLocalizationValue("award_feats"),  "money_7");
@@ -204,7 +204,7 @@ public class VictoryStyle : MonoBehaviour
         }
 
         
-        if (Data.reward_exp != 0)
+        if (Data.reward_exp != 0 && index < t1.Length)
         {
             t1[index].gameObject.SetActive(true);
             UILabel Label = SetInfo(t1[index], height, Helper.GetLocalizationValue("reward_exp_1"), "EXP");
@@ -214,7 +214,7 @@ public class VictoryStyle : MonoBehaviour
             height= SetHeight(index, height, t[0], t[1]);
         }
 
-        if (Data.reward_star != 0)
+        if (Data.reward_star != 0 && index < t1.Length)
         {
             t1[index].gameObject.SetActive(true);
             UILabel Label = SetInfo(t1[index], height, Helper.GetLocalizationValue("ycls_hd_start"), "other_12");
@@ -225,9 +225,12 @@ public class VictoryStyle : MonoBehaviour
         if (Data.frag_id != 0)
         {
             
-            t1[index].gameObject.SetActive(true);
-            UILabel Label = SetInfo(t1[index], height, Helper.GetLocalizationValue("BattleMain_12"), "BuildChip");
-            StartCoroutine(PlayLable(Label, Data.frag_num,time));
+            if (index < t1.Length)
+            {
+                t1[index].gameObject.SetActive(true);
+                UILabel Label = SetInfo(t1[index], height, Helper.GetLocalizationValue("BattleMain_12"), "BuildChip");
+                StartCoroutine(PlayLable(Label, Data.frag_num,time));
+            }
             index++;    
             height=SetHeight(index, height, t[0], t[1]);
            ControlFight.mControlFight.mVictoryNew.mVictory_Fanpai.mbtn[2].gameObject.SetActive(false);
