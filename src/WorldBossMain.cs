@@ -31,7 +31,9 @@ public class WorldBossMain : BaseUI {
 	
 	void OnTagOpen(GameObject obj)
 	{
-		// If clicked before the response arrives, mdt is still null when passed on.
+		// If clicked before the response arrives, mdt is still null and the click is ignored.
+		if (mdt == null)
+			return;
 		BaseUI.CloseCurrentPage(false, true);
 		WorldBossPage dt = (WorldBossPage)BaseUI.OpenPage(Tags.WorldBossPage, true);
 		dt.Initialize(mdt);
