@@ -531,7 +531,7 @@ public class WxSkillHeroSelectionUI : BaseUI
                         {
                             removeList.Add(item);
                         }
-                        else if (beInheritHero.wx_skill_id > 0)
+                        else if (beInheritHero != null && beInheritHero.wx_skill_id > 0)
                         {
                             WxSkill curItemWxSkill = (WxSkill)GlobalData.WxSkilList[item.wx_skill_id.ToString()];
                             WxSkill beInhWxSkill = (WxSkill)GlobalData.WxSkilList[beInheritHero.wx_skill_id.ToString()];
