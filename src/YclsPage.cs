@@ -363,7 +363,7 @@ public class YclsPage : BaseUI
 
                  Current.gameObject.SetActive(true);
                  Current.text = string.Format(Helper.GetLocalizationValue("ycls_di_guan"), GlobalData.ycls.ycls_attack_id);
-                 int minId = GetNextRewardId(GlobalData.ycls.ycls_attack_id, GlobalData.ycls.ycls_attack_max_id, 1);
+                 int minId = GetNextRewardId(GlobalData.ycls.ycls_attack_id, GlobalData.ycls.ycls_attack_max_id, 0);
                  tt = minId;
                  if (minId>0){
 
@@ -390,7 +390,7 @@ public class YclsPage : BaseUI
 
                  Current.gameObject.SetActive(true);
                  Current.text = string.Format(Helper.GetLocalizationValue("ycls_di_guan"), GlobalData.ycls.ycls_defense_id);
-                 int minId = GetNextRewardId(GlobalData.ycls.ycls_defense_id, GlobalData.ycls.ycls_defense_max_id, 0);
+                 int minId = GetNextRewardId(GlobalData.ycls.ycls_defense_id, GlobalData.ycls.ycls_defense_max_id, 1);
                  tt = minId;
                  if (minId > 0)
                  {
@@ -660,6 +660,7 @@ public class YclsPage : BaseUI
          {
              if (dd[i] != null)
              {
+                 mHeroList[i].gameObject.SetActive(true);
                  UpdateItem(mHeroList[i], dd[i]);
              }
              else
