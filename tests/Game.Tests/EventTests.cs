@@ -54,6 +54,11 @@ public class EventTests
 		Assert.True(run.UntilShown("VoteButton/disable", 5));
 		Assert.Equal("hero_name_2", run.Server.Requests.Single(r => r.Cmd == "sethopehero").Params.GetUtfString("hero_name"));
 		Assert.Equal(2000000000, GlobalData.userInfo.last_setauction_time);
+
+		// With the countdown running, the slot machine tab leaves the worship page unbuilt.
+		Assert.True(run.Click(Page + "mBtnList"));
+		Player.Wait(1.5f);
+		Assert.Null(Player.Find(Page + "Centre/worship(Clone)"));
 	}
 	const string Slot = Page + "Centre/itemturntable(Clone)/";
 	const string UserInfo = "{\"id\": 1, \"user_name\": \"player1\", \"level\": 1, \"gold_count\": 100, \"silver_count\": 5000, \"complete_tutorial\": 8}";

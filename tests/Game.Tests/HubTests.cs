@@ -379,8 +379,13 @@ public class HubTests
 		int port = run.Server.Port;
 		run.Server.Stop();
 		Player.Wait(0.5f);
+		// A request made while the connection is down is sent once the re-login has worked.
+		Player.Wait(1.2f);
+		Assert.True(run.Click(Msg + "buttons[3]"));
+		Assert.True(run.Click(Main + "buttons/13"));
 		run.Server.Start(port, GameRun.Replies(), GameRun.Data);
 		Assert.True(run.Until(() => run.Server.Requests.Count(r => r.Type == "login" && r.Cmd == "player1" && r.Zone == "Game") == 2, 5));
+		Assert.True(run.Until(() => Count(run, "get_user_msg") == 3, 2));
 		Assert.Equal(Tags.uiMsgPage, BaseUI.GetLastPageTag());
 	}
 }
