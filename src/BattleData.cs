@@ -1,110 +1,103 @@
-using UnityEngine;
-using Sfs2X.Entities.Data;
+using System.Collections.Generic;
 
 /// <summary>
-/// Vigour per event. An attack on two targets that kills one gives the attacker 3 + 3 + 5 = 11.
+/// Holds everything one battle produces. Call Init before use, because every list starts out null.
 /// </summary>
-public class BattleIngConfig {
-	//攻击获得的士气
-	public int attack_receive_vigour = 3;
-	//受击获得的士气
-	public int hit_receive_vigour = 1; 
-	//击杀获得的士气
-	public int kill_receive_vigour = 5; 
-	//施放必杀技消耗的士气
-	public int release_skill_vigour = 10; 
+public class BattleData
+{
 
-	/// <summary>
-	/// BattleTestData ends the battle with result 2 once B_Round passes this, so round 31 ends it.
-	/// </summary>
-	public int Max_Round = 30;
+    public List<BattleDps> BattleList ;  
+    public List<UserCottage> mUserCottageList;
+    public List<UserCottage> mEnemyCottageList;
+    public List<HeroData> IntAttackList;
+    public List<HeroData> IntDefendList;    
+    public int Result;
+    public int mSilver;
+    public List<EnBattleReward> ListCard;
+    public List<EnBattleReward> ListBox;
+    /// <summary>
+    /// Builds a fresh list of cards followed by boxes on each read. ListItem is empty after Init,
+    /// and it throws if either list is null.
+    /// </summary>
+    public List<EnBattleReward> ListItem
+    {
+        get {
+            List<EnBattleReward> rw = new List<EnBattleReward>();          
+            rw.AddRange(ListCard);
+            rw.AddRange(ListBox);
+            return rw;
+        }        
+    }
+  
+    public void Init()
+    {      
+        mSilver = 0;
+        ListCard = new List<EnBattleReward>();
+        ListBox = new List<EnBattleReward>();
+        IntAttackList = new List<HeroData>();
+        IntDefendList = new List<HeroData>();
+        mUserCottageList = new List<UserCottage>();
+        mEnemyCottageList = new List<UserCottage>();
+        BattleList = new List<BattleDps>();        
+    }
+    /// <summary>
+    /// Copies heroes with fc reset to 1. The CsvData reference is shared rather than cloned. An
+    /// empty input gives an empty list.
+    /// </summary>
+    public static List<HeroData> GetHeroDataList(List<HeroData> d)
+    {
+        List<HeroData> ad = new List<HeroData>();
+        for (int i = 0; i < d.Count; i++)
+        {
+            HeroData f = new HeroData();
+            f.hero_id = d[i].hero_id;
+            f.fc = 1;
+            f.id = d[i].id;
+            f.level = d[i].level;
+            f.hero = d[i].hero;
+            ad.Add(f);
+        }
+        return ad;
+    }
 }
 
-public class CardConfig {
-	public static float animationSpeed = 1;
-	public static float Speed = 30f;
-	/// <summary>
-	/// Move divides deltaTime by framerate, so Speed is in units per 0.02 s.
-	/// </summary>
-	public static float framerate = 0.02f;
-	// Five-element skill ids, 1 to 13 (RhythmConfig.wxSkillList is indexed by them).
-	public enum Wx_Skill { Black_Tiger1 = 1, Black_Tiger2, Black_Tiger3, Black_Tiger4, Black_Tiger5, Black_Tiger6, Black_Tiger7,
-		Black_Tiger8, Black_Tiger9, Black_Tiger10, Black_Tiger11, Black_Tiger12, Black_Tiger13 }
-}
+public class BattleDps : BaseEntity
+{
+	public int type;
+	public int attack_potency;
+	public int defend_potency;
+	public int attack_skillid1;
+	public int attack_skill_attack_dps1;
+	public int attack_skill_defend_dps1;
+	public int defend_skillid1;
+	public int defend_skill_attack_dps1;
+	public int defend_skill_defend_dps1;
+	public int attack_hit_dps;
+	public int defend_hit_dps;
+	public int attack_skillid2;
+	public int attack_skill_attack_dps2;
+	public int attack_skill_defend_dps2;
+	public int defend_skillid2;
+	public int defend_skill_attack_dps2;
+	public int defend_skill_defend_dps2;
+	public string attack_reviveId;
+	public string defend_reviveId;
 
-public class CardData : BaseEntity {
+	public int item_id;
+	public int item_type;
+    public int silver_count;
+	public BattleDps()
+	{
 
-	public int id;						// 卡牌模版ID
-	public int hero_id; 				// 神将ID
-	public int level; 					// 卡牌等级
-	public int group; 					// 卡牌同进退组
-	public int atk;						// 卡牌的攻击力
-	public int dps;
-
-	public bool is_Def;					// 是否为防御方
-	public bool is_action;				// 是否已经行动
-	
-	public int skill_id;
-	public int vigour;
-
-	//攻击根据列差计算
-	public float distance;
-	
-	public CsvData hero;
-
-	public CodeData equipHp = new CodeData();
-	public CodeData hp = new CodeData();
-	public CodeData hpmax = new CodeData();
-
-	public int y;
-	
-	public int EquipHp{
-		set{
-			equipHp.Num = value;
-		}get{
-			return equipHp.Num;
-		}
-	}
-	// 获取 血量
-	public int HpMax {
-		set {
-			hpmax.Num = value;
-		}
-		get {
-			return hpmax.Num;
-		}
-	}
-	// 获取 血量
-	public int Hp {
-		set {
-			hp.Num = value;
-		}
-		get {
-			return hp.Num;
-		}
 	}
 
-	public CardData() {
-		
+
+	public BattleDps(Sfs2X.Entities.Data.ISFSObject dt)
+		: base(dt)
+	{
+
+
 	}
 
-	public CardData ( ISFSObject dt ) : base ( dt ){
-		InitData();
-	}
 
-	public static Vector2 Init ( int _x , int _y ){
-		return new Vector2 () { x = _x, y=_y };
-	}
-
-	public class Vector2 {
-		public int x;
-		public int y;
-	}
-
-	/// <summary>
-	/// hero_id must already be set, since the hero row is looked up by its string form.
-	/// </summary>
-	public override void InitData ()  {
-		hero = (CsvData)GlobalData.csvTable[hero_id.ToString()];
-	}
 }
