@@ -236,11 +236,11 @@ public class NetOnLogin : BaseMono
             if (ResUpdate.IsInit)
             {
 
-                SmallUI.Instance.PopUpTipBox("Tip_box_title_4", GlobalData.curServer != null ? GlobalData.curServer.GetPrompt() : Helper.GetLocalizationValue("Tip_box_message_4"), null, null, null, 1);//服务器维护
+                SmallUI.Instance.PopUpTipBox("Tip_box_title_4", GlobalData.curServer != null ? GlobalData.curServer.GetPrompt() : "Tip_box_message_4", null, null, null, 1);//服务器维护
             }
             else
             {
-                SmallUI.Instance.PopUpTipBox("Tip_box_title_4", GlobalData.curServer != null ? GlobalData.curServer.GetPrompt() : Helper.GetLocalizationValue("Tip_box_message_4"), null, ReConnect, ReConnect, 1);//服务器维护
+                SmallUI.Instance.PopUpTipBox("Tip_box_title_4", GlobalData.curServer != null ? GlobalData.curServer.GetPrompt() : "Tip_box_message_4", null, ReConnect, ReConnect, 1);//服务器维护
             }
         }
         else
