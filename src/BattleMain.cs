@@ -139,7 +139,7 @@ public class BattleMain : MonoBehaviour {
             List<CardData> tempList = lineList[i];
             // Only the first three cards of a row are placed; extra cards in a row are passed over
             // and never added to List_Crad.
-            int count = tempList.Count > 3 ? tempList.Count : 3;
+            int count = tempList.Count > 3 ? 3 : tempList.Count;
             for (int j = 0; j < count; j++)
             {
                 if (j < tempList.Count) 

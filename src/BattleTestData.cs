@@ -274,7 +274,7 @@ public class BattleTestData {
 		if ( mList.Count == 0 )
 			return new List<CardData>();
 		
-		return mList;
+		return mList.GetRange( 0 , Mathf.Min( atk_num , mList.Count ) );
 	}
 
 	List<CardData> GetDistanceTarget ( CardData data , List<CardData> List , int atk_num ) {
@@ -287,7 +287,7 @@ public class BattleTestData {
 				return x.distance.CompareTo ( y.distance );
 			}
 		);
-		return list;
+		return list.GetRange( 0 , Mathf.Min( atk_num , list.Count ) );
 	}
 
 	void HeroList () {

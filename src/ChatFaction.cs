@@ -15,6 +15,7 @@ public class ChatFaction : BaseUI {
 		ChatFactionMain.Instance.Initialize();
 		if(SystemFactionMain.Instance != null)
 		SystemFactionMain.Instance.Initialize();
+		Initialize();
 	}
 
 	/// <summary>
@@ -27,7 +28,6 @@ public class ChatFaction : BaseUI {
 			ChatFactionMain.Instance.RemoveAllObj();
 		if(SystemFactionMain.Instance != null)
 			SystemFactionMain.Instance.RemoveAllObj();
-		Initialize();
 	}
 
 	public void OnClose(GameObject sender)

@@ -275,7 +275,7 @@ public class NetOnLogin : BaseMono
     IEnumerator DetectNetwork()
     {
         Debug.Log("DetectNetwork_1");
-        WWW w = new WWW("http://login.example/mship.txt");
+        WWW w = new WWW("https://login.example/mship.txt");
         yield return w;
         if (w.error == null)
         {

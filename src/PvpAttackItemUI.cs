@@ -161,9 +161,8 @@ public class PvpAttackItemUI : BaseUI
 		
 		GameConfig v1 = (GameConfig)GlobalData.gameConfigList ["Pvp_Max_Num"];
 		
-		// The Pvp settings are looked up only on the first call; a later call with another battle
-		// type keeps them.
-		if (mPvp == null) {
+		// The Pvp settings are looked up again when the battle type changes.
+		if (mPvp == null || mPvp.id != (int)mType) {
 			mPvp = (Pvp)GlobalData.PvpList [((int)mType).ToString ()];	
 		}
 		

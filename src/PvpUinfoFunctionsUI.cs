@@ -48,19 +48,16 @@ public class PvpUinfoFunctionsUI : BaseUI
         base.RefreshUI();
         UserInfo tUserInfo = GlobalData.userInfo;
         Level tLevel = (Level)GlobalData.LevelList[tUserInfo.level.ToString()];
-        // When grain is at its cap, refreshing stops and the labels are left as they are;
-        // otherwise they are updated from the live counters.
+        // When grain is at its cap, refreshing stops after this last update of the labels from the
+        // live counters.
         if (tUserInfo.wheat_count == tLevel.max_wheat_count)
         {
             this.isRefresh = false;
         }
-        else
-        {
-            ap.text = GlobalData.userInfo.attack_count.ToString();
-            dp.text = GlobalData.userInfo.defense_count.ToString();
-            shiqi.text = GlobalData.userInfo.shiqi_count + "/" + tLevel.max_shiqi_count;
-            liangcao.text = GlobalData.userInfo.wheat_count + "/" + tLevel.max_wheat_count;
-        }
+        ap.text = GlobalData.userInfo.attack_count.ToString();
+        dp.text = GlobalData.userInfo.defense_count.ToString();
+        shiqi.text = GlobalData.userInfo.shiqi_count + "/" + tLevel.max_shiqi_count;
+        liangcao.text = GlobalData.userInfo.wheat_count + "/" + tLevel.max_wheat_count;
     }
    
 }

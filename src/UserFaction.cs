@@ -53,13 +53,10 @@ public class UserFaction : BaseEntity
 		
 	}
 	
-	/// <summary>
-	/// Unlike the other records, this constructor does not call InitData, so factionLevel stays
-	/// null until InitData is called.
-	/// </summary>
 	public UserFaction(ISFSObject dt)
 		: base(dt)
 	{			
+		InitData();
 	}
 	
 	public override void InitData()

@@ -18,11 +18,7 @@ public class UserFriends : BaseEntity
 
     }
 
-    /// <summary>
-    /// The argument is not passed to the base class here, so fields come only from what InitData
-    /// sets.
-    /// </summary>
-    public UserFriends(ISFSObject dt)
+    public UserFriends(ISFSObject dt) : base(dt)
 	{
         InitData();
     }

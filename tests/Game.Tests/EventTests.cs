@@ -538,6 +538,14 @@ public class EventTests
 		Assert.True(run.Click("BattleMain/Skip"));
 		Assert.True(run.Until(() => Player.Find("BattleMain/PlayBack").activeSelf, 10));
 		Assert.Contains("Round  label \"1/30\"", run.Screen("BattleMain"));
+		// A plain attack (Type 0) rolls one target and a skill one or two, whatever the size of the row.
+		for (int n = 0; n < 5; n++)
+		{
+			BattleTestData test = new BattleTestData();
+			test.Init();
+			while (test.mBattleCache.Result == 0) test.BattleProcess();
+			Assert.All(test.GetListBattleRond(), r => Assert.True(r.targetList.Count <= (r.Type == 0 ? 1 : 2)));
+		}
 	}
 
 	[Fact]
