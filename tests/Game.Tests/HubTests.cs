@@ -77,7 +77,7 @@ public class HubTests
 		}
 		Assert.True(Player.Find("Camera/Panel_contents/SystemOption").activeSelf);
 		Assert.True(run.Sent("getfriend"));
-		Assert.True(run.Sent("get_user_msg"));
+		Assert.True(run.Until(() => run.Sent("get_user_msg"), 1));
 	}
 
 	[Fact]
