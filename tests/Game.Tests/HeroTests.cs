@@ -240,6 +240,7 @@ public class HeroTests
 		Assert.True(run.Click(Adjust + "/1"));
 		Assert.Contains("1/halo", run.Screen(Adjust));
 		Assert.True(run.Click(Adjust + "/2/Button"));
+		Assert.True(run.Until(() => run.Sent("transposition"), 1));
 		GameServer.Server.Request swap = run.Server.Requests.Single(r => r.Cmd == "transposition");
 		Assert.Equal((1, 2, 1), (swap.Params.GetInt("id_1"), swap.Params.GetInt("id_2"), swap.Params.GetInt("lineup")));
 		Assert.Equal((2, 1), (GlobalData.UserHeroList.Find(h => h.id == 1).battle_order_1, GlobalData.UserHeroList.Find(h => h.id == 2).battle_order_1));
@@ -398,6 +399,7 @@ public class HeroTests
 		Assert.Contains("labels  label \"1500\"", run.Screen(Page));
 		Assert.True(run.Click(Page + "/Centre/Button_chuancheng"));
 		Assert.Equal(3500, GlobalData.userInfo.silver_count);
+		Assert.True(run.Until(() => run.Sent("inherit"), 1));
 		GameServer.Server.Request inherit = run.Server.Requests.Single(r => r.Cmd == "inherit");
 		Assert.Equal((3, 2), (inherit.Params.GetInt("id_1"), inherit.Params.GetInt("id_2")));
 		Assert.True(run.UntilShown("Card_1/Card/nature/skill_label/Label_3  label \"Lv2\"", 2));
@@ -465,6 +467,7 @@ public class HeroTests
 		Assert.Contains("hero/icon/goods/name  label \"Shi Hu\"", run.Screen(Page));
 		Assert.Equal(Color.black, Player.Find(Page + "/powder/numb").GetComponent<UILabel>().color);   // 5000 silver is the four-star amount
 		Assert.True(run.Click(Page + "/f1"));
+		Assert.True(run.Until(() => run.Sent("load_rob_frag"), 1));
 		GameServer.Server.Request raid = run.Server.Requests.Single(r => r.Cmd == "load_rob_frag");
 		Assert.Equal(1, raid.Params.GetInt("frag_id")); // material 7 is a building's first upgrade item
 
@@ -474,6 +477,7 @@ public class HeroTests
 		Assert.True(run.Click(Items + "/bottomPage/use"));
 		Assert.True(run.UntilShown(Page + "/gem/name  label \"Gold Stone\"", 2));
 		Assert.True(run.Click(Page + "/change"));
+		Assert.True(run.Until(() => run.Sent("attrichange"), 1));
 		GameServer.Server.Request change = run.Server.Requests.Single(r => r.Cmd == "attrichange");
 		Assert.Equal((4, 11), (change.Params.GetInt("h_id"), change.Params.GetInt("i_id")));
 		Assert.True(run.UntilShown(Page + "/resultPage/Card/Sprite", 4));
@@ -508,6 +512,7 @@ public class HeroTests
 			}
 		}
 		Assert.True(run.Click(Page + "/compound"));
+		Assert.True(run.Until(() => run.Sent("baijiang"), 1));
 		int[] ids = run.Server.Requests.Single(r => r.Cmd == "baijiang").Params.GetIntArray("ids");
 		Assert.Equal(new[] { 1, 2, 3, 4, 5 }, ids.Select(id => ((CsvData)GlobalData.csvTable[id.ToString()]).five_element).OrderBy(e => e)); // ids are the heroes' table ids
 		Assert.True(run.UntilShown(Page + "/resultPage/Card/name  label \"Shi Hu\"", 5));
